@@ -1,0 +1,299 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace talvira
+{
+    [Serializable]
+    [DefaultMember("Item")]
+    internal class PageCollection3 : SourceCollection, IPageCollection, ICollection, IEnumerable
+    {
+        protected NodeCollection OwnerLayer;
+
+        public PageCollection3(Document2 document) : base(document)
+        {
+            InitializeOwnerLayer();
+            document.lm(new ContentEventHandler(this.OnDocumentChanged));
+        }
+
+        [SpecialName]
+        public virtual IRenderOptions GetPageAt(int index)
+        {
+            if (Count == 0)
+            {
+                this.Source().ᜨ();
+            }
+            return (IRenderOptions)(object)this.ᜎ(index);
+        }
+
+        [SpecialName]
+        public virtual void SetPageAt(int index, IRenderOptions page)
+        {
+            base.ᜎ(index, (object)page as IStreamState);
+        }
+
+        [SpecialName]
+        internal virtual NodeCollection GetOwnerLayer()
+        {
+            return OwnerLayer;
+        }
+
+        public int Add(IRenderOptions page)
+        {
+            if (page == null)
+            {
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 4));
+            }
+            if (Contains(page))
+            {
+                return AppendPage(page);
+            }
+            CommitPendingChanges();
+            GetOwnerLayer();
+            LayoutContainer container = (object)page as LayoutContainer;
+            if ((object)this.Source() != (object)page.Document())
+            {
+                container = ((object)page as LayoutContainer).CreateCopy(this.Source(), GetOwnerLayer());
+                container.IsFrozen(true);
+                container.ComputeContentSize();
+                container.ParentContainer((object)page as LayoutContainer);
+                this.Source().mb().ᜎ((object)page as IStreamState, (IStreamState)container);
+            }
+            base.AddItem((IStreamState)container);
+            return AppendPage(container);
+        }
+
+        public void InsertPage(int index, IRenderOptions page)
+        {
+            if (page == null)
+            {
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 4));
+            }
+            CommitPendingChanges();
+            GetOwnerLayer();
+            LayoutContainer container = (object)page as LayoutContainer;
+            if ((object)this.Source() != (object)page.Document())
+            {
+                container = ((object)page as LayoutContainer).CreateCopy(this.Source(), GetOwnerLayer());
+                container.IsFrozen(true);
+                container.ComputeContentSize();
+                container.ParentContainer((object)page as LayoutContainer);
+                this.Source().mb().ᜎ((object)page as IStreamState, (IStreamState)container);
+            }
+            base.InsertItem(index, (IStreamState)container);
+        }
+
+        public void RemovePage(IRenderOptions page)
+        {
+            if (page == null)
+            {
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 13));
+            }
+            CommitPendingChanges();
+            GetOwnerLayer();
+            try
+            {
+                RemoveOutlineEntries((object)page as LayoutContainer);
+            }
+            catch
+            {
+            }
+            base.RemoveItem((object)page as IStreamState);
+        }
+
+        private void RemoveOutlineEntries(LayoutContainer page)
+        {
+            if (page == null)
+            {
+                return;
+            }
+            Hashtable removed = new Hashtable();
+            removed[(object)page] = (object)page;
+            LayoutContainer current = page;
+            while (current.ParentContainer() != null)
+            {
+                current = current.ParentContainer();
+                removed[(object)current] = (object)current;
+            }
+            NodeList outlines = (object)this.Source().lr() as NodeList;
+            RemoveOutlineEntries(outlines, removed);
+        }
+
+        private void RemoveOutlineEntries(NodeList items, Hashtable removed)
+        {
+            if (items == null)
+            {
+                return;
+            }
+            if (items.Count == 0)
+            {
+                return;
+            }
+            int index = 0;
+            while (index < items.Count)
+            {
+                PreferenceEntry2 entry = (object)items.ᨒ(index) as PreferenceEntry2;
+                if (entry == null || entry.get_Value() == null || entry.get_Value().ឲ() == null)
+                {
+                    index++;
+                    continue;
+                }
+                if (!removed.Contains((object)entry.get_Value().ឲ()))
+                {
+                    index++;
+                    RemoveOutlineEntries((object)entry.get_Children() as NodeList, removed);
+                    continue;
+                }
+                NodeList children = (object)entry.get_Children() as NodeList;
+                items.RemoveItemAt(index);
+                if (children == null || children.Count <= 0)
+                {
+                    continue;
+                }
+                int insertIndex = index;
+                ICursor cursor = children.GetEnumerator();
+                try
+                {
+                    while (cursor.MoveNext())
+                    {
+                        PreferenceEntry2 child = (PreferenceEntry2)(object)cursor.CurrentItem();
+                        items.InsertNode(insertIndex++, child);
+                        child.set_Owner(items.Root());
+                    }
+                }
+                finally
+                {
+                    IDisposable disposable = (object)cursor as IDisposable;
+                    if (disposable != null)
+                    {
+                        disposable.Dispose();
+                    }
+                }
+            }
+        }
+
+        public void AddRange(IRenderOptions[] pages)
+        {
+            if (pages == null)
+            {
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 4));
+            }
+            int count = pages.Length;
+            for (int i = 0; i < count; i++)
+            {
+                AddItem((object)pages[i] as IStreamState);
+            }
+        }
+
+        public bool Contains(IRenderOptions page)
+        {
+            if (page == null)
+            {
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 2));
+            }
+            return this.ᜏ((object)page as IStreamState);
+        }
+
+        public int AppendPage(IRenderOptions page)
+        {
+            if (page == null)
+            {
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 10));
+            }
+            return base.ᜎ((object)page as IStreamState);
+        }
+
+        public virtual void RemoveItem(IRenderOptions page)
+        {
+            if (page == null)
+            {
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 8));
+            }
+            base.RemoveItem((object)page as IStreamState);
+        }
+
+        public virtual void ReplacePage(int index, IRenderOptions page)
+        {
+            base.InsertItem(index, (IStreamState)((object)page as LayoutContainer));
+        }
+
+        public IRenderOptions AppendNewPage(Vector4 options)
+        {
+            if (Count <= 0)
+            {
+                return CreatePageWithSize(SizeF.Empty, options);
+            }
+            IRenderOptions last = GetPageAt(Count - 1);
+            return AddPage(last.Size(), last.Mode(), options);
+        }
+
+        public IRenderOptions CreatePageWithSize(SizeF size, Vector4 options)
+        {
+            if (Count <= 0)
+            {
+                return AddPage(size, ToggleState.Off, options);
+            }
+            IRenderOptions last = GetPageAt(Count - 1);
+            return AddPage(size, last.Mode(), options);
+        }
+
+        public IRenderOptions AddPage(SizeF size, ToggleState mode, Vector4 options)
+        {
+            IRenderOptions page = new LayoutContainer(this.Source(), GetOwnerLayer(), size, mode, options);
+            Add(page);
+            return page;
+        }
+
+        public IRenderOptions InsertNewPage(int index, SizeF size, ToggleState mode, Vector4 options)
+        {
+            IRenderOptions page = new LayoutContainer(this.Source(), GetOwnerLayer(), size, mode, options);
+            InsertPage(index, page);
+            return page;
+        }
+
+        private void CommitPendingChanges()
+        {
+            PageCollection2 collection = (object)this as PageCollection2;
+            if (collection == null)
+            {
+                return;
+            }
+            if (!collection.GetDirty())
+            {
+                return;
+            }
+            if (collection.Source() == null)
+            {
+                return;
+            }
+            if (this.Source() == null)
+            {
+                return;
+            }
+            this.Source().lo(true);
+            collection.SetDirty(false);
+        }
+
+        protected virtual void InitializeOwnerLayer()
+        {
+            OwnerLayer = new NodeCollection(this, this.Source().lz());
+            this.Source().lm((IStreamState)OwnerLayer);
+        }
+
+        public IPageEnumerator CreateEnumerator()
+        {
+            return new ItemCollectionEnumerator(this);
+        }
+
+        private void OnDocumentChanged(object sender, DocumentChangedArgs args)
+        {
+            int count = Count;
+            for (int i = 0; i < count; i++)
+            {
+                ((object)GetPageAt(i) as LayoutContainer).Arrange(true);
+            }
+        }
+    }
+}

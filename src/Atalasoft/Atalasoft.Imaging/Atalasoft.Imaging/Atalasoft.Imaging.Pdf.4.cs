@@ -1,0 +1,10 @@
+namespace talvira
+{
+  using System.Runtime.CompilerServices;
+  using System.Drawing.Imaging;
+
+  internal interface IUriAction : ISourceProvider
+  {
+    string Script { get; set; }
+  }
+}

@@ -1,0 +1,48 @@
+namespace talvira
+{
+	internal class PageViewerSettings : ActionNode
+	{
+
+		private static readonly int level;
+
+		private ObjectNode target;
+
+		public ObjectNode MarkModified()
+		{
+			return this.target;
+		}
+
+		public void SetTarget(ObjectNode value)
+		{
+			if (!ReferenceEquals(this.target, value))
+			{
+				this.target = value;
+			}
+		}
+
+		static PageViewerSettings()
+		{
+			level = 2;
+		}
+
+		public PageViewerSettings()
+		{
+		}
+
+		protected override int GetLevel()
+		{
+			return level;
+		}
+
+		protected override void AddNumberEntry()
+		{
+			base.AddNumberEntry();
+			if (ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 4)))
+			{
+				return;
+			}
+			Wrapper wrapper = new Wrapper(this.MarkModified());
+			Add(EvoPdf.ViewerPreferences.DecryptString("", 4), wrapper);
+		}
+	}
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace EvoPdf
+{
+	[ClassInterface(ClassInterfaceType.AutoDual)]
+	public class DigitalCertificate
+	{
+		private DigitalCertificate()
+		{
+		}
+
+		internal static DigitalCertificate FromNative(IStreamBlob nativeCertificate)
+		{
+			if (nativeCertificate == null)
+			{
+				throw new PdfDocumentException(ViewerPreferences.DecryptString("\u279c\u2668нтн\u279c┌┴─▿", 19));
+			}
+			return new DigitalCertificate
+			{
+				nativeCertificate = nativeCertificate
+			};
+		}
+
+		internal IStreamBlob nativeCertificate;
+
+		public int Version
+		{
+			get
+			{
+				return this.nativeCertificate.Length();
+			}
+		}
+
+		public byte[] SerialNumber
+		{
+			get
+			{
+				return this.nativeCertificate.Data();
+			}
+		}
+
+		public string Issuer
+		{
+			get
+			{
+				return this.nativeCertificate.Name();
+			}
+		}
+
+		public string Subject
+		{
+			get
+			{
+				return this.nativeCertificate.Title();
+			}
+		}
+
+		public DateTime StartDate
+		{
+			get
+			{
+				return this.nativeCertificate.CreatedAt();
+			}
+		}
+
+		public DateTime EndDate
+		{
+			get
+			{
+				return this.nativeCertificate.ModifiedAt();
+			}
+		}
+	}
+}

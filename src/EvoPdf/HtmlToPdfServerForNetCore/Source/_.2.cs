@@ -1,0 +1,10 @@
+namespace talvira
+{
+	internal class ReadOnlyFontCollection : ListEnumerator
+	{
+		public ReadOnlyFontCollection(ImageCollection collection) : base(collection)
+		{
+		}
+	}
+
+}

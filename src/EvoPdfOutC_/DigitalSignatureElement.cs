@@ -1,0 +1,133 @@
+using System;
+using System.Drawing;
+
+using System.Runtime.InteropServices;
+
+namespace EvoPdf
+{
+    /// <summary>
+    /// Digital signature page element
+    /// </summary>
+    [ClassInterface(ClassInterfaceType.AutoDual)]
+    public class DigitalSignatureElement : PageElement
+    {
+        #region Private fields
+
+        DigitalCertificate _certificate = null;
+
+        RectangleF _bounds = new RectangleF();
+
+        string _reason = null;
+        string _location = null;
+        string _contactInfo = null;
+
+        #endregion
+
+        /// <summary>
+        /// Creates a digital signature page element
+        /// </summary>
+        /// <param name="bounds">The signature bounds</param>
+        /// <param name="certificate">The certificate used to generate the signature</param>
+        public DigitalSignatureElement(RectangleF bounds, DigitalCertificate certificate)
+        {
+            this._certificate = certificate;
+            this._bounds = bounds;
+        }
+
+        #region Public properties
+
+        /// <summary>
+        /// Gets the digital certificate that will be used to generate the signature
+        /// </summary>
+        public DigitalCertificate Certificate { get { return this._certificate; } }
+
+        /// <summary>
+        /// Gets or sets the signature bounds
+        /// </summary>
+        public RectangleF Bounds
+        {
+            get { return this._bounds; }
+            set { this._bounds = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the signing reason to be added to the signature
+        /// </summary>
+        public string Reason
+        {
+            get { return this._reason; }
+            set { this._reason = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the certificate location to be added to the signature
+        /// </summary>
+        public string Location
+        {
+            get { return this._location; }
+            set { this._location = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the certificate contact info to be added to the signature
+        /// </summary>
+        public string ContactInfo
+        {
+            get { return this._contactInfo; }
+            set { this._contactInfo = value; }
+        }
+
+        #endregion
+
+        #region Overriden methods
+        
+        internal override AddElementResult Render (EvoPdf.ElementsRenderer renderer)
+		{
+			if (renderer == null)
+			{
+				throw new PdfDocumentException (ViewerPreferences.DecryptString ("ẛႢ⋞Ⲡ┴㚎䂐䂒㲔㺖帘䚚蒜디㡞ꑠꙢᱤ币槦蝨ꕪ欬᭮つ勲쵴蹶", 3));
+			}
+
+		    PdfPage pdfPage = null;
+		    if (renderer is PdfPage) 
+		    {
+		        pdfPage = renderer as PdfPage;
+		    }
+		    else 
+		    {
+		        throw new PdfDocumentException(ViewerPreferences.DecryptString("懰㕲ɴ弶ಸ⑺似⭾", 3));
+		    }
+
+		    Document document = pdfPage.Document;
+
+			if (document.NativeDocument.ᜱ() == talvira.ZoomMode2.ᜂ)
+			{
+				throw new PdfDocumentException (ViewerPreferences.DecryptString ("ẛႢ잞⮠▢㮤䲦愨㺪嚬알즮풰", 3));
+			}
+
+			talvira.IFieldInfo newAcroField = null;
+
+			try
+			{
+                newAcroField = document.NativeDocument.lq().ᥴ(pdfPage.NativePage, this._bounds, this._certificate.nativeCertificate);
+
+				newAcroField.ᝇ(this._reason);
+				newAcroField.ᝃ(this._location);
+                newAcroField.ᝅ(this._contactInfo);
+
+                if (document.NativeDocument.ᜱ() == talvira.ZoomMode2.ᜁ)
+                    newAcroField.Appearance().ឨ(document.NativeDocument.lm(this._bounds));
+			}
+			catch (System.Exception ex)
+			{
+				throw new PdfDocumentException (
+						string.Format (ViewerPreferences.DecryptString ("ẛႢ鷞絠頢䞤䶦䂨遪ᆬᖮ옰抲퍴껶譸鏺似논䧾韀܂", 3), ex.Message));
+			}
+
+		    return new AddElementResult (pdfPage.Index, pdfPage,
+					this._bounds); 
+		}
+
+        #endregion
+    }
+}

@@ -1,0 +1,43 @@
+using System.Drawing;
+
+namespace talvira
+{
+	internal class BoundsItem : FlowItem
+	{
+		public BoundsItem(RectangleF bounds)
+		{
+			this.bounds = bounds;
+		}
+
+		public float GetY()
+		{
+			return this.bounds.Y;
+		}
+
+		public void SetY(float y)
+		{
+			this.bounds.Y = y;
+		}
+
+		public float GetHeight()
+		{
+			return this.bounds.Height;
+		}
+
+		public void SetHeight(float height)
+		{
+			this.bounds.Height = height;
+		}
+
+		public bool GetIsVisible()
+		{
+			return true;
+		}
+
+		public void SetIsVisible(bool visible)
+		{
+		}
+
+		private RectangleF bounds;
+	}
+}

@@ -1,0 +1,325 @@
+using System;
+
+namespace talvira
+{
+	internal class OutlineNode : ElementDictionary
+	{
+		private ElementDictionary pages;
+		private ElementDictionary keys;
+		private ElementDictionary destinations;
+		private ElementDictionary actions;
+		private EntryCollection firstChild;
+		private EntryList entries;
+
+		[System.Runtime.CompilerServices.SpecialName]
+		public void SetFirstChild(EntryCollection value)
+		{
+			if (firstChild != value)
+			{
+				this.CopyChildren(EvoPdf.ViewerPreferences.DecryptString("", 2), (ElementDictionary)value);
+				firstChild = value;
+			}
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		protected internal ElementDictionary Pages()
+		{
+			if (pages == null)
+			{
+				pages = new ElementDictionary();
+				if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 10)))
+				{
+					ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("", 10));
+					Add(name, (IStreamState)pages);
+				}
+			}
+			
+			return pages;
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		protected internal ElementDictionary Keys()
+		{
+			if (keys == null)
+			{
+				keys = new ElementDictionary();
+				if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
+				{
+					ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("", 2));
+					Add(name, (IStreamState)keys);
+				}
+			}
+
+			return keys;
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		protected internal ElementDictionary Destinations()
+		{
+			if (destinations == null)
+			{
+				destinations = new ElementDictionary();
+				if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
+				{
+					ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("", 2));
+					Add(name, (IStreamState)destinations);
+				}
+			}
+
+			return destinations;
+		}
+		
+		[System.Runtime.CompilerServices.SpecialName]
+		protected internal ElementDictionary Actions()
+		{
+			if (actions == null)
+			{
+				this.EnsureActions();
+			}
+
+			return actions;
+		}
+
+		public OutlineNode()
+		{
+			entries = new EntryList();
+			Add(EvoPdf.ViewerPreferences.DecryptString("", 3), (IStreamState)entries);
+		}
+		
+		internal OutlineNode(ElementDictionary source)
+			: base(source)
+		{
+			IStreamState entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2));
+			keys = this.Unwrap(entry) as ElementDictionary;
+			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2));
+			pages = this.Unwrap(entry) as ElementDictionary;
+			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2));
+			if (entry != null)
+			{
+				entries = new EntryList(this.Unwrap(entry) as ElementList);
+			}
+			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2));
+			if (entry != null)
+			{
+				firstChild = new EntryCollection(this.Unwrap(entry) as ElementDictionary);
+			}
+			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2));
+			actions = this.Unwrap(entry) as ElementDictionary;
+		}
+		
+		internal OutlineNode(ElementDictionary source, PdfObjectWriter writer)
+			: base(source)
+		{
+			Render(writer);
+			IStreamState entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 18));
+			keys = writer.Resolve(entry) as ElementDictionary;
+			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 18));
+			pages = writer.Resolve(entry) as ElementDictionary;
+			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 18));
+			if (entry != null)
+			{
+				ElementList list = writer.Resolve(entry) as ElementList;
+				if (list != null)
+				{
+					entries = new EntryList(list);
+				}
+			}
+			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 18));
+			if (entry != null)
+			{
+				firstChild = new EntryCollection(writer.Resolve(entry) as ElementDictionary);
+			}
+			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 18));
+			actions = writer.Resolve(entry) as ElementDictionary;
+		}
+
+		public OutlineNode(OutlineNode source)
+			: base(source)
+		{
+			if (source == null)
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 9));
+			if (source.pages != null)
+			{
+				pages = new ElementDictionary(source.pages);
+				SetItem(EvoPdf.ViewerPreferences.DecryptString("", 9), (IStreamState)pages);
+			}
+			if (source.keys != null)
+			{
+				keys = new ElementDictionary(source.keys);
+				SetItem(EvoPdf.ViewerPreferences.DecryptString("", 9), (IStreamState)keys);
+			}
+			if (source.actions != null)
+			{
+				actions = new ElementDictionary(source.actions);
+				SetItem(EvoPdf.ViewerPreferences.DecryptString("", 9), (IStreamState)actions);
+			}
+			if (source.firstChild != null)
+			{
+				firstChild = new EntryCollection((ElementDictionary)source.firstChild);
+				SetItem(EvoPdf.ViewerPreferences.DecryptString("", 9), (IStreamState)firstChild);
+			}
+			if (source.entries != null)
+			{
+				entries = new EntryList((ElementList)source.entries);
+				SetItem(EvoPdf.ViewerPreferences.DecryptString("", 9), (IStreamState)entries);
+			}
+		}
+		
+		public bool AddPageNode(ImageProxy page)
+		{
+			if (page == null)
+			{
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 2));
+			}
+			if (Pages().ContainsName(page.MarkModified()))
+			{
+				return false;
+			}
+			Wrapper wrapper = new Wrapper(page.GetSource());
+			Pages().Add(page.MarkModified(), (IStreamState)wrapper);
+			
+			return true;
+		}
+
+		public bool AddNamedNode(SynchronizedFont font)
+		{
+			if (font == null)
+			{
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 6));
+			}
+			string name = font.GetFontFamily();
+			if (Keys().ContainsName(name))
+			{
+				return false;
+			}
+			Wrapper wrapper = new Wrapper(font.GetGlyphFont());
+			Keys().Add(name, (IStreamState)wrapper);
+
+			return true;
+		}
+
+		public bool AddTargetNode(PageItem item)
+		{
+			if (item == null)
+			{
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 2));
+			}
+			if (Destinations().ContainsName(item.ItemName))
+			{
+				return false;
+			}
+			Wrapper wrapper = new Wrapper(item);
+			Destinations().Add(item.ItemName, (IStreamState)wrapper);
+
+			return true;
+		}
+
+		public bool AddItemNode(BoxElement element)
+		{
+			if (element == null)
+			{
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 1));
+			}
+			if (Pages().ContainsName(element.GetText()))
+			{
+				return false;
+			}
+			Wrapper wrapper = new Wrapper(element);
+			Pages().Add(element.GetText(), (IStreamState)wrapper);
+
+			return true;
+		}
+
+		public bool AddContextNode(Document2 document, DisplaySettings settings)
+		{
+			if (settings == null)
+			{
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 8));
+			}
+			if (settings.PageLabel == null)
+			{
+				settings.HasName(document.GetUniqueName());
+			}
+			if (Actions().ContainsName(settings.PageLabel))
+			{
+				return false;
+			}
+			Wrapper wrapper = new Wrapper(settings);
+			Actions().Add(settings.PageLabel, (IStreamState)wrapper);
+
+			return true;
+		}
+
+		internal void LoadFrom(PdfObjectWriter writer)
+		{
+			this.WriteEntry(GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2)), writer);
+			this.WriteEntry(GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2)), writer);
+			this.WriteEntry(GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2)), writer);
+			this.WriteEntry(GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2)), writer);
+			this.WriteEntry(GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2)), writer);
+		}
+		
+		protected void CopyChildren(string name, ElementDictionary children)
+		{
+			if (name == null)
+			{
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 3));
+			}
+			if (name.Length == 0)
+			{
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 3));
+			}
+			if (children == null)
+			{
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 3));
+			}
+			if (ContainsName(name))
+			{
+				ElementDictionary existing = GetEntry(name) as ElementDictionary;
+				foreach (DictionaryEntryWrapper entry in children)
+				{
+					existing.Put(entry.GetKey(), entry.GetValue());
+				}
+			}
+			else
+			{
+				ViewerPreference key = CreateName(name);
+				Add(key, (IStreamState)children);
+			}
+		}
+
+		private void EnsureActions()
+		{
+			if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 15)))
+			{
+				actions = new ElementDictionary();
+				Add(EvoPdf.ViewerPreferences.DecryptString("", 15), (IStreamState)actions);
+			}
+		}
+		
+		private IStreamState Unwrap(IStreamState entry)
+		{
+			Wrapper wrapper = entry as Wrapper;
+			if (Wrapper.Inequality(wrapper, (Wrapper)null))
+			{
+				entry = wrapper.GetTarget();
+			}
+			
+			return entry;
+		}
+
+		private void WriteEntry(IStreamState entry, PdfObjectWriter writer)
+		{
+			Wrapper wrapper = entry as Wrapper;
+			if (Wrapper.Inequality(wrapper, (Wrapper)null))
+			{
+				writer.AppendNode(wrapper.GetTarget());
+			}
+			TextSpan span = entry as TextSpan;
+			if (TextSpan.NotEqualTo(span, (TextSpan)null))
+			{
+				writer.AppendNode(writer.Resolve((IStreamState)span));
+			}
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+
+namespace talvira
+{
+	[Serializable()]
+	internal class DateSetting : talvira.TextString
+	{
+		private DateTime date;
+
+		public DateTime Date
+		{
+			get
+			{
+				return date;
+			}
+			set
+			{
+				if (value != date)
+				{
+					date = value;
+					Text = FormatDate(value);
+				}
+			}
+		}
+
+		public DateSetting() {
+		}
+
+		public DateSetting(DateTime value) : this() {
+			Date = value;
+		}
+
+		private static string FormatDate(DateTime value) {
+			return string.Format(EvoPdf.ViewerPreferences.DecryptString("", 15), value);
+		}
+	}
+}

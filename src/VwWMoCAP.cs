@@ -1,0 +1,19 @@
+using System.Drawing;
+
+namespace talvira
+{
+	internal class BoundsBox2
+	{
+		public BoundsBox2(RectangleF bounds)
+		{
+			this.bounds = bounds;
+		}
+
+		public RectangleF GetBounds()
+		{
+			return this.bounds;
+		}
+
+		private RectangleF bounds;
+	}
+}

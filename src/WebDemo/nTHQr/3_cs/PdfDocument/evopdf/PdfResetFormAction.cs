@@ -1,0 +1,115 @@
+using System.Runtime.InteropServices;
+using talvira;
+
+namespace EvoPdf
+{
+	/// <summary>
+	/// The ResetFormAction class reset form action that
+	/// resets a set of fields in a form to their default value. 
+	/// </summary>
+	[ClassInterface(ClassInterfaceType.AutoDual)]
+	public class PdfResetFormAction : PdfAction
+	{
+		/// <summary>
+		/// Creates a resets a set of fields in a form to their default value. 
+		/// </summary>
+		public PdfResetFormAction() : base()
+		{
+			try
+			{
+				nativeForm = Document2.CreateResetFormAction();
+				nativeAction = nativeForm;
+			}
+			catch
+			{
+				throw new PdfDocumentException(ViewerPreferences.DecryptString("", 0));
+			}
+		}
+
+		internal IOutlineContainer nativeForm;
+		
+		internal Document formDocument;
+
+		internal static PdfResetFormAction FromNative(IOutlineContainer A_0)
+		{
+			if (A_0 != null)
+			{
+               	return new PdfResetFormAction(){nativeForm = A_0};
+			}
+            throw new PdfDocumentException(ViewerPreferences.DecryptString("", 11));			
+		}
+
+		/// <summary>
+		/// It specifies whether or not the fields that are being reset are included or excluded from resetting.
+		/// </summary>
+		public bool IncludeFields
+		{
+			get
+			{ 
+				return nativeForm.IncludeNoValueFields();
+			}
+			set
+			{ 
+				try
+				{
+					nativeForm.IncludeNoValueFields(value);
+				}
+				catch
+				{
+					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 9));
+				}
+			}
+		}
+
+		/// <summary>
+		/// It specifies the fields that this action acts on. 
+		/// </summary>
+		public PdfFormField[] Fields
+		{
+			get
+			{
+				if(nativeForm.Fields() == null)
+				{
+					return null;
+				}
+                PdfFormField[] fields = new PdfFormField[nativeForm.Fields().Length];
+				try
+				{
+                    for (int i = 0; i < nativeForm.Fields().Length; i++)
+					{
+						fields[i] = new PdfFormField(nativeForm.Fields()[i], formDocument);
+					}
+				}
+				catch
+				{
+					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 6));
+				} 
+				return fields;
+			}
+			set
+			{
+				if(value == null)
+				{
+                    return;
+				}
+				if(value.Length != 0)
+				{
+					formDocument = value[0].document;
+				}
+				IFormControl[] controls = new IFormControl[value.Length];
+				try
+				{
+                    for (int i = 0; i < value.Length; i++)
+					{
+						controls[i] = value[i].nativeField;
+					}
+					nativeForm.Fields(controls);
+				}
+				catch
+				{
+					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 18));
+				}
+			}
+		}
+	}
+}

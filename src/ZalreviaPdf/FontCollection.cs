@@ -1,0 +1,337 @@
+namespace ZalreviaPdf
+{
+	/// <summary>
+	/// Collection of Pdf fonts as PdfFont object.
+	/// </summary>
+	[System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
+	public class FontCollection : System.Collections.IEnumerable
+	{
+		#region Nested Classes
+
+		private class FontEnumerator : System.Collections.IEnumerator
+		{
+			// Methods
+			public FontEnumerator(FontCollection collection)
+			{
+				fontCollection = collection;
+				try
+				{
+					innerEnumerator = collection.parentDocument.NativeDocument.lv().ᨹ();
+				}
+				catch
+				{
+					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 16));
+				}
+			}
+			public bool MoveNext()
+			{
+				try
+				{
+					return innerEnumerator.MoveNext();
+				}
+				catch
+				{
+					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 4));
+				}
+			}
+			public void Reset()
+			{
+				try
+				{
+					innerEnumerator.Reset();
+				}
+				catch
+				{
+					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 10));
+				}
+			}
+
+			// Properties
+			public object Current
+			{
+				get
+				{
+					try
+					{
+						return PdfFont.FromNative((talvira.ActionSet)innerEnumerator.Current);
+					}
+					catch
+					{
+						throw new PdfDocumentException(ViewerPreferences.DecryptString("", 14));
+					}
+				}
+			}
+
+
+			// Instance Fields
+			private FontCollection fontCollection;
+			private System.Collections.IEnumerator innerEnumerator;
+		}
+
+		#endregion
+
+		private Document parentDocument;
+
+		public FontCollection(Document document)
+		{
+			parentDocument = document;
+		}
+
+		#region Public Methods
+
+		public System.Collections.IEnumerator GetEnumerator()
+		{
+			return new FontCollection.FontEnumerator(this);
+		}
+
+		#endregion
+
+		#region Public Properties
+
+		public PdfFont this[int fontIndex]
+		{
+			get
+			{
+				talvira.ActionSet dwVar;
+				try
+				{
+					dwVar = parentDocument.NativeDocument.lv().ᨩ(fontIndex);
+				}
+				catch (System.Exception exception)
+				{
+					throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 16), exception.Message));
+				}
+				if (dwVar == null)
+				{
+					return null;
+				}
+				return PdfFont.FromNative(dwVar);
+			}
+		}
+
+		#endregion
+
+		#region Public Methods
+
+		/// <summary>
+		/// Add system font to the document's fonts collection
+		/// </summary>
+		/// <param name="font">Windows font</param>
+		/// <returns>Pdf font object</returns>
+		public PdfFont Add(System.Drawing.Font font)
+		{
+			return Add(font, true);
+		}
+
+		/// <summary>
+		/// Add system font to the document's fonts collection
+		/// </summary>
+		/// <param name="font">Windows font</param>
+		/// <param name="embedFont">If true the font will be embedded into the Pdf document. If false the font is not embedded</param>
+		/// <returns>Pdf font object</returns>
+		public PdfFont Add(System.Drawing.Font font, bool embedFont)
+		{
+			talvira.ActionSet dwVar;
+			try
+			{
+				dwVar = parentDocument.NativeDocument.lv().ᨯ(font, embedFont);
+			}
+			catch (System.Exception exception)
+			{
+				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 14), exception.Message));
+			}
+			return PdfFont.FromNative(dwVar);
+		}
+
+		/// <summary>
+		/// Add font from file
+		/// </summary>
+		/// <param name="fontFilename">Font filename</param>
+		/// <returns>Pdf font object</returns>
+		public PdfFont Add(string fontFilename)
+		{
+			talvira.ActionSet dwVar;
+			try
+			{
+				dwVar = parentDocument.NativeDocument.lv().ᨫ(fontFilename);
+			}
+			catch (System.Exception exception)
+			{
+				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 1), exception.Message));
+			}
+			return PdfFont.FromNative(dwVar);
+		}
+
+		/// <summary>
+		/// Add font from file
+		/// </summary>
+		/// <param name="fontFilename">Font filename</param>
+		/// <param name="fontSizePoints">Font size in points</param>
+		/// <param name="fontStyle">Font style</param>
+		/// <returns>Pdf font object</returns>
+		public PdfFont Add(string fontFilename, float fontSizePoints, System.Drawing.FontStyle fontStyle)
+		{
+			talvira.ActionSet dwVar;
+			try
+			{
+				dwVar = parentDocument.NativeDocument.lv().ᨬ(fontFilename, fontSizePoints, fontStyle);
+			}
+			catch (System.Exception exception)
+			{
+				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 5), exception.Message));
+			}
+			return PdfFont.FromNative(dwVar);
+		}
+
+		/// <summary>
+		/// Add font from byte array
+		/// </summary>
+		/// <param name="fontData">A byte array representing the font contents</param>
+		/// <returns>Pdf font object</returns>
+		public PdfFont Add(byte[] fontData)
+		{
+			talvira.ActionSet dwVar;
+			try
+			{
+				dwVar = parentDocument.NativeDocument.lv().ᨭ(fontData);
+			}
+			catch (System.Exception exception)
+			{
+				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 19), exception.Message));
+			}
+			return PdfFont.FromNative(dwVar);
+		}
+
+
+		/// <summary>
+		/// Add font from byte array
+		/// </summary>
+		/// <param name="fontData">A byte array representing the font contents</param>
+		/// <param name="fontSizePoints">Font size in points</param>
+		/// <param name="fontStyle">Font style</param>
+		/// <returns>Pdf font object</returns>
+		public PdfFont Add(byte[] fontData, float fontSizePoints, System.Drawing.FontStyle fontStyle)
+		{
+			talvira.ActionSet dwVar;
+			try
+			{
+				dwVar = parentDocument.NativeDocument.lv().ᨮ(fontData, fontSizePoints, fontStyle);
+			}
+			catch (System.Exception exception)
+			{
+				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 10), exception.Message));
+			}
+			return PdfFont.FromNative(dwVar);
+		}
+
+		/// <summary>
+		/// Add standard base 14 fonts shipped with Adobe Acrobat Reader.
+		/// </summary>
+		/// <param name="stdFont">Standard base 14 font included with Acrobat Reader</param>
+		/// <returns>Pdf font object</returns>
+		public PdfFont Add(StdFontBaseFamily stdFont)
+		{
+			talvira.ActionSet dwVar;
+			try
+			{
+				dwVar = parentDocument.NativeDocument.lv().ᨰ(talvira.EnumMapper.ConvertStdFontFamily(stdFont));
+			}
+			catch (System.Exception exception)
+			{
+				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 2), exception.Message));
+			}
+			return PdfFont.FromNative(dwVar);
+		}
+
+		/// <summary>
+		/// Add standard base 14 CJK (Chinese, Japanese and Korean) fonts shipped with Adobe Acrobat Reader.
+		/// </summary>
+		/// <param name="stdCJKFont">Standard base 14 CJK font included with Acrobat Reader</param>
+		/// <returns>Pdf font object</returns>
+		public PdfFont Add(StandardCJKFont stdCJKFont)
+		{
+			talvira.ActionSet dwVar;
+			try
+			{
+				dwVar = parentDocument.NativeDocument.lv().ᨱ(talvira.EnumMapper.ConvertCjkFont(stdCJKFont));
+			}
+			catch (System.Exception exception)
+			{
+				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 6), exception.Message));
+			}
+			return PdfFont.FromNative(dwVar);
+		}
+
+		public PdfFont Add(PdfFont font)
+		{
+			talvira.ActionSet dwVar;
+			try
+			{
+				dwVar = parentDocument.NativeDocument.lv().ᨲ(font.NativeFont);
+			}
+			catch (System.Exception exception)
+			{
+				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 15), exception.Message));
+			}
+			return PdfFont.FromNative(dwVar);
+		}
+
+		public void AddRange(PdfFont[] fonts)
+		{
+			for (int fontIndex = 0; fontIndex < fonts.Length; fontIndex++)
+			{
+				this.Add(fonts[fontIndex]);
+			}
+		}
+
+		public bool Contains(PdfFont font)
+		{
+			try
+			{
+				return parentDocument.NativeDocument.lv().ᨵ(font.NativeFont);
+			}
+			catch (System.Exception exception)
+			{
+				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 0), exception.Message));
+			}
+		}
+
+		public int IndexOf(PdfFont font)
+		{
+			try
+			{
+				return parentDocument.NativeDocument.lv().ᨶ(font.NativeFont);
+			}
+			catch (System.Exception exception)
+			{
+				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 5), exception.Message));
+			}
+		}
+
+		public void Remove(PdfFont font)
+		{
+			try
+			{
+				parentDocument.NativeDocument.lv().ᨷ(font.NativeFont);
+			}
+			catch (System.Exception exception)
+			{
+				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 5), exception.Message));
+			}
+		}
+
+		public void Insert(int index, PdfFont font)
+		{
+			try
+			{
+				parentDocument.NativeDocument.lv().ᨸ(index, font.NativeFont);
+			}
+			catch (System.Exception exception)
+			{
+				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 14), exception.Message));
+			}
+		}
+
+		#endregion
+	}
+}

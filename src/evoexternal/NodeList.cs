@@ -1,0 +1,311 @@
+using System;
+using System.Reflection;
+
+namespace talvira
+{
+	[Serializable()]
+	[DefaultMemberAttribute("Item")]
+	internal class NodeList:ElementCollection2, IDocumentCollection
+	{
+
+		private OutlineItem root;
+
+		public IAnnotationInfo Root()
+		{
+			return this.root as IAnnotationInfo;
+		}
+
+		public IAnnotationInfo GetNode(int index)
+		{
+			if (index < 0 || index >= this.Count)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 2));
+			}
+			return (IAnnotationInfo)base.GetItem(index);
+		}
+
+		public IAnnotationInfo GetNode(string name)
+		{
+			if (name == null)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 12));
+			}
+			IAnnotationInfo result = null;
+			int count = this.Count;
+			for (int i = 0; i < count; i++)
+			{
+				if (this.GetNode(i).get_Name() == name)
+				{
+					result = this.GetNode(i);
+					break;
+				}
+			}
+			return result;
+		}
+
+		protected internal PreferenceEntry2 FirstNode()
+		{
+			if (this.Count == 0)
+			{
+				return null;
+			}
+			return (PreferenceEntry2)this.GetNode(0);
+		}
+
+		protected internal PreferenceEntry2 LastNode()
+		{
+			if (this.Count == 0)
+			{
+				return null;
+			}
+			return (PreferenceEntry2)this.GetNode(this.Count - 1);
+		}
+
+		public NodeList(OutlineItem owner)
+		{
+			if (owner == null)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 8));
+			}
+			this.root = owner;
+		}
+
+		public IAnnotationInfo AddChild(string name, IPlacement placement)
+		{
+			if (name == null)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+			}
+			return this.InsertNamed(this.Count, name, placement);
+		}
+
+		public IAnnotationInfo AddStyled(string name, ISourceProvider source)
+		{
+			if (name == null)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+			}
+			return this.InsertStyled(this.Count, name, source);
+		}
+
+		public IAnnotationInfo AddNode(IAnnotationInfo node)
+		{
+			if (node == null)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 13));
+			}
+			return this.InsertNode(this.Count, node);
+		}
+
+		public int IndexOfNode(IAnnotationInfo node)
+		{
+			if (node == null)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 2));
+			}
+			PreferenceEntry2 item = node as PreferenceEntry2;
+			if (item == null)
+			{
+				return -1;
+			}
+			return base.IndexOfItem((IStreamState)item);
+		}
+
+		public void RemoveNode(IAnnotationInfo node)
+		{
+			if (node == null)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 19));
+			}
+			this.RemoveItemAt(this.IndexOfNode(node));
+		}
+
+		public void RemoveItemAt(int index)
+		{
+			if (index < 0 || index >= this.Count)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+			}
+			PreferenceEntry2 item = this.GetNode(index) as PreferenceEntry2;
+			this.RelinkFollowing(index);
+			this.RelinkPreceding(index);
+			item.set_Children(null);
+			base.RemoveAt(index);
+		}
+
+		public IAnnotationInfo InsertNamed(int index, string name, IPlacement placement)
+		{
+			if (index < 0 || index > this.Count)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 2));
+			}
+			if (name == null)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 2));
+			}
+			PreferenceEntry2 item = new PreferenceEntry2(this.root, name, placement);
+			this.LinkFollowing(index, item);
+			item.set_Next((index == 0) ? null : ((PreferenceEntry2)this.GetNode(index - 1)));
+			this.LinkPreceding(index, item);
+			item.set_Previous((index == this.Count) ? null : ((PreferenceEntry2)this.GetNode(index)));
+			base.InsertItem(index, item);
+			return item;
+		}
+
+		public IAnnotationInfo InsertNode(int index, IAnnotationInfo node)
+		{
+			if (index < 0 || index > this.Count)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+			}
+			if (node == null)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+			}
+			PreferenceEntry2 item = node as PreferenceEntry2;
+			if (item == null)
+			{
+				return null;
+			}
+			this.LinkFollowing(index, item);
+			item.set_Next((index == 0) ? null : ((PreferenceEntry2)this.GetNode(index - 1)));
+			this.LinkPreceding(index, item);
+			item.set_Previous((index == this.Count) ? null : ((PreferenceEntry2)this.GetNode(index)));
+			item.AttachOwner(this.root);
+			base.InsertItem(index, item);
+			return item;
+		}
+
+		public IAnnotationInfo InsertStyled(int index, string name, ISourceProvider source)
+		{
+			if (index < 0 || index > this.Count)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 19));
+			}
+			if (name == null)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 19));
+			}
+			PreferenceEntry2 item = new PreferenceEntry2(this.root, name, source);
+			this.LinkFollowing(index, item);
+			item.set_Next((index == 0) ? null : ((PreferenceEntry2)this.GetNode(index - 1)));
+			this.LinkPreceding(index, item);
+			item.set_Previous((index == this.Count) ? null : ((PreferenceEntry2)this.GetNode(index)));
+			base.InsertItem(index, item);
+			return item;
+		}
+
+		public ICursor GetEnumerator()
+		{
+			return new ItemEnumerator(this);
+		}
+
+		internal void Accept(Document2 document)
+		{
+			ICursor cursor = this.GetEnumerator();
+			try
+			{
+				while (cursor.MoveNext())
+				{
+					((PreferenceEntry2)cursor.CurrentItem()).WriteChildren(document);
+				}
+			}
+			finally
+			{
+				IDisposable disposable = cursor as IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+		}
+
+		internal int GetTypedEnumerator()
+		{
+			int total = this.Count;
+			ICursor cursor = this.GetEnumerator();
+			try
+			{
+				while (cursor.MoveNext())
+				{
+					PreferenceEntry2 item = (PreferenceEntry2)cursor.CurrentItem();
+					if (item.get_Children().Count > 0)
+					{
+						total += (item.get_Children() as NodeList).GetTypedEnumerator();
+					}
+				}
+			}
+			finally
+			{
+				IDisposable disposable = cursor as IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+			return total;
+		}
+
+		private void RelinkFollowing(int index)
+		{
+			if (index < 0 || index >= this.Count)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 6));
+			}
+			if (index >= this.Count - 1)
+			{
+				return;
+			}
+			PreferenceEntry2 item = (PreferenceEntry2)this.GetNode(index + 1);
+			item.set_Next((index == 0) ? null : ((PreferenceEntry2)this.GetNode(index - 1)));
+		}
+
+		private void RelinkPreceding(int index)
+		{
+			if (index < 0 || index >= this.Count)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 13));
+			}
+			if (index <= 0)
+			{
+				return;
+			}
+			PreferenceEntry2 item = (PreferenceEntry2)this.GetNode(index - 1);
+			item.set_Previous((index == this.Count - 1) ? null : ((PreferenceEntry2)this.GetNode(index + 1)));
+		}
+
+		private void LinkFollowing(int index, IAnnotationInfo node)
+		{
+			if (index < 0 || index > this.Count)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+			}
+			if (node == null)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+			}
+			if (index >= this.Count)
+			{
+				return;
+			}
+			((PreferenceEntry2)this.GetNode(index)).set_Next((PreferenceEntry2)node);
+		}
+
+		private void LinkPreceding(int index, IAnnotationInfo node)
+		{
+			if (index < 0 || index > this.Count)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 5));
+			}
+			if (node == null)
+			{
+				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 5));
+			}
+			if (index <= 0)
+			{
+				return;
+			}
+			((PreferenceEntry2)this.GetNode(index - 1)).set_Previous((PreferenceEntry2)node);
+		}
+	}
+}

@@ -1,0 +1,457 @@
+using System;
+namespace talvira
+{
+        internal class ViewerPreferencesBlock : ElementDictionary, IViewerPreferences
+        {
+                private bool hideToolbar;
+                private bool hideMenubar;
+                private bool hideWindowUi;
+                private bool fitWindow;
+                private bool centerWindow;
+                private bool displayDocTitle;
+                private PageMode pageMode;
+                private FillRule pageLayout;
+                private int initialPage;
+                private LineCapStyle2 container;
+                private PreferencesDictionary2 preferences;
+                private PdfObjectWriter writer;
+
+                public LineCapStyle2 Container
+                {
+                        get
+                        {
+                                return container;
+                        }
+                        set
+                        {
+                                if (container != value)
+                                {
+                                        container = value;
+                                }
+                                if (null != writer)
+                                {
+                                        writer.AppendNode(this);
+                                }
+                        }
+                }
+
+                public bool HideToolbar
+                {
+                        get
+                        {
+                                return hideToolbar;
+                        }
+                        set
+                        {
+                                if (hideToolbar != value)
+                                {
+                                        hideToolbar = value;
+                                }
+                                if (writer != null)
+                                {
+                                        writer.AppendNode(this);
+                                }
+                        }
+                }
+
+                public int InitialPage
+                {
+                        get
+                        {
+                                return initialPage;
+                        }
+                        set
+                        {
+                                if (initialPage != value)
+                                {
+                                        initialPage = value;
+                                }
+                                if (writer != null)
+                                {
+                                        writer.AppendNode(this);
+                                }
+                        }
+                }
+
+                public bool HideMenubar
+                {
+                        get
+                        {
+                                return hideMenubar;
+                        }
+                        set
+                        {
+                                if (value != hideMenubar)
+                                {
+                                        hideMenubar = value;
+                                }
+                                if (writer != null)
+                                {
+                                        writer.AppendNode(this);
+                                }
+                        }
+                }
+
+                public bool HideWindowUi
+                {
+                        get
+                        {
+                                return hideWindowUi;
+                        }
+                        set
+                        {
+                                if (hideWindowUi != value)
+                                {
+                                        hideWindowUi = value;
+                                }
+                                if (writer != null)
+                                {
+                                        writer.AppendNode(this);
+                                }
+                        }
+                }
+
+                public bool FitWindow
+                {
+                        get
+                        {
+                                return fitWindow;
+                        }
+                        set
+                        {
+                                if (value != fitWindow)
+                                {
+                                        fitWindow = value;
+                                }
+                                if (writer != null)
+                                {
+                                        writer.AppendNode(this);
+                                }
+                        }
+                }
+
+                public bool CenterWindow
+                {
+                        get
+                        {
+                                return centerWindow;
+                        }
+                        set
+                        {
+                                if (centerWindow != value)
+                                {
+                                        centerWindow = value;
+                                }
+                                if (writer != null)
+                                {
+                                        writer.AppendNode(this);
+                                }
+                        }
+                }
+
+                public bool DisplayDocTitle
+                {
+                        get
+                        {
+                                return displayDocTitle;
+                        }
+                        set
+                        {
+                                if (displayDocTitle != value)
+                                {
+                                        displayDocTitle = value;
+                                }
+                                if (writer != null)
+                                {
+                                        writer.AppendNode(this);
+                                }
+                        }
+                }
+
+                public PageMode PageMode
+                {
+                        get
+                        {
+                                return pageMode;
+                        }
+                        set
+                        {
+                                if (pageMode != value)
+                                {
+                                        pageMode = value;
+                                }
+                                if (writer != null)
+                                {
+                                        writer.AppendNode(this);
+                                }
+                        }
+                }
+
+                public FillRule PageLayout
+                {
+                        get
+                        {
+                                return pageLayout;
+                        }
+                        set
+                        {
+                                if (pageLayout != value)
+                                {
+                                        pageLayout = value;
+                                }
+                                if (writer != null)
+                                {
+                                        writer.AppendNode(this);
+                                }
+                        }
+                }
+
+                public ViewerPageMode2 Root
+                {
+                        get
+                        {
+                                return preferences.InitialMode;
+                        }
+                        set
+                        {
+                                preferences.InitialMode = value;
+                                if (writer != null)
+                                {
+                                        writer.AppendNode(preferences);
+                                }
+                        }
+                }
+
+                public PageLayout Metadata
+                {
+                        get
+                        {
+                                return preferences.InitialLayout;
+                        }
+                        set
+                        {
+                                preferences.InitialLayout = value;
+                                if (writer != null)
+                                {
+                                        writer.AppendNode(preferences);
+                                }
+                        }
+                }
+
+                public ViewerPreferencesBlock(PreferencesDictionary2 catalog)
+                {
+                        if (catalog == null)
+                        {
+                                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 14));
+                        }
+                        preferences = catalog;
+                        Attach(catalog);
+                }
+
+                public ViewerPreferencesBlock(PreferencesDictionary2 catalog, ElementDictionary source, PdfObjectWriter objectWriter)
+                        : base(source)
+                {
+                        int num = 17;
+                        if (catalog == null || null == objectWriter)
+                        {
+                                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        }
+                        preferences = catalog;
+                        writer = objectWriter;
+                        ReadPreferences();
+                }
+
+                public override void ApplyTo(ObjectStreamWriter output)
+                {
+                        int num = 2;
+                        if (output == null)
+                        {
+                                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        }
+                        WriteEntries();
+                        base.ApplyTo(output);
+                }
+
+                private void WriteEntries()
+                {
+                        WriteHideToolbar();
+                        WriteHideMenubar();
+                        WriteHideWindowUi();
+                        WriteFitWindow();
+                        WriteCenterWindow();
+                        WriteDisplayDocTitle();
+                        WritePageMode();
+                        WritePageLayout();
+                }
+
+                private void WriteHideToolbar()
+                {
+                        int num = 4;
+                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerState value = new ViewerState(HideToolbar);
+                        SetEntry(key, value);
+                }
+
+                private void WriteHideMenubar()
+                {
+                        int num = 1;
+                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerState value = new ViewerState(HideMenubar);
+                        SetEntry(key, value);
+                }
+
+                private void WriteFitWindow()
+                {
+                        int num = 11;
+                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerState value = new ViewerState(FitWindow);
+                        SetEntry(key, value);
+                }
+
+                private void WriteHideWindowUi()
+                {
+                        int num = 3;
+                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerState value = new ViewerState(HideWindowUi);
+                        SetEntry(key, value);
+                }
+
+                private void WriteCenterWindow()
+                {
+                        int num = 12;
+                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerState value = new ViewerState(CenterWindow);
+                        SetEntry(key, value);
+                }
+
+                private void WriteDisplayDocTitle()
+                {
+                        int num = 14;
+                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerState value = new ViewerState(DisplayDocTitle);
+                        SetEntry(key, value);
+                }
+
+                private void WritePageMode()
+                {
+                        int num = 6;
+                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        PageMode mode = PageMode;
+                        ViewerPreference value = CreateName(mode.ToString());
+                        SetEntry(key, value);
+                }
+
+                private void WritePageLayout()
+                {
+                        int num = 18;
+                        if (PageLayout == FillRule.UseNone)
+                        {
+                                return;
+                        }
+                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerPreference value = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        SetEntry(key, value);
+                }
+
+                public void Attach(PreferencesDictionary2 catalog)
+                {
+                        int num = 17;
+                        if (catalog != null)
+                        {
+                                Wrapper wrapper = new Wrapper(this);
+                                catalog.Put(EvoPdf.ViewerPreferences.DecryptString("", num), wrapper);
+                        }
+                }
+
+                private void ReadPreferences()
+                {
+                        int num = 3;
+                        IStreamState entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        hideToolbar = ReadFlag(entry);
+                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        hideMenubar = ReadFlag(entry);
+                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        hideWindowUi = ReadFlag(entry);
+                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        fitWindow = ReadFlag(entry);
+                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        centerWindow = ReadFlag(entry);
+                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        displayDocTitle = ReadFlag(entry);
+                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        pageMode = ReadPageMode(entry);
+                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        pageLayout = ReadPageLayout(entry);
+                }
+
+                private bool ReadFlag(IStreamState entry)
+                {
+                        ViewerState state = writer.Resolve(entry) as ViewerState;
+                        if (null == state)
+                        {
+                                return false;
+                        }
+                        return state.IsEnabled();
+                }
+
+                private PageMode ReadPageMode(IStreamState entry)
+                {
+                        string text = null;
+                        int num = 4;
+                        PageMode result = PageMode.UseNone;
+                        ViewerPreference name = writer.Resolve(entry) as ViewerPreference;
+                        if (!ViewerPreference.AreNotEqual(name, null))
+                        {
+                                return result;
+                        }
+                        text = name.GetName();
+                        if (text == EvoPdf.ViewerPreferences.DecryptString("", num))
+                        {
+                                result = PageMode.UseNone;
+                        }
+                        else if (text == EvoPdf.ViewerPreferences.DecryptString("", num))
+                        {
+                                result = PageMode.UseOutlines;
+                        }
+                        else if (text == EvoPdf.ViewerPreferences.DecryptString("", num))
+                        {
+                                result = PageMode.UseThumbs;
+                        }
+                        else if (text == EvoPdf.ViewerPreferences.DecryptString("", num))
+                        {
+                                result = PageMode.UseOC;
+                        }
+                        else
+                        {
+                                result = PageMode.UseNone;
+                        }
+                        return result;
+                }
+
+                private FillRule ReadPageLayout(IStreamState entry)
+                {
+                        string text = null;
+                        int num = 19;
+                        FillRule result = FillRule.UseNone;
+                        ViewerPreference name = writer.Resolve(entry) as ViewerPreference;
+                        if (!ViewerPreference.AreNotEqual(name, null))
+                        {
+                                return result;
+                        }
+                        text = name.GetName();
+                        if (text == EvoPdf.ViewerPreferences.DecryptString("", num))
+                        {
+                                result = FillRule.UseNone;
+                        }
+                        else if (text == EvoPdf.ViewerPreferences.DecryptString("", num))
+                        {
+                                result = FillRule.UseOutline;
+                        }
+                        else
+                        {
+                                result = FillRule.UseNone;
+                        }
+                        return result;
+                }
+        }
+}

@@ -1,0 +1,26 @@
+namespace talvira
+{
+    internal class CourierBoldFace : FontBase
+    {
+        [System.Runtime.CompilerServices.SpecialName]
+        public override float LineHeight() => 1.051f * FontSize();
+        [System.Runtime.CompilerServices.SpecialName]
+        public override int[] Widths() => CharacterTable.CourierWidths;
+        [System.Runtime.CompilerServices.SpecialName]
+        public override string Subtype() => EvoPdf.ViewerPreferences.DecryptString("", 11);
+        [System.Runtime.CompilerServices.SpecialName]
+        protected internal override float Ascent() => 0.801f * FontSize();
+        [System.Runtime.CompilerServices.SpecialName]
+        protected internal override float Descent() => -0.25f * FontSize();
+
+        [System.Runtime.CompilerServices.SpecialName]
+        protected internal override float CapHeight() => 0f;
+
+        public CourierBoldFace()
+          : base(FontKey.CourierBold)
+        {
+        }
+
+        public override System.Drawing.Font GetSystemFont() => new System.Drawing.Font(EvoPdf.ViewerPreferences.DecryptString("", 15), FontSize(), System.Drawing.FontStyle.Bold);
+    }
+}

@@ -1,0 +1,53 @@
+using ZalreviaPdf;
+using System.Drawing;
+
+namespace talvira
+{
+	internal class SymbolFont : FontBase
+	{
+		public SymbolFont() : base(StandardFont.Symbol)
+		{
+		}
+
+		public override System.Drawing.Font GetSystemFont()
+		{
+			int length = 11;
+			return new System.Drawing.Font(ViewerPreferences.DecryptString("", length), this.FontSize(), System.Drawing.FontStyle.Regular);
+		}
+
+		public override float LineHeight()
+		{
+			return 1.303f * this.FontSize();
+		}
+
+		public override int[] Widths()
+		{
+			return FontWidths.Symbol;
+		}
+
+		public override string Subtype()
+		{
+			int length = 9;
+			return ViewerPreferences.DecryptString("", length);
+		}
+
+		protected internal override float Ascent()
+		{
+			return 1.01f * this.FontSize();
+		}
+
+		protected internal override float Descent()
+		{
+			return -0.293f * this.FontSize();
+		}
+
+		protected internal override float CapHeight()
+		{
+			return 0f;
+		}
+
+		protected override void AddEncodingEntry()
+		{
+		}
+	}
+}

@@ -1,0 +1,168 @@
+using System;
+using System.Drawing;
+using EvoPdf;
+
+namespace talvira
+{
+  internal abstract class ChoiceField : PdfElement, IChoiceOptions, IFormControl
+  {
+    #region Private members
+
+    private string[] _items;
+    private FontInfo _action;
+
+    #endregion
+
+    #region Public members
+
+    public FontInfo Action
+    {
+      get
+      {
+        return _action;
+      }
+      set
+      {
+        if (value == null)
+          throw new Exception(ViewerPreferences.DecryptString("", 12));
+
+        if (!ReferenceEquals(_action, value))
+          _action = ConversionHelper.Resolve(value);
+      }
+    }
+
+    public string[] Items
+    {
+      get
+      {
+        return _items;
+      }
+      set
+      {
+        if(value == null) 
+          throw new Exception(ViewerPreferences.DecryptString("", 15));
+
+        _items = value.Clone() as string[];
+      }
+    }
+
+    public bool Sorted
+    {
+      get
+      {
+        return (GetFlags() & FieldFlags.MultiSelect) != 0;
+      }
+      set
+      {
+        if(value)
+          SetFlags(GetFlags() | FieldFlags.MultiSelect);
+        else
+          SetFlags(GetFlags() & ~FieldFlags.MultiSelect);
+      }
+    }
+
+    public bool ReadOnly
+    {
+      get
+      {
+        return (GetFlags() & FieldFlags.Sort) != 0;
+      }
+      set
+      {
+        if(value)
+          SetFlags(GetFlags() | FieldFlags.Sort);
+        else
+          SetFlags(GetFlags() & ~FieldFlags.Sort);
+      }
+    }
+
+    public bool Enabled
+    {
+      get
+      {
+        return (GetFlags() & FieldFlags.DoNotSpellCheck) == 0;
+      }
+      set
+      {
+        if (!value)
+          SetFlags(GetFlags() | FieldFlags.DoNotSpellCheck);
+        else
+          SetFlags(GetFlags() & ~FieldFlags.DoNotSpellCheck);
+      }
+    }
+
+    public bool Required
+    {
+      get
+      {
+        return (GetFlags() & FieldFlags.CommitOnSelChange) != 0;
+      }
+      set
+      {
+        if(value)
+          SetFlags(GetFlags() | FieldFlags.CommitOnSelChange);
+        else
+          SetFlags(GetFlags() & ~FieldFlags.CommitOnSelChange);
+      }
+    }
+
+    #endregion
+
+    #region Construction
+
+    public ChoiceField(IRenderOptions options, RectangleF bounds, string[] items, FontInfo action) : base(options, bounds)
+      {
+        if (items == null)
+          throw new Exception(ViewerPreferences.DecryptString("", 2));
+
+        if (action == null)
+          throw new Exception(ViewerPreferences.DecryptString("", 2));
+
+        Items = items;
+        Action = action;
+      }
+
+    #endregion
+
+    #region Render
+
+    public override void ApplyTo(ObjectStreamWriter writer)
+    {
+      if (writer == null)
+        throw new Exception(ViewerPreferences.DecryptString("", 18));
+
+      if (_items == null)
+        _items = new string[0];
+
+      base.ApplyTo(writer);
+    }
+
+    protected internal override string GetRootKey()
+    {
+      return ViewerPreferences.DecryptString("ƹȴȽȳĿȽȶǺ̃ǺǴȳĹ̄ȲȲȳ", 12);
+    }
+
+    protected override void CollectItems()
+    {
+      base.CollectItems();
+
+      WriteMult();
+    }
+
+    #endregion
+    
+    #region Private methods
+
+    private void WriteMult()
+    {
+      ViewerPreference key = CreateName(ViewerPreferences.DecryptString("śƯ̂ǺűŲƼƿ̀̂", 17));
+      ElementList array = new ElementList();
+      int count = Items.Length;
+      for (int i = 0; i < count; i++)
+        array.AppendItem(new TextString(Items[i]));
+
+      Add(key, (IStreamState)array);
+    }
+    #endregion
+  }
+}

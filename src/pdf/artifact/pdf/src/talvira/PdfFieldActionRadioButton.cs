@@ -1,0 +1,101 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Text;
+using EvoPdf;
+
+namespace talvira
+{
+  internal class ListBoxField : ChoiceField, IMultiSelectable, IChoiceOptions, IFormControl
+  {
+    #region Public Members
+
+    public bool MultiSelect
+    {
+      get
+      {
+        return (GetFlags() & FieldFlags.Edit) != 0;
+      }
+      set
+      {
+        if(value)
+          SetFlags(GetFlags() | FieldFlags.Edit);
+        else
+          SetFlags(GetFlags() & ~FieldFlags.Edit);
+      }
+    }
+
+    #endregion
+
+    #region Construction
+
+    public ListBoxField(IRenderOptions options, RectangleF rect, string[] items, FontInfo action, ElementFactory factory)
+        : base(options, rect, items, action)
+    {
+      SetFlags(GetFlags() | FieldFlags.ListBox);
+      Painter = factory;
+    }
+
+    #endregion
+
+    #region Render
+
+    protected override void WriteTo(Document2 document)
+    {
+      if (Painter != null)
+      {
+        if (!((Action as SynchronizedFont).GetGlyphFont() is EmbeddedFont))
+        {
+          Painter.ApplyFont(Action);
+        }
+        else
+        {
+          FontBase defaultFont = Painter.GetDefaultFont();
+          if (defaultFont != null)
+          {
+            SynchronizedFont fieldFont = new SynchronizedFont(defaultFont);
+            fieldFont.Size = Action.Size;
+            fieldFont.IsItalic = Action.IsItalic;
+            fieldFont.IsBold = Action.IsBold;
+            fieldFont.IsEmbedded = Action.IsEmbedded;
+            fieldFont.IsEmbedded = Action.IsVertical;
+            Action = fieldFont;
+          }
+        }
+      }
+
+      string text = Items.Length == 0 ? string.Empty : Items[0];
+
+      if (GetCaption() == null || GetCaption().Length == 0)
+        GetInteger(text);
+
+      if (GetHeading() == null || GetHeading().Length == 0)
+        HasName(text);
+
+      if (GetPage().Style != default(ResizeMode))
+        DrawMarker(GetDocument().Metadata());
+      else
+        DrawElement(GetDocument().Metadata());
+
+      StringBuilder asStr = new StringBuilder();
+      ContentStreamWriter pdfText = GetDocument().Metadata() as ContentStreamWriter;
+      IPdfWriterOptions options = pdfText.CreateLayoutContext();
+      pdfText.WriteElement(options, GetPage().HoverState, asStr);
+      pdfText.WriteObjectContent(Action, asStr);
+      Add(ViewerPreferences.DecryptString("ŸƟƾűǽ̀", 18), new TextString(asStr.ToString()));
+
+      if (ReadOnly)
+        Array.Sort(Items, Comparer.Default);
+
+      if (CanResolve())
+      {
+        RectangleF backrect = GetOrCreateList().Rect();
+        backrect.X += 2;
+        backrect.Y += (backrect.Height - Action.GetFontSize()) / 2;
+        pdfText.DrawTextAt(backrect.X, backrect.Y, text, Action);
+      }
+    }
+
+    #endregion
+  }
+}

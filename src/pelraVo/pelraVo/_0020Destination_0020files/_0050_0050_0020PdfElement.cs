@@ -1,0 +1,16 @@
+using System.Runtime.InteropServices;
+using evolib;
+using talvira;
+
+namespace ZalreviaPdf
+{
+	/// <summary>
+	/// Base class for the all char elements added to pdf document, abstract
+	/// </summary>
+	[ClassInterface(ClassInterfaceType.AutoDual)]
+	public abstract class PdfElement
+	{
+		internal abstract void Render(object renderer, object param);
+	}
+
+}

@@ -1,0 +1,317 @@
+using System;
+using System.Drawing;
+
+namespace talvira
+{
+	internal class PageItem : ContentBuffer, IPlaceableElement, IAnnotationHolder, ISizedElement
+	{
+		private RectangleF bounds;
+		private OutlineNode offset;
+		private TransformBuilder transform;
+		private string itemName;
+		private IPdfGraphics graphics;
+		private Document2 document;
+		private bool visible = true;
+		private ZoomMode mode = ZoomMode.Default;
+
+		public PageItem(Document2 document, RectangleF bounds)
+		{
+			if (document == null)
+			{
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 13));
+			}
+
+			this.document = document;
+			this.HasName = this.document.NextItemName();
+			this.bounds = bounds;
+		}
+
+		public SizeF Size
+		{
+			get
+			{
+				return this.bounds.Size;
+			}
+		}
+
+		public SizeF BoundsSize
+		{
+			set
+			{
+				if (this.bounds.Size != value)
+				{
+					this.bounds.Size = value;
+				}
+			}
+		}
+
+		public PointF Origin
+		{
+			get
+			{
+				return this.bounds.Location;
+			}
+		}
+
+		public PointF BoundsLocation
+		{
+			set
+			{
+				if (this.bounds.Location != value)
+				{
+					this.bounds.Location = value;
+				}
+			}
+		}
+
+		public RectangleF Bounds
+		{
+			get
+			{
+				return this.bounds;
+			}
+			set
+			{
+				if (this.bounds != value)
+				{
+					this.bounds = value;
+				}
+			}
+		}
+
+		OutlineNode IPlaceableElement.Offset
+		{
+			get
+			{
+				if (this.offset == null)
+				{
+					this.offset = new OutlineNode();
+				}
+
+				return this.offset;
+			}
+		}
+
+		OutlineNode IPlaceableElement.Style
+		{
+			set
+			{
+				if (this.offset != value)
+				{
+					this.offset = value;
+				}
+			}
+		}
+
+		public float Left
+		{
+			get
+			{
+				return 0f;
+			}
+		}
+
+		public float Top
+		{
+			get
+			{
+				return 0f;
+			}
+		}
+
+		public float Right
+		{
+			get
+			{
+				return 0f;
+			}
+		}
+
+		public float Bottom
+		{
+			get
+			{
+				return 0f;
+			}
+		}
+
+		public Vector4 Outline
+		{
+			get
+			{
+				return Vector4.Zero;
+			}
+		}
+
+		public TransformBuilder Settings
+		{
+			get
+			{
+				return this.transform;
+			}
+		}
+
+		public string ItemName
+		{
+			get
+			{
+				return this.itemName;
+			}
+		}
+
+		public string HasName
+		{
+			set
+			{
+				if (this.itemName != value)
+				{
+					this.itemName = value;
+				}
+			}
+		}
+
+		public bool Visible
+		{
+			get
+			{
+				return this.visible;
+			}
+		}
+
+		public ZoomMode Mode
+		{
+			get
+			{
+				return this.mode;
+			}
+			set
+			{
+				if (this.mode != value)
+				{
+					this.mode = value;
+				}
+			}
+		}
+
+		public IPdfGraphics Metadata
+		{
+			get
+			{
+				if (this.graphics == null)
+				{
+					this.graphics = new ContentStreamWriter(this.document, (IPlaceableElement)this);
+				}
+
+				return this.graphics;
+			}
+		}
+
+		public ElementCollection2 Anchor
+		{
+			get
+			{
+				return base.GetChildren();
+			}
+		}
+
+		private IPlaceableElement Placeable
+		{
+			get
+			{
+				return this;
+			}
+		}
+
+		IPlaceableElement IPlaceableElement.WithVisibility(bool visible)
+		{
+			return this;
+		}
+
+		public override void ApplyTo(ObjectStreamWriter writer)
+		{
+			if (writer == null)
+			{
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 15));
+			}
+
+			this.WriteDictionary();
+			this.WriteTransform();
+			base.ApplyTo(writer);
+		}
+
+		private void WriteDictionary()
+		{
+			this.WriteType();
+			this.WriteVersion();
+			this.WriteVisibility();
+			this.WriteMode();
+			this.WriteBounds();
+			this.WriteWidth();
+			this.WriteHeight();
+			this.WriteOffset();
+		}
+
+		private void WriteOffset()
+		{
+			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 11), (IStreamState)this.Placeable.Offset);
+		}
+
+		private void WriteTransform()
+		{
+			this.WriteMatrix();
+		}
+
+		private void WriteType()
+		{
+			ViewerPreference type = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 4));
+			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 4), (IStreamState)type);
+		}
+
+		private void WriteVersion()
+		{
+			PdfNumber version = new PdfNumber(1L);
+			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 14), (IStreamState)version);
+		}
+
+		private void WriteVisibility()
+		{
+			long flags = this.Visible ? 1L : 2L;
+			PdfNumber number = new PdfNumber(flags);
+			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 9), (IStreamState)number);
+		}
+
+		private void WriteMode()
+		{
+			PdfNumber number = new PdfNumber((long)(int)this.Mode);
+			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 15), (IStreamState)number);
+		}
+
+		private void WriteBounds()
+		{
+			BoundedElement element = new BoundedElement(new RectangleF(this.Origin, this.Size));
+			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 6), (IStreamState)element);
+		}
+
+		private void WriteWidth()
+		{
+			SizeF size = this.Size;
+			PdfNumber width = new PdfNumber((long)size.Width);
+			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 10), (IStreamState)width);
+		}
+
+		private void WriteHeight()
+		{
+			SizeF size = this.Size;
+			PdfNumber height = new PdfNumber((long)size.Height);
+			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 4), (IStreamState)height);
+		}
+
+		private void WriteMatrix()
+		{
+			if (this.Settings != null)
+			{
+				((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 6), (IStreamState)ConversionHelper.ToMatrixData(this.Settings.Transform));
+			}
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace talvira
+{
+    internal class LayoutBoxComparer : IComparer
+    {
+        public int Compare(object x, object y)
+        {
+            if (x is LayoutBox && y is LayoutBox)
+            {
+                LayoutBox first = (LayoutBox)x;
+                LayoutBox second = (LayoutBox)y;
+                RectangleF firstBounds = first.Bounds();
+                RectangleF secondBounds = second.Bounds();
+                if (firstBounds.Y != secondBounds.Y)
+                {
+                    return (int)(firstBounds.Y - secondBounds.Y);
+                }
+                if (firstBounds.X != secondBounds.X)
+                {
+                    return (int)(firstBounds.X - secondBounds.X);
+                }
+                if (firstBounds.Height != secondBounds.Height)
+                {
+                    return (int)(-firstBounds.Height + secondBounds.Height);
+                }
+                if (firstBounds.Width != secondBounds.Width)
+                {
+                    return (int)(-firstBounds.Width + secondBounds.Width);
+                }
+                return -1;
+            }
+            throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("禇枉碐瘎萐㨒む䄔Ȗ儘Ꮪਜ਼࠾", 14));
+        }
+    }
+}

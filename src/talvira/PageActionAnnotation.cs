@@ -1,0 +1,171 @@
+using System;
+using System.Drawing;
+using System.Text;
+using EvoPdf;
+
+namespace talvira
+{
+	internal class PageActionAnnotation : PdfElement, IDisplayItem, IFormControl
+	{
+		public string Name()
+		{
+			return this.GetCaption();
+		}
+
+		public void set_Label(string A_0)
+		{
+			if (A_0 == null)
+			{
+				throw new Exception(ViewerPreferences.DecryptString("ุๅ๏๋เ๐ฯื", 14));
+			}
+			this.GetInteger(A_0);
+		}
+
+		public FontInfo Layout()
+		{
+			return this.font;
+		}
+
+		public void set_Page(FontInfo A_0)
+		{
+			if (this.font != A_0)
+			{
+				this.font = ConversionHelper.Resolve(A_0);
+			}
+		}
+
+		public bool Visible()
+		{
+			return (this.GetFlags() & FieldFlags.Hidden) != 0;
+		}
+
+		public void set_IsHidden(bool A_0)
+		{
+			if (A_0)
+			{
+				this.SetFlags(this.GetFlags() | FieldFlags.Hidden);
+				return;
+			}
+			this.SetFlags(this.GetFlags() & ~FieldFlags.Hidden);
+		}
+
+		public bool Enabled()
+		{
+			return (this.GetFlags() & FieldFlags.Locked) != 0;
+		}
+
+		public void set_IsLocked(bool A_0)
+		{
+			if (A_0)
+			{
+				this.SetFlags(this.GetFlags() | FieldFlags.Locked);
+				return;
+			}
+			this.SetFlags(this.GetFlags() & ~FieldFlags.Locked);
+		}
+
+		public int Index()
+		{
+			return this.index;
+		}
+
+		public void set_PageIndex(int A_0)
+		{
+			if (this.index != A_0)
+			{
+				if (A_0 < 0)
+				{
+					throw new Exception(ViewerPreferences.DecryptString("ุๅ๏๋เ๐ฯื", 12));
+				}
+				this.index = A_0;
+			}
+		}
+
+		public PageActionAnnotation(IRenderOptions A_0, RectangleF A_1, string A_2, FontInfo A_3, ElementFactory A_4) : base(A_0, A_1)
+		{
+			if (A_2 == null)
+			{
+				throw new Exception(ViewerPreferences.DecryptString("ุๅ๏๋เ๐ฯื", 14));
+			}
+			if (A_3 == null)
+			{
+				throw new Exception(ViewerPreferences.DecryptString("ุๅ๏๋เ๐ฯื", 14));
+			}
+			this.GetInteger(A_2);
+			this.set_Page(A_3);
+			this.Painter = A_4;
+		}
+
+		protected internal override string GetRootKey()
+		{
+			return ViewerPreferences.DecryptString("", 0);
+		}
+
+		protected override void InitializeItems()
+		{
+			base.InitializeItems();
+			this.AddIndexEntry();
+			this.Add(ViewerPreferences.DecryptString("㢥㡠㣢㢰㡡", 2), new PdfNumber(0L));
+		}
+
+		protected override void WriteTo(Document2 A_0)
+		{
+			if (this.GetCaption() == null)
+			{
+				throw new Exception(ViewerPreferences.DecryptString("", 9));
+			}
+			if (this.Layout() == null)
+			{
+				throw new Exception(ViewerPreferences.DecryptString("", 9));
+			}
+			if (this.Painter != null)
+			{
+				if (!((this.Layout() as SynchronizedFont).GetGlyphFont() is EmbeddedFont))
+				{
+					this.Painter.ApplyFont(this.Layout());
+				}
+				else
+				{
+					FontBase fontBase = this.Painter.GetDefaultFont();
+					if (fontBase != null)
+					{
+						SynchronizedFont synchronizedFont = new SynchronizedFont(fontBase);
+						synchronizedFont.set_Size(this.Layout().get_Size());
+						synchronizedFont.set_IsItalic(this.Layout().get_IsItalic());
+						synchronizedFont.set_IsBold(this.Layout().get_IsBold());
+						synchronizedFont.set_IsEmbedded(this.Layout().get_IsEmbedded());
+						synchronizedFont.set_IsEmbedded(this.Layout().get_IsVertical());
+						this.set_Page(synchronizedFont);
+					}
+				}
+			}
+			if (this.GetPage().ᦽ() != 0)
+			{
+				this.DrawMarker(this.GetDocument().Metadata());
+			}
+			else
+			{
+				this.DrawElement(this.GetDocument().Metadata());
+			}
+			StringBuilder stringBuilder = new StringBuilder();
+			ContentStreamWriter contentStreamWriter = this.GetDocument().Metadata() as ContentStreamWriter;
+			IPdfWriterOptions options = contentStreamWriter.CreateLayoutContext();
+			contentStreamWriter.WriteElement(options, this.GetPage().ᧁ(), stringBuilder);
+			contentStreamWriter.WriteObjectContent(this.Layout(), stringBuilder);
+			this.Add(ViewerPreferences.DecryptString("", 9), new TextString(stringBuilder.ToString()));
+		}
+
+		private void AddIndexEntry()
+		{
+			if (this.index != 0)
+			{
+				PdfNumber number = new PdfNumber((long)this.index);
+				this.Add(ViewerPreferences.DecryptString("㢥㡠㣢㢰㡡", 19), number);
+			}
+		}
+
+		private FontInfo font;
+
+		private int index;
+	}
+}

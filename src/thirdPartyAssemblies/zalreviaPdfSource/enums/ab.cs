@@ -1,0 +1,8 @@
+namespace talvira
+{
+	internal enum ImageScaling
+	{
+		Off = 0,
+		On = 1
+	}
+}

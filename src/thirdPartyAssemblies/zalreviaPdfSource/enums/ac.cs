@@ -1,0 +1,8 @@
+namespace talvira
+{
+	internal enum PageBoxType
+	{
+		Solid = 0,
+		Dashed = 1
+	}
+}

@@ -1,0 +1,8 @@
+namespace talvira
+{
+	internal enum LineJoinStyle2
+	{
+		Fill = 0,
+		Stroke = 1
+	}
+}

@@ -1,0 +1,13 @@
+namespace talvira
+{
+	internal enum BlendMode
+	{
+		Normal = 0,
+		Wrap = 1,
+		Clip = 2,
+		Shrink = 3,
+		Justify = 4,
+		Center = 5,
+		Right = 6
+	}
+}

@@ -1,0 +1,7 @@
+namespace talvira
+{
+	internal enum EncodingVariant
+	{
+		Default = 2
+	}
+}

@@ -1,0 +1,7 @@
+namespace talvira
+{
+	internal enum FontVariant
+	{
+		Default = 2
+	}
+}

@@ -1,0 +1,8 @@
+namespace talvira
+{
+	internal enum DashStyle2
+	{
+		Solid = 0,
+		Outline = 1
+	}
+}

@@ -1,0 +1,8 @@
+namespace talvira
+{
+	internal enum FillRule
+	{
+		Normal = 0,
+		Multiply = 1
+	}
+}

@@ -1,0 +1,9 @@
+namespace talvira
+{
+	internal enum ZoomMode
+	{
+		Arabic = 1,
+		Roman = 2,
+		Letter = 3
+	}
+}

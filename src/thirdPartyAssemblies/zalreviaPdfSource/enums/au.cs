@@ -1,0 +1,8 @@
+namespace talvira
+{
+	internal enum ViewMode
+	{
+		Fixed = 1,
+		Fit = 2
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace talvira
+{
+	internal interface IScopedResource : System.IDisposable
+	{
+		bool IsDisposed { get; }
+	}
+}

@@ -1,0 +1,4 @@
+namespace talvira
+{
+	internal delegate void ConversionEventHandler(object sender, ParameterBag ea);
+}
