@@ -43,7 +43,7 @@ namespace talvira
         {
             if (item == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
             }
             lock (typeof(ChecksumHelper))
             {

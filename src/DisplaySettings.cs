@@ -58,11 +58,11 @@ namespace talvira
 		{
 			if (label == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 11));
 			}
 			if (label.Length == 0)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 11));
 			}
 			if (this.pageLabel != label)
 			{
@@ -110,7 +110,7 @@ namespace talvira
 		{
 			if (writer == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 7));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 7));
 			}
 			this.FlushEntries();
 			base.ApplyTo(writer);
@@ -137,7 +137,7 @@ namespace talvira
 		{
 			if (target == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 11));
 			}
 			target.ZoomPercent = this.ZoomPercent;
 			target.PageMode = this.PageMode;
@@ -158,17 +158,17 @@ namespace talvira
 
 		private void FlushEntries()
 		{
-			if (!this.ContainsName(ZalreviaPdf.ViewerPreferences.DecryptString("", 2)))
+			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
 			{
-				ViewerPreference preference = new ViewerPreference(ZalreviaPdf.ViewerPreferences.DecryptString("", 2));
-				this.Add(ZalreviaPdf.ViewerPreferences.DecryptString("", 2), preference);
+				ViewerPreference preference = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 2));
+				this.Add(EvoPdf.ViewerPreferences.DecryptString("", 2), preference);
 			}
-			if (!this.ContainsName(ZalreviaPdf.ViewerPreferences.DecryptString("", 2)))
+			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
 			{
 				ViewerState state = new ViewerState(false);
-				this.Add(ZalreviaPdf.ViewerPreferences.DecryptString("", 2), state);
+				this.Add(EvoPdf.ViewerPreferences.DecryptString("", 2), state);
 			}
-			if (!this.ContainsName(ZalreviaPdf.ViewerPreferences.DecryptString("", 2)))
+			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
 			{
 				float magnification = this.ZoomPercent / 100f;
 				if (!this.IsActive() || this.Source() == ZoomMode2.Default || this.Source() == ZoomMode2.Inherit)
@@ -176,9 +176,9 @@ namespace talvira
 					magnification = 1f;
 				}
 				NumericElement magnificationElement = new NumericElement(magnification);
-				this.Add(ZalreviaPdf.ViewerPreferences.DecryptString("", 2), magnificationElement);
+				this.Add(EvoPdf.ViewerPreferences.DecryptString("", 2), magnificationElement);
 			}
-			if (!this.ContainsName(ZalreviaPdf.ViewerPreferences.DecryptString("", 2)))
+			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
 			{
 				float zoom = this.ZoomPercent / 100f;
 				if (!this.IsActive() || this.Source() == ZoomMode2.Default || this.Source() == ZoomMode2.Inherit)
@@ -186,9 +186,9 @@ namespace talvira
 					zoom = 1f;
 				}
 				NumericElement zoomElement = new NumericElement(zoom);
-				this.Add(ZalreviaPdf.ViewerPreferences.DecryptString("", 2), zoomElement);
+				this.Add(EvoPdf.ViewerPreferences.DecryptString("", 2), zoomElement);
 			}
-			if (!this.ContainsName(ZalreviaPdf.ViewerPreferences.DecryptString("", 2)))
+			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
 			{
 				string pageModeName = this.PageMode.ToString();
 				if (!this.IsActive() || this.Source() == ZoomMode2.Default || this.Source() == ZoomMode2.Inherit)
@@ -196,7 +196,7 @@ namespace talvira
 					pageModeName = IStyle.Normal.ToString();
 				}
 				ViewerPreference pageModeElement = new ViewerPreference(pageModeName);
-				this.Add(ZalreviaPdf.ViewerPreferences.DecryptString("", 2), pageModeElement);
+				this.Add(EvoPdf.ViewerPreferences.DecryptString("", 2), pageModeElement);
 			}
 		}
 	}

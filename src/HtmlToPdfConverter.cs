@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.IO;
 
-namespace ZalreviaPdf {
+namespace EvoPdf {
 	public partial class HtmlToPdfConverter {
 
 		/// <summary>

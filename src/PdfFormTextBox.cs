@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using talvira;
 
-namespace ZalreviaPdf
+namespace EvoPdf
 {
     /// <summary>
     /// Represents a text input in a Pdf Form

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Drawing;
 using System.Runtime.InteropServices;
 
-namespace ZalreviaPdf
+namespace EvoPdf
 {
     /// <summary>
     /// This class defines the header options that are applied when rendering a page of a Pdf document.

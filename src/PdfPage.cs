@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using talvira;
 
 
-namespace ZalreviaPdf
+namespace EvoPdf
 {
     /// <summary>
     /// Represents a page in a PDF Document

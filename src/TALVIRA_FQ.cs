@@ -2,7 +2,7 @@ namespace talvira
 {
     using System;
     using System.Drawing;
-    using ZalreviaPdf;
+    using EvoPdf;
 
     internal partial class ContentStreamWriter : IPdfGraphics, IGraphicsContext2
     {

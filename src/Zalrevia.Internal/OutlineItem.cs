@@ -76,7 +76,7 @@ namespace talvira
 			int errorID = 16;
 			if (writer == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", errorID));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", errorID));
 			}
 			WriteChildren(writer.Root);
 			WriteLinks();
@@ -111,10 +111,10 @@ namespace talvira
 			if (first != null)
 			{
 				Wrapper reference = new Wrapper(first);
-				Add(ZalreviaPdf.ViewerPreferences.DecryptString("", errorID), reference);
+				Add(EvoPdf.ViewerPreferences.DecryptString("", errorID), reference);
 				return;
 			}
-			RemoveName(ZalreviaPdf.ViewerPreferences.DecryptString("", errorID));
+			RemoveName(EvoPdf.ViewerPreferences.DecryptString("", errorID));
 		}
 
 		private void WriteLast()
@@ -124,10 +124,10 @@ namespace talvira
 			if (last != null)
 			{
 				Wrapper reference = new Wrapper(last);
-				Add(ZalreviaPdf.ViewerPreferences.DecryptString("", errorID), reference);
+				Add(EvoPdf.ViewerPreferences.DecryptString("", errorID), reference);
 				return;
 			}
-			RemoveName(ZalreviaPdf.ViewerPreferences.DecryptString("", errorID));
+			RemoveName(EvoPdf.ViewerPreferences.DecryptString("", errorID));
 		}
 
 		private void WriteCount()
@@ -136,7 +136,7 @@ namespace talvira
 			if (_children != null && _children.Count > 0)
 			{
 				PdfNumber count = new PdfNumber((long)_children.GetTypedEnumerator());
-				Add(ZalreviaPdf.ViewerPreferences.DecryptString("", errorID), count);
+				Add(EvoPdf.ViewerPreferences.DecryptString("", errorID), count);
 			}
 		}
 
@@ -147,7 +147,7 @@ namespace talvira
 			{
 				CreateName(ConversionHelper.EnumToString(ViewerPageMode2.UseOutlines));
 				Wrapper reference = new Wrapper(this);
-				preferences.Put(ZalreviaPdf.ViewerPreferences.DecryptString("", errorID), reference);
+				preferences.Put(EvoPdf.ViewerPreferences.DecryptString("", errorID), reference);
 			}
 		}
 	}

@@ -86,7 +86,7 @@ namespace talvira
 
 			if (page == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("NullPageErr", errorID));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("NullPageErr", errorID));
 			}
 			_page = page;
 			_location = new Point(-1, -1);
@@ -118,7 +118,7 @@ namespace talvira
 			int errorID = 10;
 			if (writer == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("NullPDFDoc", errorID));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("NullPDFDoc", errorID));
 			}
 			WriteDestination();
 			base.ApplyTo(writer);

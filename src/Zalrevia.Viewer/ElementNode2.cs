@@ -18,7 +18,7 @@ namespace talvira
 			int num = 8;
 			if (A_1 == null)
 			{
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("\u0017\u0016ţᙘၐ缶켝\ueab3\uf6c1\ud5cd쟏ᅍᚐãᝒࡔᒖᩘ᭚暜되ࡠნাᩢↄ䵦啨\ued2a蕬螮韰怲ﭴỶ冸楺\ue09c\ue0fe笠", num));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("\u0017\u0016ţᙘၐ缶켝\ueab3\uf6c1\ud5cd쟏ᅍᚐãᝒࡔᒖᩘ᭚暜되ࡠნাᩢↄ䵦啨\ued2a蕬螮韰怲ﭴỶ冸楺\ue09c\ue0fe笠", num));
 			}
 			this.writer = A_1;
 		}
@@ -73,7 +73,7 @@ namespace talvira
 
 		private string ReadTitle()
 		{
-			string key = ZalreviaPdf.ViewerPreferences.DecryptString("\b\v\u000bȹஶ서惺閼蚾褀ﮂ轄ൌࡎ<?", 18);
+			string key = EvoPdf.ViewerPreferences.DecryptString("\b\v\u000bȹஶ서惺閼蚾褀ﮂ轄ൌࡎ<?", 18);
 			string result = string.Empty;
 			if (base.AsNode().ContainsName(key))
 			{
@@ -84,7 +84,7 @@ namespace talvira
 
 		private ColorValue ReadColor()
 		{
-			string key = ZalreviaPdf.ViewerPreferences.DecryptString("\u0006\u0011\u0017̺க锠惾\uba55\udb30\uf6a1缆", 9);
+			string key = EvoPdf.ViewerPreferences.DecryptString("\u0006\u0011\u0017̺க锠惾\uba55\udb30\uf6a1缆", 9);
 			ColorValue color = ColorValue.DefaultValue;
 			if (!base.AsNode().ContainsName(key))
 			{
@@ -150,7 +150,7 @@ namespace talvira
 
 		private NativeBookmarkStyle ReadStyle()
 		{
-			string key = ZalreviaPdf.ViewerPreferences.DecryptString("\u001b\u000e\u0012\r Ƙ்扼苸艺浼纶\ud93b쯬\udafb똕돛", 8);
+			string key = EvoPdf.ViewerPreferences.DecryptString("\u001b\u000e\u0012\r Ƙ்扼苸艺浼纶\ud93b쯬\udafb똕돛", 8);
 			NativeBookmarkStyle style = NativeBookmarkStyle.None;
 			if (!base.AsNode().ContainsName(key))
 			{
@@ -177,7 +177,7 @@ namespace talvira
 
 		private PageDestination ReadDestination()
 		{
-			string destinationKey = ZalreviaPdf.ViewerPreferences.DecryptString("\u001b\u000e\u0012\r Ƙ்扼苸艺浼纶\ud93b쯬\udafb똕돛", 18);
+			string destinationKey = EvoPdf.ViewerPreferences.DecryptString("\u001b\u000e\u0012\r Ƙ்扼苸艺浼纶\ud93b쯬\udafb똕돛", 18);
 			if (base.AsNode().ContainsName(destinationKey) && base.Value == null)
 			{
 				IStreamState destination = this.writer.Resolve(base.AsNode().GetValue(destinationKey));
@@ -212,7 +212,7 @@ namespace talvira
 				}
 				base.Value = new PageDestination(page);
 				ViewerPreference fitType = target.GetItem(1) as ViewerPreference;
-				if (!ViewerPreference.AreNotEqual(fitType, null) || !(fitType.Name() == ZalreviaPdf.ViewerPreferences.DecryptString("", 18)))
+				if (!ViewerPreference.AreNotEqual(fitType, null) || !(fitType.Name() == EvoPdf.ViewerPreferences.DecryptString("", 18)))
 				{
 					return base.Value as PageDestination;
 				}
@@ -261,12 +261,12 @@ namespace talvira
 				return base.Value as PageDestination;
 			}
 
-			string actionKey = ZalreviaPdf.ViewerPreferences.DecryptString("", 18);
+			string actionKey = EvoPdf.ViewerPreferences.DecryptString("", 18);
 			if (!base.AsNode().ContainsName(actionKey) || base.Value != null)
 			{
 				return base.Value as PageDestination;
 			}
-			IStreamState actionTarget = (this.writer.Resolve(base.AsNode().GetValue(actionKey)) as ElementDictionary).GetValue(ZalreviaPdf.ViewerPreferences.DecryptString("", 18));
+			IStreamState actionTarget = (this.writer.Resolve(base.AsNode().GetValue(actionKey)) as ElementDictionary).GetValue(EvoPdf.ViewerPreferences.DecryptString("", 18));
 			ElementList actionDestination = actionTarget as ElementList;
 			ViewerPreference actionName = actionTarget as ViewerPreference;
 			TextString actionText = actionTarget as TextString;
@@ -303,7 +303,7 @@ namespace talvira
 				return base.Value as PageDestination;
 			}
 
-			if (actionFitType.Name() == ZalreviaPdf.ViewerPreferences.DecryptString("", 18))
+			if (actionFitType.Name() == EvoPdf.ViewerPreferences.DecryptString("", 18))
 			{
 				NumericElement fitTopNumeric = actionDestination.GetItem(2) as NumericElement;
 				PdfNumber fitTopNumber = actionDestination.GetItem(2) as PdfNumber;
@@ -322,7 +322,7 @@ namespace talvira
 				return base.Value as PageDestination;
 			}
 
-			if (!(actionFitType.Name() == ZalreviaPdf.ViewerPreferences.DecryptString("", 18)))
+			if (!(actionFitType.Name() == EvoPdf.ViewerPreferences.DecryptString("", 18)))
 			{
 				return base.Value as PageDestination;
 			}
@@ -470,7 +470,7 @@ namespace talvira
 
 		private ElementNode2 ReadFirst(ElementNode2 A_0)
 		{
-			string key = ZalreviaPdf.ViewerPreferences.DecryptString("", 2);
+			string key = EvoPdf.ViewerPreferences.DecryptString("", 2);
 			ElementNode2 result = null;
 			ElementDictionary node = A_0.AsNode();
 			if (node.ContainsName(key))
@@ -482,7 +482,7 @@ namespace talvira
 
 		private PreferenceEntry2 ReadNext()
 		{
-			string key = ZalreviaPdf.ViewerPreferences.DecryptString("", 18);
+			string key = EvoPdf.ViewerPreferences.DecryptString("", 18);
 			PreferenceEntry2 result = null;
 			if (base.AsNode().ContainsName(key))
 			{

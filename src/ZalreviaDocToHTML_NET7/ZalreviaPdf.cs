@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using talvira;
 
-namespace ZalreviaPdf
+namespace EvoPdf
 {
     #region PdfAction class hierarchy
 

@@ -1,4 +1,4 @@
-namespace ZalreviaPdf
+namespace EvoPdf
 {
 	/// <summary>
 	/// Collection of Pdf fonts as PdfFont object.

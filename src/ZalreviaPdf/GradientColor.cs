@@ -1,4 +1,4 @@
-namespace ZalreviaPdf
+namespace EvoPdf
 {
 	[System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
 	public class GradientColor

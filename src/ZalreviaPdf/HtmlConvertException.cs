@@ -1,6 +1,6 @@
 using System;
 
-namespace ZalreviaPdf
+namespace EvoPdf
 {
 	/// <summary>
 	/// HTML conversion exception

@@ -19,7 +19,7 @@ namespace talvira
 		{
 			if (index < 0 || index >= this.Count)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 2));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 2));
 			}
 			return (IAnnotationInfo)base.GetItem(index);
 		}
@@ -28,7 +28,7 @@ namespace talvira
 		{
 			if (name == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 12));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 12));
 			}
 			IAnnotationInfo result = null;
 			int count = this.Count;
@@ -65,7 +65,7 @@ namespace talvira
 		{
 			if (owner == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 8));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 8));
 			}
 			this.root = owner;
 		}
@@ -74,7 +74,7 @@ namespace talvira
 		{
 			if (name == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
 			}
 			return this.InsertNamed(this.Count, name, placement);
 		}
@@ -83,7 +83,7 @@ namespace talvira
 		{
 			if (name == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 11));
 			}
 			return this.InsertStyled(this.Count, name, source);
 		}
@@ -92,7 +92,7 @@ namespace talvira
 		{
 			if (node == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 13));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 13));
 			}
 			return this.InsertNode(this.Count, node);
 		}
@@ -101,7 +101,7 @@ namespace talvira
 		{
 			if (node == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 2));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 2));
 			}
 			PreferenceEntry2 item = node as PreferenceEntry2;
 			if (item == null)
@@ -115,7 +115,7 @@ namespace talvira
 		{
 			if (node == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 19));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 19));
 			}
 			this.RemoveItemAt(this.IndexOfNode(node));
 		}
@@ -124,7 +124,7 @@ namespace talvira
 		{
 			if (index < 0 || index >= this.Count)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
 			}
 			PreferenceEntry2 item = this.GetNode(index) as PreferenceEntry2;
 			this.RelinkFollowing(index);
@@ -137,11 +137,11 @@ namespace talvira
 		{
 			if (index < 0 || index > this.Count)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 2));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 2));
 			}
 			if (name == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 2));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 2));
 			}
 			PreferenceEntry2 item = new PreferenceEntry2(this.root, name, placement);
 			this.LinkFollowing(index, item);
@@ -156,11 +156,11 @@ namespace talvira
 		{
 			if (index < 0 || index > this.Count)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 11));
 			}
 			if (node == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 11));
 			}
 			PreferenceEntry2 item = node as PreferenceEntry2;
 			if (item == null)
@@ -180,11 +180,11 @@ namespace talvira
 		{
 			if (index < 0 || index > this.Count)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 19));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 19));
 			}
 			if (name == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 19));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 19));
 			}
 			PreferenceEntry2 item = new PreferenceEntry2(this.root, name, source);
 			this.LinkFollowing(index, item);
@@ -250,7 +250,7 @@ namespace talvira
 		{
 			if (index < 0 || index >= this.Count)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 6));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 6));
 			}
 			if (index >= this.Count - 1)
 			{
@@ -264,7 +264,7 @@ namespace talvira
 		{
 			if (index < 0 || index >= this.Count)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 13));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 13));
 			}
 			if (index <= 0)
 			{
@@ -278,11 +278,11 @@ namespace talvira
 		{
 			if (index < 0 || index > this.Count)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 11));
 			}
 			if (node == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 11));
 			}
 			if (index >= this.Count)
 			{
@@ -295,11 +295,11 @@ namespace talvira
 		{
 			if (index < 0 || index > this.Count)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 5));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 5));
 			}
 			if (node == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 5));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 5));
 			}
 			if (index <= 0)
 			{

@@ -13,9 +13,9 @@ namespace talvira
 
             StringBuilder builder = new StringBuilder();
             builder.Append(ConversionHelper.FormatNumber(RoundValue(value)));
-            builder.Append(ZalreviaPdf.ViewerPreferences.DecryptString("", 5));
-            builder.Append(ZalreviaPdf.ViewerPreferences.DecryptString("", 5));
-            builder.Append(ZalreviaPdf.ViewerPreferences.DecryptString("", 5));
+            builder.Append(EvoPdf.ViewerPreferences.DecryptString("", 5));
+            builder.Append(EvoPdf.ViewerPreferences.DecryptString("", 5));
+            builder.Append(EvoPdf.ViewerPreferences.DecryptString("", 5));
             WriteText(builder.ToString());
         }
 
@@ -26,9 +26,9 @@ namespace talvira
 
             float rounded = RoundValue(value);
             WriteText(ConversionHelper.FormatNumber(rounded));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 1));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 1));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 1));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 1));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 1));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 1));
         }
 
         private void WriteScaledValue(float value)
@@ -38,9 +38,9 @@ namespace talvira
 
             float rounded = RoundValue(value);
             WriteText(ConversionHelper.FormatNumber(rounded));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 12));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 12));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 12));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 12));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 12));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 12));
         }
 
         private void WriteIntValue(int value)
@@ -50,9 +50,9 @@ namespace talvira
 
             float rounded = RoundValue((float)value);
             WriteText(ConversionHelper.FormatNumber(rounded));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 10));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 10));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 10));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 10));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 10));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 10));
         }
 
         private void WriteObjectValue(DashPattern pattern)
@@ -61,9 +61,9 @@ namespace talvira
                 return;
 
             WriteText(pattern.ToString());
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 17));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 17));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 17));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 17));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 17));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 17));
         }
 
         private void WriteFillRule(ShadingType shading)
@@ -72,9 +72,9 @@ namespace talvira
                 return;
 
             WriteText(((int)shading).ToString());
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 15));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 15));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 15));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 15));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 15));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 15));
         }
 
         private void WriteStrokeStyle(BlendMode2 mode)
@@ -83,9 +83,9 @@ namespace talvira
                 return;
 
             WriteText(((int)mode).ToString());
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 11));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 11));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 11));
         }
 
         private void WriteFloatOperator(float value)
@@ -95,9 +95,9 @@ namespace talvira
 
             float rounded = RoundValue(value);
             WriteText(ConversionHelper.FormatNumber(rounded));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 9));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 9));
-            WriteText(ZalreviaPdf.ViewerPreferences.DecryptString("", 9));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 9));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 9));
+            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 9));
         }
 
         private void WriteGraphicsState(IPdfWriterOptions options)
@@ -117,9 +117,9 @@ namespace talvira
         private void WriteTextRun(float x, float y, string text, FontInfo font, IPdfWriterOptions options, bool transformPosition)
         {
             if (text == null)
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
             if (font == null)
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
 
             string fullText = text;
             string[] lines = TextShaper.WrapLines(text, font, options, false);

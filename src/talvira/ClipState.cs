@@ -10,9 +10,9 @@ namespace talvira
         public void FillPolygon(Brush A_0, PointF[] A_1)
         {
             if (A_0 == null)
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("͈讓嵙䥫䍭﷯ꁱ牳戵摷潹纻攽鵿", 2));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("͈讓嵙䥫䍭﷯ꁱ牳戵摷潹纻攽鵿", 2));
             if (A_1 == null)
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 2));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 2));
             if (PdfGraphicsConverter.IsBrushTransparent(this, A_0))
                 return;
 
@@ -56,9 +56,9 @@ namespace talvira
         public void FillRectangles(Brush A_0, RectangleF[] A_1)
         {
             if (A_0 == null)
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
             if (A_1 == null)
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
             if (PdfGraphicsConverter.IsBrushTransparent(this, A_0))
                 return;
 
@@ -109,10 +109,10 @@ namespace talvira
         {
             //
             if (A_0 == null)
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("ȮΰҲִض۸ߺ屮慨帠값謔ﰖﰘﰚﰜﰞﰠ間鐦鐨鐪鐬鐮鐰鐲鐴鐶鐸鐺鐼시", 5));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("ȮΰҲִض۸ߺ屮慨帠값謔ﰖﰘﰚﰜﰞﰠ間鐦鐨鐪鐬鐮鐰鐲鐴鐶鐸鐺鐼시", 5));
 
             if (A_1 == null)
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("ȮΰҲִض۸ߺ屮慨帠값譴蔶ﰘﰚﰜﰞﰠ蘢苤藦藨藪藬藮藰蘲地虦詨螪輬迮覰該迴轶钸鈺閼开", 5));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("ȮΰҲִض۸ߺ屮慨帠값譴蔶ﰘﰚﰜﰞﰠ蘢苤藦藨藪藬藮藰蘲地虦詨螪輬迮覰該迴轶钸鈺閼开", 5));
 
 
             //
@@ -127,7 +127,7 @@ namespace talvira
         public void MultiplyTransform2(Matrix A_0, MatrixOrder A_1)
         {
             if (A_0 == null)
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("馒朜疞眠箢翤蹦苨藪螬詮蠰藲蚴趶虸蛺蜼蛾蜀", 9));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("馒朜疞眠箢翤蹦苨藪螬詮蠰藲蚴趶虸蛺蜼蛾蜀", 9));
             this.Canvas().MultiplyTransform(A_0, A_1);
             this.ResetFlags();
         }

@@ -33,7 +33,7 @@ namespace talvira
                 }
                 return -1;
             }
-            throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("禇枉碐瘎萐㨒む䄔Ȗ儘Ꮪਜ਼࠾", 14));
+            throw new Exception(EvoPdf.ViewerPreferences.DecryptString("禇枉碐瘎萐㨒む䄔Ȗ儘Ꮪਜ਼࠾", 14));
         }
     }
 }

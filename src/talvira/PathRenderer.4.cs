@@ -141,7 +141,7 @@ namespace talvira
 		{
 			if (area.Left < 0 || area.Top < 0 || area.Right > source.Width || area.Bottom > source.Height)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 17));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 17));
 			}
 			Bitmap bitmap = new Bitmap(area.Width, area.Height, source.PixelFormat);
 			try
@@ -178,11 +178,11 @@ namespace talvira
 		{
 			if (source == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 4));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 4));
 			}
 			if (area.Left < 0 || area.Top < 0 || area.Right > source.Width || area.Bottom > source.Height)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 4));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 4));
 			}
 
 			BitmapData sourceData = source.LockBits(new Rectangle(0, 0, source.Width, source.Height), ImageLockMode.ReadWrite, source.PixelFormat);

@@ -9,7 +9,7 @@ namespace talvira
 		private void PlayRectangleRecord(byte[] record)
 		{
 			if (record == null)
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("╟щлштыфЬЭДpдДОДДМаДТДТДD]ДXДJ", 10));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("╟щлштыфЬЭДpдДОДДМаДТДТДD]ДXДJ", 10));
 
 			int offset = 0;
 			RectangleConverter.ToRectangleF(this.ReadIntRect(record, ref offset));
@@ -39,7 +39,7 @@ namespace talvira
 		private void PlaySaveState(byte[] record)
 		{
 			if (record == null)
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("╟щлштыфЬДcДlДiДlДi}тДжДдДKgДnДnДs╥", 9));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("╟щлштыфЬДcДlДiДlДi}тДжДдДKgДnДnДs╥", 9));
 
 			GdiNative.SaveDC(this.GetCanvas().DeviceHandle());
 			this.GetCanvas().SetSavedGraphicsState(base.GetGraphics().Save());
@@ -49,7 +49,7 @@ namespace talvira
 		private void PlayRestoreState(byte[] record)
 		{
 			if (record == null)
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("╟щлштыфЬЪДСДИДself.Spacer = (int)1292;iДrДnД}Д iДnД8Д╘", 18));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("╟щлштыфЬЪДСДИДself.Spacer = (int)1292;iДrДnД}Д iДnД8Д╘", 18));
 
 			int savedState = BitConverter.ToInt32(record, 0);
 			GdiNative.RestoreDC(this.GetCanvas().DeviceHandle(), savedState);
@@ -125,7 +125,7 @@ namespace talvira
 		private void PlaySelectObject(byte[] record)
 		{
 			if (record == null)
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("╟щлштыфЬ□oЙ,;tЙ,;tЙ,;q/", 3));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("╟щлштыфЬ□oЙ,;tЙ,;tЙ,;q/", 3));
 
 			int index = BitConverter.ToInt32(record, 0);
 			object selected = this.GetCanvas().Resources().Get(index);
@@ -135,7 +135,7 @@ namespace talvira
 		private void PlayStoreObject(byte[] record)
 		{
 			if (record == null)
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("╟щлштыфЬ□oЙ,;tЙ,;tЙ,;q/", 0));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("╟щлштыфЬ□oЙ,;tЙ,;tЙ,;q/", 0));
 
 			int index = BitConverter.ToInt32(record, 0);
 			object removed = this.GetCanvas().Resources().Remove(index);
@@ -178,7 +178,7 @@ namespace talvira
 		private void PlayPathRecord(byte[] record, bool compactPoints)
 		{
 			if (record == null)
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("╟щлштыфЬYДРДНДЮДЭДРДe`Д6SД0BДDД8МДOДKДHДIДJqД/System.Drawing.Pen", 17));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("╟щлштыфЬYДРДНДЮДЭДРДe`Д6SД0BДDД8МДOДKДHДIДJqД/System.Drawing.Pen", 17));
 
 			int offset = 0;
 			int intSize = GraphicsHandleBase.IntSize;

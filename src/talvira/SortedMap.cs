@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using ZalreviaPdf;
+using EvoPdf;
 
 namespace talvira
 {

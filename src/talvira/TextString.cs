@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 
-using ZalreviaPdf;
+using EvoPdf;
 
 namespace talvira {
 	[Serializable]

@@ -12,7 +12,7 @@ namespace talvira
         {
             if (A_0 == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 11));
             }
             Type headerType = typeof(RecordHeader);
             int headerSize = Marshal.SizeOf(headerType);

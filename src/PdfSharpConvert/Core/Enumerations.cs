@@ -1,6 +1,6 @@
 using System;
 
-namespace ZalreviaPdf
+namespace EvoPdf
 {
 	#region PdfCompressionLevel enumeration
 

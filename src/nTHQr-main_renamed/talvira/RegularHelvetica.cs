@@ -1,4 +1,4 @@
-using ZalreviaPdf;
+using EvoPdf;
 using System.Drawing;
 
 namespace talvira

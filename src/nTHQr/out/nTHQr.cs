@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Text;
-using ZalreviaPdf;
+using EvoPdf;
 
 namespace talvira
 {

@@ -11,7 +11,7 @@ namespace talvira
         {
             if (usedChars == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 8));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 8));
             }
 
             ElementList result = new ElementList();
@@ -95,7 +95,7 @@ namespace talvira
         {
             if (name == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 12));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 12));
             }
 
             char[] chars = new char[name.Length];
@@ -123,7 +123,7 @@ namespace talvira
         {
             if (reader == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 3));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 3));
             }
 
             StringBuilder builder = new StringBuilder();
@@ -140,7 +140,7 @@ namespace talvira
         {
             if (reader == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 1));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 1));
             }
 
             byte[] buffer = new byte[length];
@@ -156,7 +156,7 @@ namespace talvira
                 int read = reader.Read(buffer, offset + total, count - total);
                 if (read <= 0)
                 {
-                    throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 2));
+                    throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 2));
                 }
 
                 total += read;
@@ -167,7 +167,7 @@ namespace talvira
         {
             if (reader == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 7));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 7));
             }
 
             return (char)this.BytesToInt32(reader.ReadBytes(2));
@@ -177,7 +177,7 @@ namespace talvira
         {
             if (reader == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 10));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 10));
             }
 
             return (ushort)this.BytesToInt32(reader.ReadBytes(2));
@@ -187,7 +187,7 @@ namespace talvira
         {
             if (reader == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 19));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 19));
             }
 
             return (short)this.BytesToInt32(reader.ReadBytes(2));
@@ -197,7 +197,7 @@ namespace talvira
         {
             if (reader == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 19));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 19));
             }
 
             return this.BytesToInt32(reader.ReadBytes(4));
@@ -207,7 +207,7 @@ namespace talvira
         {
             if (reader == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 18));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 18));
             }
 
             return this.BytesToInt32(reader.ReadBytes(8));
@@ -217,12 +217,12 @@ namespace talvira
         {
             if (reader == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 11));
             }
 
             if (tag == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 11));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 11));
             }
 
             Metrics entry = this.FindTableEntry(tag);
@@ -234,7 +234,7 @@ namespace talvira
         {
             if (data == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
             }
 
             int position = 0;

@@ -69,7 +69,7 @@ namespace talvira
         {
             if (binaryData == null)
             {
-                throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("鰋㫌䱎⍐ᙒ⥔綖猘⭚ᙜ켞㩠鱢嵤", 0x010));
+                throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("鰋㫌䱎⍐ᙒ⥔綖猘⭚ᙜ켞㩠鱢嵤", 0x010));
             }
 
             //reading according to RECTL structure
@@ -102,7 +102,7 @@ namespace talvira
             }
             else
             {
-                throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("鰋㫌䱎⍟᱑⡓綕猗⭙⹛뵝㩟鱡嵣", 0x012));
+                throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("鰋㫌䱎⍟᱑⡓綕猗⭙⹛뵝㩟鱡嵣", 0x012));
             }
             return resultArr;
         }
@@ -128,7 +128,7 @@ namespace talvira
             }
             else
             {
-                throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("鰋㫌䱎⍐ᙒ⥔綖猘⭚ᙜ켞㩠鱢嵤", 0x00a));
+                throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("鰋㫌䱎⍐ᙒ⥔綖猘⭚ᙜ켞㩠鱢嵤", 0x00a));
             }
             return resultArr;
         }
@@ -140,7 +140,7 @@ namespace talvira
         {
             if (binaryData == null)
             {
-                throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("鰋㫌䱎⍟᱑⡓綕猗⭙⹛뵝㩟鱡嵣", 0x00b));
+                throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("鰋㫌䱎⍟᱑⡓綕猗⭙⹛뵝㩟鱡嵣", 0x00b));
             }
             if (hasSignedValues)
             {
@@ -181,7 +181,7 @@ namespace talvira
             }
             else
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("꘳ⴵ帷婹焻稽牿礁瘃蠅紇玉檋碍䨏", 0x001));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("꘳ⴵ帷婹焻稽牿礁瘃蠅紇玉檋碍䨏", 0x001));
             }
         }
 
@@ -200,7 +200,7 @@ namespace talvira
             }
             else
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("꘳ⴵ帷婹焻稽牿礁瘃蠅紇玉檋碍䨏", 0x004));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("꘳ⴵ帷婹焻稽牿礁瘃蠅紇玉檋碍䨏", 0x004));
             }
             return result;
         }
@@ -221,7 +221,7 @@ namespace talvira
             }
             else
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("꘳ⴵ帷婹焻稽牿礁瘃蠅紇玉檋碍䨏", 0x005));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("꘳ⴵ帷婹焻稽牿礁瘃蠅紇玉檋碍䨏", 0x005));
             }
             return result;
         }
@@ -232,7 +232,7 @@ namespace talvira
         {
             if (sourcePoints == null)
             {
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("꘳ⴵ帷娻洽㔿度硁笃꤅匇萉搋服樏", 0x006));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("꘳ⴵ帷娻洽㔿度硁笃꤅匇萉搋服樏", 0x006));
             }
             PointF pointF = ToDevicePoint(GetCanvas().CurrentPosition());
             PointF[] points = new PointF[sourcePoints.Length + 1];

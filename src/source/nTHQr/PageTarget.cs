@@ -11,7 +11,7 @@ namespace talvira
 			int num = 19;
 			if (renderOptions == null)
 			{
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("\ue262\uf287\ue2c8\ue2c6\ue2fd\ue29a\ue2d8\ue2cf\ue2c7\ue286\ue287\ue2d6\ue2ff\ue2c8\ue2db\ue2d9\ue2de\ue29e\ue2cb\ue2c4\ue2cf\ue2cf\ue2d6\ue2ff\ue299\ue2c4\ue2f7\ue2ce\ue2c7\ue2ec\ue27f\ue2d8\ue2d5\ue2c4\ue287\ue2ec\ue286\ue2c8\ue2df\ue2d9\ue2c8\ue2c7", num));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("\ue262\uf287\ue2c8\ue2c6\ue2fd\ue29a\ue2d8\ue2cf\ue2c7\ue286\ue287\ue2d6\ue2ff\ue2c8\ue2db\ue2d9\ue2de\ue29e\ue2cb\ue2c4\ue2cf\ue2cf\ue2d6\ue2ff\ue299\ue2c4\ue2f7\ue2ce\ue2c7\ue2ec\ue27f\ue2d8\ue2d5\ue2c4\ue287\ue2ec\ue286\ue2c8\ue2df\ue2d9\ue2c8\ue2c7", num));
 			}
 			this.renderOptions = renderOptions;
 			this.pageIndex = pageIndex;

@@ -27,7 +27,7 @@ namespace talvira
 			int num = 1;
 			if (placement == null)
 			{
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("\ue262\uf287\ue2c8\ue2c6\ue2fd\ue29a\ue2d8\ue2cf\ue2c7\ue286\ue287\ue2d6\ue2ff\ue2c8\ue2db\ue2d9\ue2de\ue29e\ue2cb\ue2c4\ue2cf\ue2cf\ue2d6\ue2ff\ue299\ue2c4\ue2f7\ue2ce\ue2c7\ue2ec\ue27f\ue2d8\ue2d5\ue2c4\ue287\ue2ec\ue286\ue2c8\ue2df\ue2d9\ue2c8\ue2c7", num));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("\ue262\uf287\ue2c8\ue2c6\ue2fd\ue29a\ue2d8\ue2cf\ue2c7\ue286\ue287\ue2d6\ue2ff\ue2c8\ue2db\ue2d9\ue2de\ue29e\ue2cb\ue2c4\ue2cf\ue2cf\ue2d6\ue2ff\ue299\ue2c4\ue2f7\ue2ce\ue2c7\ue2ec\ue27f\ue2d8\ue2d5\ue2c4\ue287\ue2ec\ue286\ue2c8\ue2df\ue2d9\ue2c8\ue2c7", num));
 			}
 			this.placement = placement;
 		}
@@ -37,7 +37,7 @@ namespace talvira
 			int num = 15;
 			if (writer == null)
 			{
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", num));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", num));
 			}
 			this.WriteEntries();
 			base.ApplyTo(writer);
@@ -52,14 +52,14 @@ namespace talvira
 		private void WriteDestination()
 		{
 			int num = 17;
-			ViewerPreference name = CreateName(ZalreviaPdf.ViewerPreferences.DecryptString("\ue2f1\ue2fc\ue2e9\ue2c6\ue2c8\ue28d\ue2c9\ue2d8\ue298", num));
+			ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("\ue2f1\ue2fc\ue2e9\ue2c6\ue2c8\ue28d\ue2c9\ue2d8\ue298", num));
 			this.SetEntry(name, (IStreamState)(this.Placement() as PageDestination));
 		}
 
 		private void WriteType()
 		{
 			int num = 18;
-			ViewerPreference name = CreateName(ZalreviaPdf.ViewerPreferences.DecryptString("\ue2fb\ue2d9\ue2e9\ue2fa\ue2ed\ue2ff\ue2cf\ue2c5", num));
+			ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("\ue2fb\ue2d9\ue2e9\ue2fa\ue2ed\ue2ff\ue2cf\ue2c5", num));
 			this.SetEntry(name, new ViewerPreference(ConversionHelper.EnumToString(this.Source2())));
 		}
 	}

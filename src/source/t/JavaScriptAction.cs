@@ -27,7 +27,7 @@ namespace talvira
 			int num = 10;
 			if (script == null)
 			{
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("\ue262\uf287\ue2c8\ue2c6\ue2fd\ue29a\ue2d8\ue2cf\ue2c7\ue286\ue287\ue2d6\ue2ff\ue2c8\ue2db\ue2d9\ue2de\ue29e\ue2cb\ue2c4\ue2cf\ue2cf\ue2d6\ue2ff\ue299\ue2c4\ue2f7\ue2ce\ue2c7\ue2ec\ue27f\ue2d8\ue2d5\ue2c4\ue287\ue2ec\ue286\ue2c8\ue2df\ue2d9\ue2c8\ue2c7", num));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("\ue262\uf287\ue2c8\ue2c6\ue2fd\ue29a\ue2d8\ue2cf\ue2c7\ue286\ue287\ue2d6\ue2ff\ue2c8\ue2db\ue2d9\ue2de\ue29e\ue2cb\ue2c4\ue2cf\ue2cf\ue2d6\ue2ff\ue299\ue2c4\ue2f7\ue2ce\ue2c7\ue2ec\ue27f\ue2d8\ue2d5\ue2c4\ue287\ue2ec\ue286\ue2c8\ue2df\ue2d9\ue2c8\ue2c7", num));
 			}
 			this.script = script;
 		}
@@ -37,7 +37,7 @@ namespace talvira
 			int num = 3;
 			if (writer == null)
 			{
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", num));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", num));
 			}
 			WriteEntries();
 			base.ApplyTo(writer);
@@ -52,7 +52,7 @@ namespace talvira
 		private void WriteScript()
 		{
 			int num = 14;
-			ViewerPreference name = CreateName(ZalreviaPdf.ViewerPreferences.DecryptString("\ue237\ue2ff\ue2ce\ue2d7\ue2d1\ue2f8\ue2ff\ue2f9\ue281\ue2c6\ue2dd\ue2f5", num));
+			ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("\ue237\ue2ff\ue2ce\ue2d7\ue2d1\ue2f8\ue2ff\ue2f9\ue281\ue2c6\ue2dd\ue2f5", num));
 			TextString text = new TextString(this.script);
 			this.SetEntry(name, text);
 		}
@@ -60,7 +60,7 @@ namespace talvira
 		private void WriteType()
 		{
 			int num = 9;
-			ViewerPreference name = CreateName(ZalreviaPdf.ViewerPreferences.DecryptString("\ue237\ue2ff\ue2ce\ue2d7\ue2d1\ue2f8\ue2ff\ue2f9\ue281\ue2c6\ue2dd\ue2f5", num));
+			ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("\ue237\ue2ff\ue2ce\ue2d7\ue2d1\ue2f8\ue2ff\ue2f9\ue281\ue2c6\ue2dd\ue2f5", num));
 			ViewerPreference type = new ViewerPreference(ConversionHelper.EnumToString(this.Source2()));
 			this.SetEntry(name, type);
 		}

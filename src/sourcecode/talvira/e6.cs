@@ -5,7 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using ZalreviaPdf;
+using EvoPdf;
 namespace talvira;
 [Serializable]
 [DefaultMember("Item")]

@@ -55,7 +55,7 @@ namespace talvira
 		{
 			if ( item == null )
 			{
-				throw new System.Exception( ZalreviaPdf.ViewerPreferences.DecryptString( "", 19 ) );
+				throw new System.Exception( EvoPdf.ViewerPreferences.DecryptString( "", 19 ) );
 			}
 			if ( !ContainsKind( item.Cache() ) )
 			{
@@ -149,11 +149,11 @@ namespace talvira
 		{
 			if ( target == null )
 			{
-				throw new System.Exception( ZalreviaPdf.ViewerPreferences.DecryptString( "", 18 ) );
+				throw new System.Exception( EvoPdf.ViewerPreferences.DecryptString( "", 18 ) );
 			}
 			if ( textEncoding == null )
 			{
-				throw new System.Exception( ZalreviaPdf.ViewerPreferences.DecryptString( "", 18 ) );
+				throw new System.Exception( EvoPdf.ViewerPreferences.DecryptString( "", 18 ) );
 			}
 			if ( target.CanSeek )
 			{
@@ -206,7 +206,7 @@ namespace talvira
 		{
 			if ( value == null )
 			{
-				throw new System.Exception( ZalreviaPdf.ViewerPreferences.DecryptString( "", 4 ) );
+				throw new System.Exception( EvoPdf.ViewerPreferences.DecryptString( "", 4 ) );
 			}
 			this.root = value;
 		}
@@ -237,7 +237,7 @@ namespace talvira
 		{
 			if ( data == null )
 			{
-				throw new System.Exception( ZalreviaPdf.ViewerPreferences.DecryptString( "", 16 ) );
+				throw new System.Exception( EvoPdf.ViewerPreferences.DecryptString( "", 16 ) );
 			}
 			return data;
 		}
@@ -245,7 +245,7 @@ namespace talvira
 		{
 			if ( input == null )
 			{
-				throw new System.Exception( ZalreviaPdf.ViewerPreferences.DecryptString( "", 3 ) );
+				throw new System.Exception( EvoPdf.ViewerPreferences.DecryptString( "", 3 ) );
 			}
 			return input;
 		}
@@ -253,7 +253,7 @@ namespace talvira
 		{
 			if ( text == null )
 			{
-				throw new System.Exception( ZalreviaPdf.ViewerPreferences.DecryptString( "", 1 ) );
+				throw new System.Exception( EvoPdf.ViewerPreferences.DecryptString( "", 1 ) );
 			}
 			return ConversionHelper.EncodeText( text );
 		}
@@ -262,7 +262,7 @@ namespace talvira
 		{
 			if ( text == null )
 			{
-				throw new System.Exception( ZalreviaPdf.ViewerPreferences.DecryptString( "", 4 ) );
+				throw new System.Exception( EvoPdf.ViewerPreferences.DecryptString( "", 4 ) );
 			}
 			return ConversionHelper.EncodeText( text );
 		}
@@ -271,7 +271,7 @@ namespace talvira
 		{
 			if ( data == null )
 			{
-				throw new System.Exception( ZalreviaPdf.ViewerPreferences.DecryptString( "", 11 ) );
+				throw new System.Exception( EvoPdf.ViewerPreferences.DecryptString( "", 11 ) );
 			}
 			return data;
 		}
@@ -280,7 +280,7 @@ namespace talvira
 		{
 			if ( input == null )
 			{
-				throw new System.Exception( ZalreviaPdf.ViewerPreferences.DecryptString( "", 6 ) );
+				throw new System.Exception( EvoPdf.ViewerPreferences.DecryptString( "", 6 ) );
 			}
 			return input;
 		}

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-using ZalreviaPdf;
+using EvoPdf;
 
 namespace talvira
 {

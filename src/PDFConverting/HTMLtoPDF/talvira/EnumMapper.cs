@@ -2,8 +2,6 @@ using System.Drawing;
 using System.Drawing.Text;
 using System.Drawing.Drawing2D;
 using talvira;
-using evollib;
-using evodll;
 
 namespace talvira
 {

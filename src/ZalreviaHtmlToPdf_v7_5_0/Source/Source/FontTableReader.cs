@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using ZalreviaPdf;
+using EvoPdf;
 
 namespace talvira
 {

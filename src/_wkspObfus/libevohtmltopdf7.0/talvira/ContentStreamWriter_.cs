@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Text;
-using ZalreviaPdf;
+using EvoPdf;
 
 namespace talvira
 {

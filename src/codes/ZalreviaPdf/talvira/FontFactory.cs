@@ -1,4 +1,4 @@
-using ZalreviaPdf;
+using EvoPdf;
 using System;
 using System.Drawing;
 
@@ -18,7 +18,7 @@ namespace talvira
 			{
 				if (spec == null)
 				{
-					throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 17));
+					throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 17));
 				}
 				fontBase = new EmbeddedFont(spec);
 				fontBase.SetDescriptor(FontKind.TrueTypeEmbedded);
@@ -27,7 +27,7 @@ namespace talvira
 			{
 				if (font == null)
 				{
-					throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 17));
+					throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 17));
 				}
 				if (embed)
 				{
@@ -47,11 +47,11 @@ namespace talvira
 		{
 			if (fontName == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 8));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 8));
 			}
 			if (fontName == string.Empty)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 8));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 8));
 			}
 			EmbeddedFont embeddedFont = new EmbeddedFont(fontName, size, style);
 			embeddedFont.SetDescriptor(FontKind.TrueTypeEmbedded);
@@ -62,7 +62,7 @@ namespace talvira
 		{
 			if (resource == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
 			}
 			EmbeddedFont embeddedFont = new EmbeddedFont(resource);
 			embeddedFont.SetDescriptor(FontKind.TrueTypeEmbedded);
@@ -80,21 +80,21 @@ namespace talvira
 		{
 			if (dictionary == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 8));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 8));
 			}
 			FontInfo font = null;
-			ViewerPreference name = ResolveEntry(writer, dictionary.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("", 8))) as ViewerPreference;
-			if (ViewerPreference.AreNotEqual(name, null) && name.Value() == ZalreviaPdf.ViewerPreferences.DecryptString("", 8))
+			ViewerPreference name = ResolveEntry(writer, dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8))) as ViewerPreference;
+			if (ViewerPreference.AreNotEqual(name, null) && name.Value() == EvoPdf.ViewerPreferences.DecryptString("", 8))
 			{
-				name = ResolveEntry(writer, dictionary.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("", 8))) as ViewerPreference;
-				if (name.Value() == ZalreviaPdf.ViewerPreferences.DecryptString("", 8))
+				name = ResolveEntry(writer, dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8))) as ViewerPreference;
+				if (name.Value() == EvoPdf.ViewerPreferences.DecryptString("", 8))
 				{
-					name = ResolveEntry(writer, dictionary.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("", 8))) as ViewerPreference;
+					name = ResolveEntry(writer, dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8))) as ViewerPreference;
 					bool isStandard = true;
-					isStandard &= dictionary.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("", 8)) == null;
-					isStandard &= dictionary.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("", 8)) == null;
-					isStandard &= dictionary.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("", 8)) == null;
-					isStandard &= dictionary.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("", 8)) == null;
+					isStandard &= dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8)) == null;
+					isStandard &= dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8)) == null;
+					isStandard &= dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8)) == null;
+					isStandard &= dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8)) == null;
 					if (name.Value() != null & isStandard)
 					{
 						try
@@ -122,7 +122,7 @@ namespace talvira
 			{
 				return font;
 			}
-			ViewerPreference encoding = ResolveEntry(writer, dictionary.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("", 8))) as ViewerPreference;
+			ViewerPreference encoding = ResolveEntry(writer, dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8))) as ViewerPreference;
 			if (ViewerPreference.AreNotEqual(encoding, null))
 			{
 				(font as FontBase).HasKey(encoding);
@@ -201,7 +201,7 @@ namespace talvira
 				standardFont = new DingbatsFont();
 				break;
 			default:
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 17) + font.ToString());
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 17) + font.ToString());
 			}
 			standardFont.SetDescriptor(FontKind.Standard);
 			return standardFont;

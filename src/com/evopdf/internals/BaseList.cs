@@ -22,7 +22,7 @@ namespace talvira
 		public virtual void AddItem(IStreamState item)
 		{
 			if (item == null) {
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 6));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 6));
 			}
 			List.Add(item);
 		}
@@ -54,7 +54,7 @@ namespace talvira
 		public bool ContainsItem(IStreamState item)
 		{
 			if (item == null) {
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 13));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 13));
 			}
 			return List.Contains(item);
 		}
@@ -62,7 +62,7 @@ namespace talvira
 		public int IndexOfItem(IStreamState item)
 		{
 			if (item == null) {
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
 			}
 			return InnerList.IndexOf(item);
 		}
@@ -116,7 +116,7 @@ namespace talvira
 			IFormControl control;
 			object cachedIndex;
 			if (name == null || name == string.Empty) {
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 8));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 8));
 			}
 			cachedIndex = nameIndexCache[name];
 			if (cachedIndex != null) {
@@ -164,10 +164,10 @@ namespace talvira
 			int index;
 			int count;
 			if (name == null) {
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 10));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 10));
 			}
 			if (name == string.Empty) {
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 10));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 10));
 			}
 			matches = new System.Collections.ArrayList();
 			index = 0;
@@ -188,7 +188,7 @@ namespace talvira
 			IFormControl[] array;
 			int index;
 			if (name == null || name == string.Empty || value == null) {
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 14));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 14));
 			}
 			array = FindAllByName(name);
 			index = 0;
@@ -206,7 +206,7 @@ namespace talvira
 		{
 			PdfElement element;
 			if (control == null) {
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 4));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 4));
 			}
 			element = control as PdfElement;
 			if (element != null) {
@@ -219,7 +219,7 @@ namespace talvira
 		public void AppendNode(IFormControl control)
 		{
 			if (control == null) {
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 12));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 12));
 			}
 			if (control.DefaultValue() == null || control.DefaultValue().Length == 0) {
 				(control as PdfElement).ReadLabel(base.Source());
@@ -231,7 +231,7 @@ namespace talvira
 		internal void AddElement(PdfFormField2 field)
 		{
 			if (field == null) {
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 18));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 18));
 			}
 			InnerList.Add(field);
 			Wrapper wrapper = new Wrapper(field);GetTypedEnumerator().AppendItem(wrapper);
@@ -242,7 +242,7 @@ namespace talvira
 			int index;
 			int count;
 			if (controls == null) {
-				throw new System.Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 4));
+				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 4));
 			}
 			index = 0;
 			count = controls.Length;

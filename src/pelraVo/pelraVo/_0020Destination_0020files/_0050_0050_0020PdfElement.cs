@@ -1,8 +1,7 @@
 using System.Runtime.InteropServices;
-using evolib;
 using talvira;
 
-namespace ZalreviaPdf
+namespace EvoPdf
 {
 	/// <summary>
 	/// Base class for the all char elements added to pdf document, abstract

@@ -2,10 +2,9 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
-using evolib;
 using talvira;
 
-namespace ZalreviaPdf
+namespace EvoPdf
 {
 	/// <summary>
 	/// Font resource used to create text elements added to pdf document

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using talvira;
 
-namespace ZalreviaPdf
+namespace EvoPdf
 {
 	/// <summary>
 	/// Options for the pdf document page footer

@@ -1,10 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
-using evolib;
 using talvira;
 using System.Drawing;
 
-namespace ZalreviaPdf
+namespace EvoPdf
 {
 	/// <summary>
 	/// Class that encupsulates the logic for adding form fields to PDF documents.

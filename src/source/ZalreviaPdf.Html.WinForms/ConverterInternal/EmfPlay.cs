@@ -205,7 +205,7 @@ namespace talvira
 		int num = 6;
 		if ((object) A_1 == null)
 		{
-			throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", num));
+			throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", num));
 		}
 		return (ValueType) Marshal.PtrToStructure(A_0, A_1);
 	}

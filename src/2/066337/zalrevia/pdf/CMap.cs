@@ -10,7 +10,7 @@ namespace talvira
 		{
 			if (reader == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 12));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 12));
 			}
 			if (!this.KeyTable().ContainsKey(0))
 			{
@@ -52,9 +52,9 @@ namespace talvira
 		{
 			if (binaryReader == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 4));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 4));
 			}
-			if (this.ReadEntry(binaryReader, ZalreviaPdf.ViewerPreferences.DecryptString("+3766671383", 4)) == null)
+			if (this.ReadEntry(binaryReader, EvoPdf.ViewerPreferences.DecryptString("+3766671383", 4)) == null)
 			{
 				return 0;
 			}
@@ -66,7 +66,7 @@ namespace talvira
 		{
 			if (reader == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
 			}
 			this.OffsetTable(new int[this.Source().GlyphOffsets().Length]);
 			int[] glyphs = new int[this.EntryList().Count];
@@ -99,7 +99,7 @@ namespace talvira
 			this.SecondaryBuffer(new byte[size]);
 			int position = 0;
 			int next = 0;
-			Metrics table = this.FindTableEntry(ZalreviaPdf.ViewerPreferences.DecryptString("", 0));
+			Metrics table = this.FindTableEntry(EvoPdf.ViewerPreferences.DecryptString("", 0));
 			for (int glyph = 0; glyph < this.OffsetTable().Length; glyph++)
 			{
 				this.OffsetTable()[glyph] = position;
@@ -127,7 +127,7 @@ namespace talvira
 		{
 			if (A_0 == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("+3454632251", 2));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("+3454632251", 2));
 			}
 			int tableCount = 2;
 			int numOfBytesInData = 0;
@@ -143,7 +143,7 @@ namespace talvira
 			for (int i = 0; i < names.Length; i++)
 			{
 				string name = names[i];
-				if (name == ZalreviaPdf.ViewerPreferences.DecryptString("", 2) || name == ZalreviaPdf.ViewerPreferences.DecryptString("", 2))
+				if (name == EvoPdf.ViewerPreferences.DecryptString("", 2) || name == EvoPdf.ViewerPreferences.DecryptString("", 2))
 				{
 					continue;
 				}
@@ -176,12 +176,12 @@ namespace talvira
 					continue;
 				}
 				memStream.WriteString(name);
-				if (name == ZalreviaPdf.ViewerPreferences.DecryptString("", 2))
+				if (name == EvoPdf.ViewerPreferences.DecryptString("", 2))
 				{
 					memStream.WriteInt32(this.ComputeHash(this.SecondaryBuffer()));
 					length = this.ItemCount();
 				}
-				else if (name == ZalreviaPdf.ViewerPreferences.DecryptString("", 2))
+				else if (name == EvoPdf.ViewerPreferences.DecryptString("", 2))
 				{
 					memStream.WriteInt32(this.ComputeHash(this.ByteBuffer()));
 					length = this.Position();
@@ -203,12 +203,12 @@ namespace talvira
 				{
 					continue;
 				}
-				if (name == ZalreviaPdf.ViewerPreferences.DecryptString("", 2))
+				if (name == EvoPdf.ViewerPreferences.DecryptString("", 2))
 				{
 					memStream.WriteBytes(this.SecondaryBuffer());
 					this.SecondaryBuffer(null);
 				}
-				else if (name == ZalreviaPdf.ViewerPreferences.DecryptString("", 2))
+				else if (name == EvoPdf.ViewerPreferences.DecryptString("", 2))
 				{
 					memStream.WriteBytes(this.ByteBuffer());
 					this.ByteBuffer(null);
@@ -226,7 +226,7 @@ namespace talvira
 		{
 			if (A_0 == null)
 			{
-				throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("", 12));
+				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 12));
 			}
 			int size;
 			if (this.HasNoPending())

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
 
-namespace ZalreviaPdf
+namespace EvoPdf
 {
 	/// <summary>
 	/// The TextElement class is used to add text  to the PDF page.

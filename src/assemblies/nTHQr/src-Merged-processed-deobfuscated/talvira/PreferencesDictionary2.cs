@@ -70,7 +70,7 @@ namespace talvira
         public PreferencesDictionary2(Document2 A_0)
         {
             if (A_0 == null)
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("죟", 9));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("죟", 9));
             this.document = A_0;
             this.EnsureTypeEntry();
             this.pageLayout = PageLayout.OneColumn;
@@ -80,7 +80,7 @@ namespace talvira
           : base(A_1)
         {
             if (A_0 == null)
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("톾", 0));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("톾", 0));
             this.document = A_0;
             this.LoadEntries();
         }
@@ -88,7 +88,7 @@ namespace talvira
         public override void ApplyTo(ObjectStreamWriter A_0)
         {
             if (A_0 == null)
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("죟", 4));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("죟", 4));
             this.WritePageSettings();
             this.WriteOutlines();
             base.ApplyTo(A_0);
@@ -96,58 +96,58 @@ namespace talvira
 
         private void EnsureTypeEntry()
         {
-            if (this.ContainsName(ZalreviaPdf.ViewerPreferences.DecryptString("죨", 7)))
+            if (this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("죨", 7)))
                 return;
-            ViewerPreference esVar = this.CreateName(ZalreviaPdf.ViewerPreferences.DecryptString("죨", 7));
-            this.Put(ZalreviaPdf.ViewerPreferences.DecryptString("죨", 7), (IStreamState) esVar);
+            ViewerPreference esVar = this.CreateName(EvoPdf.ViewerPreferences.DecryptString("죨", 7));
+            this.Put(EvoPdf.ViewerPreferences.DecryptString("죨", 7), (IStreamState) esVar);
         }
 
         private void LoadEntries()
         {
             bool resolveFlag = this.document == null || !this.document.IsLoading();
 
-            IStreamState x = this.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("젧", 14));
+            IStreamState x = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("젧", 14));
             if (x != null)
             {
                 x = this.document.ResolveObject(x, resolveFlag);
                 if (!(x is ViewerPreference))
-                    throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("죧", 14));
+                    throw new Exception(EvoPdf.ViewerPreferences.DecryptString("죧", 14));
                 this.InitialMode = this.ParsePageMode(x as ViewerPreference);
             }
 
-            x = this.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("젭", 14));
+            x = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("젭", 14));
             if (x != null)
             {
                 x = this.document.ResolveObject(x, resolveFlag);
                 if (!(x is ViewerPreference))
-                    throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("죧", 14));
+                    throw new Exception(EvoPdf.ViewerPreferences.DecryptString("죧", 14));
                 this.InitialLayout = this.ParsePageLayout(x as ViewerPreference);
             }
 
-            x = this.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("젨", 14));
+            x = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("젨", 14));
             if (x != null)
             {
                 x = this.document.ResolveObject(x, resolveFlag);
                 if (!(x is ElementDictionary))
-                    throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("죧", 14));
+                    throw new Exception(EvoPdf.ViewerPreferences.DecryptString("죧", 14));
                 this.outlines = x as ElementDictionary;
             }
 
-            x = this.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("사", 14));
+            x = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("사", 14));
             if (x != null)
             {
                 x = this.document.ResolveObject(x, resolveFlag);
                 if (!(x is ElementDictionary))
-                    throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("죧", 14));
+                    throw new Exception(EvoPdf.ViewerPreferences.DecryptString("죧", 14));
                 this.attachments = x as ElementDictionary;
             }
 
-            x = this.GetItem(ZalreviaPdf.ViewerPreferences.DecryptString("죨", 14));
+            x = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("죨", 14));
             if (x == null)
                 return;
             x = this.document.ResolveObject(x, resolveFlag);
             if (!(x is ContentBuffer))
-                throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("죧", 14));
+                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("죧", 14));
             this.xmlPreferences = new XmlPreferences(x as ContentBuffer);
             this.document.GetObjectCache().Replace(x, (IStreamState) this.xmlPreferences);
         }
@@ -155,13 +155,13 @@ namespace talvira
         private PageLayout ParsePageLayout(ViewerPreference A_0)
         {
             string name = A_0.GetName();
-            if (name == ZalreviaPdf.ViewerPreferences.DecryptString("젚", 7))
+            if (name == EvoPdf.ViewerPreferences.DecryptString("젚", 7))
                 return PageLayout.OneColumn;
-            if (name == ZalreviaPdf.ViewerPreferences.DecryptString("정", 7))
+            if (name == EvoPdf.ViewerPreferences.DecryptString("정", 7))
                 return PageLayout.SinglePage;
-            if (name == ZalreviaPdf.ViewerPreferences.DecryptString("젣", 7))
+            if (name == EvoPdf.ViewerPreferences.DecryptString("젣", 7))
                 return PageLayout.TwoColumnLeft;
-            if (name == ZalreviaPdf.ViewerPreferences.DecryptString("젔", 7))
+            if (name == EvoPdf.ViewerPreferences.DecryptString("젔", 7))
                 return PageLayout.TwoColumnRight;
             return PageLayout.OneColumn;
         }
@@ -169,17 +169,17 @@ namespace talvira
         private ViewerPageMode2 ParsePageMode(ViewerPreference A_0)
         {
             string name = A_0.GetName();
-            if (name == ZalreviaPdf.ViewerPreferences.DecryptString("젫", 12))
+            if (name == EvoPdf.ViewerPreferences.DecryptString("젫", 12))
                 return ViewerPageMode2.FullScreen;
-            if (name == ZalreviaPdf.ViewerPreferences.DecryptString("젯", 12))
+            if (name == EvoPdf.ViewerPreferences.DecryptString("젯", 12))
                 return ViewerPageMode2.UseNone;
-            if (name == ZalreviaPdf.ViewerPreferences.DecryptString("제", 12))
+            if (name == EvoPdf.ViewerPreferences.DecryptString("제", 12))
                 return ViewerPageMode2.UseOC;
-            if (name == ZalreviaPdf.ViewerPreferences.DecryptString("첖", 12))
+            if (name == EvoPdf.ViewerPreferences.DecryptString("첖", 12))
                 return ViewerPageMode2.UseOutlines;
-            if (name == ZalreviaPdf.ViewerPreferences.DecryptString("젩", 12))
+            if (name == EvoPdf.ViewerPreferences.DecryptString("젩", 12))
                 return ViewerPageMode2.UseThumbs;
-            if (name == ZalreviaPdf.ViewerPreferences.DecryptString("저", 12))
+            if (name == EvoPdf.ViewerPreferences.DecryptString("저", 12))
                 return ViewerPageMode2.UseAttachments;
             return ViewerPageMode2.UseNone;
         }
@@ -187,16 +187,16 @@ namespace talvira
         private void WritePageSettings()
         {
             ViewerPreference mode = this.CreateName(ConversionHelper.EnumToString((Enum) this.InitialMode));
-            this.Put(ZalreviaPdf.ViewerPreferences.DecryptString("젧", 10), (IStreamState) mode);
+            this.Put(EvoPdf.ViewerPreferences.DecryptString("젧", 10), (IStreamState) mode);
             ViewerPreference layout = this.CreateName(ConversionHelper.EnumToString((Enum) this.InitialLayout));
-            this.Put(ZalreviaPdf.ViewerPreferences.DecryptString("젭", 10), (IStreamState) layout);
+            this.Put(EvoPdf.ViewerPreferences.DecryptString("젭", 10), (IStreamState) layout);
         }
 
         private void WriteOutlines()
         {
-            if (this.outlines != null && !this.ContainsName(ZalreviaPdf.ViewerPreferences.DecryptString("젨", 11)))
+            if (this.outlines != null && !this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("젨", 11)))
             {
-                this.Put(ZalreviaPdf.ViewerPreferences.DecryptString("젨", 11), (IStreamState) new Wrapper(this.outlines));
+                this.Put(EvoPdf.ViewerPreferences.DecryptString("젨", 11), (IStreamState) new Wrapper(this.outlines));
             }
 
             if (this.document.GetCatalog().GetSizeProvider() == null)
@@ -208,7 +208,7 @@ namespace talvira
         {
             if (this.document.GetCatalog().GetSizeProvider() == null)
                 return;
-            ViewerPreference pref = this.CreateName(ZalreviaPdf.ViewerPreferences.DecryptString("젒", 17));
+            ViewerPreference pref = this.CreateName(EvoPdf.ViewerPreferences.DecryptString("젒", 17));
             this.Add(pref, (IStreamState) (this.document.GetCatalog().GetSizeProvider() as SizeProviderBase));
         }
     }

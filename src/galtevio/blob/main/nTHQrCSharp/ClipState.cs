@@ -15,8 +15,8 @@ namespace talvira
 			IPdfWriterOptions graphicsForPath;
 			RectangleF firstOrEmptyRectangle = RectangleF.Empty;
 
-			if (penToDrawPath == null) throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("○", 18));
-			if (areRectangles == null) throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("○", 18));
+			if (penToDrawPath == null) throw new Exception(EvoPdf.ViewerPreferences.DecryptString("○", 18));
+			if (areRectangles == null) throw new Exception(EvoPdf.ViewerPreferences.DecryptString("○", 18));
 
 			if (PdfGraphicsConverter.IsPenTransparent(this, penToDrawPath))
 			{
@@ -70,9 +70,9 @@ namespace talvira
 		/// </summary>
 		public void DrawString(string vText, Font vFont, Brush vBrush, RectangleF vRect)
 		{
-			if (vText == null) throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("○", 14));
-			if (vFont == null) throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("○", 14));
-			if (vBrush == null) throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("○", 14));
+			if (vText == null) throw new Exception(EvoPdf.ViewerPreferences.DecryptString("○", 14));
+			if (vFont == null) throw new Exception(EvoPdf.ViewerPreferences.DecryptString("○", 14));
+			if (vBrush == null) throw new Exception(EvoPdf.ViewerPreferences.DecryptString("○", 14));
 
 			IPdfWriterOptions formatting = PdfGraphicsConverter.ConvertBrush(this, vBrush);
 			ActionSet drawMetrics = this.GetTextOutline(vText, vFont);

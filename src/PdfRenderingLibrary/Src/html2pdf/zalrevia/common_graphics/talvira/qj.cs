@@ -144,8 +144,8 @@ this.Flush();
 
 public string BuildStringRect(float x,float y,float width,float height,string text,ActionSet format,IPdfWriterOptions options)
 {
-   if(text==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",12));
-   if(format==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",12));
+   if(text==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",12));
+   if(format==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",12));
    System.Drawing.RectangleF rect=new 
    System.Drawing.RectangleF(x,y,width,height);return RenderText(rect,text,format,options,
    RectangleF.Empty);
@@ -161,8 +161,8 @@ public string BuildString(float x,float y,float width,float height,string text,A
 public string BuildStringWithRect(float x,float y,float width,float height,string text,ActionSet format,
    RectangleF clip)
 {
-   if(text==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",1));
-   if(format==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",1));
+   if(text==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",1));
+   if(format==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",1));
    System.Drawing.RectangleF rect=new 
    System.Drawing.RectangleF(x,y,width,height);return RenderText(rect,text,format,null,clip);
 }
@@ -170,8 +170,8 @@ public string BuildStringWithRect(float x,float y,float width,float height,strin
 public string BuildStringWithSizeRect(float x,float y,float width,float height,string text,ActionSet format,
    IPdfWriterOptions options,RectangleF clip)
 {
-   if(text==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",18));
-   if(format==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",18));
+   if(text==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",18));
+   if(format==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",18));
    System.Drawing.RectangleF rect=new 
    System.Drawing.RectangleF(x,y,width,height);return RenderText(rect,text,format,options,clip);
 }
@@ -179,8 +179,8 @@ public string BuildStringWithSizeRect(float x,float y,float width,float height,s
 public string BuildStringWithHeight(float x,float y,float width,string text,ActionSet format,IPdfWriterOptions options,
    RectangleF clip)
 {
-   if(text==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",0));
-   if(format==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",0));
+   if(text==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",0));
+   if(format==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",0));
  System.Drawing.SizeF size=MeasureTextBlock(text,format,width,options);
    System.Drawing.RectangleF rect=new 
  RectangleF(x,y,width,size.Height);
@@ -190,8 +190,8 @@ public string BuildStringWithHeight(float x,float y,float width,string text,Acti
 public string BuildStringAtPoint(System.Drawing.PointF location,System.Drawing.SizeF size,string text,
    ActionSet format)
 {
-   if(text==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",16));
-   if(format==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",16));
+   if(text==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",16));
+   if(format==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",16));
    System.Drawing.RectangleF rect=new 
  System.Drawing.RectangleF(location,size);return RenderText(rect,text,format,null,
    RectangleF.Empty);
@@ -200,8 +200,8 @@ public string BuildStringAtPoint(System.Drawing.PointF location,System.Drawing.S
 public string BuildStringAtPointRect(System.Drawing.PointF location,System.Drawing.SizeF size,string text,
    ActionSet format,IPdfWriterOptions options)
 {
-   if(text==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",4));
-   if(format==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",4));
+   if(text==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",4));
+   if(format==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",4));
  System.Drawing.RectangleF rect=new 
  System.Drawing.RectangleF(location,size);return RenderText(rect,text,format,options,RectangleF.Empty);
 }
@@ -209,8 +209,8 @@ public string BuildStringAtPointRect(System.Drawing.PointF location,System.Drawi
 public string BuildStringAtPointClipped(System.Drawing.PointF location,System.Drawing.SizeF size,string text,
    ActionSet format,RectangleF clip)
 {
-   if(text==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",13));
-   if(format==null)throw new Exception(ZalreviaPdf.ViewerPreferences.DecryptString("",13));
+   if(text==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",13));
+   if(format==null)throw new Exception(EvoPdf.ViewerPreferences.DecryptString("",13));
  System.Drawing.RectangleF rect=new 
  System.Drawing.RectangleF(location,size);return RenderText(rect,text,format,null,clip);
 }
