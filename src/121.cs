@@ -87,7 +87,7 @@ namespace EvoPdf
 
             //----------------------------------------------------------------------------
 
-            public void GetPdfInfo(OpeningArgs getPdfInfoExecutionContext)
+            public void Handle(OpeningArgs getPdfInfoExecutionContext)
             {
                 if (m_converter.PdfDocumentOptions.BackColor.IsEmpty == false && getPdfInfoExecutionContext.PageIndex >= 0)
                 {
@@ -118,7 +118,7 @@ namespace EvoPdf
 
             //----------------------------------------------------------------------------
 
-            public void BeforeRenderPdfPage(ClickArgs renderingEventsExecutionContext)
+            public void Handle(ClickArgs renderingEventsExecutionContext)
             {
                 if (m_converter.beforeRenderPdfPageHandler != null)
                 {
@@ -139,7 +139,7 @@ namespace EvoPdf
 
             //----------------------------------------------------------------------------
 
-            public void AfterRenderPdfPage(ResizeArgs renderingEventsExecutionContext)
+            public void Handle(ResizeArgs renderingEventsExecutionContext)
             {
                 if (m_converter.afterRenderPdfPageHandler != null)
                 {
@@ -160,7 +160,7 @@ namespace EvoPdf
 
             //----------------------------------------------------------------------------
 
-            public void Release(PageChangedArgs releaseExecutionContext)
+            public void Handle(PageChangedArgs releaseExecutionContext)
             {
                 int i = releaseExecutionContext.Page;
 

@@ -106,7 +106,7 @@ namespace talvira
                         if (codeBase.StartsWith("file:///"))
                         {
                             if (codeBase.Length > "file:///".Length)
-                                assemblyPath = codeBase.Substring("file:///".Length).Replace('/', '\\');
+                                assemblyPath = new Uri(codeBase).LocalPath;
                         }
                         else if (codeBase.StartsWith("file://"))
                         {
@@ -1092,7 +1092,7 @@ namespace talvira
                         continue;
                     }
 
-                    if (settings.GetPageSetup() == 0 || settings.GetPageSetup() == PageSetup.ᜁ)
+                    if (settings.GetPageSetup() == 0 || settings.GetPageSetup() == ConversionKind.Image)
                     {
                         NumberCursor[] cursors = new NumberCursor[0];
                         if (job.ᜄ().GetTrimWhitespace() && settings.GetPageSetup() == 0)
@@ -1208,7 +1208,7 @@ namespace talvira
                         }
                         resources.Add(new PageImage(memoryStream, width, height, new ItemCursor(cursors)));
                     }
-                    else if (settings.GetPageSetup() == PageSetup.ᜂ)
+                    else if (settings.GetPageSetup() == ConversionKind.Svg)
                     {
                         outputBytes = new byte[(int)contentLength];
                         Array.Copy(memoryStream.GetBuffer(), outputBytes, (long)contentLength);

@@ -46,6 +46,31 @@ namespace talvira
 			}
 		}
 
+		public int Count()
+		{
+			return this.ZoomPercent;
+		}
+
+		public int sb()
+		{
+			return this.ZoomPercent;
+		}
+
+		public int Alpha()
+		{
+			return this.ZoomPercent;
+		}
+
+		public void SetAlpha(int value)
+		{
+			this.ZoomPercent = value;
+		}
+
+		public void SetBlending(IStyle value)
+		{
+			this.PageMode = value;
+		}
+
 		protected internal string PageLabel
 		{
 			get
@@ -171,7 +196,7 @@ namespace talvira
 			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
 			{
 				float magnification = this.ZoomPercent / 100f;
-				if (!this.IsActive() || this.Source() == ZoomMode2.Default || this.Source() == ZoomMode2.Inherit)
+				if (!this.IsActive || this.Source == ZoomMode2.Default || this.Source == ZoomMode2.Inherit)
 				{
 					magnification = 1f;
 				}
@@ -181,7 +206,7 @@ namespace talvira
 			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
 			{
 				float zoom = this.ZoomPercent / 100f;
-				if (!this.IsActive() || this.Source() == ZoomMode2.Default || this.Source() == ZoomMode2.Inherit)
+				if (!this.IsActive || this.Source == ZoomMode2.Default || this.Source == ZoomMode2.Inherit)
 				{
 					zoom = 1f;
 				}
@@ -191,7 +216,7 @@ namespace talvira
 			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
 			{
 				string pageModeName = this.PageMode.ToString();
-				if (!this.IsActive() || this.Source() == ZoomMode2.Default || this.Source() == ZoomMode2.Inherit)
+				if (!this.IsActive || this.Source == ZoomMode2.Default || this.Source == ZoomMode2.Inherit)
 				{
 					pageModeName = IStyle.Normal.ToString();
 				}

@@ -69,11 +69,11 @@ namespace EvoPdf
 		{
 			get
 			{
-				return nativeMargins.get_X();
+				return nativeMargins.X;
 			}
 			set
 			{
-				nativeMargins.set_X(value);
+				nativeMargins.X = value;
 			}
 		}
 		//
@@ -83,11 +83,11 @@ namespace EvoPdf
 		{
 			get
 			{
-				return nativeMargins.get_Y();
+				return nativeMargins.Y;
 			}
 			set
 			{
-				nativeMargins.set_Y(value);
+				nativeMargins.Y = value;
 			}
 		}
 		//
@@ -97,11 +97,11 @@ namespace EvoPdf
 		{
 			get
 			{
-				return nativeMargins.get_W();
+				return nativeMargins.W;
 			}
 			set
 			{
-				nativeMargins.set_W(value);
+				nativeMargins.W = value;
 			}
 		}
 		//
@@ -111,11 +111,11 @@ namespace EvoPdf
 		{
 			get
 			{
-				return nativeMargins.get_Z();
+				return nativeMargins.Z;
 			}
 			set
 			{
-				nativeMargins.set_Z(value);
+				nativeMargins.Z = value;
 			}
 		}
 		//

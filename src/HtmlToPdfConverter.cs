@@ -16,9 +16,9 @@ namespace EvoPdf {
 				conversionDelay2 = value;
 
 				if (conversionDelay2 <= 0)
-					this.TriggeringMode = TriggeringMode.Automatic;
+					this.TriggeringMode = TriggeringMode.Auto;
 				else
-					this.TriggeringMode = TriggeringMode.Predefined;
+					this.TriggeringMode = TriggeringMode.ConversionDelay;
 			}
 		}
 

@@ -27,5 +27,10 @@ namespace talvira
             this.position += 1;
         }
 
+        public void Next()
+        {
+            this.Advance();
+        }
+
     }
 }

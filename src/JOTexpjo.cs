@@ -38,6 +38,12 @@ namespace talvira
 		{
 		}
 
+		public float ᩈ() { return this.GetY(); }
+
+		public float ᩊ() { return this.GetHeight(); }
+
+		public bool ᩌ() { return this.GetIsVisible(); }
+
 		private RectangleF bounds;
 	}
 }

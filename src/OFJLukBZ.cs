@@ -39,6 +39,12 @@ namespace talvira
 		{
 		}
 
+		public float ᩈ() { return this.GetY(); }
+
+		public float ᩊ() { return this.GetHeight(); }
+
+		public bool ᩌ() { return this.GetIsHidden(); }
+
 		private RectangleF bounds;
 
 		private string label;

@@ -250,6 +250,41 @@ namespace talvira
 			return true;
 		}
 
+		public bool ᜮ(ImageProxy page)
+		{
+			return this.AddPageNode(page);
+		}
+
+		public bool ᜮ(Document2 document, DisplaySettings settings)
+		{
+			return this.AddContextNode(document, settings);
+		}
+
+		public bool AddFont(SynchronizedFont font)
+		{
+			return this.AddNamedNode(font);
+		}
+
+		public bool AddImage(BoxElement element)
+		{
+			return this.AddItemNode(element);
+		}
+
+		public bool Add(PageItem item)
+		{
+			return this.AddTargetNode(item);
+		}
+
+		public void Add(EntryCollection patterns)
+		{
+			this.SetFirstChild(patterns);
+		}
+
+		protected internal ElementDictionary ᢁ()
+		{
+			return this.Pages();
+		}
+
 		internal void LoadFrom(PdfObjectWriter writer)
 		{
 			this.WriteEntry(GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2)), writer);

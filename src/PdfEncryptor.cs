@@ -28,7 +28,7 @@ namespace talvira
 		private string ownerPassword = string.Empty;
 		private ScaleMode mode = ScaleMode.Stretch;
 		private RenderMode filterKind = RenderMode.Normal;
-		private static readonly byte[] objectKeySalt = new byte[4];
+		private static readonly byte[] objectKeySalt = new byte[] { 0x73, 0x41, 0x6C, 0x54 };
 		private byte[] userEncryptedFileKey;
 		private byte[] ownerEncryptedFileKey;
 		private byte[] encryptedPermissions;
@@ -54,7 +54,7 @@ namespace talvira
 		public ElementList CreateFileIdArray()
 		{
 			TextString text = new TextString(this.DocumentId());
-			text.IsLoaded(false);
+			text.IsLoaded = false;
 			ElementList list = new ElementList();
 			list.AppendItem(text);
 			list.AppendItem(text);
@@ -192,7 +192,7 @@ namespace talvira
 
 		protected Encoding TextEncoding()
 		{
-			return Encoding.Default;
+			return Encoding.GetEncoding(28591);
 		}
 
 		protected byte[] EncryptionKey()
@@ -284,7 +284,7 @@ namespace talvira
 
 		internal PdfEncryptor()
 		{
-			PdfEncryptor.SetStaticKey(new byte[32]);
+			PdfEncryptor.SetStaticKey(new byte[] { 0x28, 0xBF, 0x4E, 0x5E, 0x4E, 0x75, 0x8A, 0x41, 0x64, 0x00, 0x4E, 0x56, 0xFF, 0xFA, 0x01, 0x08, 0x2E, 0x2E, 0x00, 0xB6, 0xD0, 0x68, 0x3E, 0x80, 0x2F, 0x0C, 0xA9, 0xFE, 0x64, 0x53, 0x69, 0x7A });
 			this.SetRc4State(new byte[256]);
 			this.SetInitialized(true);
 			this.SetPermissions(ObjectFlags.Default);
@@ -303,10 +303,10 @@ namespace talvira
 			{
 				throw new Exception("ERRMSG_ENCRYPTDICT_NOT_AVAILABLE");
 			}
-			ViewerPreference filter = PdfObjectWriter.Unwrap(dictionary.GetValue("FILTER_KEY")) as ViewerPreference;
-			if (filter.Name() != "STANDARD_FILTER")
+			ViewerPreference filter = PdfObjectWriter.Unwrap(dictionary["Filter"]) as ViewerPreference;
+			if (filter.Name != "Standard")
 			{
-				throw new Exception("ERRMSG_UNSUPPORTED_FILTER (" + filter.Name() + ")");
+				throw new Exception("ERRMSG_UNSUPPORTED_FILTER (" + filter.Name + ")");
 			}
 			this.permissionValue = dictionary.GetInteger("P");
 			this.permissions = (ObjectFlags)(this.permissionValue & 3903);
@@ -319,12 +319,12 @@ namespace talvira
 			}
 			if (this.mode == (ScaleMode)5)
 			{
-				this.userEncryptedFileKey = dictionary.GetObject("UE").Bytes();
-				this.ownerEncryptedFileKey = dictionary.GetObject("OE").Bytes();
-				this.encryptedPermissions = dictionary.GetObject("PERMS_KEY").Bytes();
+				this.userEncryptedFileKey = dictionary.GetObject("UE").Bytes;
+				this.ownerEncryptedFileKey = dictionary.GetObject("OE").Bytes;
+				this.encryptedPermissions = dictionary.GetObject("Perms").Bytes;
 			}
-			this.userKey = dictionary.GetObject("U").Bytes();
-			this.ownerKey = dictionary.GetObject("O").Bytes();
+			this.userKey = dictionary.GetObject("U").Bytes;
+			this.ownerKey = dictionary.GetObject("O").Bytes;
 			if (dictionary.HasName("Length"))
 			{
 				this.keyLengthBits = dictionary.GetInteger("Length");
@@ -349,7 +349,7 @@ namespace talvira
 			else if (this.keyLengthBits == 128 && dictionary.GetInteger("V") == 4)
 			{
 				this.mode = ScaleMode.Stretch;
-				if ((((dictionary.GetValue("CF") as ElementDictionary).GetValue("StmF") as ElementDictionary).GetEntry(new ViewerPreference("StdCF")) as ViewerPreference).Name() != "Identity")
+				if ((((dictionary["CF"] as ElementDictionary)["StdCF"] as ElementDictionary)["CFM"] as ViewerPreference).Name != "V2")
 				{
 					this.filterKind = RenderMode.Filtered;
 				}
@@ -390,7 +390,7 @@ namespace talvira
 			}
 			bool result = false;
 			byte[] previousId = this.documentId;
-			this.documentId = documentIdText.Bytes().Clone() as byte[];
+			this.documentId = documentIdText.Bytes.Clone() as byte[];
 			if (this.CheckUserPassword(password))
 			{
 				this.ownerPassword = password;
@@ -491,13 +491,13 @@ namespace talvira
 
 		internal void WriteEncryptEntries(ElementDictionary dictionary)
 		{
-			dictionary.SetText("FILTER_KEY", "STANDARD_FILTER");
+			dictionary.SetText("Filter", "Standard");
 			dictionary.SetNumber("P", this.permissionValue);
 			TextString userKeyText = new TextString(this.UserKey());
-			userKeyText.IsLoaded(false);
+			userKeyText.IsLoaded = false;
 			dictionary.Assign("U", userKeyText);
 			TextString ownerKeyText = new TextString(this.OwnerKey());
-			ownerKeyText.IsLoaded(false);
+			ownerKeyText.IsLoaded = false;
 			dictionary.Assign("O", ownerKeyText);
 			dictionary.SetNumber("Length", this.KeyLengthBytes() * 8);
 			if (this.filterKind != RenderMode.Filtered && this.Mode() != ScaleMode.Center)
@@ -508,7 +508,7 @@ namespace talvira
 				}
 				else
 				{
-					dictionary.SetNumber("V", (int)this.mode + 1);
+					dictionary.SetNumber("V", (int)this.mode);
 				}
 				if (this.revisionValue > 0)
 				{
@@ -516,7 +516,7 @@ namespace talvira
 				}
 				else
 				{
-					dictionary.SetNumber("R", (int)this.mode);
+					dictionary.SetNumber("R", (int)this.mode + 1);
 				}
 				return;
 			}
@@ -537,19 +537,19 @@ namespace talvira
 				dictionary.SetNumber("R", (int)this.mode + 2);
 			}
 			dictionary.SetText("StmF", "StdCF");
-			dictionary.SetText("STRING_FILTER_KEY", "StdCF");
+			dictionary.SetText("StrF", "StdCF");
 			dictionary.Assign("CF", new ElementDictionary(this.CreateCryptFilters()));
 			if (this.Mode() == ScaleMode.Center)
 			{
 				TextString userFileKeyText = new TextString(this.userEncryptedFileKey);
-				userFileKeyText.IsLoaded(false);
+				userFileKeyText.IsLoaded = false;
 				dictionary.Assign("UE", userFileKeyText);
 				TextString ownerFileKeyText = new TextString(this.ownerEncryptedFileKey);
-				ownerFileKeyText.IsLoaded(false);
+				ownerFileKeyText.IsLoaded = false;
 				dictionary.Assign("OE", ownerFileKeyText);
 				TextString permissionsText = new TextString(this.encryptedPermissions);
-				permissionsText.IsLoaded(false);
-				dictionary.Assign("PERMS_KEY", permissionsText);
+				permissionsText.IsLoaded = false;
+				dictionary.Assign("Perms", permissionsText);
 			}
 		}
 
@@ -1300,7 +1300,7 @@ namespace talvira
 				}
 				else
 				{
-					standardFilter.Put(new ViewerPreference("CFM"), new ViewerPreference("CFM_AES256"));
+					standardFilter.Put(new ViewerPreference("CFM"), new ViewerPreference("AESV3"));
 				}
 			}
 			if (!standardFilter.HasKey(new ViewerPreference("AuthEvent")))

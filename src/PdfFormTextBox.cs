@@ -32,7 +32,7 @@ namespace EvoPdf
         /// </summary>
         public string Text
         {
-            get { return FormField.Name; }
+            get { return FormField.Name(); }
             set
             {
                 try
@@ -55,7 +55,7 @@ namespace EvoPdf
             {
                 try
                 {
-                    return PdfFont.FromNative(FormField.Layout);
+                    return PdfFont.FromNative(FormField.Layout());
                 }
                 catch
                 {
@@ -80,7 +80,7 @@ namespace EvoPdf
         /// </summary>
         public bool IsMultiLine
         {
-            get { return FormField.Visible; }
+            get { return FormField.Visible(); }
             set
             {
                 try
@@ -99,7 +99,7 @@ namespace EvoPdf
         /// </summary>
         public bool IsPassword
         {
-            get { return FormField.Enabled; }
+            get { return FormField.Enabled(); }
             set
             {
                 try
@@ -118,7 +118,7 @@ namespace EvoPdf
         /// </summary>
         public int MaxLength
         {
-            get { return FormField.Index; }
+            get { return FormField.Index(); }
             set
             {
                 try

@@ -23,7 +23,7 @@ namespace EvoPdf
             PdfPage evopdfPage = new PdfPage();
             evopdfPage.document = document;
             evopdfPage.NativePage = nativePage;
-            evopdfPage.surface = nativePage.Metadata;
+            evopdfPage.surface = nativePage.Metadata();
             return evopdfPage;
         }
 
@@ -45,7 +45,7 @@ namespace EvoPdf
                 LayoutContainer container = NativePage as LayoutContainer;
                 if (container != null)
                 {
-                    return container.IsFrozen;
+                    return container.IsFrozen();
                 }
                 return false;
             }
@@ -66,7 +66,7 @@ namespace EvoPdf
         /// </summary>
         public PdfPageSize PageSize
         {
-            get { return new PdfPageSize(NativePage.Size.Width, NativePage.Size.Height); }
+            get { return new PdfPageSize(NativePage.Size().Width, NativePage.Size().Height); }
         }
 
         /// <summary>
@@ -76,11 +76,11 @@ namespace EvoPdf
         {
             get
             {
-                return EnumMapper.ToPageOrientation(NativePage.Mode);
+                return EnumMapper.ToPageOrientation(NativePage.Mode());
             }
             set
             {
-                NativePage.Mode = EnumMapper.ConvertPageOrientation(value);
+                NativePage.Mode(EnumMapper.ConvertPageOrientation(value));
             }
         }
 
@@ -92,11 +92,11 @@ namespace EvoPdf
         {
             get
             {
-                return EnumMapper.ToRotationAngle(NativePage.IntegerValue);
+                return EnumMapper.ToRotationAngle(NativePage.IntegerValue());
             }
             set
             {
-                NativePage.IntegerValue = EnumMapper.ConvertRotationAngle(value);
+                NativePage.IntegerValue(EnumMapper.ConvertRotationAngle(value));
             }
         }
 
@@ -133,16 +133,16 @@ namespace EvoPdf
         {
             get
             {
-                if ((NativePage.LeftBlock) == null)
+                if ((NativePage.LeftBlock()) == null)
                     return null;
 
-                return Template.Create(document, NativePage.LeftBlock);
+                return Template.Create(document, NativePage.LeftBlock());
             }
             set
             {
                 try
                 {
-                    NativePage.LeftBlock = value.Core;
+                    NativePage.LeftBlock(value.Core);
                 }
                 catch (Exception generatedExceptionName)
                 {
@@ -159,15 +159,15 @@ namespace EvoPdf
         {
             get
             {
-                if ((NativePage.RightBlock) == null)
+                if ((NativePage.RightBlock()) == null)
                     return null;
-                return Template.Create(document, NativePage.RightBlock);
+                return Template.Create(document, NativePage.RightBlock());
             }
             set
             {
                 try
                 {
-                    NativePage.RightBlock = value.Core;
+                    NativePage.RightBlock(value.Core);
                 }
                 catch (Exception generatedExceptionName)
                 {
@@ -182,8 +182,8 @@ namespace EvoPdf
         /// </summary>
         public bool ShowHeader
         {
-            get { return !NativePage.IsCollapsed; }
-            set { NativePage.IsCollapsed = !value; }
+            get { return !NativePage.IsCollapsed(); }
+            set { NativePage.IsCollapsed(!value); }
         }
 
         /// <summary>
@@ -191,8 +191,8 @@ namespace EvoPdf
         /// </summary>
         public bool ShowFooter
         {
-            get { return !NativePage.IsLocked; }
-            set { NativePage.IsLocked = !value; }
+            get { return !NativePage.IsLocked(); }
+            set { NativePage.IsLocked(!value); }
         }
         #endregion
 
@@ -203,7 +203,7 @@ namespace EvoPdf
         {
             get
             {
-                return new Margins(this.NativePage.Options2);
+                return new Margins(this.NativePage.Options2());
             }
 
         }

@@ -5,12 +5,12 @@ namespace talvira
 {
 	internal class PlacementList
 	{
-		public void AddPlacement(Placement placement)
+		public void Add(Placement placement)
 		{
 			this.items.Add(placement);
 		}
 
-		public Placement[] GetPlacements()
+		public Placement[] ᜁ()
 		{
 			Placement[] array = new Placement[this.items.Count];
 			this.items.CopyTo(array);

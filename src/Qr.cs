@@ -168,7 +168,7 @@ namespace EvoPdf
 			options.Encrypted(true);
 			options.Compressed(m_paginate);
 			options.Visible(true);
-			options.Theme(ColorMode.Rgb);
+			options.Theme(talvira.ColorMode.Rgb);
 
 			if (Rotated || Translated || Scaled)
 			{
@@ -593,10 +593,10 @@ namespace EvoPdf
 					return;
 				}
 
-				PdfPage page = args.get_PageIndex() >= 0 ? document.Pages[args.get_PageIndex()] : null;
-				PrepareRenderPdfPageParams parameters = new PrepareRenderPdfPageParams(page, args.get_PageIndex(), args.get_IsLocked());
+				PdfPage page = args.PageIndex >= 0 ? document.Pages[args.PageIndex] : null;
+				PrepareRenderPdfPageParams parameters = new PrepareRenderPdfPageParams(page, args.PageIndex, args.IsLocked);
 				element.m_prepareRenderPdfPageHandler.Invoke(parameters);
-				args.set_Cancel(parameters.CancelConversion);
+				args.Cancel = parameters.CancelConversion;
 			}
 
 			public void HandleBeforeRenderPdfPage(ClickArgs args)
@@ -606,8 +606,8 @@ namespace EvoPdf
 					return;
 				}
 
-				PdfPage page = args.get_Column() >= 0 ? document.Pages[args.get_Column()] : null;
-				BeforeRenderPdfPageParams parameters = new BeforeRenderPdfPageParams(page, args.get_Column(), args.get_Area(), args.get_Row());
+				PdfPage page = args.Column >= 0 ? document.Pages[args.Column] : null;
+				BeforeRenderPdfPageParams parameters = new BeforeRenderPdfPageParams(page, args.Column, args.Area, args.Row);
 				element.m_beforeRenderPdfPageHandler.Invoke(parameters);
 			}
 
@@ -618,8 +618,8 @@ namespace EvoPdf
 					return;
 				}
 
-				PdfPage page = args.get_Width() >= 0 ? document.Pages[args.get_Width()] : null;
-				AfterRenderPdfPageParams parameters = new AfterRenderPdfPageParams(page, args.get_Width(), args.get_Bounds(), args.get_Height());
+				PdfPage page = args.Width >= 0 ? document.Pages[args.Width] : null;
+				AfterRenderPdfPageParams parameters = new AfterRenderPdfPageParams(page, args.Width, args.Bounds, args.Height);
 				element.m_afterRenderPdfPageHandler.Invoke(parameters);
 			}
 		}

@@ -41,6 +41,12 @@ namespace talvira
 			this.enabled = enabled;
 		}
 
+		public float ᩈ() { return this.GetValue(); }
+
+		public float ᩊ() { return this.GetWeight(); }
+
+		public bool ᩌ() { return this.GetEnabled(); }
+
 		private float value;
 
 		private Transform transform;

@@ -5,12 +5,12 @@ namespace talvira
 {
 	internal class LinkedPlacementList
 	{
-		public void AddLinkedPlacement(LinkedPlacement placement)
+		public void Add(LinkedPlacement placement)
 		{
 			this.items.Add(placement);
 		}
 
-		public LinkedPlacement[] GetLinkedPlacements()
+		public LinkedPlacement[] ᜁ()
 		{
 			LinkedPlacement[] array = new LinkedPlacement[this.items.Count];
 			this.items.CopyTo(array);

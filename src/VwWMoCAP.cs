@@ -9,7 +9,7 @@ namespace talvira
 			this.bounds = bounds;
 		}
 
-		public RectangleF GetBounds()
+		public RectangleF ᜁ()
 		{
 			return this.bounds;
 		}

@@ -33,14 +33,14 @@ namespace talvira
             if (fileSpec == null)
             {
                 fileSpec = new ElementDictionary();
-                Add(EvoPdf.ViewerPreferences.DecryptString("屣彥湧慄", key), fileSpec);
-                ViewerPreference name = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("楽獯", key));
+                Add("A", fileSpec);
+                ViewerPreference name = new ViewerPreference("Launch");
 
-                fileSpec.Add(EvoPdf.ViewerPreferences.DecryptString("譽撖", key), name);
+                fileSpec.Add("S", name);
             }
 
             Wrapper wrapper = new Wrapper(fileReference);
-            fileSpec.Put(EvoPdf.ViewerPreferences.DecryptString("譽撖", key), wrapper);
+            fileSpec.Put("F", wrapper);
         }
     }
     internal class FileReference : ElementDictionary
@@ -132,26 +132,26 @@ namespace talvira
             int key = 16;
             string text = null;
 
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("搣楧瑡⁬", key)))
+            if (!ContainsName("Type"))
             {
-                ViewerPreference typeName = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("⁥湥捣桳瑥桳捳", key));
-                Put(EvoPdf.ViewerPreferences.DecryptString("搣楧瑡⁬", key), typeName);
+                ViewerPreference typeName = new ViewerPreference("Filespec");
+                Put("Type", typeName);
             }
 
             text = NormalizePath(Location());
-            ViewerPreference name = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("搣楧瑡", key));
+            ViewerPreference name = new ViewerPreference("F");
             TextString value = new TextString(text);
             SetEntry(name, value);
 
             if (!IsSingleByte(text))
             {
-                ViewerPreference unicodeName = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("洸獵楴晥楬瑬", key));
+                ViewerPreference unicodeName = new ViewerPreference("UF");
                 SetEntry(unicodeName, new TextString(text));
             }
 
             if (Title() != null)
             {
-                ViewerPreference titleName = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("﩯䭓⹓能", key));
+                ViewerPreference titleName = new ViewerPreference("Desc");
                 Add(titleName, new TextString(Title()));
             }
 
@@ -159,14 +159,14 @@ namespace talvira
             {
                 ElementDictionary embedded = null;
 
-                if (ContainsName(EvoPdf.ViewerPreferences.DecryptString("⁥湥捣摣ितԀ", key)))
+                if (ContainsName("EF"))
                 {
-                    embedded = iv(EvoPdf.ViewerPreferences.DecryptString("跠扩楬", key)) as ElementDictionary;
+                    embedded = iv("EF") as ElementDictionary;
                 }
                 else
                 {
                     embedded = new ElementDictionary();
-                    ViewerPreference embeddedName = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("⁥湥捣摣ितԀ", key));
+                    ViewerPreference embeddedName = new ViewerPreference("EF");
                     Add(embeddedName, embedded);
                 }
 
@@ -211,16 +211,16 @@ namespace talvira
                 throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("簳瑰ιߊ栲杁扵慬卵牲湩瑧Ѝ瑥摤汭杲牵潬琳潩㬳", key));
             }
 
-            text = path.Replace(EvoPdf.ViewerPreferences.DecryptString("⁠", key), EvoPdf.ViewerPreferences.DecryptString("੨", key));
+            text = path.Replace("\\", "/");
 
-            if (text.Contains(EvoPdf.ViewerPreferences.DecryptString("੯", key)))
+            if (text.Contains(":"))
             {
-                text = EvoPdf.ViewerPreferences.DecryptString("੨", key) + text;
+                text = "/" + text;
             }
 
-            text = text.Replace(EvoPdf.ViewerPreferences.DecryptString("੯", key), string.Empty);
+            text = text.Replace(":", string.Empty);
 
-            if (text.Length >= 2 && text.Substring(0, 2) == EvoPdf.ViewerPreferences.DecryptString("和", key))
+            if (text.Length >= 2 && text.Substring(0, 2) == "//")
             {
                 text = text.Remove(1, 1);
             }
@@ -292,10 +292,10 @@ namespace talvira
         {
             int key = 19;
 
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("搣楧瑡⁬", key)))
+            if (!ContainsName("Type"))
             {
-                ViewerPreference typeName = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("⁥湥捣桳瑥桳捳", key));
-                Add(EvoPdf.ViewerPreferences.DecryptString("搣楧瑡⁬", key), typeName);
+                ViewerPreference typeName = new ViewerPreference("EmbeddedFile");
+                Add("Type", typeName);
             }
 
             if (SourcePath() != null)
@@ -314,16 +314,16 @@ namespace talvira
                 MarkModified().Close();
             }
 
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("กๅ₽❸䃶永瑥", key)))
+            if (!ContainsName("Params"))
             {
                 ElementDictionary parameters = new ElementDictionary();
-                ViewerPreference name = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("⌸桓愮⁹丠ി獹⁴", key));
+                ViewerPreference name = new ViewerPreference("Size");
                 parameters.ᜰ(name, new PdfNumber((long)GetData().Length));
-                ViewerPreference name2 = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("⌭卯", key));
+                ViewerPreference name2 = new ViewerPreference("CreationDate");
                 parameters.ᜰ(name2, new DateSetting(System.DateTime.Now));
-                ViewerPreference name3 = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("⌭乯舮摏", key));
+                ViewerPreference name3 = new ViewerPreference("ModDate");
                 parameters.ᜰ(name3, new DateSetting(System.DateTime.Now));
-                Add(EvoPdf.ViewerPreferences.DecryptString("⌹牯條", key), parameters);
+                Add("Params", parameters);
             }
         }
     }

@@ -238,6 +238,37 @@ namespace talvira
                         }
                 }
 
+                public bool ᦈ() => HideToolbar;
+                public void ᦉ(bool value) => HideToolbar = value;
+                public bool ᦌ() => HideMenubar;
+                public void ᦍ(bool value) => HideMenubar = value;
+                public bool ᦎ() => HideWindowUi;
+                public void ᦏ(bool value) => HideWindowUi = value;
+                public bool ᦐ() => FitWindow;
+                public void ᦑ(bool value) => FitWindow = value;
+                public bool ᦒ() => CenterWindow;
+                public void ᦓ(bool value) => CenterWindow = value;
+                public bool ᦔ() => DisplayDocTitle;
+                public void ᦕ(bool value) => DisplayDocTitle = value;
+                public PageMode ᦖ() => PageMode;
+                public void ᦗ(PageMode value) => PageMode = value;
+                public FillRule ᦘ() => PageLayout;
+                public void ᦙ(FillRule value) => PageLayout = value;
+                public ViewerPageMode2 ᦚ() => Root;
+                public void ᦛ(ViewerPageMode2 value) => Root = value;
+                public PageLayout ᦜ() => Metadata;
+                public void ᦝ(PageLayout value) => Metadata = value;
+                public void SetHideToolbar(bool value) => HideToolbar = value;
+                public void SetHideMenuBar(bool value) => HideMenubar = value;
+                public void SetHideWindowUI(bool value) => HideWindowUi = value;
+                public void SetFitWindow(bool value) => FitWindow = value;
+                public void SetCenterWindow(bool value) => CenterWindow = value;
+                public void SetDisplayDocTitle(bool value) => DisplayDocTitle = value;
+                public void SetNonFullScreenPageMode(PageMode value) => PageMode = value;
+                public void SetDirection(FillRule value) => PageLayout = value;
+                public void SetPageMode(ViewerPageMode2 value) => Root = value;
+                public void SetPageLayout(PageLayout value) => Metadata = value;
+
                 public ViewerPreferencesBlock(PreferencesDictionary2 catalog)
                 {
                         if (catalog == null)
@@ -287,7 +318,7 @@ namespace talvira
                 private void WriteHideToolbar()
                 {
                         int num = 4;
-                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerPreference key = CreateName("HideToolbar");
                         ViewerState value = new ViewerState(HideToolbar);
                         SetEntry(key, value);
                 }
@@ -295,7 +326,7 @@ namespace talvira
                 private void WriteHideMenubar()
                 {
                         int num = 1;
-                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerPreference key = CreateName("HideMenubar");
                         ViewerState value = new ViewerState(HideMenubar);
                         SetEntry(key, value);
                 }
@@ -303,7 +334,7 @@ namespace talvira
                 private void WriteFitWindow()
                 {
                         int num = 11;
-                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerPreference key = CreateName("FitWindow");
                         ViewerState value = new ViewerState(FitWindow);
                         SetEntry(key, value);
                 }
@@ -311,7 +342,7 @@ namespace talvira
                 private void WriteHideWindowUi()
                 {
                         int num = 3;
-                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerPreference key = CreateName("HideWindowUI");
                         ViewerState value = new ViewerState(HideWindowUi);
                         SetEntry(key, value);
                 }
@@ -319,7 +350,7 @@ namespace talvira
                 private void WriteCenterWindow()
                 {
                         int num = 12;
-                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerPreference key = CreateName("CenterWindow");
                         ViewerState value = new ViewerState(CenterWindow);
                         SetEntry(key, value);
                 }
@@ -327,7 +358,7 @@ namespace talvira
                 private void WriteDisplayDocTitle()
                 {
                         int num = 14;
-                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerPreference key = CreateName("DisplayDocTitle");
                         ViewerState value = new ViewerState(DisplayDocTitle);
                         SetEntry(key, value);
                 }
@@ -335,7 +366,7 @@ namespace talvira
                 private void WritePageMode()
                 {
                         int num = 6;
-                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerPreference key = CreateName("NonFullScreenPageMode");
                         PageMode mode = PageMode;
                         ViewerPreference value = CreateName(mode.ToString());
                         SetEntry(key, value);
@@ -348,8 +379,8 @@ namespace talvira
                         {
                                 return;
                         }
-                        ViewerPreference key = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
-                        ViewerPreference value = CreateName(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        ViewerPreference key = CreateName("Direction");
+                        ViewerPreference value = CreateName("R2L");
                         SetEntry(key, value);
                 }
 
@@ -359,28 +390,28 @@ namespace talvira
                         if (catalog != null)
                         {
                                 Wrapper wrapper = new Wrapper(this);
-                                catalog.Put(EvoPdf.ViewerPreferences.DecryptString("", num), wrapper);
+                                catalog.Put("ViewerPreferences", wrapper);
                         }
                 }
 
                 private void ReadPreferences()
                 {
                         int num = 3;
-                        IStreamState entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        IStreamState entry = GetEntry("HideToolbar");
                         hideToolbar = ReadFlag(entry);
-                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        entry = GetEntry("HideMenubar");
                         hideMenubar = ReadFlag(entry);
-                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        entry = GetEntry("HideWindowUI");
                         hideWindowUi = ReadFlag(entry);
-                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        entry = GetEntry("FitWindow");
                         fitWindow = ReadFlag(entry);
-                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        entry = GetEntry("CenterWindow");
                         centerWindow = ReadFlag(entry);
-                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        entry = GetEntry("DisplayDocTitle");
                         displayDocTitle = ReadFlag(entry);
-                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        entry = GetEntry("NonFullScreenPageMode");
                         pageMode = ReadPageMode(entry);
-                        entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", num));
+                        entry = GetEntry("Direction");
                         pageLayout = ReadPageLayout(entry);
                 }
 
@@ -391,7 +422,7 @@ namespace talvira
                         {
                                 return false;
                         }
-                        return state.IsEnabled();
+                        return state.IsEnabled;
                 }
 
                 private PageMode ReadPageMode(IStreamState entry)
@@ -405,19 +436,19 @@ namespace talvira
                                 return result;
                         }
                         text = name.GetName();
-                        if (text == EvoPdf.ViewerPreferences.DecryptString("", num))
+                        if (text == "UseNone")
                         {
                                 result = PageMode.UseNone;
                         }
-                        else if (text == EvoPdf.ViewerPreferences.DecryptString("", num))
+                        else if (text == "UseOutlines")
                         {
                                 result = PageMode.UseOutlines;
                         }
-                        else if (text == EvoPdf.ViewerPreferences.DecryptString("", num))
+                        else if (text == "UseThumbs")
                         {
                                 result = PageMode.UseThumbs;
                         }
-                        else if (text == EvoPdf.ViewerPreferences.DecryptString("", num))
+                        else if (text == "UseOC")
                         {
                                 result = PageMode.UseOC;
                         }
@@ -439,11 +470,11 @@ namespace talvira
                                 return result;
                         }
                         text = name.GetName();
-                        if (text == EvoPdf.ViewerPreferences.DecryptString("", num))
+                        if (text == "L2R")
                         {
                                 result = FillRule.UseNone;
                         }
-                        else if (text == EvoPdf.ViewerPreferences.DecryptString("", num))
+                        else if (text == "R2L")
                         {
                                 result = FillRule.UseOutline;
                         }

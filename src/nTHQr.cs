@@ -189,7 +189,7 @@ namespace talvira
 		protected override void WriteLinks()
 		{
 			base.WriteLinks();
-			if (!this.Keys())
+			if (!this.Keys)
 			{
 				this.WriteTitle(this.Name);
 				this.WriteNext(this.Next);
@@ -210,37 +210,37 @@ namespace talvira
 				throw new Exception(ViewerPreferences.DecryptString("", n));
 			}
 			TextString value = new TextString(A_0);
-			this.Put(ViewerPreferences.DecryptString("", 5), value);
+			this.Put("Title", value);
 		}
 
 		private void WriteColor(ColorValue A_0)
 		{
 			if (A_0.IsUnset)
 			{
-				this.RemoveName(ViewerPreferences.DecryptString("", 10));
+				this.RemoveName("C");
 				return;
 			}
-			this.Put(ViewerPreferences.DecryptString("", 10), A_0.ToColorList());
+			this.Put("C", A_0.ToColorList());
 		}
 
 		private void WriteStyle(NativeBookmarkStyle A_0)
 		{
 			if (A_0 == default(NativeBookmarkStyle))
 			{
-				this.RemoveName(ViewerPreferences.DecryptString("", 18));
+				this.RemoveName("F");
 				return;
 			}
-			this.Put(ViewerPreferences.DecryptString("", 18), new PdfNumber((long)A_0));
+			this.Put("F", new PdfNumber((long)A_0));
 		}
 
 		private void WriteDestination(IPlacement A_0)
 		{
 			if (A_0 == null)
 			{
-				this.RemoveName(ViewerPreferences.DecryptString("", 12));
+				this.RemoveName("Dest");
 				return;
 			}
-			this.Add(ViewerPreferences.DecryptString("", 12), A_0 as PageDestination);
+			this.Add("Dest", A_0 as PageDestination);
 		}
 
 		private void WriteNext(PreferenceEntry2 A_0)
@@ -248,10 +248,10 @@ namespace talvira
 			if (A_0 != null)
 			{
 				Wrapper value = new Wrapper(A_0);
-				this.Add(ViewerPreferences.DecryptString("", 9), value);
+				this.Add("Prev", value);
 				return;
 			}
-			this.RemoveName(ViewerPreferences.DecryptString("", 9));
+			this.RemoveName("Prev");
 		}
 
 		private void WritePrevious(PreferenceEntry2 A_0)
@@ -259,10 +259,10 @@ namespace talvira
 			if (A_0 != null)
 			{
 				Wrapper value = new Wrapper(A_0);
-				this.Add(ViewerPreferences.DecryptString("", 12), value);
+				this.Add("Next", value);
 				return;
 			}
-			this.RemoveName(ViewerPreferences.DecryptString("", 12));
+			this.RemoveName("Next");
 		}
 
 		private void WriteParent(OutlineItem A_0)
@@ -270,21 +270,21 @@ namespace talvira
 			if (A_0 != null)
 			{
 				Wrapper value = new Wrapper(A_0);
-				this.Add(ViewerPreferences.DecryptString("", 3), value);
+				this.Add("Parent", value);
 				return;
 			}
-			this.RemoveName(ViewerPreferences.DecryptString("", 3));
+			this.RemoveName("Parent");
 		}
 
 		private void WriteAction()
 		{
 			if (this.target != null)
 			{
-				ViewerPreference key = this.CreateName(ViewerPreferences.DecryptString("", 2));
+				ViewerPreference key = this.CreateName("A");
 				this.Add(key, this.target);
 				return;
 			}
-			this.RemoveName(ViewerPreferences.DecryptString("", 2));
+			this.RemoveName("A");
 		}
 
 		private IPlacement placement;

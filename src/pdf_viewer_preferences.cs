@@ -49,6 +49,14 @@ namespace talvira
 			}
 		}
 
+		public IRadioWidget ItemAt(int index) { return this[index]; }
+
+		public IRadioWidget ItemByName(string value) { return this[value]; }
+
+		public IRadioWidget GetAt(int index) { return this[index]; }
+
+		public IRadioWidget GetByName(string value) { return this[value]; }
+
 		public int EntryCount()
 		{
 			return this.GetChildren().Count;
@@ -59,7 +67,7 @@ namespace talvira
         /// </summary>
         protected internal override string GetRootKey()
 		{
-			return ViewerPreferences .DecryptString("Ʃɗ¬ybнАɴɔꞁɧᾧŢɔꞁїôŋθ•ꞵɱɭͻŻȡ̆ᾪÜȦª+ñ",19);
+			return "Btn";
 		}
 		public OptionList(IRenderOptions options) : base(options , System.Drawing.RectangleF.Empty)
 		{
@@ -68,7 +76,7 @@ namespace talvira
 		}
 		protected override void CollectItems()
 		{
-			this.ir(ViewerPreferences .DecryptString("\\ťɔθ",17), this.CreateName(ViewerPreferences .DecryptString("\\ťɔθ",17)));
+			this.ir("FT", this.CreateName("Btn"));
 			this.WriteSelectedValue();
 			this.WriteKids();
 		}
@@ -178,13 +186,13 @@ namespace talvira
 				Wrapper widget = new Wrapper(this.GetChildren()[i] as IStreamState);
 				kids.AppendItem(widget);
 			}
-			this.Add(ViewerPreferences .DecryptString("Ά¡ɬļЭ°ˏҡЇκ]8ҜӅͧ\r¬¤\x0089ǂɥэÙϼɦđ",19), kids);
+			this.Add("Kids", kids);
 		}
 		
 		private void WriteSelectedValue()
 		{
-			this.Put(ViewerPreferences .DecryptString("v¢ƊϞŸͲɥԏұϑЂ=Ø", 7), this.CreateName((this.GetChildren()[this.selectedIndex] as RadioButtonWidget).ExportValue()));
-			this.Put(ViewerPreferences .DecryptString("v¢ƊϞŸͲɥԏұϑЂ=Û", 7), this.CreateName((this.GetChildren()[this.selectedIndex] as RadioButtonWidget).ExportValue()));
+			this.Put("V", this.CreateName((this.GetChildren()[this.selectedIndex] as RadioButtonWidget).ExportValue()));
+			this.Put("DV", this.CreateName((this.GetChildren()[this.selectedIndex] as RadioButtonWidget).ExportValue()));
 		}
 	}
 }

@@ -24,13 +24,17 @@ namespace talvira
             this.isChecked = value;
         }
 
+        public bool ᦶ() { return this.Checked(); }
+
+        public void ᦷ(bool value) { this.Checked(value); }
+
         public CheckBoxField(IRenderOptions options, System.Drawing.RectangleF bounds) : base(options, CheckBoxField.MakeSquare(bounds))
         {
         }
 
         protected internal override string GetRootKey()
         {
-            return "ZapfDingbats";
+            return "Btn";
         }
 
         protected override void InitializeItems()
@@ -75,37 +79,37 @@ namespace talvira
             }
             else
             {
-                graphics = this.GetAppearance("n").Metadata();
+                graphics = this.GetAppearance("Yes").Metadata();
             }
             this.DrawCheckMark(target, rectangleF, color, graphics);
         }
 
         private void UpdateValue()
         {
-            ViewerPreference key = base.CreateName("n");
+            ViewerPreference key = base.CreateName("V");
             ViewerPreference value;
             if (this.isChecked)
             {
-                value = this.CreateName("4");
+                value = this.CreateName("Yes");
             }
             else
             {
-                value = this.CreateName("");
+                value = this.CreateName("Off");
             }
             base.Add(key, (IStreamState)value);
         }
 
         private void UpdateAppearanceState()
         {
-            ViewerPreference key = base.CreateName("n");
+            ViewerPreference key = base.CreateName("AS");
             ViewerPreference value;
             if (this.isChecked)
             {
-                value = this.CreateName("3");
+                value = this.CreateName("Yes");
             }
             else
             {
-                value = this.CreateName("");
+                value = this.CreateName("Off");
             }
             base.Add(key, (IStreamState)value);
         }
@@ -131,7 +135,7 @@ namespace talvira
             }
             target.Foreground(fill);
             options.Theme(ColorMode.Fill);
-            System.Drawing.SizeF sizeF = graphics.MeasureText("n", font);
+            System.Drawing.SizeF sizeF = graphics.MeasureText("4", font);
             num = (area.Width - sizeF.Width) / 2f;
             num2 = h / 2f;
             if (base.CanResolve())
@@ -139,7 +143,7 @@ namespace talvira
                 num += area.X;
                 num2 += area.Y;
             }
-            graphics.DrawTextAtWithState(num, num2, "n", font, options);
+            graphics.DrawTextAtWithState(num, num2, "4", font, options);
         }
 
         private IBoundedElement GetAppearance(string name)

@@ -41,6 +41,12 @@ namespace talvira
 			this.active = active;
 		}
 
+		public float ᩈ() { return this.GetTop(); }
+
+		public float ᩊ() { return this.GetHeight(); }
+
+		public bool ᩌ() { return this.GetActive(); }
+
 		private float top;
 
 		private RectangleF bounds;

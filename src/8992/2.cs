@@ -287,6 +287,22 @@ namespace talvira
             return new ItemCollectionEnumerator(this);
         }
 
+        public IRenderOptions sr(int index) { return GetPageAt(index); }
+        public void ss(int index, IRenderOptions page) { SetPageAt(index, page); }
+        public IRenderOptions st(Vector4 options) { return AppendNewPage(options); }
+        public IRenderOptions su(SizeF size, Vector4 options) { return CreatePageWithSize(size, options); }
+        public IRenderOptions sv(SizeF size, ToggleState mode, Vector4 options) { return AddPage(size, mode, options); }
+        public IRenderOptions sw(int index, SizeF size, ToggleState mode, Vector4 options) { return InsertNewPage(index, size, mode, options); }
+        public void sz(int index, IRenderOptions page) { InsertPage(index, page); }
+        public void ta(IRenderOptions page) { RemovePage(page); }
+        public void tb(IRenderOptions[] pages) { AddRange(pages); }
+        public bool td(IRenderOptions page) { return Contains(page); }
+        public int te(IRenderOptions page) { return AppendPage(page); }
+        public int IndexOf(IRenderOptions page) { return AppendPage(page); }
+        public int GetIndex(IRenderOptions page) { return AppendPage(page); }
+        public void tf(IRenderOptions page) { RemoveItem(page); }
+        public IPageEnumerator tg() { return CreateEnumerator(); }
+
         private void OnDocumentChanged(object sender, DocumentChangedArgs args)
         {
             int count = Count;

@@ -44,7 +44,7 @@ namespace EvoPdf
 			talvira.IPdfWriterOptions graphics = this.Graphics;
 
 			ApplyGraphicsState(renderingArgs);
-			graphics.Theme = talvira.ColorMode.Rgb;
+			graphics.Theme(talvira.ColorMode.Rgb);
 
 			try
 			{
@@ -57,8 +57,8 @@ namespace EvoPdf
 			}
 
 			//
-			int targetPageIndex = graphics.MaxWidth;
-			RectangleF boundingBox = graphics.Bounds;
+			int targetPageIndex = graphics.MaxWidth();
+			RectangleF boundingBox = graphics.Bounds();
 
 			PdfPage targetPage = renderer as PdfPage;
 

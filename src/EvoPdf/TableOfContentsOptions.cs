@@ -33,7 +33,7 @@ namespace EvoPdf
 			int _videoProtocol = 18;
 			_maxTocItemTitleLength = -1;
             _pageNumbersEnabled = true;
-            _tocTitle = ViewerPreferences.DecryptString("", _videoProtocol);
+            _tocTitle = "Table of Contents";
             _titleStyle  = String.Empty;
             _globalStyle = String.Empty;
             _showTitle = true;
@@ -43,19 +43,19 @@ namespace EvoPdf
             StartPage = -1;
             _backColor = Color.Empty;
 
-            ItemStyles[1] = ViewerPreferences.DecryptString("", _videoProtocol);
-            ItemStyles[2] = ViewerPreferences.DecryptString("", _videoProtocol);
-            ItemStyles[3] = ViewerPreferences.DecryptString("", _videoProtocol);
-            ItemStyles[4] = ViewerPreferences.DecryptString("", _videoProtocol);
-            ItemStyles[5] = ViewerPreferences.DecryptString("", _videoProtocol);
-            ItemStyles[6] = ViewerPreferences.DecryptString("", _videoProtocol);
+            ItemStyles[1] = "font-size: 20px; font-weight: bold";
+            ItemStyles[2] = "font-size: 18px";
+            ItemStyles[3] = "font-size: 16px";
+            ItemStyles[4] = "font-size: 14px";
+            ItemStyles[5] = "font-size: 13px";
+            ItemStyles[6] = "font-size: 12px";
 
-            PageNumberStyles[1] = ViewerPreferences.DecryptString("", _videoProtocol);
-            PageNumberStyles[2] = ViewerPreferences.DecryptString("", _videoProtocol);
-            PageNumberStyles[3] = ViewerPreferences.DecryptString("", _videoProtocol);
-            PageNumberStyles[4] = ViewerPreferences.DecryptString("", _videoProtocol);
-            PageNumberStyles[5] = ViewerPreferences.DecryptString("", _videoProtocol);
-            PageNumberStyles[6] = ViewerPreferences.DecryptString("", _videoProtocol);
+            PageNumberStyles[1] = "font-size: 20px; font-weight: bold";
+            PageNumberStyles[2] = "font-size: 18px";
+            PageNumberStyles[3] = "font-size: 16px";
+            PageNumberStyles[4] = "font-size: 14px";
+            PageNumberStyles[5] = "font-size: 13px";
+            PageNumberStyles[6] = "font-size: 12px";
         }
 
         /// <summary>

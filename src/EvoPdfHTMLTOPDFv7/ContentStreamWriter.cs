@@ -237,7 +237,7 @@ namespace talvira
 			using (MetafileDrawer drawer = new MetafileDrawer((IGraphicsContext)new ClipState(this.document, page.Metadata()), metafile))
 			{
 				drawer.TryRender();
-				page.SetTag(drawer.Content());
+				page.SetTag(drawer.Content);
 			}
 			return page;
 		}
@@ -254,7 +254,7 @@ namespace talvira
 			using (MetafileDrawer drawer = new MetafileDrawer((IGraphicsContext)new ClipState(this.document, page.Metadata(), options), metafile, options))
 			{
 				drawer.TryRender();
-				page.SetTag(drawer.Content());
+				page.SetTag(drawer.Content);
 			}
 			return page;
 		}

@@ -430,11 +430,11 @@ namespace EvoPdf {
 				ArrayList sectionEntries = entryIndices[i];
 				for (int j = 0; j < sectionEntries.Count; j++) {
 					int entryIndex = (int)sectionEntries[j];
-					HtmlElementMapping mapping = tocElement.HtmlElementsMappingOptions.HtmlElementsMappingResult.GetElementByMappingId(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), sectionIndex, entryIndex));
+					HtmlElementMapping mapping = tocElement.HtmlElementsMappingOptions.HtmlElementsMappingResult.GetElementByMappingId(string.Format("evo_{0}_{1}", sectionIndex, entryIndex));
 					if (mapping == null) {
 						continue;
 					}
-					LayoutBox layoutBox = (LayoutBox)Sections[sectionIndex].get_NumberedEntries().GetByIndex(entryIndex);
+					LayoutBox layoutBox = (LayoutBox)Sections[sectionIndex].NumberedEntries.GetByIndex(entryIndex);
 					ExplicitDestination destination = new ExplicitDestination(Pages[insertIndex + layoutBox.Order() + tocPageCount], layoutBox.Anchor());
 					for (int k = 0; k < mapping.PdfRectangles.Length; k++) {
 						HtmlElementPdfRectangle pdfRectangle = mapping.PdfRectangles[k];
@@ -466,7 +466,7 @@ namespace EvoPdf {
 			sectionIndices = new List<int>();
 			bool hasEntries = false;
 			foreach (DocumentAssembler section in sections) {
-				if (section.get_NumberedEntries().Count > 0) {
+				if (section.NumberedEntries.Count > 0) {
 					hasEntries = true;
 					break;
 				}
@@ -475,23 +475,23 @@ namespace EvoPdf {
 				return string.Empty;
 			}
 
-			string globalStyle = EvoPdf.ViewerPreferences.DecryptString("", key);
+			string globalStyle = "body { font-family: Arial, Helvetica, sans-serif; } td { padding: 3px 2px; vertical-align: bottom; }";
 			if (TableOfContents.GlobalStyle != null && TableOfContents.GlobalStyle.Length > 0) {
 				globalStyle = TableOfContents.GlobalStyle;
 			}
-			string headerFormat = EvoPdf.ViewerPreferences.DecryptString("", key);
+			string headerFormat = "<html><head><style>{0}</style></head><body style=\"width: {1}px\">";
 			int width = TableOfContents.Width <= 0 ? viewerWidth : TableOfContents.Width;
 			string htmlHeader = string.Format(headerFormat, globalStyle, Math.Max(width, 600));
-			string htmlFooter = EvoPdf.ViewerPreferences.DecryptString("", key);
+			string htmlFooter = "</table></body></html>";
 			StringBuilder html = new StringBuilder(htmlHeader);
-			html.AppendFormat(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]);
+			html.AppendFormat("<table style=\"width: 100%; border-collapse: collapse\">", new object[0]);
 
 			if (TableOfContents.Title != null && TableOfContents.Title.Length > 0) {
-				string titleStyle = EvoPdf.ViewerPreferences.DecryptString("", key);
+				string titleStyle = "font-size: 24px; font-weight: bold; text-align: center; padding-bottom: 12px";
 				if (TableOfContents.TitleStyle != null && TableOfContents.TitleStyle.Length > 0) {
 					titleStyle = TableOfContents.TitleStyle;
 				}
-				html.AppendFormat(EvoPdf.ViewerPreferences.DecryptString("", key), titleStyle, TableOfContents.Title);
+				html.AppendFormat("<tr><td colspan=\"9\" style=\"{0}\">{1}</td></tr>", titleStyle, TableOfContents.Title);
 			}
 
 			Stack levels = new Stack();
@@ -502,7 +502,7 @@ namespace EvoPdf {
 				}
 				sectionIndex++;
 				ArrayList sectionEntryIndices = new ArrayList();
-				SortedList numberedEntries = section.get_NumberedEntries();
+				SortedList numberedEntries = section.NumberedEntries;
 				if (numberedEntries.Count == 0) {
 					continue;
 				}
@@ -519,10 +519,10 @@ namespace EvoPdf {
 					int level = levels.Count;
 					string itemStyle = (string)TableOfContents.ItemStyles[level];
 					string pageNumberStyle = (string)TableOfContents.PageNumberStyles[level];
-					html.AppendFormat(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]);
-					html.AppendFormat(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]);
+					html.AppendFormat("<tr>", new object[0]);
+					html.AppendFormat("<td style=\"width: 8px\"></td>", new object[0]);
 					for (int i = 0; i < level - 1; i++) {
-						html.AppendFormat(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]);
+						html.AppendFormat("<td style=\"width: 24px\"></td>", new object[0]);
 					}
 					if (TableOfContents.PageNumbersEnabled) {
 						string pageNumberText;
@@ -537,13 +537,13 @@ namespace EvoPdf {
 							}
 							pageNumberText = pageNumber.ToString();
 						}
-						html.AppendFormat(EvoPdf.ViewerPreferences.DecryptString("", key), new object[] { 7 - level, itemStyle, entryIndex, layoutBox.Label(), pageNumberStyle, pageNumberText, sectionIndex });
+						html.AppendFormat("<td colspan=\"{0}\" style=\"{1}\" data-mapping-enabled=\"true\" data-mapping-id=\"evo_{6}_{2}\">{3}</td><td style=\"text-align: right; white-space: nowrap; {4}\">{5}</td>", new object[] { 7 - level, itemStyle, entryIndex, layoutBox.Label(), pageNumberStyle, pageNumberText, sectionIndex });
 					} else {
-						html.AppendFormat(EvoPdf.ViewerPreferences.DecryptString("", key), new object[] { 9 - level, itemStyle, entryIndex, layoutBox.Label(), sectionIndex });
+						html.AppendFormat("<td colspan=\"{0}\" style=\"{1}\" data-mapping-enabled=\"true\" data-mapping-id=\"evo_{4}_{2}\">{3}</td>", new object[] { 9 - level, itemStyle, entryIndex, layoutBox.Label(), sectionIndex });
 					}
-					html.AppendFormat(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]);
-					html.AppendFormat(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]);
-					html.AppendFormat(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]);
+					html.AppendFormat("</tr>", new object[0]);
+					html.AppendFormat("", new object[0]);
+					html.AppendFormat("", new object[0]);
 					sectionEntryIndices.Add(entryIndex);
 				}
 				if (sectionEntryIndices.Count > 0) {
@@ -1017,7 +1017,7 @@ namespace EvoPdf {
 			if (ExternalPdfPageAddedEvent == null) {
 				return;
 			}
-			ExternalPdfPageAddedParams addedParams = new ExternalPdfPageAddedParams(Pages[anchor.Index()], anchor.Index());
+			ExternalPdfPageAddedParams addedParams = new ExternalPdfPageAddedParams(Pages[anchor.Index], anchor.Index);
 			ExternalPdfPageAddedEvent(addedParams);
 		}
 
@@ -1279,7 +1279,7 @@ namespace EvoPdf {
 				throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("", key));
 			}
 			try {
-				IAnnotationInfo node = parentBookmark.Handle.get_Children().AddChild(text, destination != null ? destination.destinationHandle : null);
+				IAnnotationInfo node = parentBookmark.Handle.Children.AddChild(text, destination != null ? destination.destinationHandle : null);
 				return Bookmark.Wrap(this, node);
 			} catch (Exception ex) {
 				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), ex.Message));

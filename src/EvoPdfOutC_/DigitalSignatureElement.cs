@@ -109,14 +109,14 @@ namespace EvoPdf
 
 			try
 			{
-                newAcroField = document.NativeDocument.lq().ᥴ(pdfPage.NativePage, this._bounds, this._certificate.nativeCertificate);
+                newAcroField = document.NativeDocument.lq().Render(pdfPage.NativePage, this._bounds, this._certificate.nativeCertificate);
 
-				newAcroField.ᝇ(this._reason);
-				newAcroField.ᝃ(this._location);
-                newAcroField.ᝅ(this._contactInfo);
+				newAcroField.Title = this._reason;
+				newAcroField.Contents = this._location;
+                newAcroField.Subject = this._contactInfo;
 
                 if (document.NativeDocument.ᜱ() == talvira.ZoomMode2.ᜁ)
-                    newAcroField.Appearance().ឨ(document.NativeDocument.lm(this._bounds));
+                    newAcroField.Appearance.SetResources(document.NativeDocument.lm(this._bounds));
 			}
 			catch (System.Exception ex)
 			{

@@ -17,7 +17,7 @@ internal class BoldFont : FontBase
 	public override string Subtype()
 	{
 		int text = 8;
-		return EvoPdf.ViewerPreferences.DecryptString(string.Empty, text);
+		return "Times-Bold";
 	}
 
 	protected internal override float Ascent()
@@ -43,7 +43,7 @@ internal class BoldFont : FontBase
 	public override Font GetSystemFont()
 	{
 		int text = 13;
-		return new Font(EvoPdf.ViewerPreferences.DecryptString(string.Empty, text), this.FontSize(), FontStyle.Bold);
+		return new Font("Times New Roman", this.FontSize(), FontStyle.Bold);
 	}
 }
 internal class BoldItalicFont : FontBase
@@ -61,7 +61,7 @@ internal class BoldItalicFont : FontBase
 	public override string Subtype()
 	{
 		int text = 3;
-		return EvoPdf.ViewerPreferences.DecryptString(string.Empty, text);
+		return "Times-BoldItalic";
 	}
 
 	protected internal override float Ascent()
@@ -87,7 +87,7 @@ internal class BoldItalicFont : FontBase
 	public override Font GetSystemFont()
 	{
 		int text = 15;
-		return new Font(EvoPdf.ViewerPreferences.DecryptString(string.Empty, text), this.FontSize(), FontStyle.Bold | FontStyle.Italic);
+		return new Font("Times New Roman", this.FontSize(), FontStyle.Bold | FontStyle.Italic);
 	}
 }
 internal class ItalicFont : FontBase
@@ -105,7 +105,7 @@ internal class ItalicFont : FontBase
 	public override string Subtype()
 	{
 		int text = 17;
-		return EvoPdf.ViewerPreferences.DecryptString(string.Empty, text);
+		return "Times-Italic";
 	}
 
 	protected internal override float Ascent()
@@ -131,7 +131,7 @@ internal class ItalicFont : FontBase
 	public override Font GetSystemFont()
 	{
 		int text = 10;
-		return new Font(EvoPdf.ViewerPreferences.DecryptString(string.Empty, text), this.FontSize(), FontStyle.Italic);
+		return new Font("Times New Roman", this.FontSize(), FontStyle.Italic);
 	}
 }
 internal class RomanFont : FontBase
@@ -149,7 +149,7 @@ internal class RomanFont : FontBase
 	public override string Subtype()
 	{
 		int text = 18;
-		return EvoPdf.ViewerPreferences.DecryptString(string.Empty, text);
+		return "Times-Roman";
 	}
 
 	protected internal override float Ascent()
@@ -175,6 +175,6 @@ internal class RomanFont : FontBase
 	public override Font GetSystemFont()
 	{
 		int text = 13;
-		return new Font(EvoPdf.ViewerPreferences.DecryptString(string.Empty, text), this.FontSize(), FontStyle.Regular);
+		return new Font("Times New Roman", this.FontSize(), FontStyle.Regular);
 	}
 }

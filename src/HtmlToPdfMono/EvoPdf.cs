@@ -68,9 +68,9 @@ namespace talvira
 		{
 			if (value)
 			{
-				return EvoPdf.ViewerPreferences.DecryptString("", 14);
+				return "true";
 			}
-			return EvoPdf.ViewerPreferences.DecryptString("", 14);
+			return "false";
 		}
 
 		public void ApplyTo(talvira.ObjectStreamWriter writer)

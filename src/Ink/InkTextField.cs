@@ -47,6 +47,14 @@ namespace talvira
 			}
 		}
 
+		public string asy() { return this.Text; }
+
+		public void ᦰ(string A_0) { this.Text = A_0; }
+
+		public ActionSet ᦱ() { return this.Appearance; }
+
+		public void ᦲ(ActionSet A_0) { this.Appearance = A_0; }
+
 		public TextAnnotation(IRenderOptions A_0, RectangleF A_1, string A_2, ActionSet A_3, ElementFactory A_4) : base(A_0, A_1)
 		{
 			base.SetFlags(base.GetFlags() | FieldFlags.PushButton);
@@ -58,7 +66,7 @@ namespace talvira
 
 		protected internal override string GetRootKey()
 		{
-			return ViewerPreferences.DecryptString("", 18);
+			return "Btn";
 		}
 
 		protected override void WriteTo(Document2 A_0)

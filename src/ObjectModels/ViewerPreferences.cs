@@ -41,7 +41,7 @@ namespace talvira
 			this.IsLocked(isLocked);
 			this.EntryList(new ArrayList(this.KeyTable().Keys));
 			byte[] result = null;
-			using (Stream stream = this.OpenFileStream(fileName))
+			using (Stream stream = FontTableReader.OpenFileStream(fileName))
 			{
 				using (BinaryReader reader = new BinaryReader(stream, this.TextEncoding()))
 				{
@@ -81,7 +81,7 @@ namespace talvira
 			}
 			this.ReadTable(reader);
 			this.IsReady(this.ReadTableDirectory(reader));
-			this.IndexTable(this.ReadIntArray(reader));
+			this.Source(this.ReadLocationTable(reader));
 			this.FillTables(reader, glyphEntries);
 			this.BuildCodeTable(reader);
 			this.PrepareOutput(reader);
@@ -207,28 +207,28 @@ namespace talvira
 			SyncRoot = new object();
 			KeyNames = new string[]
 			{
-				EvoPdf.ViewerPreferences.DecryptString("è÷zqÎßÊBñ^÷úžØÝÜ)åûÁÿ]üÁñç", 13),
-				EvoPdf.ViewerPreferences.DecryptString("çâlp×¾ÛL.", 13),
-				EvoPdf.ViewerPreferences.DecryptString("ÿ9lu»üßMô#úäùÚÀ", 13),
-				EvoPdf.ViewerPreferences.DecryptString("¹.l?÷ÃÇ'ö\\÷ïÑì;", 13),
-				EvoPdf.ViewerPreferences.DecryptString("þ9l{¬Êù+ð)ÿØ¶¿", 13),
-				EvoPdf.ViewerPreferences.DecryptString("è5hn³ÊÓ", 13),
-				EvoPdf.ViewerPreferences.DecryptString("˜ÉÎ·'xipÈ", 13),
-				EvoPdf.ViewerPreferences.DecryptString(":Þęċ?ucÊ", 13),
-				EvoPdf.ViewerPreferences.DecryptString("¢vuÖÙÚËVÿ", 13)
+				"cvt ",
+				"fpgm",
+				"glyf",
+				"head",
+				"hhea",
+				"hmtx",
+				"loca",
+				"maxp",
+				"prep"
 			};
 			AltSymbolNames = new string[]
 			{
-				EvoPdf.ViewerPreferences.DecryptString("¥vvs7Ú×ÉJùF¥eîÉÒ", 13),
-				EvoPdf.ViewerPreferences.DecryptString("\\Îýé]pÀùåÉÏë", 13),
-				EvoPdf.ViewerPreferences.DecryptString("±@¿s-ËÚÈJÊC°Iì¤", 13),
-				EvoPdf.ViewerPreferences.DecryptString("­@t5\\îÊJÌBÄCë­îô", 13),
-				EvoPdf.ViewerPreferences.DecryptString("ßÅEÝÀAÝÅFÛ", 13),
-				EvoPdf.ViewerPreferences.DecryptString("ÆÃO068:06888ÆÆOÅD6DF", 13),
-				EvoPdf.ViewerPreferences.DecryptString("â OÊô0ì", 13),
-				EvoPdf.ViewerPreferences.DecryptString("Ù^xô&` Ý", 13),
-				EvoPdf.ViewerPreferences.DecryptString("Â Ò", 13),
-				EvoPdf.ViewerPreferences.DecryptString("¢á                   û8E¢", 13)
+				"cmap",
+				"cvt ",
+				"fpgm",
+				"glyf",
+				"head",
+				"hhea",
+				"hmtx",
+				"loca",
+				"maxp",
+				"prep"
 			};
 			BitWidths = new int[]
 			{
@@ -254,7 +254,7 @@ namespace talvira
 				4,
 				4
 			};
-			DefaultEncoding = Encoding.GetEncoding(EvoPdf.ViewerPreferences.DecryptString("Ų", 13));
+			DefaultEncoding = Encoding.GetEncoding("windows-1252");
 		}
 	}
 }

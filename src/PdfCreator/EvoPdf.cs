@@ -31,7 +31,7 @@ namespace talvira
 		}
 
 		private static string FormatDate(DateTime value) {
-			return string.Format(EvoPdf.ViewerPreferences.DecryptString("", 15), value);
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "D:{0:yyyyMMddHHmmss}", value);
 		}
 	}
 }

@@ -45,7 +45,7 @@ namespace talvira
 		{
 			if (TextSpan.EqualTo(this.catalog, (TextSpan)null))
 			{
-				IStreamState root = this.GetTrailer().iv(EvoPdf.ViewerPreferences.DecryptString("", 18));
+				IStreamState root = this.GetTrailer().iv("Root");
 				if (!(root is TextSpan))
 				{
 					throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 18));
@@ -118,17 +118,17 @@ namespace talvira
 			PdfTokenReader reader = this.GetTokenReader();
 			PdfObjectParser parser = this.GetObjectReader();
 			long position = reader.Seek(0L, SeekOrigin.End);
-			reader.FindPattern(EvoPdf.ViewerPreferences.DecryptString("", 11));
-			position = reader.FindPattern(EvoPdf.ViewerPreferences.DecryptString("", 11));
+			reader.FindPattern("%%EOF");
+			position = reader.FindPattern("startxref");
 			parser.SeekReader(position);
 			position = parser.ReadStartXRef();
 			this.startXref = position;
 			parser.SeekReader(position);
 			this.trailer = (parser.ReadDocumentSection(this.xrefTable, this) as ElementDictionary);
 			ElementDictionary section = this.trailer;
-			while (section.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 11)))
+			while (section.ContainsName("Prev"))
 			{
-				position = (section.iv(EvoPdf.ViewerPreferences.DecryptString("", 11)) as PdfNumber).Value();
+				position = (section.iv("Prev") as PdfNumber).Value();
 				parser.SeekReader(position);
 				section = (parser.ReadDocumentSection(this.xrefTable, this) as ElementDictionary);
 			}
@@ -145,8 +145,8 @@ namespace talvira
 				return A_0;
 			}
 			TextSpan reference = A_0 as TextSpan;
-			PdfReader.XRefEntry entry = this.GetCachedEntry(reference.Offset());
-			if (entry == null && reference.Offset() == 1L)
+			PdfReader.XRefEntry entry = this.GetCachedEntry(reference.Offset);
+			if (entry == null && reference.Offset == 1L)
 			{
 				PdfReader.XRefEntry fallback = this.GetCachedEntry(2L);
 				if (fallback == null || fallback.GetSource() != null)
@@ -195,25 +195,25 @@ namespace talvira
 			else
 			{
 				bool failed = false;
-				result = parser.ReadObjectAt(offset, reference.Offset(), false, ref failed, false);
+				result = parser.ReadObjectAt(offset, reference.Offset, false, ref failed, false);
 				if (result == null & failed)
 				{
-					PdfReader.XRefEntry next = this.GetCachedEntry(reference.Offset() + 1L);
+					PdfReader.XRefEntry next = this.GetCachedEntry(reference.Offset + 1L);
 					if (next != null && next.GetSource() == null)
 					{
 						long nextOffset = next.ResolveOffset();
 						failed = false;
-						result = parser.ReadObjectAt(nextOffset, reference.Offset(), true, ref failed, false);
+						result = parser.ReadObjectAt(nextOffset, reference.Offset, true, ref failed, false);
 						if (result == null & failed)
 						{
 							failed = false;
-							result = parser.ReadObjectAt(offset, reference.Offset(), false, ref failed, true);
+							result = parser.ReadObjectAt(offset, reference.Offset, false, ref failed, true);
 						}
 					}
 					else
 					{
 						failed = false;
-						result = parser.ReadObjectAt(offset, reference.Offset(), false, ref failed, true);
+						result = parser.ReadObjectAt(offset, reference.Offset, false, ref failed, true);
 					}
 				}
 			}
@@ -299,12 +299,12 @@ namespace talvira
 		private ArrayList GetIndexRanges(ContentBuffer A_0)
 		{
 			ArrayList ranges = new ArrayList();
-			int size = (int)(A_0.iv(EvoPdf.ViewerPreferences.DecryptString("", 13)) as PdfNumber).Value();
+			int size = (int)(A_0.iv("Size") as PdfNumber).Value();
 			if (size == 0)
 			{
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 13));
 			}
-			IStreamState index = A_0.iv(EvoPdf.ViewerPreferences.DecryptString("", 13));
+			IStreamState index = A_0.iv("Index");
 			if (index == null)
 			{
 				ranges.Add(new PdfReader.IndexRange(size));
@@ -334,7 +334,7 @@ namespace talvira
 		private int ReadXRefStreamRange(ContentBuffer A_0, PdfReader.IndexRange A_1, Hashtable A_2, int A_3)
 		{
 			int position = A_3;
-			ElementList widthList = this.ResolveObject(A_0.iv(EvoPdf.ViewerPreferences.DecryptString("", 8))) as ElementList;
+			ElementList widthList = this.ResolveObject(A_0.iv("W")) as ElementList;
 			int fieldCount = widthList.Count;
 			int[] widths = new int[fieldCount];
 			for (int i = 0; i < fieldCount; i++)
@@ -448,7 +448,7 @@ namespace talvira
 				}
 				PdfObjectParser parser = this.GetReader();
 				parser.MoveTo(0L);
-				int objectCount = (int)(this.GetSource().Load().iv(EvoPdf.ViewerPreferences.DecryptString("", 12)) as PdfNumber).Value();
+				int objectCount = (int)(this.GetSource().Load().iv("N") as PdfNumber).Value();
 				int[] pairs = new int[objectCount * 2];
 				parser.ClearPendingObjects();
 				for (int i = 0; i < objectCount; i++)
@@ -462,7 +462,7 @@ namespace talvira
 				if (index * 2L < pairs.Length)
 				{
 					this.offset = pairs[index * 2L + 1L];
-					long first = (int)(this.GetSource().Load().iv(EvoPdf.ViewerPreferences.DecryptString("", 12)) as PdfNumber).Value();
+					long first = (int)(this.GetSource().Load().iv("First") as PdfNumber).Value();
 					this.offset += first;
 					return this.offset;
 				}

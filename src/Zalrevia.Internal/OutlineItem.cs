@@ -33,9 +33,9 @@ namespace talvira
 		/// <summary>
 		/// Gets this outline as a dictionary.
 		/// </summary>
-		public ElementDictionary AsNode
+		public ElementDictionary AsNode()
 		{
-			get { return this; }
+			return this;
 		}
 
 		/// <summary>
@@ -78,7 +78,7 @@ namespace talvira
 			{
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", errorID));
 			}
-			WriteChildren(writer.Root);
+			WriteChildren(writer.Root());
 			WriteLinks();
 			base.ApplyTo(writer);
 		}
@@ -107,27 +107,27 @@ namespace talvira
 		private void WriteFirst()
 		{
 			int errorID = 17;
-			PreferenceEntry2 first = (Children as NodeList).FirstNode;
+			PreferenceEntry2 first = (Children as NodeList).FirstNode();
 			if (first != null)
 			{
 				Wrapper reference = new Wrapper(first);
-				Add(EvoPdf.ViewerPreferences.DecryptString("", errorID), reference);
+				Add("First", reference);
 				return;
 			}
-			RemoveName(EvoPdf.ViewerPreferences.DecryptString("", errorID));
+			RemoveName("First");
 		}
 
 		private void WriteLast()
 		{
 			int errorID = 14;
-			PreferenceEntry2 last = (Children as NodeList).LastNode;
+			PreferenceEntry2 last = (Children as NodeList).LastNode();
 			if (last != null)
 			{
 				Wrapper reference = new Wrapper(last);
-				Add(EvoPdf.ViewerPreferences.DecryptString("", errorID), reference);
+				Add("Last", reference);
 				return;
 			}
-			RemoveName(EvoPdf.ViewerPreferences.DecryptString("", errorID));
+			RemoveName("Last");
 		}
 
 		private void WriteCount()
@@ -136,7 +136,7 @@ namespace talvira
 			if (_children != null && _children.Count > 0)
 			{
 				PdfNumber count = new PdfNumber((long)_children.GetTypedEnumerator());
-				Add(EvoPdf.ViewerPreferences.DecryptString("", errorID), count);
+				Add("Count", count);
 			}
 		}
 
@@ -147,7 +147,7 @@ namespace talvira
 			{
 				CreateName(ConversionHelper.EnumToString(ViewerPageMode2.UseOutlines));
 				Wrapper reference = new Wrapper(this);
-				preferences.Put(EvoPdf.ViewerPreferences.DecryptString("", errorID), reference);
+				preferences.Put("Outlines", reference);
 			}
 		}
 	}

@@ -80,6 +80,22 @@ namespace talvira
 		}
 		#endregion
 
+		System.Drawing.PointF IPlacement.Position() { return this.Position; }
+
+		float IPlacement.Scale() { return this.Scale; }
+
+		IRenderOptions IPlacement.Anchor() { return this.Anchor; }
+
+		DestinationFitType IPlacement.Pivot() { return this.Pivot; }
+
+		System.Drawing.PointF IPlacement.Location { set { this.set_Location(value); } }
+
+		float IPlacement.Zoom { set { this.set_Zoom(value); } }
+
+		IRenderOptions IPlacement.Page { set { this.set_Page(value); } }
+
+		DestinationFitType IPlacement.Mode { set { this.set_Mode(value); } }
+
 		public PageDestination(IRenderOptions page)
 		{
 			int errorID = 3;
@@ -106,7 +122,7 @@ namespace talvira
 		/// </summary>
 		protected internal ViewerPreference BuildModeName()
 		{
-			return new ViewerPreference(Pivot.ToString());
+			return new ViewerPreference(Pivot.ToString().Replace("Bounds", "B").Replace("Horizontal", "H").Replace("Vertical", "V"));
 		}
 
 		/// <summary>
@@ -120,6 +136,7 @@ namespace talvira
 			{
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("NullPDFDoc", errorID));
 			}
+			Clear();
 			WriteDestination();
 			base.ApplyTo(writer);
 		}
@@ -167,7 +184,7 @@ namespace talvira
 		/// </summary>
 		private void WritePageXYZ()
 		{
-			ContentStreamWriter content = Anchor.Metadata as ContentStreamWriter;
+			ContentStreamWriter content = Anchor.Metadata() as ContentStreamWriter;
 			AppendItem(BuildPageTarget());
 			AppendItem(BuildModeName());
 
@@ -208,7 +225,7 @@ namespace talvira
 		/// </summary>
 		private void WritePageFitH()
 		{
-			ContentStreamWriter content = Anchor.Metadata as ContentStreamWriter;
+			ContentStreamWriter content = Anchor.Metadata() as ContentStreamWriter;
 			AppendItem(BuildPageTarget());
 			AppendItem(BuildModeName());
 			PointF point = content.ResolvePoint(0f, Position.Y);
@@ -220,7 +237,7 @@ namespace talvira
 		/// </summary>
 		private void WritePageFitV()
 		{
-			ContentStreamWriter content = Anchor.Metadata as ContentStreamWriter;
+			ContentStreamWriter content = Anchor.Metadata() as ContentStreamWriter;
 			AppendItem(BuildPageTarget());
 			AppendItem(BuildModeName());
 			PointF point = content.ResolvePoint(Position.X, 0f);

@@ -352,7 +352,7 @@ namespace EvoPdf
 
             this.hierarchicalBookmarks = true;
             this.allowDefaultTitle = true;
-            this.defaultTitle = ViewerPreferences.DecryptString("ĆćŞğşńŗ", methodId);
+            this.defaultTitle = "Heading";
             this.maxTitleLength = -1;
         }
 

@@ -16,7 +16,7 @@ namespace EvoPdf
 				fontCollection = collection;
 				try
 				{
-					innerEnumerator = collection.parentDocument.NativeDocument.lv().ᨹ();
+					innerEnumerator = collection.parentDocument.NativeDocument.lv().GetCursor();
 				}
 				catch
 				{
@@ -95,7 +95,7 @@ namespace EvoPdf
 				talvira.ActionSet dwVar;
 				try
 				{
-					dwVar = parentDocument.NativeDocument.lv().ᨩ(fontIndex);
+					dwVar = parentDocument.NativeDocument.lv().FontAt(fontIndex);
 				}
 				catch (System.Exception exception)
 				{
@@ -134,7 +134,7 @@ namespace EvoPdf
 			talvira.ActionSet dwVar;
 			try
 			{
-				dwVar = parentDocument.NativeDocument.lv().ᨯ(font, embedFont);
+				dwVar = parentDocument.NativeDocument.lv().AddFont(font, embedFont);
 			}
 			catch (System.Exception exception)
 			{
@@ -153,7 +153,7 @@ namespace EvoPdf
 			talvira.ActionSet dwVar;
 			try
 			{
-				dwVar = parentDocument.NativeDocument.lv().ᨫ(fontFilename);
+				dwVar = parentDocument.NativeDocument.lv().AddFamily(fontFilename);
 			}
 			catch (System.Exception exception)
 			{
@@ -174,7 +174,7 @@ namespace EvoPdf
 			talvira.ActionSet dwVar;
 			try
 			{
-				dwVar = parentDocument.NativeDocument.lv().ᨬ(fontFilename, fontSizePoints, fontStyle);
+				dwVar = parentDocument.NativeDocument.lv().AddFamilyStyled(fontFilename, fontSizePoints, fontStyle);
 			}
 			catch (System.Exception exception)
 			{
@@ -193,7 +193,7 @@ namespace EvoPdf
 			talvira.ActionSet dwVar;
 			try
 			{
-				dwVar = parentDocument.NativeDocument.lv().ᨭ(fontData);
+				dwVar = parentDocument.NativeDocument.lv().AddFromBytes(fontData);
 			}
 			catch (System.Exception exception)
 			{
@@ -215,7 +215,7 @@ namespace EvoPdf
 			talvira.ActionSet dwVar;
 			try
 			{
-				dwVar = parentDocument.NativeDocument.lv().ᨮ(fontData, fontSizePoints, fontStyle);
+				dwVar = parentDocument.NativeDocument.lv().AddFromBytesStyled(fontData, fontSizePoints, fontStyle);
 			}
 			catch (System.Exception exception)
 			{
@@ -234,7 +234,7 @@ namespace EvoPdf
 			talvira.ActionSet dwVar;
 			try
 			{
-				dwVar = parentDocument.NativeDocument.lv().ᨰ(talvira.EnumMapper.ConvertStdFontFamily(stdFont));
+				dwVar = parentDocument.NativeDocument.lv().Remove(talvira.EnumMapper.ConvertStdFontFamily(stdFont));
 			}
 			catch (System.Exception exception)
 			{
@@ -253,7 +253,7 @@ namespace EvoPdf
 			talvira.ActionSet dwVar;
 			try
 			{
-				dwVar = parentDocument.NativeDocument.lv().ᨱ(talvira.EnumMapper.ConvertCjkFont(stdCJKFont));
+				dwVar = parentDocument.NativeDocument.lv().Find(talvira.EnumMapper.ConvertCjkFont(stdCJKFont));
 			}
 			catch (System.Exception exception)
 			{
@@ -267,7 +267,7 @@ namespace EvoPdf
 			talvira.ActionSet dwVar;
 			try
 			{
-				dwVar = parentDocument.NativeDocument.lv().ᨲ(font.NativeFont);
+				dwVar = parentDocument.NativeDocument.lv().Attach(font.NativeFont);
 			}
 			catch (System.Exception exception)
 			{
@@ -288,7 +288,7 @@ namespace EvoPdf
 		{
 			try
 			{
-				return parentDocument.NativeDocument.lv().ᨵ(font.NativeFont);
+				return parentDocument.NativeDocument.lv().Contains(font.NativeFont);
 			}
 			catch (System.Exception exception)
 			{
@@ -300,7 +300,7 @@ namespace EvoPdf
 		{
 			try
 			{
-				return parentDocument.NativeDocument.lv().ᨶ(font.NativeFont);
+				return parentDocument.NativeDocument.lv().IndexOf(font.NativeFont);
 			}
 			catch (System.Exception exception)
 			{
@@ -312,7 +312,7 @@ namespace EvoPdf
 		{
 			try
 			{
-				parentDocument.NativeDocument.lv().ᨷ(font.NativeFont);
+				parentDocument.NativeDocument.lv().RemoveItem(font.NativeFont);
 			}
 			catch (System.Exception exception)
 			{
@@ -324,7 +324,7 @@ namespace EvoPdf
 		{
 			try
 			{
-				parentDocument.NativeDocument.lv().ᨸ(index, font.NativeFont);
+				parentDocument.NativeDocument.lv().InsertAt(index, font.NativeFont);
 			}
 			catch (System.Exception exception)
 			{

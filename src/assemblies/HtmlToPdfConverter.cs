@@ -150,7 +150,7 @@ namespace EvoPdf
 							byIndex.Color(),
 							byIndex.Style(),
 							byIndex.Options());
-						HtmlElementsMappingOptions.HtmlElementsMappingResult.AddMapping(htmlElementMapping);
+						HtmlElementsMappingOptions.HtmlElementsMappingResult.Add(htmlElementMapping);
 					}
 				}
 			}

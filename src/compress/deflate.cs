@@ -98,10 +98,65 @@ namespace talvira {
 			for (int i = 0; i < scanlineLength - 1; i++) {
 				byte left = (i > 0) ? output[outputPosition - 1L] : (byte)0;
 				byte up = (above < 0L) ? (byte)0 : output[above];
-				byte upLeft = (above < 1L) ? (byte)0 : output[above - 1L];
+				byte upLeft = (i == 0 || above < 1L) ? (byte)0 : output[above - 1L];
 				output[outputPosition] = (byte)(input[inputPosition] + PngFilters.PaethPredictor(left, up, upLeft));
 				outputPosition++;
 				inputPosition++;
+				above++;
+			}
+		}
+
+		private static void ᜃ(byte[] input, long inputPosition, int scanlineLength, byte[] output, long outputPosition, int outputLength) {
+			for (int i = 0; i < scanlineLength - 1; i++) {
+				byte left = (i > 0) ? output[outputPosition - 1L] : (byte)0;
+				output[outputPosition++] = (byte)(input[inputPosition++] + left);
+			}
+		}
+
+		private static void ᜂ(byte[] input, long inputPosition, int scanlineLength, byte[] output, long outputPosition, int outputLength) {
+			long above = outputPosition - (long)(scanlineLength - 1);
+			for (int i = 0; i < scanlineLength - 1; i++) {
+				byte up = (above < 0L) ? (byte)0 : output[above];
+				output[outputPosition++] = (byte)(input[inputPosition++] + up);
+				above++;
+			}
+		}
+
+		private static void ᜁ(byte[] input, long inputPosition, int scanlineLength, byte[] output, long outputPosition, int outputLength) {
+			long above = outputPosition - (long)(scanlineLength - 1);
+			for (int i = 0; i < scanlineLength - 1; i++) {
+				int left = (i > 0) ? output[outputPosition - 1L] : 0;
+				int up = (above < 0L) ? 0 : output[above];
+				output[outputPosition++] = (byte)(input[inputPosition++] + (left + up) / 2);
+				above++;
+			}
+		}
+
+		private static void ᜉ(byte[] input, long inputPosition, int rowLength, byte[] output, long outputPosition, int outputLength) {
+			output[outputPosition++] = (byte)PngFilters.FilterType.Sub;
+			for (int i = 0; i < rowLength; i++) {
+				byte left = (i > 0) ? input[inputPosition - 1L] : (byte)0;
+				output[outputPosition++] = (byte)(input[inputPosition++] - left);
+			}
+		}
+
+		private static void ᜈ(byte[] input, long inputPosition, int rowLength, byte[] output, long outputPosition, int outputLength) {
+			long above = inputPosition - (long)rowLength;
+			output[outputPosition++] = (byte)PngFilters.FilterType.Up;
+			for (int i = 0; i < rowLength; i++) {
+				byte up = (above < 0L) ? (byte)0 : input[above];
+				output[outputPosition++] = (byte)(input[inputPosition++] - up);
+				above++;
+			}
+		}
+
+		private static void ᜇ(byte[] input, long inputPosition, int rowLength, byte[] output, long outputPosition, int outputLength) {
+			long above = inputPosition - (long)rowLength;
+			output[outputPosition++] = (byte)PngFilters.FilterType.Average;
+			for (int i = 0; i < rowLength; i++) {
+				int left = (i > 0) ? input[inputPosition - 1L] : 0;
+				int up = (above < 0L) ? 0 : input[above];
+				output[outputPosition++] = (byte)(input[inputPosition++] - (left + up) / 2);
 				above++;
 			}
 		}

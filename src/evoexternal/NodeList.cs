@@ -34,7 +34,7 @@ namespace talvira
 			int count = this.Count;
 			for (int i = 0; i < count; i++)
 			{
-				if (this.GetNode(i).get_Name() == name)
+				if (this.GetNode(i).Name == name)
 				{
 					result = this.GetNode(i);
 					break;
@@ -42,6 +42,14 @@ namespace talvira
 			}
 			return result;
 		}
+
+		IAnnotationInfo IDocumentCollection.ItemAt(int index) { return this.GetNode(index); }
+
+		IAnnotationInfo IDocumentCollection.ItemByName(string name) { return this.GetNode(name); }
+
+		IAnnotationInfo IDocumentCollection.GetItem(int index) { return this.GetNode(index); }
+
+		public IAnnotationInfo Add(string name, IPlacement placement) { return this.AddChild(name, placement); }
 
 		protected internal PreferenceEntry2 FirstNode()
 		{
@@ -129,7 +137,7 @@ namespace talvira
 			PreferenceEntry2 item = this.GetNode(index) as PreferenceEntry2;
 			this.RelinkFollowing(index);
 			this.RelinkPreceding(index);
-			item.set_Children(null);
+			item.Children = null;
 			base.RemoveAt(index);
 		}
 
@@ -145,9 +153,9 @@ namespace talvira
 			}
 			PreferenceEntry2 item = new PreferenceEntry2(this.root, name, placement);
 			this.LinkFollowing(index, item);
-			item.set_Next((index == 0) ? null : ((PreferenceEntry2)this.GetNode(index - 1)));
+			item.Next = (index == 0) ? null : ((PreferenceEntry2)this.GetNode(index - 1));
 			this.LinkPreceding(index, item);
-			item.set_Previous((index == this.Count) ? null : ((PreferenceEntry2)this.GetNode(index)));
+			item.Previous = (index == this.Count) ? null : ((PreferenceEntry2)this.GetNode(index));
 			base.InsertItem(index, item);
 			return item;
 		}
@@ -168,9 +176,9 @@ namespace talvira
 				return null;
 			}
 			this.LinkFollowing(index, item);
-			item.set_Next((index == 0) ? null : ((PreferenceEntry2)this.GetNode(index - 1)));
+			item.Next = (index == 0) ? null : ((PreferenceEntry2)this.GetNode(index - 1));
 			this.LinkPreceding(index, item);
-			item.set_Previous((index == this.Count) ? null : ((PreferenceEntry2)this.GetNode(index)));
+			item.Previous = (index == this.Count) ? null : ((PreferenceEntry2)this.GetNode(index));
 			item.AttachOwner(this.root);
 			base.InsertItem(index, item);
 			return item;
@@ -188,9 +196,9 @@ namespace talvira
 			}
 			PreferenceEntry2 item = new PreferenceEntry2(this.root, name, source);
 			this.LinkFollowing(index, item);
-			item.set_Next((index == 0) ? null : ((PreferenceEntry2)this.GetNode(index - 1)));
+			item.Next = (index == 0) ? null : ((PreferenceEntry2)this.GetNode(index - 1));
 			this.LinkPreceding(index, item);
-			item.set_Previous((index == this.Count) ? null : ((PreferenceEntry2)this.GetNode(index)));
+			item.Previous = (index == this.Count) ? null : ((PreferenceEntry2)this.GetNode(index));
 			base.InsertItem(index, item);
 			return item;
 		}
@@ -229,9 +237,9 @@ namespace talvira
 				while (cursor.MoveNext())
 				{
 					PreferenceEntry2 item = (PreferenceEntry2)cursor.CurrentItem();
-					if (item.get_Children().Count > 0)
+					if (item.Children.Count > 0)
 					{
-						total += (item.get_Children() as NodeList).GetTypedEnumerator();
+						total += (item.Children as NodeList).GetTypedEnumerator();
 					}
 				}
 			}
@@ -257,7 +265,7 @@ namespace talvira
 				return;
 			}
 			PreferenceEntry2 item = (PreferenceEntry2)this.GetNode(index + 1);
-			item.set_Next((index == 0) ? null : ((PreferenceEntry2)this.GetNode(index - 1)));
+			item.Next = (index == 0) ? null : ((PreferenceEntry2)this.GetNode(index - 1));
 		}
 
 		private void RelinkPreceding(int index)
@@ -271,7 +279,7 @@ namespace talvira
 				return;
 			}
 			PreferenceEntry2 item = (PreferenceEntry2)this.GetNode(index - 1);
-			item.set_Previous((index == this.Count - 1) ? null : ((PreferenceEntry2)this.GetNode(index + 1)));
+			item.Previous = (index == this.Count - 1) ? null : ((PreferenceEntry2)this.GetNode(index + 1));
 		}
 
 		private void LinkFollowing(int index, IAnnotationInfo node)
@@ -288,7 +296,7 @@ namespace talvira
 			{
 				return;
 			}
-			((PreferenceEntry2)this.GetNode(index)).set_Next((PreferenceEntry2)node);
+			((PreferenceEntry2)this.GetNode(index)).Next = (PreferenceEntry2)node;
 		}
 
 		private void LinkPreceding(int index, IAnnotationInfo node)
@@ -305,7 +313,7 @@ namespace talvira
 			{
 				return;
 			}
-			((PreferenceEntry2)this.GetNode(index - 1)).set_Previous((PreferenceEntry2)node);
+			((PreferenceEntry2)this.GetNode(index - 1)).Previous = (PreferenceEntry2)node;
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace talvira
         [System.Runtime.CompilerServices.SpecialName]
         public override int[] Widths() => CharacterTable.CourierWidths;
         [System.Runtime.CompilerServices.SpecialName]
-        public override string Subtype() => EvoPdf.ViewerPreferences.DecryptString("", 11);
+        public override string Subtype() => "Courier-Bold";
         [System.Runtime.CompilerServices.SpecialName]
         protected internal override float Ascent() => 0.801f * FontSize();
         [System.Runtime.CompilerServices.SpecialName]
@@ -21,6 +21,6 @@ namespace talvira
         {
         }
 
-        public override System.Drawing.Font GetSystemFont() => new System.Drawing.Font(EvoPdf.ViewerPreferences.DecryptString("", 15), FontSize(), System.Drawing.FontStyle.Bold);
+        public override System.Drawing.Font GetSystemFont() => new System.Drawing.Font("Courier New", FontSize(), System.Drawing.FontStyle.Bold);
     }
 }

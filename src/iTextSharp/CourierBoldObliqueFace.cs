@@ -7,7 +7,7 @@ namespace talvira
         [System.Runtime.CompilerServices.SpecialName]
         public override int[] Widths() => CharacterTable.CourierWidths;
         [System.Runtime.CompilerServices.SpecialName]
-        public override string Subtype() => EvoPdf.ViewerPreferences.DecryptString("", 5);
+        public override string Subtype() => "Courier-BoldOblique";
         [System.Runtime.CompilerServices.SpecialName]
         protected internal override float Ascent() => 0.801f * FontSize();
         [System.Runtime.CompilerServices.SpecialName]
@@ -21,6 +21,6 @@ namespace talvira
         {
         }
 
-        public override System.Drawing.Font GetSystemFont() => new System.Drawing.Font(EvoPdf.ViewerPreferences.DecryptString("", 1), FontSize(), System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
+        public override System.Drawing.Font GetSystemFont() => new System.Drawing.Font("Courier New", FontSize(), System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
     }
 }

@@ -7,7 +7,7 @@ namespace talvira
         [System.Runtime.CompilerServices.SpecialName]
         public override int[] Widths() => CharacterTable.CourierWidths;
         [System.Runtime.CompilerServices.SpecialName]
-        public override string Subtype() => EvoPdf.ViewerPreferences.DecryptString("", 0);
+        public override string Subtype() => "Courier-Oblique";
         [System.Runtime.CompilerServices.SpecialName]
         protected internal override float Ascent() => 0.805f * FontSize();
         [System.Runtime.CompilerServices.SpecialName]
@@ -21,6 +21,6 @@ namespace talvira
         {
         }
 
-        public override System.Drawing.Font GetSystemFont() => new System.Drawing.Font(EvoPdf.ViewerPreferences.DecryptString("", 4), FontSize(), System.Drawing.FontStyle.Italic);
+        public override System.Drawing.Font GetSystemFont() => new System.Drawing.Font("Courier New", FontSize(), System.Drawing.FontStyle.Italic);
     }
 }

@@ -48,7 +48,7 @@ namespace talvira
 			{
 				return SizeF.Empty;
 			}
-			array = ConversionHelper.MatchGroups(A_0);
+			array = System.Text.RegularExpressions.Regex.Split(A_0, "\r\n|\r|\n");
 			num = 0f;
 			int i = 0;
 			int num2 = array.Length;
@@ -68,7 +68,7 @@ namespace talvira
 		}
 		public virtual float GetCharWidth(char A_0)
 		{
-			int num2 = A_0 - ' ';
+			int num2 = FontBase.ToWinAnsi(A_0) - ' ';
 			if (num2 < 0)
 			{
 				num2 = 0;
@@ -255,10 +255,10 @@ namespace talvira
 		}
 		private void Initialize()
 		{
-			if (!this.ContainsName("Encoding"))
+			if (!this.ContainsName("Type"))
 			{
-				ViewerPreference x = new ViewerPreference("Encoding");
-				this.Add("Encoding", x);
+				ViewerPreference x = new ViewerPreference("Font");
+				this.Add("Type", x);
 			}
 			this.fontType = talvira.FontType.Type1;
 			this.encoding = FontEncoding.WinAnsiEncoding;
@@ -293,9 +293,9 @@ namespace talvira
 			ViewerPreference x = new ViewerPreference(this.FontType().ToString());
 			this.Add("Subtype", x);
 			ViewerPreference x2 = new ViewerPreference(this.GetFontName());
-			this.Add("BaseFont", x2);
+			this.Add("Name", x2);
 			ViewerPreference x3 = new ViewerPreference(this.Subtype());
-			this.Add("Name", x3);
+			this.Add("BaseFont", x3);
 		}
 		protected virtual void AddEncodingEntry()
 		{
@@ -307,7 +307,7 @@ namespace talvira
 			string s;
 			if (fontEncoding == FontEncoding.IdentityH)
 			{
-				s = "ToUnicode";
+				s = "Identity-H";
 			}
 			else
 			{
@@ -337,6 +337,72 @@ namespace talvira
 			{
 				this.embedded = A_0;
 			}
+		}
+		internal static char ToWinAnsi(char A_0)
+		{
+			if (A_0 < '\u0100')
+			{
+				return A_0;
+			}
+			byte[] bytes = System.Text.Encoding.GetEncoding(1252, System.Text.EncoderFallback.ReplacementFallback, System.Text.DecoderFallback.ReplacementFallback).GetBytes(new char[] { A_0 });
+			return (char)bytes[0];
+		}
+		float ActionSet.Size
+		{
+			get { return this.FontSize(); }
+			set { this.SetFontSize(value); }
+		}
+		bool ActionSet.IsItalic
+		{
+			get { return this.IsFixedPitch(); }
+			set { this.SetFixedPitch(value); }
+		}
+		bool ActionSet.IsBold
+		{
+			get { return this.IsSerif(); }
+			set { this.SetSerif(value); }
+		}
+		bool ActionSet.IsEmbedded
+		{
+			get { return this.IsItalic(); }
+			set { this.SetItalic(value); }
+		}
+		bool ActionSet.IsVertical
+		{
+			get { return this.IsBold(); }
+			set { this.SetBold(value); }
+		}
+		FontKey ActionSet.Encoding
+		{
+			get { return this.FontFamily(); }
+		}
+		float ActionSet.GetStringWidth(string A_0)
+		{
+			return this.GetTextWidth(A_0);
+		}
+		float ActionSet.GetGlyphsWidth(ushort[] A_0)
+		{
+			return this.ReadGlyphs(A_0);
+		}
+		SizeF ActionSet.MeasureStringSize(string A_0)
+		{
+			return this.MeasureText(A_0);
+		}
+		Font ActionSet.GetDrawingFont()
+		{
+			return this.GetSystemFont();
+		}
+		string ActionSet.GetFontName()
+		{
+			return this.GetFontName();
+		}
+		float ActionSet.GetFontSize()
+		{
+			return this.LineHeight();
+		}
+		ActionSet ActionSet.CreateFontSubset(Document2 A_0)
+		{
+			return this.CreateFont(A_0);
 		}
 	}
 }

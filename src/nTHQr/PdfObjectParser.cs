@@ -261,7 +261,7 @@ namespace talvira
         private IStreamState ReadBoolean()
         {
             Expect(currentToken, PdfTokenType.Boolean);
-            ViewerState obj = new ViewerState(lexer.TokenText() == EvoPdf.ViewerPreferences.DecryptString("", 2));
+            ViewerState obj = new ViewerState(lexer.TokenText() == "true");
             NextToken();
             return obj;
         }
@@ -287,7 +287,7 @@ namespace talvira
             string source = text;
             text = this.DecodeUtf16(text);
             TextString obj = new TextString(text);
-            obj.SourceText(source);
+            obj.SourceText = source;
             NextToken();
             return obj;
         }
@@ -374,7 +374,7 @@ namespace talvira
             if (St.Length > 2 && St[0] == 254 && St[1] == 255)
                 St = this.DecodeUtf16(St);
             TextString obj = new TextString(St);
-            obj.SourceText(str);
+            obj.SourceText = str;
             NextToken();
             return obj;
         }
@@ -639,7 +639,7 @@ namespace talvira
             lexer.BeginStreamData();
             lexer.SkipLineBreak();
             lexer.DiscardBuffer();
-            IStreamState lengthValue = dictionary.Get(EvoPdf.ViewerPreferences.DecryptString("", 2));
+            IStreamState lengthValue = dictionary["Length"];
             PdfNumber length = lengthValue as PdfNumber;
             TextSpan reference = lengthValue as TextSpan;
             if (length == null && TextSpan.EqualTo(reference, (TextSpan)null))

@@ -122,6 +122,21 @@ namespace talvira {
 			get { return this.state; }
 		}
 
+		public Caption[] Captions() { return this.sections; }
+		public SortedList Annotations() { return this.numberedItems; }
+		public SortedList Boxes() { return this.numberedEntries; }
+		public SortedList Entries() { return this.numberedEntries; }
+		public SortedList Regions() { return this.formattedBlocks; }
+		public SortedList MappedElements() { return this.formattedBlocks; }
+		public SortedList bce() { return this.alternateBlocks; }
+		public SortedList TextBlocks() { return this.linkedCells; }
+		public SortedList bcg() { return this.linkedCells; }
+		public SortedList Spans() { return this.namedCells; }
+		public ArrayList bcf() { return this.simpleItems; }
+		public PlacementList ᜑ() { return this.options; }
+		public LinkedPlacementList ᜐ() { return this.state; }
+		public void Add(RectangleF bounds, string label) { this.AddTextElement(bounds, label); }
+
 		public void AddStyledElement(float value, Transform transform, RectangleF bounds, bool option)
 		{
 			SizedItem item = new SizedItem(value, transform, bounds, option);
@@ -215,9 +230,9 @@ namespace talvira {
 			}
 			first = (FlowItem)x;
 			second = (FlowItem)y;
-			if(first.GetY() != second.GetY())
+			if(first.ᩈ() != second.ᩈ())
 			{
-				return (int)(first.GetY() - second.GetY());
+				return (int)(first.ᩈ() - second.ᩈ());
 			}
 			if(first is SizedItem && !(second is SizedItem))
 			{
@@ -231,11 +246,11 @@ namespace talvira {
 			{
 				return -1;
 			}
-			if(first.GetHeight() == second.GetHeight())
+			if(first.ᩊ() == second.ᩊ())
 			{
 				return -1;
 			}
-			return (int)(-(first.GetHeight() - second.GetHeight()));
+			return (int)(-(first.ᩊ() - second.ᩊ()));
 		}
 	}
 }

@@ -149,7 +149,7 @@ namespace talvira
 				if(Title != null && Title.Length > 0)
 				{
 					pdfDocument.WriteString(Title);
-					pdfDocument.WriteString("");
+					pdfDocument.WriteString("\n");
 				}
 				if(Inner != null)
 				{
@@ -157,7 +157,7 @@ namespace talvira
 				}
 				if(Subject != null && Subject.Length > 0)
 				{
-					pdfDocument.WriteString("");
+					pdfDocument.WriteString("\n");
 					pdfDocument.WriteString(Subject);
 				}
 			}

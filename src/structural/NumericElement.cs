@@ -76,7 +76,7 @@ namespace talvira
 			}
 			else
 			{
-				pdfDocument.WriteString(number.ToString("", CultureInfo.InvariantCulture));
+				pdfDocument.WriteString(number.ToString("0.#####", CultureInfo.InvariantCulture));
 			}
 		}
 	}

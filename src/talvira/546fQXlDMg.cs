@@ -68,7 +68,7 @@ namespace talvira
                 throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 7));
             }
 
-            System.Drawing.Font font = State().ᢛ();
+            System.Drawing.Font font = State().SourceFont();
             int result = 0;
             if (font == null)
             {

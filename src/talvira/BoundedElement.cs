@@ -139,15 +139,15 @@ namespace talvira
             {
                 throw new Exception(ViewerPreferences.DecryptString(" A_0 is null", num));
             }
-            writer.WriteString(ViewerPreferences.DecryptString("/", num));
+            writer.WriteString("[");
             writer.WriteString(ConversionHelper.FormatNumber(this.Left));
-            writer.WriteString(ViewerPreferences.DecryptString(" ", num));
+            writer.WriteString(" ");
             writer.WriteString(ConversionHelper.FormatNumber(this.Top));
-            writer.WriteString(ViewerPreferences.DecryptString(" ", num));
+            writer.WriteString(" ");
             writer.WriteString(ConversionHelper.FormatNumber(this.Left + this.Width));
-            writer.WriteString(ViewerPreferences.DecryptString(" ", num));
+            writer.WriteString(" ");
             writer.WriteString(ConversionHelper.FormatNumber(this.Top + this.Height));
-            writer.WriteString(ViewerPreferences.DecryptString(" ", num));
+            writer.WriteString("]");
         }
     }
 }

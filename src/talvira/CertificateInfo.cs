@@ -242,7 +242,7 @@ namespace talvira
             intPtr = structure.ᜁ;
             de aPkt = default(de);
             int num = 0;
-            while (EvoPdf.ViewerPreferences.DecryptString("\x13038\x91D5\x8080\x94A3\x57B0\x6974\x89B5\x94B8\x61BF\x98B0", 16) != text && num != (int)structure.ᜀ)
+            while ("2.5.4.3" != text && num != (int)structure.ᜀ)
             {
                 dd structure2 = (dd)Marshal.PtrToStructure(intPtr, typeof(dd));
                 aPkt = (de)Marshal.PtrToStructure(structure2.ᜁ, typeof(de));

@@ -95,7 +95,7 @@ namespace talvira
                 bounds.Location = TransformPoint(-2f * GetPageLeft(), 0f);
 
             GetDefaultRun(options);
-            if (!border.IsZero())
+            if (!border.IsZero)
                 AppendRoundedRect(bounds, options);
 
             RectangleF outerBounds = bounds;

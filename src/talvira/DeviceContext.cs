@@ -47,6 +47,21 @@ namespace talvira
 			savedGraphicsState = value; 
 		}
 
+		public Pen Pen() => OutlinePen();
+		public Pen GetPen() => OutlinePen();
+		public Brush Brush() => FillBrush();
+		public Brush ᜢ() => FillBrush();
+		public bool InPath() => HasPath();
+		public bool IsInPath() => HasPath();
+		public GraphicsPath GetPath() => CurrentPath();
+		public IntPtr GetDeviceContext() => DeviceHandle();
+		public IntPtr ᜦ() => DeviceHandle();
+		public Font ᜤ() => TextFont();
+		public FontSpec ᜣ() => FontSource();
+		public Color afj() => BackColor();
+		public float afm() => Scale();
+		public BrushRecord afg() => TextAlignment();
+
 		public Font TextFont()
 		{ 
 			if(textFont == null && fontSource == null)
@@ -272,6 +287,7 @@ namespace talvira
 
 			if(deviceHandle != IntPtr.Zero && canvas != null)
 			{
+				GdiNative.ReleaseDC(IntPtr.Zero, deviceHandle);
 				canvas.ReleaseHdc(deviceHandle);
 				canvas.Dispose();
 				canvas = null;
@@ -330,10 +346,10 @@ namespace talvira
 			if(handle != null)
 			{
 				if(!handle.IsEmpty())
-					SetTextFont(handle.CurrentFont());
+					SetTextFont(handle.CurrentFont);
 				else
-					SetFontSource(handle.Descriptor());
-				SetScale(handle.Offset());
+					SetFontSource(handle.Descriptor);
+				SetScale(handle.Offset);
 				return;
 			}
 
@@ -430,11 +446,11 @@ namespace talvira
 		/// </summary>
 		private void ReleaseResources()
 		{ 
-			if(Resources().Entries().Count > 0)
+			if(Resources().Entries.Count > 0)
 			{
-				foreach(object key in Resources().Entries().Keys)
+				foreach(object key in Resources().Entries.Keys)
 				{
-					object entry = Resources().Entries()[key];
+					object entry = Resources().Entries[key];
 					if(entry != null)
 						ReleaseObject(entry);
 				}

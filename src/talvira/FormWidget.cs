@@ -27,7 +27,7 @@ namespace talvira
 		{
 			int key = 4;
 			parentState = parent;
-			Add(ViewerPreferences.DecryptString(string.Empty, key), new Wrapper(parent));
+			Add("Parent", new Wrapper(parent));
 		}
 
 		// Methods
@@ -42,6 +42,26 @@ namespace talvira
 			Prepare();
 		}
 
+		internal IBoxLayout ᜈ() { return Layout; }
+
+		internal StyleFlags ᜉ() { return Style; }
+
+		internal void ᜊ(StyleFlags value) { Style = value; }
+
+		internal RectangleF ᜀ() { return Frame; }
+
+		internal RectangleF GetRectangle() { return Frame; }
+
+		internal RectangleF Rect() { return Frame; }
+
+		internal void ᜁ(RectangleF value) { Frame = value; }
+
+		internal void SetBounds(RectangleF value) { Frame = value; }
+
+		internal RectangleF ᜮ(RectangleF value) { return TransformBounds(value); }
+
+		internal void pr() { Detach(); }
+
 		public override AnnotationType Parent()
 		{
 			return AnnotationType.Widget;
@@ -51,25 +71,25 @@ namespace talvira
 		{
 			int key = 1;
 			WriteKeys();
-			Add(ViewerPreferences.DecryptString(string.Empty, key), new Wrapper((object)Host() as IStreamState));
+			Add("P", new Wrapper((object)Host as IStreamState));
 			base.Prepare();
 		}
 
 		private void Initialize()
 		{
 			int key = 3;
-			Add(ViewerPreferences.DecryptString(string.Empty, key), CreateName(ViewerPreferences.DecryptString(string.Empty, key)));
+			Add("Subtype", CreateName("Widget"));
 			if (parentState != null)
 			{
-				Add(ViewerPreferences.DecryptString(string.Empty, key), new Wrapper(parentState));
+				Add("Parent", new Wrapper(parentState));
 			}
-			SetStyle(Style() | StyleFlags.Option3);
+			Style |= StyleFlags.Option3;
 		}
 
 		private void WriteKeys()
 		{
 			int key = 18;
-			SetEntry(CreateName(ViewerPreferences.DecryptString(string.Empty, key)), Keys());
+			SetEntry(CreateName("MK"), Keys());
 		}
 	}
 

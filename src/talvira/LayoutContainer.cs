@@ -31,14 +31,17 @@ namespace talvira {
         public System.Single ContentWidth() {
             return Frame.Width;
         }
+        public System.Single GetClientWidth() { return ContentWidth(); }
+        public System.Single GetPageWidth() { return ContentWidth(); }
+        public IPdfGraphics GetGraphics() { return Metadata(); }
         public System.Drawing.SizeF Size2() {
             return Frame;
         }
         public System.Drawing.SizeF Size() {
-            return Dimensions.Size();
+            return Dimensions.Size;
         }
         public void set_BoundsSize(System.Drawing.SizeF A_0) {
-            if (Dimensions != null && Dimensions.Size() == A_0) {
+            if (Dimensions != null && Dimensions.Size == A_0) {
                 return ;
             }
             Dimensions =  new BoundedElement(A_0);
@@ -218,7 +221,7 @@ namespace talvira {
             if (!Vector4.AreNotEqual(options, A_0)) {
                 return ;
             }
-            options.remove_Changed(new System.EventHandler(OnOptionsChanged));
+            options.Changed -= new System.EventHandler(OnOptionsChanged);
             options = A_0;
             ComputeContentSize();
         }
@@ -236,7 +239,7 @@ namespace talvira {
                 return ;
             }
             offset = A_0;
-            SetObject(EvoPdf.ViewerPreferences.DecryptString("", 12), offset);
+            SetObject("Resources", offset);
         }
         public virtual IPdfGraphics Metadata() {
             if (graphics == null) {
@@ -251,16 +254,16 @@ namespace talvira {
             return section;
         }
         public System.Single Left() {
-            return Options2().get_X() + TopWidth();
+            return Options2().X + TopWidth();
         }
         public System.Single Top() {
-            return Options2().get_W() + LeftHeight();
+            return Options2().W + LeftHeight();
         }
         public System.Single Right() {
-            return Options2().get_Y() + BottomWidth();
+            return Options2().Y + BottomWidth();
         }
         public System.Single Bottom() {
-            return Options2().get_Z() + RightHeight();
+            return Options2().Z + RightHeight();
         }
         public ElementCollection2 Anchor() {
             return Section().GetChildren();
@@ -301,9 +304,15 @@ namespace talvira {
         public bool get_IsDisposed() {
             return disposed;
         }
+        bool IScopedResource.IsDisposed {
+            get { return get_IsDisposed(); }
+        }
+        System.Drawing.SizeF IRenderOptions.BoundsSize {
+            set { set_BoundsSize(value); }
+        }
         public PageRotation IntegerValue() {
             PageRotation rotation = PageRotation.Rotate0;
-            PdfNumber number = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2)) as PdfNumber;
+            PdfNumber number = GetEntry("Rotate") as PdfNumber;
             if (number != null)
             {
                 rotation = (PageRotation)(int)number.Value();
@@ -311,7 +320,7 @@ namespace talvira {
             return rotation;
         }
         public void IntegerValue(PageRotation A_0) {
-            SetObject(EvoPdf.ViewerPreferences.DecryptString("", 12), new PdfNumber((long)A_0));
+            SetObject("Rotate", new PdfNumber((long)A_0));
         }
         public LayoutContainer(Document2 A_0, NodeCollection A_1, Vector4 A_2) {
             if (A_0 == null) {
@@ -370,7 +379,7 @@ namespace talvira {
                 section = null;
             }
             if (Vector4.AreNotEqual(options, null)) {
-                options.remove_Changed(new System.EventHandler(OnOptionsChanged));
+                options.Changed -= new System.EventHandler(OnOptionsChanged);
                 options = null;
             }
             arranged = false;
@@ -421,7 +430,7 @@ namespace talvira {
         }
         private void SetParent(IStreamState A_0) {
             Parent = A_0;
-            base.Put(EvoPdf.ViewerPreferences.DecryptString("", 6), new Wrapper(A_0));
+            base.Put("Parent", new Wrapper(A_0));
         }
         protected void LayoutList(ElementList A_0, System.Boolean A_1, System.Boolean A_2) {
             if (A_0 == null) {
@@ -480,13 +489,13 @@ namespace talvira {
                 return ;
             }
             foreach (NamedRect area in box.GetChildren2()) {
-                System.Drawing.RectangleF bounds =  new System.Drawing.RectangleF( new System.Drawing.PointF(A_0.GetLayoutBounds(this).Location.X + area.Bounds().X, A_0.GetLayoutBounds(this).Location.Y + area.Bounds().Y), new System.Drawing.SizeF(area.Bounds().Width, area.Bounds().Height));
-                this.document.AddNamedArea(this, bounds, area.Name());
+                System.Drawing.RectangleF bounds =  new System.Drawing.RectangleF( new System.Drawing.PointF(A_0.GetLayoutBounds(this).Location.X + area.Bounds.X, A_0.GetLayoutBounds(this).Location.Y + area.Bounds.Y), new System.Drawing.SizeF(area.Bounds.Width, area.Bounds.Height));
+                this.document.AddNamedArea(this, bounds, area.Name);
             }
         }
         public void ComputeContentSize() {
-            float width = Size().Width - Options2().get_X() - Options2().get_Y() - TopWidth() - BottomWidth();
-            float height = Size().Height - Options2().get_W() - Options2().get_Z() - LeftHeight() - RightHeight();
+            float width = Size().Width - Options2().X - Options2().Y - TopWidth() - BottomWidth();
+            float height = Size().Height - Options2().W - Options2().Z - LeftHeight() - RightHeight();
             Frame =  new System.Drawing.SizeF(width, height);
         }
         protected void ComputeSizeLimits(ToggleState A_0) {
@@ -505,7 +514,7 @@ namespace talvira {
             if (A_0 == null) {
                 throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 19));
             }
-            bool portrait = A_0.Width() < A_0.Height();
+            bool portrait = A_0.Width < A_0.Height;
             Mode(portrait ? ToggleState.Off : ToggleState.On);
         }
         private ContentBuffer CreateBuffer() {
@@ -518,11 +527,11 @@ namespace talvira {
             ElementList list = this.MarkModified();
             if (Splittable && list != null && list.Count > 0) {
                 ContentBuffer first = new ContentBuffer();
-                first.WriteText(EvoPdf.ViewerPreferences.DecryptString("", 3));
+                first.WriteText("q\n");
                 Wrapper firstWrapper = this.WrapBuffer(first);
                 list.InsertItemAt(0, firstWrapper);
                 ContentBuffer last = new ContentBuffer();
-                last.WriteText(EvoPdf.ViewerPreferences.DecryptString("", 3));
+                last.WriteText("\nQ\n");
                 Wrapper lastWrapper = this.WrapBuffer(last);
                 list.AppendItem(lastWrapper);
             }
@@ -533,22 +542,22 @@ namespace talvira {
             Wrapper body = this.WrapBuffer(Section());
             list.AppendItem(body);
             this.LayoutList(list, false, A_0);
-            base.Put(EvoPdf.ViewerPreferences.DecryptString("", 3), list);
+            base.Put("Contents", list);
             this.DrawBlocks();
             this.arranged = true;
         }
         private void RegisterHandlers() {
             Document().Template().AddChanged(new System.EventHandler(OnTemplateChanged));
-            Options2().add_Changed(new System.EventHandler(OnOptionsChanged));
+            Options2().Changed += new System.EventHandler(OnOptionsChanged);
         }
         protected virtual void EnsureSectionLayout() {
             if (Section().GetLength() <= 0L && Section().GetChildren().Count <= 0) {
                 return ;
             }
-            float left = Options2().get_X();
-            float top = Options2().get_Z();
-            float width = Size().Width - Options2().get_X() - Options2().get_Y();
-            float height = Size().Height - Options2().get_Z() - Options2().get_W();
+            float left = Options2().X;
+            float top = Options2().Z;
+            float width = Size().Width - Options2().X - Options2().Y;
+            float height = Size().Height - Options2().Z - Options2().W;
             ElementWrapper clip = (Metadata() as ContentStreamWriter).CreateRectangleCommand(left, top, width, height);
             Section().GetChildren().InsertItem(0, clip);
         }
@@ -578,9 +587,9 @@ namespace talvira {
             LayoutMode = ToggleState.Off;
             offset = new OutlineNode();
             set_BoundsSize(PageSizes.A4);
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2))) {
-                ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("", 2));
-                Add(EvoPdf.ViewerPreferences.DecryptString("", 2), name);
+            if (!ContainsName("Type")) {
+                ViewerPreference name = CreateName("Page");
+                Add("Type", name);
             }
             if (Vector4.AreNotEqual(A_0, null)) {
                 Options(A_0.Clone() as Vector4);
@@ -589,30 +598,30 @@ namespace talvira {
         }
         private void WriteItems() {
             if (items != null) {
-                if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 10)) || GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 10)) is Wrapper) {
-                    ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("", 10));
+                if (!ContainsName("Annots") || GetEntry("Annots") is Wrapper) {
+                    ViewerPreference name = CreateName("Annots");
                     base.SetEntry(name, items);
                 }
             }
             if (Document().Settings().Value() > 0) {
-                Add(EvoPdf.ViewerPreferences.DecryptString("", 10), new PdfNumber((long)Document().Settings().Value()));
+                Add("UserUnit", new PdfNumber((long)Document().Settings().Value()));
             }
         }
         private void WriteEntries() {
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 1))) {
+            if (!ContainsName("MediaBox")) {
                 if (Dimensions == null) {
                     Dimensions =  new BoundedElement(PageSizes.A4);
                 }
-                Add(CreateName(EvoPdf.ViewerPreferences.DecryptString("", 1)), Dimensions);
+                Add(CreateName("MediaBox"), Dimensions);
             }
-            if (document.ZoomMode() == ZoomMode2.FitPage && !ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 1))) {
-                Add(CreateName(EvoPdf.ViewerPreferences.DecryptString("", 1)), Dimensions);
+            if (document.ZoomMode() == ZoomMode2.FitPage && !ContainsName("TrimBox")) {
+                Add(CreateName("TrimBox"), Dimensions);
             }
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 1))) {
-                Add(CreateName(EvoPdf.ViewerPreferences.DecryptString("", 1)), Offset());
+            if (!ContainsName("Resources")) {
+                Add(CreateName("Resources"), Offset());
             }
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 1)) && Parent != null) {
-                Add(CreateName(EvoPdf.ViewerPreferences.DecryptString("", 1)), new Wrapper(Parent));
+            if (!ContainsName("Parent") && Parent != null) {
+                Add(CreateName("Parent"), new Wrapper(Parent));
             }
             EnsureSectionLayout();
         }
@@ -620,7 +629,7 @@ namespace talvira {
             if (A_0 == null) {
                 throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 15));
             }
-            IStreamState content = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 15));
+            IStreamState content = GetEntry("Contents");
             ElementList list = content as ElementList;
             if (list == null) {
                 this.RenderElement(content, A_0);
@@ -651,7 +660,7 @@ namespace talvira {
             }
         }
         protected ElementList MarkModified() {
-            return GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 11)) as ElementList;
+            return GetEntry("Contents") as ElementList;
         }
         private bool ShouldLayout(ElementLayout A_0, System.Boolean A_1) {
             if (A_0 == null) {
@@ -686,7 +695,7 @@ namespace talvira {
                 throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 5));
             }
             Wrapper wrapper = new Wrapper(A_0);
-            wrapper.Enabled(true);
+            wrapper.Enabled = true;
             return wrapper;
         }
     }

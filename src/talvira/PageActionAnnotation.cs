@@ -98,14 +98,14 @@ namespace talvira
 
 		protected internal override string GetRootKey()
 		{
-			return ViewerPreferences.DecryptString("", 0);
+			return "Tx";
 		}
 
 		protected override void InitializeItems()
 		{
 			base.InitializeItems();
 			this.AddIndexEntry();
-			this.Add(ViewerPreferences.DecryptString("㢥㡠㣢㢰㡡", 2), new PdfNumber(0L));
+			this.Add("Q", new PdfNumber(0L));
 		}
 
 		protected override void WriteTo(Document2 A_0)
@@ -152,7 +152,7 @@ namespace talvira
 			IPdfWriterOptions options = contentStreamWriter.CreateLayoutContext();
 			contentStreamWriter.WriteElement(options, this.GetPage().ᧁ(), stringBuilder);
 			contentStreamWriter.WriteObjectContent(this.Layout(), stringBuilder);
-			this.Add(ViewerPreferences.DecryptString("", 9), new TextString(stringBuilder.ToString()));
+			this.Add("DA", new TextString(stringBuilder.ToString()));
 		}
 
 		private void AddIndexEntry()
@@ -160,7 +160,7 @@ namespace talvira
 			if (this.index != 0)
 			{
 				PdfNumber number = new PdfNumber((long)this.index);
-				this.Add(ViewerPreferences.DecryptString("㢥㡠㣢㢰㡡", 19), number);
+				this.Add("MaxLen", number);
 			}
 		}
 

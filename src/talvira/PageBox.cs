@@ -4,74 +4,58 @@ namespace talvira
 {
 	internal class PageBox : IAnnotationHolder, ISizedElement
 	{
-		public ZoomMode Mode
+		public ZoomMode Mode()
 		{
-			get
+			return this.mode;
+		}
+
+		public void Mode(ZoomMode value)
+		{
+			if (this.mode != value)
 			{
-				return this.mode;
-			}
-			set
-			{
-				if (this.mode != value)
-				{
-					this.mode = value;
-				}
+				this.mode = value;
 			}
 		}
 
-		public PointF Origin
+		public PointF Origin()
 		{
-			get
+			return this.GetInner().Location();
+		}
+
+		public void set_BoundsLocation(PointF value)
+		{
+			BoxElement box = this.GetInner();
+			if (box.Location() != value)
 			{
-				return this.GetInner().Location;
+				box.SetLocation(value);
 			}
 		}
 
-		public PointF BoundsLocation
+		public SizeF Size()
 		{
-			set
+			return this.GetInner().Size();
+		}
+
+		public void set_BoundsSize(SizeF value)
+		{
+			BoxElement box = this.GetInner();
+			if (box.Size() != value)
 			{
-				BoxElement box = this.GetInner();
-				if (box.Location != value)
-				{
-					box.SetLocation(value);
-				}
+				box.set_BoundsSize(value);
 			}
 		}
 
-		public SizeF Size
+		public RectangleF Bounds()
 		{
-			get
-			{
-				return this.GetInner().Size;
-			}
+			return this.GetInner().Bounds();
 		}
 
-		public SizeF BoundsSize
+		public void set_Bounds(RectangleF value)
 		{
-			set
+			BoxElement box = this.GetInner();
+			if (box.Bounds() != value)
 			{
-				BoxElement box = this.GetInner();
-				if (box.Size != value)
-				{
-					box.BoundsSize = value;
-				}
-			}
-		}
-
-		public RectangleF Bounds
-		{
-			get
-			{
-				return this.GetInner().Bounds;
-			}
-			set
-			{
-				BoxElement box = this.GetInner();
-				if (box.Bounds != value)
-				{
-					box.SetBounds(value);
-				}
+				box.SetBounds(value);
 			}
 		}
 
@@ -80,12 +64,9 @@ namespace talvira
 			return this.inner;
 		}
 
-		public IPdfGraphics Metadata
+		public IPdfGraphics Metadata()
 		{
-			get
-			{
-				return this.GetInner().Metadata;
-			}
+			return this.GetInner().Metadata();
 		}
 
 		public PageBox(Document2 document, RectangleF bounds)

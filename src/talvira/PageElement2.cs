@@ -38,7 +38,7 @@ namespace talvira {
         /// Creates a new instance of the PageElement2 class
         /// </summary>
         public PageElement2(IRenderOptions parentElement, RectangleF newRect)
-            : this((parentElement as LayoutContainer).Document, newRect) {
+            : this((parentElement as LayoutContainer).Document(), newRect) {
             this.host = parentElement;
             this.Attach(parentElement);
         }
@@ -60,7 +60,7 @@ namespace talvira {
         /// </summary>
         public RectangleF Frame {
             get {
-                BoundedElement og = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 14)) as BoundedElement;
+                BoundedElement og = this.GetItem("Rect") as BoundedElement;
                 if(og != null) {
                     return og.Bounds;
                 }
@@ -76,7 +76,7 @@ namespace talvira {
         /// </summary>
         public string Caption {
             get {
-                TextString at = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 7)) as TextString;
+                TextString at = this.GetItem("Contents") as TextString;
                 if(at != null) {
                     return at.Text;
                 }
@@ -85,7 +85,7 @@ namespace talvira {
                 }
             }
             set {
-                TextString at = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 2)) as TextString;
+                TextString at = this.GetItem("Contents") as TextString;
                 string current = null;
                 if(at != null) {
                     current = at.Text;
@@ -172,9 +172,39 @@ namespace talvira {
                 }
             }
         }
-        public virtual AnnotationType Parent {
-            get { return AnnotationType.Default; }
+        public virtual AnnotationType Parent() {
+            return AnnotationType.Default;
         }
+
+        RectangleF IVisualElement.Frame() { return this.Frame; }
+
+        void IVisualElement.SetFrame(RectangleF value) { this.Frame = value; }
+
+        string IVisualElement.Caption() { return this.Caption; }
+
+        void IVisualElement.SetCaption(string value) { this.Caption = value; }
+
+        Color IVisualElement.Tint() { return this.Tint; }
+
+        void IVisualElement.SetTint(Color value) { this.Tint = value; }
+
+        float IVisualElement.Thickness() { return this.Zoom; }
+
+        void IVisualElement.SetThickness(float value) { this.Zoom = value; }
+
+        IBoxLayout IVisualElement.Layout() { return this.Layout; }
+
+        StyleFlags IVisualElement.Style() { return this.Style; }
+
+        void IVisualElement.SetStyle(StyleFlags value) { this.Style = value; }
+
+        ISourceProvider IVisualElement.Provider() { return this.Provider; }
+
+        void IVisualElement.SetProvider(ISourceProvider value) { this.Provider = value; }
+
+        public void ᜅ(Color value) { this.Tint = value; }
+
+        public void ᜃ(string value) { this.Caption = value; }
 
         #endregion
 
@@ -189,7 +219,7 @@ namespace talvira {
                 throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 5));
             }
             this.Prepare();
-            BoundedElement newRectTemplate = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 5)) as BoundedElement;
+            BoundedElement newRectTemplate = this.GetItem("Rect") as BoundedElement;
             if(newRectTemplate != null) {
                 RectangleF newRect = newRectTemplate.Bounds;
                 newRectTemplate.SetBounds(this.TransformBounds(newRect));
@@ -229,8 +259,8 @@ namespace talvira {
             if(wrapper == null) {
                 wrapper = new Wrapper(this);
             }
-            if(os != null && !os.Items.ContainsItem(wrapper)) {
-                os.Items.AppendItem(wrapper);
+            if(os != null && !os.Items().ContainsItem(wrapper)) {
+                os.Items().AppendItem(wrapper);
                 this.host = parent;
             }
         }
@@ -239,7 +269,7 @@ namespace talvira {
         /// Removes an element
         /// </summary>
         internal virtual void Detach() {
-            (this.Host as LayoutContainer).Items.RemoveItem(wrapper);
+            (this.Host as LayoutContainer).Items().RemoveItem(wrapper);
         }
 
         #endregion
@@ -255,7 +285,7 @@ namespace talvira {
                 flags = (AnnotationType)1;
             }
             ViewerPreference t = new ViewerPreference(ConversionHelper.EnumToString(flags));
-            this.Put(EvoPdf.ViewerPreferences.DecryptString("", 16), t);
+            this.Put("Subtype", t);
         }
         #endregion
 
@@ -267,14 +297,14 @@ namespace talvira {
         /// <param name="rect"></param>
         protected void AddRectNode(RectangleF rect) {
             BoundedElement rtemp = new BoundedElement(rect);
-            this.Put(EvoPdf.ViewerPreferences.DecryptString("", 11), rtemp);
+            this.Put("Rect", rtemp);
         }
 
         #endregion
 
         protected void HasName(string s) {
             TextString o = new TextString(s);
-            this.Put(EvoPdf.ViewerPreferences.DecryptString("", 0), o);
+            this.Put("Contents", o);
         }
 
         #region Element Method
@@ -287,7 +317,7 @@ namespace talvira {
             if(!(el is IStreamState)) {
                 throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 9));
             }
-            this.Add(EvoPdf.ViewerPreferences.DecryptString("", 9), el as IStreamState);
+            this.Add("Dest", el as IStreamState);
         }
 
         #endregion
@@ -298,8 +328,8 @@ namespace talvira {
         /// Adds the ExtGState element 
         /// </summary>
         protected void AddStyleNode() {
-            ViewerPreference value = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 1));
-            this.Add(EvoPdf.ViewerPreferences.DecryptString("", 1), (IStreamState)value);
+            ViewerPreference value = new ViewerPreference("Annot");
+            this.Add("Type", (IStreamState)value);
         }
 
         #endregion
@@ -326,20 +356,20 @@ namespace talvira {
         private void WriteEntries() {
             this.ApplyDefaults();
             Color color = this.Tint;
-            if(!color.IsEmpty && !this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 6))) {
+            if(!color.IsEmpty && !this.ContainsName("C")) {
                 ElementList fromAlgorithm = new ElementList(ConversionHelper.FromColor(this.Tint));
-                this.Put(EvoPdf.ViewerPreferences.DecryptString("", 6), fromAlgorithm);
+                this.Put("C", fromAlgorithm);
             }
-            if(!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 6))) {
+            if(!this.ContainsName("Border")) {
                 PdfNumber bs = new PdfNumber(0L);
                 ElementList arrType = new ElementList();
                 arrType.AppendItem(bs);
                 arrType.AppendItem(bs);
                 arrType.AppendItem(new NumericElement(this.Zoom));
-                this.Add(EvoPdf.ViewerPreferences.DecryptString("", 6), (IStreamState)arrType);
+                this.Add("Border", (IStreamState)arrType);
             }
-            if(!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 6))) {
-                this.SetMode(this.Parent);
+            if(!this.ContainsName("Subtype")) {
+                this.SetMode(this.Parent());
             }
         }
 
@@ -352,9 +382,9 @@ namespace talvira {
         /// </summary>
         private void WriteAppearance() {
             if(this.layout != null) {
-                this.Add(EvoPdf.ViewerPreferences.DecryptString("", 18), (IStreamState)this.layout);
+                this.Add("AP", (IStreamState)this.layout);
             }
-            if(document.ZoomMode == ZoomMode2.Option1) {
+            if(document.ZoomMode() == ZoomMode2.Option1) {
                 this.style |= StyleFlags.Option3;
             }
             if(this.style != 0) {
@@ -372,7 +402,7 @@ namespace talvira {
         /// </summary>
         private void WriteProvider() {
             if(provider != null) {
-                ViewerPreference byte8 = this.CreateName(EvoPdf.ViewerPreferences.DecryptString("", 1));
+                ViewerPreference byte8 = this.CreateName("A");
                 this.Add(byte8, (IStreamState)provider);
             }
         }
@@ -397,7 +427,7 @@ namespace talvira {
         /// <param name="rect"></param>
         /// <returns></returns>
         internal RectangleF TransformBounds(RectangleF rect) {
-            ContentStreamWriter writer = this.host.Metadata as ContentStreamWriter;
+            ContentStreamWriter writer = this.host.Metadata() as ContentStreamWriter;
             writer.MoveToNextLine(ref rect);
             PointF newLocation = writer.ResolvePoint(rect.X, rect.Y);
             rect.Location = newLocation;
@@ -408,7 +438,7 @@ namespace talvira {
 
         private void WriteFlags() {
             PdfNumber er = new PdfNumber((long)this.style);
-            this.Put(EvoPdf.ViewerPreferences.DecryptString("", 5), er);
+            this.Put("F", er);
         }
         #endregion
     }

@@ -122,7 +122,7 @@ namespace talvira
 				Tile[] tiles = context.Info().Find(context.Actions().PageIndex, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 				DrawPaths(tiles);
 			}
-			((ClipState)GetGraphics()).DrawSegments(GetCanvas().OutlinePen(), points, !isClosed);
+			((ClipState)base.GetGraphics()).DrawSegments(GetCanvas().OutlinePen(), points, !isClosed);
 			if (isAdvanced)
 			{
 				DrawShapes(null);
@@ -158,7 +158,7 @@ namespace talvira
 			}
 			ClipMode mode = (ClipMode)clipRecord.Mode;
 			System.Drawing.Drawing2D.CombineMode combineMode = mode == ClipMode.None2 ? System.Drawing.Drawing2D.CombineMode.Replace : (System.Drawing.Drawing2D.CombineMode)mode;
-			GetGraphics().SetClipPath(path, combineMode);
+			base.GetGraphics().SetClipPath(path, combineMode);
 		}
 
 		private void RecordPolygon(nint record)
@@ -200,11 +200,11 @@ namespace talvira
 					}
 					if (GetCanvas().FillBrush() != null && context.Editable())
 					{
-						GetGraphics().FillPath(GetCanvas().FillBrush(), path);
+						base.GetGraphics().FillPath(GetCanvas().FillBrush(), path);
 					}
 					if (GetCanvas().OutlinePen() != null)
 					{
-						GetGraphics().DrawPath(GetCanvas().OutlinePen(), path);
+						base.GetGraphics().DrawPath(GetCanvas().OutlinePen(), path);
 					}
 					if (isAdvanced)
 					{

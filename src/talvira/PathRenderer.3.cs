@@ -19,7 +19,7 @@ namespace talvira
                     this.GetCanvas().CurrentPath().AddPolygon(points);
                     return;
                 }
-                GraphicsPath graphicsPath = new GraphicsPath(this.GetCanvas().FillMode());
+                GraphicsPath graphicsPath = new GraphicsPath(this.GetCanvas().PolygonFillMode());
                 graphicsPath.AddPolygon(points);
                 RectangleF rectangleF = graphicsPath.GetBounds(this.GetGraphics().Transform);
                 bool flag = false;

@@ -189,7 +189,7 @@ namespace talvira
 			offset += intSize;
 			long remaining = (long)record.Length - offset;
 			if (polygonCount < 0 || pointCount < 0 || polygonCount > remaining / intSize
-				|| pointCount > (remaining - (long)polygonCount * intSize) / (compactPoints ? intSize : 2 * intSize))
+				|| pointCount > (remaining - (long)polygonCount * intSize) / (compactPoints ? 2 * intSize : intSize))
 				throw new ArgumentOutOfRangeException("record");
 			int[] polygonSizes = this.ReadIntArray(record, polygonCount, ref offset);
 			Point[] points = this.ReadPointArray(record, pointCount, ref offset, compactPoints);

@@ -24,11 +24,11 @@ internal class PdfPageWriter : ElementDictionary
                 throw new Exception(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
             }
             widget = A_1;
-            if (A_1.Visible())
+            if (A_1.Visible)
             {
                 ElementDictionary @value = new ElementDictionary();
-                @value.Add(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num), new Wrapper(this));
-                A_0.Catalog().Put(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num), @value);
+                @value.Add("DocMDP", new Wrapper(this));
+                A_0.Catalog().Put("Perms", @value);
             }
             A_0.AddSavedHandler(new TextEventHandler(this.OnDocumentSaved));
             return;
@@ -62,7 +62,7 @@ internal class PdfPageWriter : ElementDictionary
 
     private void WriteFieldEntries()
     {
-        if (widget.Visible())
+        if (widget.Visible)
         {
             this.AddWidgetReference();
         }
@@ -84,43 +84,43 @@ internal class PdfPageWriter : ElementDictionary
     private void WriteCaption()
     {
         int num = 12;
-        if (widget.Caption() != null)
+        if (widget.Caption != null)
         {
-            TextString value = new TextString(widget.Caption());
-            this.Put(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num), value);
+            TextString value = new TextString(widget.Caption);
+            this.Put("Location", value);
         }
     }
 
     private void WriteTooltip()
     {
         int num = 15;
-        if (widget.Tooltip() != null)
+        if (widget.Tooltip != null)
         {
-            TextString value = new TextString(widget.Tooltip());
-            this.Put(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num), value);
+            TextString value = new TextString(widget.Tooltip);
+            this.Put("ContactInfo", value);
         }
     }
 
     private void SetTypeEntry()
     {
         int num = 9;
-        ViewerPreference key = this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
-        ViewerPreference val = this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
+        ViewerPreference key = this.CreateName("Type");
+        ViewerPreference val = this.CreateName("Sig");
         base.SetEntry(key, val);
     }
 
     private void SetNameEntry()
     {
         int num = 5;
-        TextString value = new TextString(widget.Page().Name());
-        this.Put(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num), value);
+        TextString value = new TextString(widget.Page.Name());
+        this.Put("Name", value);
     }
 
     private void SetDateEntry()
     {
         int num = 15;
         DateSetting value = new DateSetting(DateTime.Now);
-        this.Put(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num), value);
+        this.Put("M", value);
     }
 
     private void WriteDescription()
@@ -129,55 +129,55 @@ internal class PdfPageWriter : ElementDictionary
         if (widget.Description() != null)
         {
             TextString value = new TextString(widget.Description());
-            this.Put(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num), value);
+            this.Put("Reason", value);
         }
     }
 
     private void SetFilterEntry()
     {
         int num = 18;
-        ViewerPreference key = this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
-        ViewerPreference val = this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
+        ViewerPreference key = this.CreateName("Filter");
+        ViewerPreference val = this.CreateName("Adobe.PPKLite");
         base.SetEntry(key, val);
     }
 
     private void SetSubFilterEntry()
     {
         int num = 9;
-        ViewerPreference key = this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
-        ViewerPreference val = this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
+        ViewerPreference key = this.CreateName("SubFilter");
+        ViewerPreference val = this.CreateName("adbe.pkcs7.detached");
         base.SetEntry(key, val);
     }
 
     private void SetKindEntry()
     {
         int num = 18;
-        ViewerPreference key = this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
-        ViewerPreference val = this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
+        ViewerPreference key = this.CreateName("Filter");
+        ViewerPreference val = this.CreateName("Adobe.PPKLite");
         base.SetEntry(key, val);
     }
 
     private void WriteContentsPlaceholder(ObjectStreamWriter A_0)
     {
         int num = 10;
-        A_0.WriteString(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
+        A_0.WriteString("/Contents ");
         contentsStart = (int)A_0.Buffer().Length;
-        byte[] array = new byte[(int)(widget.Page() as CertificateInfo).GetSignatureSize() * 2 + 2];
+        byte[] array = new byte[(int)(widget.Page as CertificateInfo).GetSignatureSize() * 2 + 2];
         A_0.WriteBytes(array);
         contentsEnd = (int)A_0.Buffer().Length;
-        A_0.WriteString(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
+        A_0.WriteString(" ");
     }
 
     private void WriteByteRangePlaceholder(ObjectStreamWriter A_0)
     {
         int num = 18;
-        A_0.WriteString(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
+        A_0.WriteString("/ByteRange [");
         byteRangePosition = (int)A_0.Length();
         for (int num2 = 0; num2 < 32; num2++)
         {
-            A_0.WriteString(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
+            A_0.WriteString(" ");
         }
-        A_0.WriteString(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
+        A_0.WriteString("]");
     }
 
     private void OnDocumentSaved(object A_0, DocumentArgs A_1)
@@ -194,9 +194,9 @@ internal class PdfPageWriter : ElementDictionary
         byte[] array2 = new byte[contentsStart];
         int num2 = (int)A_1.Document().Length() - contentsEnd;
         byte[] array3 = new byte[num2];
-        string text = ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num);
-        string text2 = contentsStart.ToString() + ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num);
-        string text3 = contentsEnd.ToString() + ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num);
+        string text = "0 ";
+        string text2 = contentsStart.ToString() + " ";
+        string text3 = contentsEnd.ToString() + " ";
         string text4 = num2.ToString();
         int num3 = this.WriteAsciiAt(A_1.Document(), text, byteRangePosition);
         num3 = this.WriteAsciiAt(A_1.Document(), text2, num3);
@@ -207,13 +207,13 @@ internal class PdfPageWriter : ElementDictionary
         A_1.Document().Seek(contentsEnd);
         A_1.Document().Buffer().Read(array3, 0, array3.Length);
         byte[][] array4 = new byte[2][] { array2, array3 };
-        byte[] array = (widget.Page() as CertificateInfo).SignMessage(array4);
+        byte[] array = (widget.Page as CertificateInfo).SignMessage(array4);
         if (array == null || array.Length == 0)
         {
             throw new Exception(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num));
         }
         TextString signature = new TextString(array);
-        signature.IsLoaded(false);
+        signature.IsLoaded = false;
         A_1.Document().Seek(contentsStart);
         A_1.Document().WriteBytes(signature.Serialize(A_1.Document().Root()));
     }
@@ -232,13 +232,13 @@ internal class PdfPageWriter : ElementDictionary
         ElementDictionary fieldDictionary = new ElementDictionary();
         ElementDictionary widgetDictionary = new ElementDictionary();
         ElementList list = new ElementList();
-        fieldDictionary.Add(this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num)), this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num)));
-        fieldDictionary.Add(this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num)), new PdfNumber((int)widget.Host()));
-        fieldDictionary.Add(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num), this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num)));
-        widgetDictionary.Add(this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num)), this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num)));
-        widgetDictionary.Add(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num), this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num)));
-        widgetDictionary.Add(this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num)), fieldDictionary);
+        fieldDictionary.Add(this.CreateName("Type"), this.CreateName("TransformParams"));
+        fieldDictionary.Add(this.CreateName("P"), new PdfNumber((int)widget.Host));
+        fieldDictionary.Add("V", this.CreateName("1.2"));
+        widgetDictionary.Add(this.CreateName("Type"), this.CreateName("SigRef"));
+        widgetDictionary.Add("TransformMethod", this.CreateName("DocMDP"));
+        widgetDictionary.Add(this.CreateName("TransformParams"), fieldDictionary);
         list.AppendItem(widgetDictionary);
-        base.SetEntry(this.CreateName(ViewerPreferences.DecryptString("ᆣᇨ뻘ꘕ편昿㣳磋큄Ḧ㨟ᙸ곺㜼㟾㰀㇂凄棆㻈쀊糌华滐ᵒქ㌔㞖㖘誚㖜ぞ枠䧢⧤꣦", num)), list);
+        base.SetEntry(this.CreateName("Reference"), list);
     }
 }

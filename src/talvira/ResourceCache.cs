@@ -111,7 +111,7 @@ namespace talvira
             {
                 resources.Add(8, new Pen(Color.Transparent));
             }
-            Font font = new Font(ViewerPreferences.DecryptString("SansSerif", num), 10f, GraphicsUnit.Point);
+            Font font = new Font("SansSerif", 10f, GraphicsUnit.Point);
             resources.Add(10, font.Clone() as Font);
             resources.Add(11, font.Clone() as Font);
             resources.Add(12, font.Clone() as Font);
@@ -147,6 +147,16 @@ namespace talvira
             }
             this.Entries[key] = value;
         }
+
+        public void Add(object value, int key) => this.Store(value, key);
+
+        public void ᜀ(object value, int key) => this.Store(value, key);
+
+        public object Get(int key) => this.Fetch(key);
+
+        public object Remove(int key) => this.Extract(key);
+
+        public Hashtable Items() => this.Entries;
 
         public object Fetch(int key)
         {

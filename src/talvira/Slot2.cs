@@ -26,6 +26,11 @@ namespace talvira
             this.enabled = A_0;
         }
 
+        public void SetCancelRender(bool A_0)
+        {
+            this.SetEnabled(A_0);
+        }
+
         public int Index()
         {
             return this.index;

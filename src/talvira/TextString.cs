@@ -117,11 +117,9 @@ namespace talvira {
 			}
 		}
 
-		public bool IsReady
+		public bool IsReady()
 		{
-			get {
-				return this.isReady;
-			}
+			return this.isReady;
 		}
 
 		internal byte[] Bytes
@@ -285,10 +283,10 @@ namespace talvira {
 			MemoryStream memoryStream = new MemoryStream(flatBuffer.Length + 2);
 			string @string;
 			if (this.IsDecoded) {
-				@string = ViewerPreferences.DecryptString("", 15);
+				@string = "<>";
 			}
 			else {
-				@string = ViewerPreferences.DecryptString("", 15);
+				@string = "()";
 			}
 			flatBuffer = this.PrepareBytes(flatBuffer, document, this.IsDecoded);
 			if (this.IsDecoded) {
@@ -330,9 +328,9 @@ namespace talvira {
 				throw new Exception(ViewerPreferences.DecryptString("", 14));
 			}
 			ViewState state = document.State;
-			if (state != null && this.IsLoaded && state.HasNode) {
+			if (state != null && this.IsLoaded && state.HasNode()) {
 				long refNum = document.Reference.ObjectNumber;
-				data = state.Node.EncryptObject(refNum, data, true);
+				data = state.Node().EncryptObject(refNum, data, true);
 			}
 			if (!skipEscape) {
 				data = this.Escape(data);
@@ -440,7 +438,7 @@ namespace talvira {
 				int num = 0;
 				int length = data.Length;
 				while (num < length) {
-					stringBuilder.AppendFormat(ViewerPreferences.DecryptString("", 8), data[num]);
+					stringBuilder.AppendFormat("{0:X2}", data[num]);
 					num++;
 				}
 				return stringBuilder.ToString();
@@ -529,7 +527,7 @@ namespace talvira {
 			if (writer == null) {
 				throw new Exception(ViewerPreferences.DecryptString("", 12));
 			}
-			writer.WriteBytes(this.Serialize(writer.Root));
+			writer.WriteBytes(this.Serialize(writer.Root()));
 		}
 
 		internal static string DecodeBytes(byte[] data, int count)

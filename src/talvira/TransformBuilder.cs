@@ -61,18 +61,16 @@ namespace talvira
 			}
 		}
 
-		protected internal Matrix Transform
+		protected internal Matrix Transform()
 		{
-			get
+			return this.matrix;
+		}
+
+		protected internal void Transform(Matrix value)
+		{
+			if (this.matrix != value)
 			{
-				return this.matrix;
-			}
-			set
-			{
-				if (this.matrix != value)
-				{
-					this.matrix = value;
-				}
+				this.matrix = value;
 			}
 		}
 
@@ -134,7 +132,7 @@ namespace talvira
 			string text = "";
 			for (int i = 0; i < this.matrix.Elements.Length; i++)
 			{
-				text += this.matrix.Elements[i].ToString(EvoPdf.ViewerPreferences.DecryptString("딏༴샓걕綗砙㩛飝䩟", num), System.Globalization.CultureInfo.InvariantCulture);
+				text += this.matrix.Elements[i].ToString("0.####", System.Globalization.CultureInfo.InvariantCulture);
 				text += " ";
 			}
 			return text;

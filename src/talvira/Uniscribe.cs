@@ -19,7 +19,7 @@ namespace talvira
 
 		internal struct ScriptAnalysis
 		{
-			public ushort Script;
+			public ushort Bits;
 
 			public Uniscribe.ScriptState State;
 		}
@@ -34,8 +34,17 @@ namespace talvira
 			public ushort Flags;
 		}
 
+		internal static uint ScriptItemize(string text, int length, int maxItems, ref Uniscribe.ScriptControl control, ref Uniscribe.ScriptState state, Uniscribe.ScriptItem[] items, ref int itemCount)
+		{
+			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+			{
+				return 0x80004005u;
+			}
+			return Uniscribe.ScriptItemizeNative(text, length, maxItems, ref control, ref state, items, ref itemCount);
+		}
+
 		[DllImport("usp10.dll", EntryPoint = "ScriptItemize", CharSet = CharSet.None, ExactSpelling = false)]
-		internal static extern uint ScriptItemize([MarshalAs(UnmanagedType.LPWStr)] string text, int length, int maxItems, ref Uniscribe.ScriptControl control, ref Uniscribe.ScriptState state, [In][Out] Uniscribe.ScriptItem[] items, ref int itemCount);
+		private static extern uint ScriptItemizeNative([MarshalAs(UnmanagedType.LPWStr)] string text, int length, int maxItems, ref Uniscribe.ScriptControl control, ref Uniscribe.ScriptState state, [In][Out] Uniscribe.ScriptItem[] items, ref int itemCount);
 
 		[DllImport("usp10.dll", EntryPoint = "ScriptShape", CharSet = CharSet.None, ExactSpelling = false)]
 		internal static extern uint ScriptShape(IntPtr hdc, ref IntPtr cache, [MarshalAs(UnmanagedType.LPWStr)] string text, int length, int maxGlyphs, ref Uniscribe.ScriptAnalysis analysis, [Out][MarshalAs(UnmanagedType.LPArray)] ushort[] glyphs, [Out][MarshalAs(UnmanagedType.LPArray)] ushort[] logClusters, [Out][MarshalAs(UnmanagedType.LPArray)] Uniscribe.ScriptVisualAttribute[] visualAttributes, ref int glyphCount);

@@ -122,20 +122,14 @@ namespace talvira
 			}
 		}
 
-		public static Vector4 Zero
+		public static Vector4 Zero()
 		{
-			get
-			{
-				return new Vector4(0f);
-			}
+			return new Vector4(0f);
 		}
 
-		public static Vector4 One
+		public static Vector4 One()
 		{
-			get
-			{
-				return new Vector4(1f);
-			}
+			return new Vector4(1f);
 		}
 
 		private void RaiseChanged(EventArgs e)

@@ -255,6 +255,19 @@ namespace talvira
 			this.encryptor.SetFilterKind(value);
 		}
 
+		public void SetCanAssembleDocument(bool value) => this.SetSelected(value);
+		public void SetCanCopyContent(bool value) => this.SetCollapsed(value);
+		public void SetCanCopyAccessibilityContent(bool value) => this.SetPinned(value);
+		public void SetCanEditAnnotations(bool value) => this.SetHidden(value);
+		public void SetCanEditContent(bool value) => this.SetLocked(value);
+		public void SetCanFillFormFields(bool value) => this.SetDisabled(value);
+		public void SetCanPrint(bool value) => this.SetReadOnly(value);
+		public void SetCanPrintHighResolution(bool value) => this.SetExpanded(value);
+		public void SetEncryptionAlgorithm(RenderMode value) => this.SetContent(value);
+		public void SetKeySize(ScaleMode value) => this.SetOwnerNode(value);
+		public void SetOwnerPassword(string value) => this.SetTitle(value);
+		public void SetUserPassword(string value) => this.SetSubtitle(value);
+
 		public ViewState(Document2 document)
 		{
 			this.titleText = string.Empty;

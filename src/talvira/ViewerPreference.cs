@@ -42,12 +42,12 @@ namespace talvira
 
         private static string EscapeChar(string value, char character)
         {
-            return value.Replace(character.ToString(), string.Format("", (int)character));
+            return value.Replace(character.ToString(), string.Format("#{0:X2}", (int)character));
         }
 
         public override string ToString()
         {
-            return "" + Name;
+            return "/" + Name;
         }
 
         public override bool Equals(object obj)
@@ -109,7 +109,7 @@ namespace talvira
             }
             if (Name == null || Name == string.Empty)
             {
-                Name = writer.Root.CreateName();
+                Name = writer.Root().CreateName();
             }
             writer.WriteString(ToString());
         }
@@ -164,6 +164,13 @@ namespace talvira
             }
         }
 
+        public string GetName() => Name;
+        public string ᜄ() => Name;
+        public string Value() => Name;
+        public string GetValue() => Name;
+        public void SetName(string value) => Name = value;
+        public void SetValue(string value) => Name = value;
+
         public string Name
         {
             get
@@ -182,7 +189,7 @@ namespace talvira
                     name = text;
                     return;
                 }
-                if (value.Substring(0, 1) == "")
+                if (value.Substring(0, 1) == "/")
                 {
                     text = value.Substring(1);
                 }

@@ -55,7 +55,7 @@ namespace talvira
             {
                 throw new Exception("");
             }
-            writer.WriteString("");
+            writer.WriteString("null");
             writer.WriteString("");
         }
     }

@@ -64,26 +64,26 @@ namespace talvira
 
         private void AddPrimaryName()
         {
-            ViewerPreference obj = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 16));
-            this.Put(EvoPdf.ViewerPreferences.DecryptString("", 16), obj);
+            ViewerPreference obj = new ViewerPreference("Font");
+            this.Put("Type", obj);
         }
 
         private void AddSecondaryName()
         {
-            ViewerPreference obj = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 17));
-            this.Put(EvoPdf.ViewerPreferences.DecryptString("", 17), obj);
+            ViewerPreference obj = new ViewerPreference("Type0");
+            this.Put("Subtype", obj);
         }
 
         private void WriteSubject(string value)
         {
             ViewerPreference obj = new ViewerPreference(value);
-            this.Put(EvoPdf.ViewerPreferences.DecryptString("", 14), obj);
+            this.Put("Encoding", obj);
         }
 
         private void WriteTitle(string value)
         {
             ViewerPreference obj = new ViewerPreference(value);
-            this.Put(EvoPdf.ViewerPreferences.DecryptString("", 1), obj);
+            this.Put("BaseFont", obj);
         }
 
         private void WriteOwner(ElementList value)
@@ -93,7 +93,7 @@ namespace talvira
                 throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 16));
             }
 
-            this.Put(EvoPdf.ViewerPreferences.DecryptString("", 16), value);
+            this.Put("DescendantFonts", value);
         }
         
         private string title;

@@ -15,6 +15,64 @@ namespace talvira
 		private FieldWidget widget;
 		private bool visible;
 		private BorderStyle3 host;
+		private string description;
+
+		public string Title
+		{
+			get
+			{
+				return description;
+			}
+			set
+			{
+				description = value;
+			}
+		}
+
+		public StyleFlags Color
+		{
+			set
+			{
+				Container = value;
+			}
+		}
+
+		public string Contents
+		{
+			set
+			{
+				Caption = value;
+			}
+		}
+
+		public string Subject
+		{
+			set
+			{
+				Tooltip = value;
+			}
+		}
+
+		public bool IsHidden
+		{
+			set
+			{
+				visible = value;
+			}
+		}
+
+		public BorderStyle3 Flags
+		{
+			set
+			{
+				host = value;
+			}
+		}
+
+		internal string Description()
+		{
+			return description;
+		}
 
 		public IBoxLayout Appearance
 		{
@@ -139,7 +197,7 @@ namespace talvira
 			renderOptions = options;
 			pageWriter = new PdfPageWriter(this.document, this);
 			Document.lm(pageWriter);
-			ElementFactory factory = document.ᝈ as ElementFactory;
+			ElementFactory factory = document.ᝈ() as ElementFactory;
 			widget = factory.AddShape(options, bounds, pageWriter);
 		}
 	}

@@ -47,29 +47,29 @@ namespace talvira
                 return;
             }
 
-            switch ((BlendMode)rasterOperation)
+            switch ((RasterOperation)rasterOperation)
             {
-                case BlendMode.DestinationCopy:
+                case RasterOperation.DestinationCopy:
                     return;
-                case BlendMode.SourceCopy:
+                case RasterOperation.SourceCopy:
                     if (image != null)
                     {
                         DrawImageRegion(image, destination, source, GraphicsUnit.Pixel);
                     }
                     return;
-                case BlendMode.SourcePaint:
+                case RasterOperation.SourcePaint:
                     if (image != null)
                     {
-                        DrawBlended(image, destination, BlendingKind.Screen);
+                        DrawBlended(image, destination, IStyle.Screen);
                     }
                     return;
-                case BlendMode.SourceAnd:
+                case RasterOperation.SourceAnd:
                     if (image != null)
                     {
-                        DrawBlended(image, destination, BlendingKind.Multiply);
+                        DrawBlended(image, destination, IStyle.Multiply);
                     }
                     return;
-                case BlendMode.PatternCopy:
+                case RasterOperation.PatternCopy:
                     FillPattern(brush, destination);
                     return;
                 default:
@@ -191,7 +191,7 @@ namespace talvira
             }
         }
 
-        private void DrawBlended(Image image, RectangleF destination, BlendingKind kind)
+        private void DrawBlended(Image image, RectangleF destination, IStyle kind)
         {
             IPdfWriterOptions options = CreateTargetOptions();
             if (options == null)

@@ -355,7 +355,7 @@ namespace talvira
 			{
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 5));
 			}
-			return EvoPdf.ViewerPreferences.DecryptString("", 5) + name;
+			return "/" + name;
 		}
 
 		public static bool SolveQuadratic(float a, float b, float c, out float root1, out float root2)
@@ -394,11 +394,11 @@ namespace talvira
 			float secondValue = maxY;
 			for (int i = 0; i < segments.Length; i++)
 			{
-				if (segments[i].get_Kind() == PageBoxType.Curve)
+				if (segments[i].Kind == PageBoxType.Curve)
 				{
-					float control1 = segments[i].get_A().Y;
-					float control2 = segments[i].get_B().Y;
-					float endY = segments[i].get_C().Y;
+					float control1 = segments[i].A.Y;
+					float control2 = segments[i].B.Y;
+					float endY = segments[i].C.Y;
 					float a = 3f * (control1 - previousY) + 6f * (control1 - control2) - 3f * (control2 - endY);
 					float b = -6f * (control1 - previousY) - 6f * (control1 - control2);
 					float c = 3f * (control1 - previousY);
@@ -430,15 +430,15 @@ namespace talvira
 						maxY = secondValue;
 					}
 				}
-				if (lowY > segments[i].get_C().Y)
+				if (lowY > segments[i].C.Y)
 				{
-					lowY = segments[i].get_C().Y;
+					lowY = segments[i].C.Y;
 				}
-				if (maxY < segments[i].get_C().Y)
+				if (maxY < segments[i].C.Y)
 				{
-					maxY = segments[i].get_C().Y;
+					maxY = segments[i].C.Y;
 				}
-				previousY = segments[i].get_C().Y;
+				previousY = segments[i].C.Y;
 			}
 			minY = lowY;
 			return maxY - lowY;
@@ -558,7 +558,7 @@ namespace talvira
 			}
 			if (value is NumericElement)
 			{
-				return (value as NumericElement).get_Value();
+				return (value as NumericElement).Value;
 			}
 			throw new InvalidCastException(EvoPdf.ViewerPreferences.DecryptString("", 0));
 		}

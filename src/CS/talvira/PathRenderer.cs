@@ -118,7 +118,7 @@ namespace talvira
             GraphicsHandleBase.ᜃ(PathNative.AngleArc(
                 this.GetCanvas().DeviceHandle(),
                 record.ᜀ.ᜀ, record.ᜀ.ᜁ, record.ᜁ, record.ᜂ,
-                record.ᜂ));
+                0f));
             PointF end = this.GetCanvas().CurrentPosition();
             float startAngle = -record.ᜂ;
             float sweepAngle = -record.ᜃ;

@@ -70,19 +70,19 @@ namespace talvira
 		private void InitializeDictionary()
 		{
 			this.actionDictionary = new ElementDictionary();
-			base.Add(ViewerPreferences.DecryptString("", 10), this.actionDictionary);
+			base.Add("A", this.actionDictionary);
 		}
 
 		private void PopulateDictionary()
 		{
 			int num = 12;
-			if (!this.actionDictionary.ContainsName(ViewerPreferences.DecryptString("", num)))
+			if (!this.actionDictionary.ContainsName("S"))
 			{
-				ViewerPreference component = new ViewerPreference(ViewerPreferences.DecryptString("", num));
-				this.actionDictionary.Add(ViewerPreferences.DecryptString("", num), component);
+				ViewerPreference component = new ViewerPreference("URI");
+				this.actionDictionary.Add("S", component);
 			}
 			TextString text = new TextString(Caption2());
-			this.actionDictionary.Add(ViewerPreferences.DecryptString("", num), text);
+			this.actionDictionary.Add("URI", text);
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace talvira
             {
                 return;
             }
-            Metrics entry = this.FindTableEntry(ViewerPreferences.DecryptString("123D644B306C604F5E286E3B5A3E5E525861794F", key));
+            Metrics entry = this.FindTableEntry("cmap");
             this.SeekAbsolute(reader, entry.Width() + offset);
             format = this.BytesToInt32(reader.ReadBytes(2));
             if (this.ClassifyFormat(format) != RotationOffset.Format4)
@@ -179,7 +179,7 @@ namespace talvira
                 throw new Exception(ViewerPreferences.DecryptString("", key));
             }
             result = new int[count];
-            this.ReadEntry(reader, ViewerPreferences.DecryptString("03487C4520615D473E257225", key));
+            this.ReadEntry(reader, "hmtx");
             for (int x = 0; x < count; x++)
             {
                 int y = this.BytesToInt32(reader.ReadBytes(2));
@@ -196,12 +196,12 @@ namespace talvira
             {
                 throw new Exception(ViewerPreferences.DecryptString("02487C4E396E2B6F650F6F0E7E217F0D791F3C7B", key));
             }
-            this.ReadEntry(reader, ViewerPreferences.DecryptString("12297C4529615E6B7918542654673F527E2965206261664F7E2521656A17202223216C20742A683B6032724779446D4C7B29", key));
+            this.ReadEntry(reader, "post");
             this.SkipBytes(reader, 4);
             RenderOptions options = new RenderOptions();
             int first = this.BytesToInt32(reader.ReadBytes(2));
             int second = this.BytesToInt32(reader.ReadBytes(2));
-            options.SetScale((second + first) / 16384f);
+            options.SetScale((short)first + second / 16384f);
             this.SkipBytes(reader, 4);
             options.SetEnabled(this.BytesToInt32(reader.ReadBytes(4)) != 0);
             return options;

@@ -18,7 +18,7 @@ namespace talvira
             string baseUrl, 
             string mainPageContents , 
             string defaultText, 
-            PageSetup param,
+            ConversionKind param,
 			uint renderingTimeout, 
             uint delay, 
             uint maxDelay, 
@@ -160,12 +160,17 @@ namespace talvira
 			return m_renderingTimeout;
 		}
 		//---------------------------------------
+		public uint GetDelayTimeout()
+		{
+			return m_delayTime + m_maxDelayTime;
+		}
+		//---------------------------------------
 		public bool GetTrimWhitespace()
 		{
 			return m_trimWhitespace;
 		}
 		//---------------------------------------
-		public PageSetup GetPageSetup()
+		public ConversionKind GetPageSetup()
 		{
 			return m_param;
 		}
@@ -583,10 +588,10 @@ namespace talvira
 				switch (kind)
 				{
 					case 0:
-						assembler.AddStyledElement(bounds.Top, TextAlignment.Top, bounds, false);
+						assembler.AddStyledElement(bounds.Top, Transform.Top, bounds, false);
 						break;
 					case 1:
-						assembler.AddStyledElement(bounds.Bottom, TextAlignment.Bottom, bounds, false);
+						assembler.AddStyledElement(bounds.Bottom, Transform.Bottom, bounds, false);
 						break;
 					case 2:
 						assembler.AddRectangleElement(bounds, false);
@@ -814,7 +819,7 @@ namespace talvira
 		private string m_baseUrl;
 		private string m_mainPageContents;
 		private string m_defaultText;
-		private PageSetup m_param;
+		private ConversionKind m_param;
 		private uint m_renderingTimeout = 120000;
 		private uint m_delayTime;
 		private uint m_maxDelayTime;

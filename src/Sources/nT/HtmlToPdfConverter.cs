@@ -21,29 +21,29 @@ namespace EvoPdf
                 return string.Empty;
 
             Stack depthStack = new Stack();
-            string globalStyle = ViewerPreferences.DecryptString("", stringKey);
+            string globalStyle = "body { font-family: Arial, Helvetica, sans-serif; } td { padding: 3px 2px; vertical-align: bottom; }";
             if (TableOfContentsOptions.GlobalStyle != null && TableOfContentsOptions.GlobalStyle.Length > 0)
             {
                 globalStyle = TableOfContentsOptions.GlobalStyle;
             }
 
-            string headerFormat = ViewerPreferences.DecryptString("", stringKey);
+            string headerFormat = "<html><head><style>{0}</style></head><body style=\"width: {1}px\">";
             int tocWidth = TableOfContentsOptions.Width > 0 ? TableOfContentsOptions.Width : HtmlViewerWidth;
             string header = string.Format(headerFormat, globalStyle, Math.Max(tocWidth, 600));
-            string footer = ViewerPreferences.DecryptString("", stringKey);
+            string footer = "</table></body></html>";
 
             StringBuilder html = new StringBuilder(header);
-            html.AppendFormat(ViewerPreferences.DecryptString("", stringKey));
+            html.AppendFormat("<table style=\"width: 100%; border-collapse: collapse\">");
 
             if (TableOfContentsOptions.Title != null && TableOfContentsOptions.Title.Length > 0)
             {
-                string titleStyle = ViewerPreferences.DecryptString("", stringKey);
+                string titleStyle = "font-size: 24px; font-weight: bold; text-align: center; padding-bottom: 12px";
                 if (TableOfContentsOptions.TitleStyle != null && TableOfContentsOptions.TitleStyle.Length > 0)
                 {
                     titleStyle = TableOfContentsOptions.TitleStyle;
                 }
 
-                html.AppendFormat(ViewerPreferences.DecryptString("", stringKey), titleStyle, TableOfContentsOptions.Title);
+                html.AppendFormat("<tr><td colspan=\"9\" style=\"{0}\">{1}</td></tr>", titleStyle, TableOfContentsOptions.Title);
             }
 
             int placeholderDigits = lastPageNumber.ToString().Length + 1;
@@ -64,11 +64,11 @@ namespace EvoPdf
                 string itemStyle = (string)TableOfContentsOptions.ItemStyles[level];
                 string pageNumberStyle = (string)TableOfContentsOptions.PageNumberStyles[level];
 
-                html.AppendFormat(ViewerPreferences.DecryptString("", stringKey));
-                html.AppendFormat(ViewerPreferences.DecryptString("", stringKey));
+                html.AppendFormat("<tr>");
+                html.AppendFormat("<td style=\"width: 8px\"></td>");
                 for (int indent = 0; indent < level - 1; indent++)
                 {
-                    html.AppendFormat(ViewerPreferences.DecryptString("", stringKey));
+                    html.AppendFormat("<td style=\"width: 24px\"></td>");
                 }
 
                 if (TableOfContentsOptions.PageNumbersEnabled)
@@ -88,16 +88,16 @@ namespace EvoPdf
                         pageNumberText = pageNumber.ToString();
                     }
 
-                    html.AppendFormat(ViewerPreferences.DecryptString("", stringKey), 7 - level, itemStyle, index, entry.Label(), pageNumberStyle, pageNumberText);
+                    html.AppendFormat("<td colspan=\"{0}\" style=\"{1}\" data-mapping-enabled=\"true\" data-mapping-id=\"evo_{2}\">{3}</td><td style=\"text-align: right; white-space: nowrap; {4}\">{5}</td>", 7 - level, itemStyle, index, entry.Label(), pageNumberStyle, pageNumberText);
                 }
                 else
                 {
-                    html.AppendFormat(ViewerPreferences.DecryptString("", stringKey), 9 - level, itemStyle, index, entry.Label());
+                    html.AppendFormat("<td colspan=\"{0}\" style=\"{1}\" data-mapping-enabled=\"true\" data-mapping-id=\"evo_{2}\">{3}</td>", 9 - level, itemStyle, index, entry.Label());
                 }
 
-                html.AppendFormat(ViewerPreferences.DecryptString("", stringKey));
-                html.AppendFormat(ViewerPreferences.DecryptString("", stringKey));
-                html.AppendFormat(ViewerPreferences.DecryptString("", stringKey));
+                html.AppendFormat("</tr>");
+                html.AppendFormat("");
+                html.AppendFormat("");
                 bookmarks.Add(index);
             }
 

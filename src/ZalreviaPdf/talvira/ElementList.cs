@@ -60,6 +60,12 @@ namespace talvira
 				this.List[index] = value;
 			}
 		}
+		internal IStreamState ᜊ(int index) => this[index];
+		internal IStreamState GetItem(int index) => this[index];
+		internal IStreamState ItemAt(int index) => this[index];
+		internal IStreamState GetItemAt(int index) => this[index];
+		internal void ᜋ(IStreamState item) => this.RemoveItem(item);
+		internal void ᜌ(IStreamState item) => this.AppendItem(item);
 		/// <summary>
 		/// Empty constructor
 		/// </summary>

@@ -388,110 +388,110 @@ namespace talvira
 		protected void AddNameEntry()
 		{
 			int key = 11;
-			ViewerPreference value = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", key));
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			ViewerPreference value = new ViewerPreference("FontDescriptor");
+			Put("Type", value);
 		}
 
 		protected void AddTitleEntry()
 		{
 			int key = 10;
 			ViewerPreference value = new ViewerPreference(Title());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("FontName", value);
 		}
 
 		protected void AddPageCountEntry()
 		{
 			int key = 6;
 			PdfNumber value = new PdfNumber((long)PageMode());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("Flags", value);
 		}
 
 		protected void AddBoundsEntry()
 		{
 			int key = 8;
 			BoundedElement value = new BoundedElement((RectangleF)Bounds());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("FontBBox", value);
 		}
 
 		protected void AddArrayEntry()
 		{
 			int key = 8;
-			if (ContainsName(EvoPdf.ViewerPreferences.DecryptString("", key)))
+			if (ContainsName("MissingWidth"))
 			{
 				return;
 			}
 			PdfNumber value = new PdfNumber((long)Margin());
-			Add(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Add("MissingWidth", value);
 		}
 
 		protected void AddMarginEntry()
 		{
 			int key = 10;
 			PdfNumber value = new PdfNumber((long)Duration());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("StemV", value);
 		}
 
 		protected void AddTransitionEntry()
 		{
 			int key = 12;
 			PdfNumber value = new PdfNumber((long)Transition());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("StemH", value);
 		}
 
 		protected void AddMagnificationEntry()
 		{
 			int key = 17;
 			PdfNumber value = new PdfNumber((long)Magnification());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("ItalicAngle", value);
 		}
 
 		protected void AddLayoutEntry()
 		{
 			int key = 17;
 			PdfNumber value = new PdfNumber((long)Layout());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("CapHeight", value);
 		}
 
 		protected void AddPageIndexEntry()
 		{
 			int key = 15;
 			PdfNumber value = new PdfNumber((long)PageIndex());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("XHeight", value);
 		}
 
 		protected void AddColumnsEntry()
 		{
 			int key = 9;
 			PdfNumber value = new PdfNumber((long)Columns());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("Ascent", value);
 		}
 
 		protected void AddRotationEntry()
 		{
 			int key = 17;
 			PdfNumber value = new PdfNumber((long)Rotation());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("Descent", value);
 		}
 
 		protected void AddZoomEntry()
 		{
 			int key = 7;
 			PdfNumber value = new PdfNumber((long)Zoom());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("Leading", value);
 		}
 
 		protected void AddScaleEntry()
 		{
 			int key = 11;
 			PdfNumber value = new PdfNumber((long)Scale());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("MaxWidth", value);
 		}
 
 		protected void Keys()
 		{
 			int key = 15;
 			PdfNumber value = new PdfNumber((long)Flags());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("AvgWidth", value);
 		}
 
 		protected void AddDestinationEntry()
@@ -501,7 +501,7 @@ namespace talvira
 			{
 				return;
 			}
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), Destination());
+			Put("Style", Destination());
 		}
 
 		protected void AddFieldEntries()
@@ -513,10 +513,10 @@ namespace talvira
 			}
 			if (this.enabled)
 			{
-				this.Root().Add(EvoPdf.ViewerPreferences.DecryptString("", key), CreateName(EvoPdf.ViewerPreferences.DecryptString("", key)));
+				this.Root().Add("Subtype", CreateName("OpenType"));
 			}
 			Wrapper value = new Wrapper(Root());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("FontFile3", value);
 		}
 
 		protected void MarkModified()
@@ -527,7 +527,7 @@ namespace talvira
 				return;
 			}
 			Wrapper value = new Wrapper(Parent());
-			Put(EvoPdf.ViewerPreferences.DecryptString("", key), value);
+			Put("FontFile2", value);
 		}
 	}
 }

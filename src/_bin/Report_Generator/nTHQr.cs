@@ -65,7 +65,7 @@ namespace talvira
 			{
 				throw new Exception(string.Empty);
 			}
-			return Regex.Replace(value, "<.*?>", string.Empty);
+			return Regex.Replace(value, "\\p{Cc}", string.Empty);
 		}
 
 		private PointF RoundPoint(PointF point)

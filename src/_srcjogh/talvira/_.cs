@@ -29,6 +29,36 @@ namespace talvira
 			return false;
 		}
 
+		public void ᜁ(Shape shape)
+		{
+			this.AddShape(shape);
+		}
+
+		public int ᜁ()
+		{
+			return this.Count();
+		}
+
+		public bool ᜂ(double x, double y, double width, double height)
+		{
+			return this.HitTest(x, y, width, height);
+		}
+
+		public bool Contains(double x, double y, double width, double height)
+		{
+			return this.HitTest(x, y, width, height);
+		}
+
+		public bool Intersects(double x, double y, double width, double height)
+		{
+			return this.HitTest(x, y, width, height);
+		}
+
+		public bool IsExcluded(double x, double y, double width, double height)
+		{
+			return this.HitTest(x, y, width, height);
+		}
+
 		public bool ContainsBounds(double x, double y, double width, double height)
 		{
 			foreach (Shape shape in shapes)

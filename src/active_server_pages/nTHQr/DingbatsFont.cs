@@ -19,7 +19,7 @@ namespace talvira
 		[System.Runtime.CompilerServices.SpecialName]
 		public override string Subtype()
 		{
-			return EvoPdf.ViewerPreferences.DecryptString("", 18);
+			return "ZapfDingbats";
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -42,11 +42,12 @@ namespace talvira
 
 		public DingbatsFont() : base(FontKey.ZapfDingbats)
 		{
+			this.SetEncoding(FontEncoding.NoEncoding);
 		}
 
 		public override Font GetSystemFont()
 		{
-			return new Font(EvoPdf.ViewerPreferences.DecryptString("", 15), base.FontSize(), FontStyle.Regular);
+			return new Font("Wingdings", base.FontSize(), FontStyle.Regular);
 		}
 	}
 }

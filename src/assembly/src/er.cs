@@ -43,7 +43,7 @@ namespace talvira
             {
                 throw new Exception(ViewerPreferences.DecryptString("", a));
             }
-            writer.WriteString(this.Value.ToString(CultureInfo.InvariantCulture));
+            writer.WriteString(this.value.ToString(CultureInfo.InvariantCulture));
         }
 
         public ZoomMode2 Source
@@ -64,15 +64,13 @@ namespace talvira
             set => this.isActive = value;
         }
 
-        public long Value
+        public long Value() => this.value;
+
+        public void Value(long value)
         {
-            get => this.value;
-            set
+            if (value != this.value)
             {
-                if (value != this.value)
-                {
-                    this.value = value;
-                }
+                this.value = value;
             }
         }
 

@@ -7,7 +7,7 @@ namespace talvira
 	internal class PdfTokenReader : TextReader
 	{
         private Stream stream;
-        private string delimiters = EvoPdf.ViewerPreferences.DecryptString("stream", 19);
+        private string delimiters = "()<>[]{}/%";
 
         private Hashtable firstTable;
 

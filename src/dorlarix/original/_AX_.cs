@@ -126,7 +126,7 @@ namespace talvira
      path = generated;
     }
    }
-   BezierPoints[] nativePoints = ToNativePoints(record.Points);
+   NativePoint[] nativePoints = ToNativePoints(record.Points);
    PathNative.PolyBezierTo(GetCanvas().GetDeviceContext(), nativePoints, record.Count);
    if (GetCanvas().IsInPath())
    {

@@ -61,7 +61,7 @@ namespace talvira {
 			return A_0.Length;
 		}
 		public void WriteEntries(){
-			IStreamState filter = iv(ViewerPreferences.DecryptString("",17));
+			IStreamState filter = iv("Filter");
 			if(filter is Wrapper) {
 				filter = ((Wrapper) filter).ᜄ();
 			}
@@ -83,7 +83,7 @@ namespace talvira {
 					throw new Exception(ViewerPreferences.DecryptString("",17));
 				}
 			}
-			RemoveName(ViewerPreferences.DecryptString("",17));
+			RemoveName("Filter");
 			dirty = true;
 		}
 		public void Advance(PdfEncryptor A_0,long A_1){
@@ -126,17 +126,17 @@ namespace talvira {
 			if(!encryptionDisabled) {
 				data = Transform(data, A_0);
 			}
-			base.Put(ViewerPreferences.DecryptString("",2), new PdfNumber((long) data.Length));
+			base.Put("Length", new PdfNumber((long) data.Length));
 			if(!Bypass) {
 				CollapseFilterArray();
 			}
 			base.ApplyTo(A_0);
-			A_0.WriteString(ViewerPreferences.DecryptString("",2));
-			A_0.WriteString(ViewerPreferences.DecryptString("",2));
+			A_0.WriteString("stream");
+			A_0.WriteString("\r\n");
 			A_0.WriteBytes(data);
-			A_0.WriteString(ViewerPreferences.DecryptString("",2));
-			A_0.WriteString(ViewerPreferences.DecryptString("",2));
-			A_0.WriteString(ViewerPreferences.DecryptString("",2));
+			A_0.WriteString("\r\n");
+			A_0.WriteString("endstream");
+			A_0.WriteString("");
 			filter_stream.Dispose();
 			buffer.Position = position;
 			buffer.SetLength(length);
@@ -178,10 +178,10 @@ namespace talvira {
 			if(A_0 == null) {
 				throw new Exception(ViewerPreferences.DecryptString("",13));
 			}
-			if(A_0 == ViewerPreferences.DecryptString("",13)) {
+			if(A_0 == "FlateDecode") {
 				return new FlateStreamCodec();
 			}
-			if(A_0 == ViewerPreferences.DecryptString("",13)) {
+			if(A_0 == "LZWDecode") {
 				return new LzwDecoder();
 			}
 			throw new Exception(ViewerPreferences.DecryptString("",13) + A_0);
@@ -191,10 +191,10 @@ namespace talvira {
 			int predictor;
 			int colors;
 			int columns;
-			if(A_1 != ViewerPreferences.DecryptString("",6)) {
+			if(A_1 != "FlateDecode") {
 				return A_0;
 			}
-			value = iv(ViewerPreferences.DecryptString("",6));
+			value = iv("DecodeParms");
 			if(value == null) {
 				return A_0;
 			}
@@ -202,7 +202,7 @@ namespace talvira {
 			if(parameters == null) {
 				throw new Exception(ViewerPreferences.DecryptString("",6));
 			}
-			predictor = (int)(parameters.iv(ViewerPreferences.DecryptString("",6)) as PdfNumber).Value();
+			predictor = (int)(parameters.iv("Predictor") as PdfNumber).Value();
 			if(predictor == 1) {
 				return A_0;
 			}
@@ -214,23 +214,23 @@ namespace talvira {
 			}
 			colors = 1;
 			columns = 1;
-			value = parameters.iv(ViewerPreferences.DecryptString("",6));
+			value = parameters.iv("Colors");
 			if(value != null) {
 				colors = (int)(value as PdfNumber).Value();
 			}
-			value = parameters.iv(ViewerPreferences.DecryptString("",6));
+			value = parameters.iv("Columns");
 			if(value != null) {
 				columns = (int)(value as PdfNumber).Value();
 			}
-			value = parameters.iv(ViewerPreferences.DecryptString("",6));
+			value = parameters.iv("BitsPerComponent");
 			if(value != null) {
 				(value as PdfNumber).Value();
 			}
 			return PngFilters.Decode(A_0, colors * columns);
 		}
 		private void CollapseFilterArray(){ElementList filters;
-			filters=iv(ViewerPreferences.DecryptString("",9)) as ElementList;
-			if(filters!=null && filters.Count == 1) {ir(ViewerPreferences.DecryptString("",9), filters.ᜊ(0));}}
+			filters=iv("Filter") as ElementList;
+			if(filters!=null && filters.Count == 1) {ir("Filter", filters.ᜊ(0));}}
 		private void Initialize(){
 			buffer = new MemoryStream();
 			ciphers = new ArrayList();
@@ -256,7 +256,7 @@ namespace talvira {
 					}
 					index --;
 				}
-				base.Put(ViewerPreferences.DecryptString("",11), names);
+				base.Put("Filter", names);
 			}
 			return result;
 		}

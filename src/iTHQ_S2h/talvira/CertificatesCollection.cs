@@ -13,6 +13,11 @@ namespace talvira
 			}
 		}
 
+		public IStreamBlob GetCertificate(int index) => this[index];
+		public IStreamBlob GetCertBySerialNumber(byte[] serialNumber) => this.FindByThumbprint(serialNumber);
+		public IStreamBlob GetCertByIssuer(string issuer) => this.FindByIssuer(issuer);
+		public IStreamBlob GetCertBySubject(string subject) => this.FindBySubject(subject);
+
 		public int Add(IStreamBlob item)
 		{
 			int result = 8;
@@ -33,7 +38,7 @@ namespace talvira
 			for (int i = 0; i < base.Count; i++)
 			{
 				IStreamBlob blob = this[i];
-				if (this.BytesEqual(blob.Data, thumbprint))
+				if (this.BytesEqual(blob.Data(), thumbprint))
 				{
 					result = blob;
 					break;
@@ -52,7 +57,7 @@ namespace talvira
 			for (int i = 0; i < base.Count; i++)
 			{
 				IStreamBlob blob = this[i];
-				if (blob.Name == issuer)
+				if (blob.Name() == issuer)
 				{
 					result = blob;
 					break;
@@ -71,7 +76,7 @@ namespace talvira
 			for (int i = 0; i < base.Count; i++)
 			{
 				IStreamBlob blob = this[i];
-				if (blob.Title == subject)
+				if (blob.Title() == subject)
 				{
 					result = blob;
 					break;

@@ -98,10 +98,10 @@ namespace talvira
 			{
 				if (this.certificates != null)
 				{
-					int count = this.Content.Count;
+					int count = this.Content().Count;
 					for (int i = 0; i < count; i++)
 					{
-						this.Content[i].Dispose();
+						this.Content()[i].Dispose();
 					}
 					this.certificates = null;
 				}
@@ -110,12 +110,9 @@ namespace talvira
 			}
 		}
 
-		public CertificateCollection Content
+		public CertificateCollection Content()
 		{
-			get
-			{
-				return this.certificates;
-			}
+			return this.certificates;
 		}
 
 		public IStreamBlob Create(byte[] thumbprint)

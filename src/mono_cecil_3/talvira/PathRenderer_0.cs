@@ -51,7 +51,7 @@ namespace talvira
 				try
 				{
 					font = new Font(text, num3, fontStyle);
-					if (text != null && text != string.Empty && text != EvoPdf.ViewerPreferences.DecryptString("", 1) && text != EvoPdf.ViewerPreferences.DecryptString("", 1) && font.Name != null && font.Name == EvoPdf.ViewerPreferences.DecryptString("", 1))
+					if (text != null && text != string.Empty && text != "Microsoft Sans Serif" && text != "MS Sans Serif" && font.Name != null && font.Name == "Microsoft Sans Serif")
 					{
 						flag = true;
 					}

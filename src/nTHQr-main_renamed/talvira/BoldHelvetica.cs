@@ -12,7 +12,7 @@ namespace talvira
 		public override System.Drawing.Font GetSystemFont()
 		{
 			int length = 3;
-			return new System.Drawing.Font(ViewerPreferences.DecryptString("", length), this.FontSize(), System.Drawing.FontStyle.Bold);
+			return new System.Drawing.Font("Arial", this.FontSize(), System.Drawing.FontStyle.Bold);
 		}
 
 		public override float LineHeight()
@@ -28,7 +28,7 @@ namespace talvira
 		public override string Subtype()
 		{
 			int length = 2;
-			return ViewerPreferences.DecryptString("", length);
+			return "Helvetica-Bold";
 		}
 
 		protected internal override float Ascent()

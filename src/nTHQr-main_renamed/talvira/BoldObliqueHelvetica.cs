@@ -12,7 +12,7 @@ namespace talvira
 		public override System.Drawing.Font GetSystemFont()
 		{
 			int length = 9;
-			return new System.Drawing.Font(ViewerPreferences.DecryptString("", length), this.FontSize(), System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
+			return new System.Drawing.Font("Arial", this.FontSize(), System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
 		}
 
 		public override float LineHeight()
@@ -28,7 +28,7 @@ namespace talvira
 		public override string Subtype()
 		{
 			int length = 13;
-			return ViewerPreferences.DecryptString("", length);
+			return "Helvetica-BoldOblique";
 		}
 
 		protected internal override float Ascent()

@@ -12,7 +12,7 @@ namespace talvira
 		public override System.Drawing.Font GetSystemFont()
 		{
 			int length = 8;
-			return new System.Drawing.Font(ViewerPreferences.DecryptString("", length), this.FontSize(), System.Drawing.FontStyle.Italic);
+			return new System.Drawing.Font("Arial", this.FontSize(), System.Drawing.FontStyle.Italic);
 		}
 
 		public override float LineHeight()
@@ -28,7 +28,7 @@ namespace talvira
 		public override string Subtype()
 		{
 			int length = 17;
-			return ViewerPreferences.DecryptString("", length);
+			return "Helvetica-Oblique";
 		}
 
 		protected internal override float Ascent()

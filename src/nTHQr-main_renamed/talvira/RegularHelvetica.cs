@@ -12,7 +12,7 @@ namespace talvira
 		public override System.Drawing.Font GetSystemFont()
 		{
 			int length = 14;
-			return new System.Drawing.Font(ViewerPreferences.DecryptString("", length), this.FontSize(), System.Drawing.FontStyle.Regular);
+			return new System.Drawing.Font("Arial", this.FontSize(), System.Drawing.FontStyle.Regular);
 		}
 
 		public override float LineHeight()
@@ -28,7 +28,7 @@ namespace talvira
 		public override string Subtype()
 		{
 			int length = 6;
-			return ViewerPreferences.DecryptString("", length);
+			return "Helvetica";
 		}
 
 		protected internal override float Ascent()

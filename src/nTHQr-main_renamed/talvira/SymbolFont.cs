@@ -7,12 +7,13 @@ namespace talvira
 	{
 		public SymbolFont() : base(StandardFont.Symbol)
 		{
+			this.SetEncoding(FontEncoding.NoEncoding);
 		}
 
 		public override System.Drawing.Font GetSystemFont()
 		{
 			int length = 11;
-			return new System.Drawing.Font(ViewerPreferences.DecryptString("", length), this.FontSize(), System.Drawing.FontStyle.Regular);
+			return new System.Drawing.Font("Symbol", this.FontSize(), System.Drawing.FontStyle.Regular);
 		}
 
 		public override float LineHeight()
@@ -28,7 +29,7 @@ namespace talvira
 		public override string Subtype()
 		{
 			int length = 9;
-			return ViewerPreferences.DecryptString("", length);
+			return "Symbol";
 		}
 
 		protected internal override float Ascent()

@@ -150,6 +150,8 @@ namespace talvira
 				options.Container(settings);
 				settings.SaveState();
 			}
+			settings.IsActive = this.document.ᜰ();
+			settings.Source = this.document.ᜱ();
 			this.context.Offset().ᜮ(this.document, settings);
 			this.WriteText(talvira.ConversionHelper.PrefixWithTag(settings.PageLabel));
 			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));

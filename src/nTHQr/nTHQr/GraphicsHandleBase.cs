@@ -48,6 +48,18 @@ namespace talvira
 			return state;
 		}
 
+		public IGraphicsContext GetGraphics() => GetContext();
+
+		public IGraphicsContext ᜄ() => GetContext();
+
+		public IGraphicsContext Source => GetContext();
+
+		public void SetSource(IGraphicsContext A_0) => SetContext(A_0);
+
+		public Graphics.EnumerateMetafileProc EnumerateCallback => GetMetafileProc();
+
+		public object Content => GetState();
+
 		static GraphicsHandleBase()
 		{
 			IntSize = Marshal.SizeOf(typeof(int));
@@ -70,6 +82,12 @@ namespace talvira
 				Kernel32Native.GetLastError();
 			}
 		}
+
+		protected internal static void ᜃ(bool A_0) => CheckResult(A_0);
+
+		protected internal static void EnsureSuccess(bool A_0) => CheckResult(A_0);
+
+		protected float ᜃ(byte[] A_0, int A_1, int A_2) => ReadNumber(A_0, A_1, A_2);
 
 		protected float ReadNumber(byte[] A_0, int A_1, int A_2)
 		{

@@ -22,7 +22,7 @@ namespace talvira
 			stringBuilder.Append(" ");
 			stringBuilder.Append("re");
 			stringBuilder.Append(" ");
-			stringBuilder.Append("f");
+			stringBuilder.Append("W");
 			stringBuilder.Append(" ");
 			stringBuilder.Append("n");
 			stringBuilder.Append(" ");
@@ -83,10 +83,10 @@ namespace talvira
 		{
 			Vector4 widths = options.StartPoint();
 			ColorBox colors = options.Stream();
-			bool flag = widths.IsUniform() && colors.ColorsMatch();
+			bool flag = widths.IsUniform && colors.ColorsMatch();
 			if (flag)
 			{
-				float width = widths.UniformValue();
+				float width = widths.UniformValue;
 				rect.X += width / 2f;
 				rect.Y += width / 2f;
 				rect.Width -= width;

@@ -74,12 +74,12 @@ namespace talvira
 			}
 		}
 
-		internal ActionSet GetInnerFontLocked()
+		internal FontBase GetInnerFontLocked()
 		{
 			lock (this.innerFont)
 			{
 				this.SyncSize();
-				return this.innerFont;
+				return this.innerFont as FontBase;
 			}
 		}
 
@@ -136,6 +136,21 @@ namespace talvira
 		public string GetFontFamily()
 		{
 			return this.GetGlyphFont().GetFontName();
+		}
+
+		public string GetFamilyName()
+		{
+			return this.innerFont.GetFamilyName();
+		}
+
+		public float FontSize()
+		{
+			return this.Size;
+		}
+
+		public void SetFontSize(float size)
+		{
+			this.Size = size;
 		}
 
 		public float GetFontSize()
@@ -300,10 +315,10 @@ namespace talvira
 			bool found = false;
 			if (document.GetFontList() != null && document.GetFontList().Count > 0)
 			{
-				int index = document.GetFontList().FindIndex(this);
+				int index = document.GetFontList().IndexOf(this);
 				if (index != -1)
 				{
-					result = new SynchronizedFont((document.GetFontList().GetAt(index) as SynchronizedFont).GetGlyphFont());
+					result = new SynchronizedFont((document.GetFontList().FontAt(index) as SynchronizedFont).GetGlyphFont());
 					found = true;
 				}
 			}

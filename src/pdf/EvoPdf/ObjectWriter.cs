@@ -32,14 +32,14 @@ namespace talvira
 			this.document = document;
 			this.objectStream = new MemoryStream(1000);
 			this.objectWriter = new ObjectStreamWriter(this.objectStream);
-			this.objectWriter.AddItem(this.document);
+			this.objectWriter.SetRoot(this.document);
 			this.offsets = new SortedMap(16);
 		}
 
 		public void WriteObject(IStreamState item, TextSpan span)
 		{
 			long position = this.objectWriter.Position();
-			this.offsets[position] = span.Offset();
+			this.offsets[position] = span.Offset;
 			ViewState viewState = this.document.GetViewState();
 			viewState.ReleaseNode();
 			item.ApplyTo(this.objectWriter);
@@ -59,14 +59,14 @@ namespace talvira
 				{
 					this.WriteOffsetTable();
 					this.writer.Flush();
-					this.SetItem(ViewerPreferences.DecryptString("", 6), new PdfNumber(this.writer.BaseStream.Position));
+					this.SetItem("First", new PdfNumber(this.writer.BaseStream.Position));
 					this.WriteObjectData();
 					this.writer.Flush();
 					this.SetData(memoryStream.ToArray());
 				}
 			}
-			this.SetItem(ViewerPreferences.DecryptString("", 6), new PdfNumber((long)this.offsets.Count));
-			this.SetItem(ViewerPreferences.DecryptString("", 6), new ViewerPreference(ViewerPreferences.DecryptString("", 6)));
+			this.SetItem("N", new PdfNumber((long)this.offsets.Count));
+			this.SetItem("Type", new ViewerPreference("ObjStm"));
 			base.ApplyTo(writer);
 		}
 
@@ -82,9 +82,9 @@ namespace talvira
 			foreach (long key in this.offsets.Keys)
 			{
 				this.writer.Write(this.offsets[key]);
-				this.writer.Write(ViewerPreferences.DecryptString("", 10));
+				this.writer.Write(" ");
 				this.writer.Write(key);
-				this.writer.Write(ViewerPreferences.DecryptString("", 10));
+				this.writer.Write(" ");
 			}
 		}
 	}

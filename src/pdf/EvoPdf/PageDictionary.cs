@@ -154,7 +154,7 @@ namespace talvira
 			}
 			IStreamState current = (this.keys != null) ? (IStreamState)this.keys : (IStreamState)this.bounds;
 			Wrapper value = new Wrapper(current);
-			Add(ViewerPreferences.DecryptString("", 8), value);
+			Add("N", value);
 		}
 
 		private void AddBoxEntries()
@@ -167,13 +167,13 @@ namespace talvira
 			if (first != null)
 			{
 				Wrapper value = new Wrapper(first);
-				Add(ViewerPreferences.DecryptString("", 0), value);
+				Add("R", value);
 			}
 			IStreamState second = (this.secondaryBoxes != null) ? (IStreamState)this.secondaryBoxes : (IStreamState)this.padding;
 			if (second != null)
 			{
 				Wrapper value = new Wrapper(second);
-				Add(ViewerPreferences.DecryptString("", 0), value);
+				Add("D", value);
 			}
 		}
 

@@ -308,7 +308,7 @@ namespace talvira
 
             Bitmap bmp = null;
             if (dibDataBitmapHandle != System.IntPtr.Zero)
-                bmp = System.Drawing.Image.FromHbitmap(dibDataBitmapHandle);
+                bmp = GdiNative.FromHbitmap(dibDataBitmapHandle);
 
             GdiNative.DeleteObject(dibDataBitmapHandle);
             return bmp;
@@ -340,7 +340,7 @@ namespace talvira
 
             returnBmpDrawingImage = null;
             if (bmp != System.IntPtr.Zero)
-                returnBmpDrawingImage = System.Drawing.Image.FromHbitmap(bmp);
+                returnBmpDrawingImage = GdiNative.FromHbitmap(bmp);
 
             GdiNative.DeleteObject(bmp);
             return returnBmpDrawingImage;

@@ -17,6 +17,12 @@ namespace talvira
 			return this.source;
 		}
 
+		public ISourceProvider ᜁ() => this.Source();
+
+		public void ᜁ(ISourceProvider value) => this.Source(value);
+
+		public ISourceProvider GetSizeProvider() => this.Source();
+
 		[System.Runtime.CompilerServices.SpecialName]
 		public void Source(ISourceProvider value)
 		{

@@ -15,5 +15,11 @@ namespace talvira
 		{
 			this.source = value;
 		}
+
+		public ISourceProvider ᜁ() { return this.Source(); }
+
+		public void ᜁ(ISourceProvider value) { this.Source(value); }
+
+		public ISourceProvider GetSizeProvider() { return this.Source(); }
 	}
 }

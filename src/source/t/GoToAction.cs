@@ -22,6 +22,10 @@ namespace talvira
 			return ActionType.GoTo;
 		}
 
+		public void SetPlacement(IPlacement value) { this.Placement(value); }
+
+		public void ᝐ(IPlacement value) { this.Placement(value); }
+
 		public GoToAction(IPlacement placement)
 		{
 			int num = 1;
@@ -52,14 +56,14 @@ namespace talvira
 		private void WriteDestination()
 		{
 			int num = 17;
-			ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("\ue2f1\ue2fc\ue2e9\ue2c6\ue2c8\ue28d\ue2c9\ue2d8\ue298", num));
+			ViewerPreference name = CreateName("D");
 			this.SetEntry(name, (IStreamState)(this.Placement() as PageDestination));
 		}
 
 		private void WriteType()
 		{
 			int num = 18;
-			ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("\ue2fb\ue2d9\ue2e9\ue2fa\ue2ed\ue2ff\ue2cf\ue2c5", num));
+			ViewerPreference name = CreateName("S");
 			this.SetEntry(name, new ViewerPreference(ConversionHelper.EnumToString(this.Source2())));
 		}
 	}

@@ -22,6 +22,8 @@ namespace talvira
 			this.script = value;
 		}
 
+		public void sj(string value) { this.Script(value); }
+
 		public JavaScriptAction(string script)
 		{
 			int num = 10;
@@ -52,7 +54,7 @@ namespace talvira
 		private void WriteScript()
 		{
 			int num = 14;
-			ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("\ue237\ue2ff\ue2ce\ue2d7\ue2d1\ue2f8\ue2ff\ue2f9\ue281\ue2c6\ue2dd\ue2f5", num));
+			ViewerPreference name = CreateName("JS");
 			TextString text = new TextString(this.script);
 			this.SetEntry(name, text);
 		}
@@ -60,7 +62,7 @@ namespace talvira
 		private void WriteType()
 		{
 			int num = 9;
-			ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("\ue237\ue2ff\ue2ce\ue2d7\ue2d1\ue2f8\ue2ff\ue2f9\ue281\ue2c6\ue2dd\ue2f5", num));
+			ViewerPreference name = CreateName("S");
 			ViewerPreference type = new ViewerPreference(ConversionHelper.EnumToString(this.Source2()));
 			this.SetEntry(name, type);
 		}

@@ -24,19 +24,19 @@ namespace talvira
 		private System.Drawing.Region clipRegion;
 		private Vector4 savedState;
 
-		public Document2 Document
+		public Document2 Document()
 		{
-			get { return this.document; }
+			return this.document;
 		}
 
-		public ContentStreamWriter Renderer
+		public ContentStreamWriter Renderer()
 		{
-			get { return this.renderSource as ContentStreamWriter; }
+			return this.renderSource as ContentStreamWriter;
 		}
 
-		public System.Drawing.Graphics Canvas
+		public System.Drawing.Graphics Canvas()
 		{
-			get { return this.canvas; }
+			return this.canvas;
 		}
 
 		public void SetBorders(Slot[] value)
@@ -59,56 +59,50 @@ namespace talvira
 			return RectangleF.Empty;
 		}
 
-		public System.Drawing.Drawing2D.Matrix Transform
+		public System.Drawing.Drawing2D.Matrix Transform()
 		{
-			get
-			{
-				return this.Canvas.Transform;
-			}
-			set
-			{
-				this.Canvas.Transform = value;
-				this.ResetFlags();
-			}
+			return this.Canvas().Transform;
 		}
 
-		public float PageScale
+		public void Transform(System.Drawing.Drawing2D.Matrix value)
 		{
-			get
+			this.Canvas().Transform = value;
+			this.ResetFlags();
+		}
+
+		public float PageScale()
+		{
+			return this.Canvas().PageScale;
+		}
+
+		public void PageScale(float value)
+		{
+			this.Canvas().PageScale = value;
+			if (this.Canvas().PageScale != 1f)
 			{
-				return this.Canvas.PageScale;
-			}
-			set
-			{
-				this.Canvas.PageScale = value;
-				if (this.Canvas.PageScale != 1f)
+				Matrix matrix = this.Transform();
+				try
 				{
-					Matrix matrix = this.Transform;
-					try
-					{
-						Matrix matrix1 = new Matrix();
-						matrix1.Scale(this.Canvas.PageScale, this.Canvas.PageScale);
-						this.Canvas.Transform = matrix1;
-						this.ResetFlags();
-					}
-					finally
-					{
-						this.Canvas.Transform = matrix;
-					}
+					Matrix matrix1 = new Matrix();
+					matrix1.Scale(this.Canvas().PageScale, this.Canvas().PageScale);
+					this.Canvas().Transform = matrix1;
+					this.ResetFlags();
+				}
+				finally
+				{
+					this.Canvas().Transform = matrix;
 				}
 			}
 		}
 
-		public System.Drawing.GraphicsUnit PageUnit
+		public System.Drawing.GraphicsUnit PageUnit()
 		{
-			get
-			{
-				return this.Canvas.PageUnit;
-			}
-			set
-			{
-				this.Canvas.PageUnit = value;
-			}
+			return this.Canvas().PageUnit;
+		}
+
+		public void PageUnit(System.Drawing.GraphicsUnit value)
+		{
+			this.Canvas().PageUnit = value;
 		}
 
 		public ClipState(Document2 GraphicsInfo, IPdfGraphics Font)
@@ -120,10 +114,10 @@ namespace talvira
 
 		public ClipState(Document2 GraphicsInfo, IPdfGraphics Font, IPdfWriterOptions GraphicsSettings)
 		{
-			if (GraphicsSettings != null && GraphicsSettings.Actions != null)
+			if (GraphicsSettings != null && GraphicsSettings.Actions() != null)
 			{
-				this.fitWindow = GraphicsSettings.Actions.FitWindow;
-				this.centerWindow = GraphicsSettings.Actions.CenterWindow;
+				this.fitWindow = GraphicsSettings.Actions().FitWindow;
+				this.centerWindow = GraphicsSettings.Actions().CenterWindow;
 			}
 			if (GraphicsInfo == null)
 				throw new Exception(ViewerPreferences.DecryptString("\xE338\xE328\xE318\xE324\xE336\xE32B\xE324\xE32B\xE37A\xE33A\xE328\xE33C\xE324\xE32F\xE33E\xE335\xE335\xE378\xE326\xE358\xE335\xE32A", 6));
@@ -138,24 +132,24 @@ namespace talvira
 		{
 			this.ResetItems();
 			this.isDirty = true;
-			return this.Canvas.BeginContainer();
+			return this.Canvas().BeginContainer();
 		}
 
 		public System.Drawing.Drawing2D.GraphicsContainer BeginContainerRect(RectangleF dstrect, RectangleF srcrect, GraphicsUnit unit)
 		{
 			this.ResetItems();
-			return this.Canvas.BeginContainer(dstrect, srcrect, unit);
+			return this.Canvas().BeginContainer(dstrect, srcrect, unit);
 		}
 
 		public void Clear2(Color Color)
 		{
-			this.Canvas.Clip = this.clipRegion;
-			this.Canvas.Clear(Color);
+			this.Canvas().Clip = this.clipRegion;
+			this.Canvas().Clear(Color);
 			using (Brush brush = new SolidBrush(Color))
 			{
 				RectangleF[] dstrects = new RectangleF[1]
 				{
-					this.Canvas.ClipBounds
+					this.Canvas().ClipBounds
 				};
 				this.FillRectangles(brush, dstrects);
 			}
@@ -170,30 +164,30 @@ namespace talvira
 			if (PdfGraphicsConverter.IsPenTransparent(this, Pen))
 				return;
 			IPdfWriterOptions options = PdfGraphicsConverter.ConvertPen(this, Pen);
-			if (options != null && options.Container != null && options.Container.Count == 0)
+			if (options != null && options.Container() != null && options.Container().Count() == 0)
 				return;
 			this.Render();
 			if (!this.centerWindow)
 			{
-				this.Renderer.LayoutLines(R, OffsetX, OffsetY, options, this.GetClipBounds());
+				this.Renderer().LayoutLines(R, OffsetX, OffsetY, options, this.GetClipBounds());
 			}
 			else if (this.glyphRuns != null && this.glyphRuns.Length != 0)
 			{
 				Slot[] slotArray = this.glyphRuns;
 				for (int index = 0; index < slotArray.Length; ++index)
-					slotArray[index].Shape.LayoutLines(R, OffsetX, OffsetY, options, this.GetClipBounds());
+					slotArray[index].Shape().LayoutLines(R, OffsetX, OffsetY, options, this.GetClipBounds());
 			}
 			if (this.fillParts != null)
 			{
 				Cell[] cellArray = this.fillParts;
 				for (int index = 0; index < cellArray.Length; ++index)
-					cellArray[index].Shape.LayoutLines(R, OffsetX, OffsetY, options, this.GetClipBounds());
+					cellArray[index].Shape().LayoutLines(R, OffsetX, OffsetY, options, this.GetClipBounds());
 			}
 			if (this.capSegments != null)
 			{
 				Tile[] tileArray = this.capSegments;
 				for (int index = 0; index < tileArray.Length; ++index)
-					tileArray[index].Shape.LayoutLines(R, OffsetX, OffsetY, options, this.GetClipBounds());
+					tileArray[index].Shape().LayoutLines(R, OffsetX, OffsetY, options, this.GetClipBounds());
 			}
 		}
 
@@ -208,7 +202,7 @@ namespace talvira
 			if (PdfGraphicsConverter.IsPenTransparent(this, Pen))
 				return;
 			IPdfWriterOptions options = PdfGraphicsConverter.ConvertPen(this, Pen);
-			if (options != null && options.Container != null && options.Container.Count == 0)
+			if (options != null && options.Container() != null && options.Container().Count() == 0)
 				return;
 			int segmentLength = 3;
 			int pointIndex = 0;
@@ -225,25 +219,25 @@ namespace talvira
 				++pointIndex;
 				if (!this.centerWindow)
 				{
-					this.Renderer.DrawPathCore(start, control1, control2, end, options, this.GetClipBounds());
+					this.Renderer().DrawPathCore(start, control1, control2, end, options, this.GetClipBounds());
 				}
 				else if (this.glyphRuns != null && this.glyphRuns.Length != 0)
 				{
 					Slot[] slotArray = this.glyphRuns;
 					for (int index = 0; index < slotArray.Length; ++index)
-						slotArray[index].Shape.DrawPathCore(start, control1, control2, end, options, this.GetClipBounds());
+						slotArray[index].Shape().DrawPathCore(start, control1, control2, end, options, this.GetClipBounds());
 				}
 				if (this.fillParts != null)
 				{
 					Cell[] cellArray = this.fillParts;
 					for (int index = 0; index < cellArray.Length; ++index)
-						cellArray[index].Shape.DrawPathCore(start, control1, control2, end, options, this.GetClipBounds());
+						cellArray[index].Shape().DrawPathCore(start, control1, control2, end, options, this.GetClipBounds());
 				}
 				if (this.capSegments != null)
 				{
 					Tile[] tileArray = this.capSegments;
 					for (int index = 0; index < tileArray.Length; ++index)
-						tileArray[index].Shape.DrawPathCore(start, control1, control2, end, options, this.GetClipBounds());
+						tileArray[index].Shape().DrawPathCore(start, control1, control2, end, options, this.GetClipBounds());
 				}
 				start = end;
 			}

@@ -27,23 +27,22 @@ namespace talvira
 			int length = Math.Min(points.Length, data.Length - offset);
 			this.GetCanvas().CurrentPosition();
 			byte[] types = new byte[length];
-			for (int index = offset; index < length; index += intSize)
+			for (int index = 0; index < length; index++)
 			{
-				byte flags = data[index];
+				byte flags = data[offset + index];
 				PathPointType type = PathPointType.Start;
 				if ((flags & 1) > 0)
 				{
 					type |= PathPointType.CloseSubpath;
 				}
-				if ((flags & 2) > 0)
+				if ((flags & 6) == 2)
 				{
 					type |= PathPointType.Line;
 				}
-				if ((flags & 4) > 0)
+				if ((flags & 6) == 4)
 				{
 					type |= PathPointType.Bezier;
 				}
-				_ = points[index - offset];
 				types[index] = (byte)type;
 			}
 			GraphicsPath path = new GraphicsPath(points, types);

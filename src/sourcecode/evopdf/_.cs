@@ -26,121 +26,86 @@ namespace talvira
 			this.bounds = bounds;
 		}
 
-		public SizeF Size
+		public SizeF Size()
 		{
-			get
+			return this.bounds.Size;
+		}
+
+		public void set_BoundsSize(SizeF value)
+		{
+			if (this.bounds.Size != value)
 			{
-				return this.bounds.Size;
+				this.bounds.Size = value;
 			}
 		}
 
-		public SizeF BoundsSize
+		public PointF Origin()
 		{
-			set
+			return this.bounds.Location;
+		}
+
+		public void set_BoundsLocation(PointF value)
+		{
+			if (this.bounds.Location != value)
 			{
-				if (this.bounds.Size != value)
-				{
-					this.bounds.Size = value;
-				}
+				this.bounds.Location = value;
 			}
 		}
 
-		public PointF Origin
+		public RectangleF Bounds()
 		{
-			get
+			return this.bounds;
+		}
+
+		public void set_Bounds(RectangleF value)
+		{
+			if (this.bounds != value)
 			{
-				return this.bounds.Location;
+				this.bounds = value;
 			}
 		}
 
-		public PointF BoundsLocation
+		OutlineNode IPlaceableElement.Offset()
 		{
-			set
+			if (this.offset == null)
 			{
-				if (this.bounds.Location != value)
-				{
-					this.bounds.Location = value;
-				}
+				this.offset = new OutlineNode();
+			}
+
+			return this.offset;
+		}
+
+		void IPlaceableElement.Style(OutlineNode value)
+		{
+			if (this.offset != value)
+			{
+				this.offset = value;
 			}
 		}
 
-		public RectangleF Bounds
+		public float Left()
 		{
-			get
-			{
-				return this.bounds;
-			}
-			set
-			{
-				if (this.bounds != value)
-				{
-					this.bounds = value;
-				}
-			}
+			return 0f;
 		}
 
-		OutlineNode IPlaceableElement.Offset
+		public float Top()
 		{
-			get
-			{
-				if (this.offset == null)
-				{
-					this.offset = new OutlineNode();
-				}
-
-				return this.offset;
-			}
+			return 0f;
 		}
 
-		OutlineNode IPlaceableElement.Style
+		public float Right()
 		{
-			set
-			{
-				if (this.offset != value)
-				{
-					this.offset = value;
-				}
-			}
+			return 0f;
 		}
 
-		public float Left
+		public float Bottom()
 		{
-			get
-			{
-				return 0f;
-			}
+			return 0f;
 		}
 
-		public float Top
+		public Vector4 Outline()
 		{
-			get
-			{
-				return 0f;
-			}
-		}
-
-		public float Right
-		{
-			get
-			{
-				return 0f;
-			}
-		}
-
-		public float Bottom
-		{
-			get
-			{
-				return 0f;
-			}
-		}
-
-		public Vector4 Outline
-		{
-			get
-			{
-				return Vector4.Zero;
-			}
+			return Vector4.Zero();
 		}
 
 		public TransformBuilder Settings
@@ -178,40 +143,32 @@ namespace talvira
 			}
 		}
 
-		public ZoomMode Mode
+		public ZoomMode Mode()
 		{
-			get
+			return this.mode;
+		}
+
+		public void Mode(ZoomMode value)
+		{
+			if (this.mode != value)
 			{
-				return this.mode;
-			}
-			set
-			{
-				if (this.mode != value)
-				{
-					this.mode = value;
-				}
+				this.mode = value;
 			}
 		}
 
-		public IPdfGraphics Metadata
+		public IPdfGraphics Metadata()
 		{
-			get
+			if (this.graphics == null)
 			{
-				if (this.graphics == null)
-				{
-					this.graphics = new ContentStreamWriter(this.document, (IPlaceableElement)this);
-				}
-
-				return this.graphics;
+				this.graphics = new ContentStreamWriter(this.document, (IPlaceableElement)this);
 			}
+
+			return this.graphics;
 		}
 
-		public ElementCollection2 Anchor
+		public ElementCollection2 Anchor()
 		{
-			get
-			{
-				return base.GetChildren();
-			}
+			return base.GetChildren();
 		}
 
 		private IPlaceableElement Placeable
@@ -253,7 +210,7 @@ namespace talvira
 
 		private void WriteOffset()
 		{
-			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 11), (IStreamState)this.Placeable.Offset);
+			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 11), (IStreamState)this.Placeable.Offset());
 		}
 
 		private void WriteTransform()
@@ -282,26 +239,26 @@ namespace talvira
 
 		private void WriteMode()
 		{
-			PdfNumber number = new PdfNumber((long)(int)this.Mode);
+			PdfNumber number = new PdfNumber((long)(int)this.Mode());
 			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 15), (IStreamState)number);
 		}
 
 		private void WriteBounds()
 		{
-			BoundedElement element = new BoundedElement(new RectangleF(this.Origin, this.Size));
+			BoundedElement element = new BoundedElement(new RectangleF(this.Origin(), this.Size()));
 			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 6), (IStreamState)element);
 		}
 
 		private void WriteWidth()
 		{
-			SizeF size = this.Size;
+			SizeF size = this.Size();
 			PdfNumber width = new PdfNumber((long)size.Width);
 			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 10), (IStreamState)width);
 		}
 
 		private void WriteHeight()
 		{
-			SizeF size = this.Size;
+			SizeF size = this.Size();
 			PdfNumber height = new PdfNumber((long)size.Height);
 			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 4), (IStreamState)height);
 		}
@@ -310,7 +267,7 @@ namespace talvira
 		{
 			if (this.Settings != null)
 			{
-				((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 6), (IStreamState)ConversionHelper.ToMatrixData(this.Settings.Transform));
+				((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 6), (IStreamState)ConversionHelper.ToMatrixData(this.Settings.Transform()));
 			}
 		}
 	}

@@ -70,7 +70,7 @@ internal class ImageCollection : SourceCollection, IImageItemCollection, ICollec
 			{
 				throw new Exception(ViewerPreferences.DecryptString("\u0d96\u0d99\u0d90\u0d97\u0d8c\u0d9e\u14fc\u14f9\u14e0\u14e7\u14ec\u14fe\u0c1d\u0c1a\u0c17\u0c1e\u0c11", 10));
 			}
-			val.SetSource(this.Source().CreateImageSource());
+			val.HasName(this.Source().ImageFilter());
 			InnerList.Add(val);
 			base.GetTypedEnumerator().AddItem(val.GetSource());
 		}
@@ -81,6 +81,11 @@ internal class ImageCollection : SourceCollection, IImageItemCollection, ICollec
 			InnerList.Add(val);
 		}
 		return val;
+	}
+
+	public IImageItem ᨽ(IImageItem A_0)
+	{
+		return AddItem(A_0);
 	}
 
 	public void AddRange(IImageItem[] A_0)

@@ -202,6 +202,26 @@ namespace talvira
 			return this.root;
 		}
 
+		public void Seek( long value )
+		{
+			SetPosition( value );
+		}
+
+		public void ᜇ( Document2 value )
+		{
+			SetRoot( value );
+		}
+
+		public ICipher ᜋ( ImageQuality kind )
+		{
+			return GetOrAddOfKind( kind );
+		}
+
+		public Document2 GetDocument()
+		{
+			return Root();
+		}
+
 		public void SetRoot( Document2 value )
 		{
 			if ( value == null )

@@ -10,44 +10,35 @@ namespace talvira
 
         private int index;
 
-        public int Weight
+        public int Weight()
         {
-            get
-            {
                 return weight;
-            }
-            set
-            {
+        }
+        public void Weight(int value)
+        {
                 if (weight != value)
                     weight = value;
-            }
         }
 
-        public int Level
+        public int Level()
         {
-            get
-            {
                 return level;
-            }
+        }
 
-            set
-            {
+        public void Level(int value)
+        {
                 if (level != value)
                     level = value;
-            }
         }
 
-        public int Index
+        public int Index()
         {
-            get
-            {
                 return index;
-            }
+        }
 
-            set
-            {
+        public void Index(int value)
+        {
                 index = value;
-            }
         }
 
         public int CompareTo(object second)
@@ -57,7 +48,7 @@ namespace talvira
             if (b == null)
                 return -1;
 
-            return Level - b.Level;
+            return Level() - b.Level();
         }
     }
 }

@@ -210,6 +210,18 @@ namespace talvira
 			}
 			this.entries[key] = value;
 		}
+		public void Put(ViewerPreference key, IStreamState value) => this.SetEntry(key, value);
+		internal IStreamState iv(string key) => this[key];
+		internal void ir(string key, IStreamState value) => this[key] = value;
+		public IStreamState GetEntry(string key) => this[key];
+		public IStreamState GetItem(string key) => this[key];
+		public IStreamState GetItem(ViewerPreference key) => this[key];
+		public IStreamState GetValue(string key) => this[key];
+		public IStreamState Get(string key) => this[key];
+		public void SetItem(string key, IStreamState value) => this.Put(key, value);
+		public void SetValue(string key, IStreamState value) => this.Put(key, value);
+		public void SetObject(string key, IStreamState value) => this.Put(key, value);
+		public void ᜰ(ViewerPreference key, IStreamState value) => this.SetEntry(key, value);
 		public void Put(string key, IStreamState value)
 		{
 			if (key == null)
@@ -285,13 +297,13 @@ namespace talvira
 		}
 		internal virtual void WriteEntries(ObjectStreamWriter writer)
 		{
-			writer.WriteString(ViewerPreferences.DecryptString("", 17));
+			writer.WriteString("\n");
 			foreach (DictionaryEntryWrapper entry in this)
 			{
 				entry.GetKey().ApplyTo(writer);
-				writer.WriteString(ViewerPreferences.DecryptString("", 17));
+				writer.WriteString(" ");
 				entry.GetValue().ApplyTo(writer);
-				writer.WriteString(ViewerPreferences.DecryptString("", 17));
+				writer.WriteString("\n");
 			}
 		}
 		protected ViewerPreference CreateName(string key)
@@ -319,13 +331,13 @@ namespace talvira
 			{
 				throw new Exception(ViewerPreferences.DecryptString("", 10));
 			}
-			writer.WriteString(ViewerPreferences.DecryptString("", 10));
+			writer.WriteString("<<");
 			if (this.Count > 0)
 			{
 				this.WriteEntries(writer);
 			}
-			writer.WriteString(ViewerPreferences.DecryptString("", 10));
-			writer.WriteString(ViewerPreferences.DecryptString("", 10));
+			writer.WriteString(">>");
+			writer.WriteString("\n");
 		}
 		public IEnumerator GetEnumerator()
 		{
@@ -350,7 +362,7 @@ namespace talvira
 			{
 				return 0;
 			}
-			return (int)number.Value;
+			return (int)number.Value();
 		}
 		public bool HasName(string key)
 		{
@@ -380,7 +392,7 @@ namespace talvira
 			PdfNumber number = this[key] as PdfNumber;
 			if (number != null)
 			{
-				number.Value = (long)value;
+				number.Value((long)value);
 				this.MarkModified();
 				return;
 			}

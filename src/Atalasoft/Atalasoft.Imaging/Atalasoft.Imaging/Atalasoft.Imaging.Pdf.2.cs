@@ -9,6 +9,11 @@ namespace talvira
   {
     int ZoomPercent { get; set; }
     IStyle PageMode { get; set; }
+    int Count();
+    int sb();
+    int Alpha();
+    void SetAlpha(int value);
+    void SetBlending(IStyle value);
   }
 
   internal interface IImageItem

@@ -14,7 +14,7 @@ namespace talvira
 
   internal interface IImageItemCollection : ICollection, IEnumerable
   {
-    IImageItem this[int index] { get; }
+    IImageItem GetItem(int index);
     IImageItem Add(string strFileName);
     IImageItem AddFromStream(Stream sGiven);
     IImageItem AddImage(Image iGiven);

@@ -5,6 +5,7 @@ namespace talvira
 
   internal interface IUriAction : ISourceProvider
   {
-    string Script { get; set; }
+    string Script();
+    void sj(string value);
   }
 }

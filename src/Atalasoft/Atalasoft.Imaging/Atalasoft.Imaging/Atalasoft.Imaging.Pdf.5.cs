@@ -8,85 +8,156 @@ namespace talvira
 
   internal interface IPdfWriterOptions
   {
-    bool Visible { get; set; }
-    bool ShowBorder { get; set; }
-    bool ShowToolbar { get; set; }
-    bool ShowScrollbar { get; set; }
-    bool ShowStatusBar { get; set; }
-    bool FitWindow { get; set; }
-    bool CenterWindow { get; set; }
-    bool DisplayTitle { get; set; }
-    bool HideMenubar { get; set; }
-    DocumentAssembler Outlines { get; set; }
-    PathData Actions { get; set; }
-    PageEvents Pages { get; set; }
-    CatalogDictionary Catalog { get; set; }
-    TrailerDictionary Trailer { get; set; }
-    InfoDictionary Info { get; set; }
-    ShapeCollection Resources { get; set; }
-    Hashtable NamedDestinations { get; set; }
-    Hashtable Metadata { get; set; }
-    int Rotation { get; set; }
-    int MaxWidth { get; set; }
-    RectangleF Bounds { get; set; }
-    bool Compressed { get; set; }
-    bool Linearized { get; set; }
-    bool Encrypted { get; set; }
-    bool Signed { get; set; }
-    bool Locked { get; set; }
-    float Scale { get; set; }
-    float Width { get; set; }
-    bool Selectable { get; set; }
-    bool Editable { get; set; }
-    bool Printable { get; set; }
-    int Margin { get; set; }
-    int Padding { get; set; }
-    bool Animated { get; set; }
-    bool Highlighted { get; set; }
-    float Opacity { get; set; }
-    float Contrast { get; set; }
-    bool Readable { get; set; }
-    bool Writable { get; set; }
-    ColorMode Theme { get; set; }
-    bool Dirty { get; set; }
-    bool Ready { get; set; }
-    bool Closed { get; set; }
-    bool Secured { get; set; }
-    bool Focused { get; set; }
-    IGradientBrush Renderer { get; set; }
-    DashStyle2 Settings { get; set; }
-    ImageScaling Handler { get; set; }
-    LineCapStyle2 Font { get; set; }
-    bool Underlined { get; set; }
-    Vector4 StartPoint { get; set; }
-    Vector4 EndPoint { get; set; }
-    LineCap2 Layout { get; set; }
-    TextRenderMode Style { get; set; }
-    BlendMode2 Alignment { get; set; }
-    ShadingType Direction { get; set; }
-    DashPattern Source { get; set; }
-    TargetRef Target { get; set; }
-    float Ratio { get; set; }
-    float Offset { get; set; }
-    float Angle { get; set; }
-    float Height { get; set; }
-    float Depth { get; set; }
-    int Count { get; set; }
-    float Spacing { get; set; }
-    Vector4 Selection { get; }
-    ColorValue Background { get; set; }
-    ColorValue Foreground { get; set; }
-    float ComputedLeft { get; }
-    float ComputedTop { get; }
-    float ComputedRight { get; }
-    float ComputedBottom { get; }
-    float ComputedWidth { get; }
-    float ComputedHeight { get; }
-    float ComputedScale { get; }
-    IImageSettings Container { get; set; }
-    ISizedElement Brush { get; set; }
-    float Gap { get; set; }
-    ColorBox Stream { get; set; }
+    bool Visible();
+    void Visible(bool value);
+    bool ShowBorder();
+    void ShowBorder(bool value);
+    bool ShowToolbar();
+    void ShowToolbar(bool value);
+    bool ShowScrollbar();
+    void ShowScrollbar(bool value);
+    bool ShowStatusBar();
+    void ShowStatusBar(bool value);
+    bool FitWindow();
+    void FitWindow(bool value);
+    bool CenterWindow();
+    void CenterWindow(bool value);
+    bool DisplayTitle();
+    void DisplayTitle(bool value);
+    bool HideMenubar();
+    void HideMenubar(bool value);
+    DocumentAssembler Outlines();
+    void Outlines(DocumentAssembler value);
+    PathData Actions();
+    void Actions(PathData value);
+    PageEvents Pages();
+    void Pages(PageEvents value);
+    CatalogDictionary Catalog();
+    void Catalog(CatalogDictionary value);
+    TrailerDictionary Trailer();
+    void Trailer(TrailerDictionary value);
+    InfoDictionary Info();
+    void Info(InfoDictionary value);
+    ShapeCollection Resources();
+    void Resources(ShapeCollection value);
+    Hashtable NamedDestinations();
+    void NamedDestinations(Hashtable value);
+    Hashtable Metadata();
+    void Metadata(Hashtable value);
+    int Rotation();
+    void Rotation(int value);
+    int MaxWidth();
+    void MaxWidth(int value);
+    RectangleF Bounds();
+    void Bounds(RectangleF value);
+    bool Compressed();
+    void Compressed(bool value);
+    bool Linearized();
+    void Linearized(bool value);
+    bool Encrypted();
+    void Encrypted(bool value);
+    bool Signed();
+    void Signed(bool value);
+    bool Locked();
+    void Locked(bool value);
+    float Scale();
+    void Scale(float value);
+    float Width();
+    void Width(float value);
+    bool Selectable();
+    void Selectable(bool value);
+    bool Editable();
+    void Editable(bool value);
+    bool Printable();
+    void Printable(bool value);
+    int Margin();
+    void Margin(int value);
+    int Padding();
+    void Padding(int value);
+    bool Animated();
+    void Animated(bool value);
+    bool Highlighted();
+    void Highlighted(bool value);
+    float Opacity();
+    void Opacity(float value);
+    float Contrast();
+    void Contrast(float value);
+    bool Readable();
+    void Readable(bool value);
+    bool Writable();
+    void Writable(bool value);
+    ColorMode Theme();
+    void Theme(ColorMode value);
+    bool Dirty();
+    void Dirty(bool value);
+    bool Ready();
+    void Ready(bool value);
+    bool Closed();
+    void Closed(bool value);
+    bool Secured();
+    void Secured(bool value);
+    bool Focused();
+    void Focused(bool value);
+    IGradientBrush Renderer();
+    void Renderer(IGradientBrush value);
+    DashStyle2 Settings();
+    void Settings(DashStyle2 value);
+    ImageScaling Handler();
+    void Handler(ImageScaling value);
+    LineCapStyle2 Font();
+    void Font(LineCapStyle2 value);
+    bool Underlined();
+    void Underlined(bool value);
+    Vector4 StartPoint();
+    void StartPoint(Vector4 value);
+    Vector4 EndPoint();
+    void EndPoint(Vector4 value);
+    LineCap2 Layout();
+    void Layout(LineCap2 value);
+    TextRenderMode Style();
+    void Style(TextRenderMode value);
+    BlendMode2 Alignment();
+    void Alignment(BlendMode2 value);
+    ShadingType Direction();
+    void Direction(ShadingType value);
+    DashPattern Source();
+    void Source(DashPattern value);
+    TargetRef Target();
+    void Target(TargetRef value);
+    float Ratio();
+    void Ratio(float value);
+    float Offset();
+    void Offset(float value);
+    float Angle();
+    void Angle(float value);
+    float Height();
+    void Height(float value);
+    float Depth();
+    void Depth(float value);
+    int Count();
+    void Count(int value);
+    float Spacing();
+    void Spacing(float value);
+    Vector4 Selection();
+    ColorValue Background();
+    void Background(ColorValue value);
+    ColorValue Foreground();
+    void Foreground(ColorValue value);
+    float TransformOffsetX { get; }
+    float TransformOffsetY { get; }
+    float TransformScaleX { get; }
+    float TransformScaleY { get; }
+    float TransformRotation { get; }
+    float TransformSkewX { get; }
+    float TransformSkewY { get; }
+    IImageSettings Container();
+    void Container(IImageSettings value);
+    ISizedElement Brush();
+    void Brush(ISizedElement value);
+    float Gap();
+    void Gap(float value);
+    ColorBox Stream();
+    void Stream(ColorBox value);
     void SetEngineOffset(float x, float y);
     void SetEngineSize(SizeF size);
     void SetEnginePoint(float x, float y);

@@ -41,7 +41,8 @@ namespace talvira
     Edit = 0x40000,
     Sort = 0x80000,
     MultiSelect = 0x200000,
-    CommitOnSelChange = 0x4000000
+    CommitOnSelChange = 0x4000000,
+    ᜀ = None, ᜁ = ReadOnly, ᜂ = Required, ᜃ = NoExport, Hidden = Multiline, Locked = Password, PushButton = Pushbutton, ListBox = Combo
   }
 
   internal enum ActionType
@@ -68,7 +69,8 @@ namespace talvira
   internal enum Visibility
   {
     Visible,
-    Hidden
+    Hidden,
+    ᜁ = Hidden
   }
 
   internal enum ZoomMode2
@@ -77,7 +79,9 @@ namespace talvira
     FitPage,
     FitWidth,
     FitHeight,
-    ActualSize
+    ActualSize,
+    ᜁ = 1, ᜂ = 2, ᜃ = 3, PdfA = 1, PdfX = 2, RgbToCmyk = 2,
+    Full = None, PdfA1b = PdfA, PdfX1a = PdfX, Default = PdfA, Inherit = PdfX, Standard = PdfA, Extended = PdfX, Option1 = PdfA, ReadOnly = ActualSize
   }
 
   [DefaultMember("Item")]
@@ -102,6 +106,6 @@ namespace talvira
 
   internal interface IPageEnumerator : IEnumerator
   {
-    IRenderOptions Current2 { get; }
+    IRenderOptions Current2();
   }
 }

@@ -12,7 +12,9 @@ namespace talvira
 
   internal interface IOutlineContainer : ISourceProvider
   {
-    bool IncludeNoValueFields { get; set; }
-    IFormControl[] Fields { get; set; }
+    bool IncludeNoValueFields();
+    void IncludeNoValueFields(bool value);
+    IFormControl[] Fields();
+    void Fields(IFormControl[] value);
   }
 }

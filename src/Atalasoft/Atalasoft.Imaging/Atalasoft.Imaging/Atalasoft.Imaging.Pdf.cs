@@ -45,7 +45,8 @@ namespace talvira
     Reserved = 0x10,
     Nonsymbolic = 0x20,
     Embedded = 0x100,
-    Subset = 0x400
+    Subset = 0x400,
+    None = 0, Printable = Symbolic, ReadOnly = Script, Selectable = Reserved, Annotated = Nonsymbolic, Scrollable = Embedded, Tagged = Subset
   }
 
   internal enum BorderStyle3
@@ -83,14 +84,16 @@ namespace talvira
     Wrap,
     Center2,
     Right2,
-    Justify
+    Justify,
+    Default = 0, Square = 1, Center = 2, Right = 3, Triangle = 3, Justify2 = 4
   }
 
   internal enum TextRenderMode
   {
     Fill,
     Stroke,
-    FillStroke
+    FillStroke,
+    Top = 0, Middle = 1, Center = 1, Bottom = 2, Far = 2
   }
 
   internal enum BlendMode2
@@ -98,7 +101,8 @@ namespace talvira
     Default = -1,
     Normal,
     Multiply,
-    Screen
+    Screen,
+    ᜁ = 0, ᜂ = 1, ᜃ = 2, Butt = 0, Round = 1, ProjectingSquare = 2
   }
 
   internal enum ShadingType
@@ -106,7 +110,8 @@ namespace talvira
     None = -1,
     Function,
     Axial,
-    Radial
+    Radial,
+    ᜁ = 0, ᜂ = 1, ᜃ = 2, Miter = 0, Round = 1, Bevel = 2, Default = -1
   }
 
   internal enum ColorSpace2
@@ -125,7 +130,8 @@ namespace talvira
   internal enum FillRule2
   {
     NonZero,
-    EvenOdd
+    EvenOdd,
+    ᜀ = 0, Default = 0
   }
 
   internal enum FontType
@@ -146,7 +152,8 @@ namespace talvira
     MacExpertEncoding,
     WinAnsiEncoding,
     PDFDocEncoding,
-    IdentityH
+    IdentityH,
+    NoEncoding = Unknown
   }
 
   internal interface IFormField
@@ -182,14 +189,15 @@ namespace talvira
 
   internal interface IAnnotationHolder : ISizedElement
   {
-    ZoomMode Mode { get; set; }
-    IPdfGraphics Metadata { get; }
+    ZoomMode Mode();
+    void Mode(ZoomMode value);
+    IPdfGraphics Metadata();
   }
 
   internal interface ITitledObject : IVisualElement
   {
-    string Caption2 { get; }
-    string Caption { set; }
+    string Caption2();
+    void Caption(string value);
   }
 
   internal interface IViewerPreferences
@@ -210,7 +218,7 @@ namespace talvira
 
   internal interface IPageSource
   {
-    IStreamState AsFontBase { get; }
+    IStreamState AsFontBase();
   }
 
   internal enum ScaleMode
@@ -223,7 +231,8 @@ namespace talvira
   internal enum RenderMode
   {
     Normal = 1,
-    Draft
+    Draft,
+    Rc4 = Normal, RC4 = Normal, Aes = Draft, AES = Draft, Filtered = Draft
   }
 
   [Flags]
@@ -237,6 +246,10 @@ namespace talvira
     ToggleNoView = 0x100,
     LockedContents = 0x200,
     Custom1 = 0x400,
-    Custom2 = 0x800
+    Custom2 = 0x800,
+    ReadOnly = Print, Locked = NoZoom, Modify = NoZoom, Collapsed = NoRotate, Copy = NoRotate, Hidden = NoView, Annotate = NoView,
+    Disabled = ToggleNoView, FillForms = ToggleNoView, Pinned = LockedContents, Extract = LockedContents,
+    Selected = Custom1, Assemble = Custom1, Expanded = Custom2, HighQualityPrint = Custom2,
+    Default = Print | NoZoom | NoRotate | NoView | ToggleNoView | LockedContents | Custom1 | Custom2
   }
 }

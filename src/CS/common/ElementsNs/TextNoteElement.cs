@@ -111,8 +111,8 @@ namespace EvoPdf
 			}
 
 			// set note properties
-			note.IsOpen(this.m_open);
-			note.Icon(EnumMapper.ConvertTextNoteIcon(this.m_icon));
+			note.IsOpen = this.m_open;
+			note.Icon = EnumMapper.ConvertTextNoteIcon(this.m_icon);
 
 			// the page element is completly on only one page
 			return new AddElementResult(pdfPage.Index, pdfPage, this.LinkRectangle);

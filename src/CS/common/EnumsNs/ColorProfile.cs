@@ -12,6 +12,10 @@ namespace EvoPdf
 		/// <summary>
 		/// Adobe Color Management System color profile. 
 		/// </summary>
-		Custom = 1
+		Custom = 1,
+		/// <summary>
+		/// No color profile, the device colors are used.
+		/// </summary>
+		DevicePDF = Default
 	}
 }

@@ -30,6 +30,8 @@ namespace talvira
             }
         }
 
+        public void ឯ(AttachmentKind kind) { this.SetAttachment(kind); }
+
         public FileAttachmentAnnotation(RectangleF rectangle, IRenderOptions options, FileReference fileReference) : base(options, rectangle)
         {
             this.SetFileReference(fileReference);
@@ -52,14 +54,14 @@ namespace talvira
                 throw new Exception(ViewerPreferences.DecryptString("Ꮚ⓬▞▀☢ᩖᥘ㙜嵞垠", 12));
             }
             Wrapper wrapper = new Wrapper(fileReference);
-            this.Put(ViewerPreferences.DecryptString("Ꮚ⓬▞▀☢ᩖᥘ㙜嵞垠", 12), wrapper);
+            this.Put("FS", wrapper);
         }
 
         private void WriteAttachmentKind()
         {
             string value = ConversionHelper.EnumToString(this.Attachment());
             ViewerPreference value2 = new ViewerPreference(value);
-            this.Put(ViewerPreferences.DecryptString("㩓彥嘽垧播ᑪ", 19), value2);
+            this.Put("Name", value2);
         }
     }
 }

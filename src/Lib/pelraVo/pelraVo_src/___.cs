@@ -37,7 +37,7 @@ internal sealed class ByteWriter
 	static ByteWriter()
 	{
 		int stringId = 17;
-		encoding = Encoding.GetEncoding(ViewerPreferences.DecryptString("", stringId));
+		encoding = Encoding.GetEncoding("windows-1252");
 	}
 
 	public ByteWriter(byte[] buffer)

@@ -240,8 +240,8 @@ namespace EvoPdf
                 this.BeforeRenderInPageEvent(parameters);
             }
 
-            String html = this.htmlTemplate.Replace(ViewerPreferences.DecryptString("dumpe._g", 9), 
-                pageNumber.ToString()).Replace(ViewerPreferences.DecryptString("dumpe._g", 9),
+            String html = this.htmlTemplate.Replace("&p;", 
+                pageNumber.ToString()).Replace("&P;",
                 pageCount.ToString());
             base.Html = html;
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Drawing;
-using System.Windows;
 using System.Runtime.InteropServices;
 namespace EvoPdf {
     [ClassInterface(ClassInterfaceType.AutoDual)] 

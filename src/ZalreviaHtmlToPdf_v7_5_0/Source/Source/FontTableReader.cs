@@ -17,7 +17,7 @@ namespace talvira
 			{
 				return;
 			}
-			this.ReadEntry(reader, ViewerPreferences.DecryptString("", 11));
+			this.ReadEntry(reader, "glyf");
 			this.SkipBytes(reader, offset);
 			if (this.ReadInt16(reader) >= 0)
 			{
@@ -60,7 +60,7 @@ namespace talvira
 			{
 				throw new Exception(ViewerPreferences.DecryptString("", 4));
 			}
-			Metrics entry = this.ReadEntry(reader, ViewerPreferences.DecryptString("", 4));
+			Metrics entry = this.ReadEntry(reader, "loca");
 			IntArrayHolder offsets = new IntArrayHolder();
 			if (this.HasNoPending())
 			{
@@ -166,22 +166,22 @@ namespace talvira
 			}
 			ScheduleSettings header = this.ReadTableDirectory(reader);
 			Descriptor descriptor = this.ReadFontHeader(reader);
-			FontHeader fontHeader = this.ReadFontMetrics(reader, (int)header.Margin());
+			FontHeader fontHeader = this.ReadFontMetrics(reader, (int)header.Margin);
 			RenderOptions options = this.ReadMetrics(reader);
 			if (options == null)
 			{
 				float angle = (float)(-Math.Atan2((double)descriptor.step, (double)descriptor.slot));
 				options.SetScale((float)ConversionHelper.ToDegrees(angle));
 			}
-			this.IndexTable(this.ReadWidths(reader, descriptor.offset, (int)header.Margin()));
+			this.IndexTable(this.ReadWidths(reader, descriptor.offset, (int)header.Margin));
 			this.ReadCharacterMap(reader);
 			font.Locked = options.GetEnabled();
 			font.OffsetX = (float)(int)options.GetScale();
 			font.IsExpanded = this.IsReady();
-			font.RowCount = (int)header.Spacing();
-			font.Focused = (header.Spacing() & 2) != 0;
-			font.Dirty = (header.Spacing() & 1) != 0;
-			float scale = 1000f / header.Margin();
+			font.RowCount = (int)header.Spacing;
+			font.Focused = (header.Spacing & 2) != 0;
+			font.Dirty = (header.Spacing & 1) != 0;
+			float scale = 1000f / header.Margin;
 			font.Angle = fontHeader.Style * scale;
 			font.OffsetY = descriptor.code * scale;
 			font.MinWidth = fontHeader.Limit * scale;
@@ -189,21 +189,21 @@ namespace talvira
 			font.Opacity = descriptor.flags * scale;
 			font.MaxWidth = fontHeader.Padding * scale;
 			font.SelectedIndex = (int)Math.Ceiling((double)(descriptor.kind * scale));
-			int left = (int)(header.Width() * scale);
+			int left = (int)(header.Width * scale);
 			int top = (int)Math.Ceiling((double)(font.OffsetY + font.SelectedIndex));
-			int right = (int)(header.Padding() * scale);
+			int right = (int)(header.Padding * scale);
 			int bottom = (int)font.Opacity;
 			font.Bounds = new BoundingBox(left, top, right, bottom);
 			font.Zoom = 80f;
 			font.ColumnWidths = this.IndexTable();
 			font.ColumnWidths = this.BuildWidthTable();
-			font.Enabled = this.NameTable()[ViewerPreferences.DecryptString("", 19)] != null;
+			font.Enabled = this.NameTable()["glyf"] != null;
 			return font;
 		}
 
 		private void ReadCharacterMap(BinaryReader reader)
 		{
-			this.ReadEntry(reader, ViewerPreferences.DecryptString("", 12));
+			this.ReadEntry(reader, "cmap");
 			this.SkipBytes(reader, 2);
 			int count = this.BytesToInt32(reader.ReadBytes(2));
 			this.IsReady(false);
@@ -236,7 +236,7 @@ namespace talvira
 
 		private void ReadCustomSubtable(BinaryReader reader, int offset)
 		{
-			Metrics entry = this.FindTableEntry(ViewerPreferences.DecryptString("", 2));
+			Metrics entry = this.FindTableEntry("cmap");
 			if (offset <= 0)
 			{
 				return;
@@ -244,7 +244,7 @@ namespace talvira
 			this.SeekAbsolute(reader, entry.Width() + offset);
 			int format = this.BytesToInt32(reader.ReadBytes(2));
 			RotationOffset kind = this.ClassifyFormat(format);
-			if (kind == RotationOffset.None)
+			if (kind == RotationOffset.Auto)
 			{
 				this.AlternateLookupCache(this.ReadFormat2Map(reader, null, 0, ReadMode.Disabled));
 				return;
@@ -262,7 +262,7 @@ namespace talvira
 
 		private void ReadActualSubtable(BinaryReader reader, int offset)
 		{
-			Metrics entry = this.FindTableEntry(ViewerPreferences.DecryptString("", 15));
+			Metrics entry = this.FindTableEntry("cmap");
 			if (offset <= 0)
 			{
 				return;

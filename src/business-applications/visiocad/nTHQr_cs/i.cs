@@ -277,6 +277,10 @@ namespace talvira
 		void RemoveAt(int index);
 		void Remove(string name);
 		void Add2(IRadioWidget item);
+
+		IRadioWidget GetAt(int index);
+
+		IRadioWidget GetByName(string name);
 	}
 	
 	internal interface IDisplayItem : IFormControl
@@ -425,6 +429,8 @@ namespace talvira
 		AttachmentKind Attachment();
 		[global::System.Runtime.CompilerServices.SpecialName]
 		void SetAttachment(AttachmentKind value);
+
+		void ឯ(AttachmentKind value);
 	}
 	
 	internal interface IVisualElement
@@ -469,6 +475,10 @@ namespace talvira
 
 		[global::System.Runtime.CompilerServices.SpecialName]
 		void SetProvider(ISourceProvider value);
+
+		void ᜅ(global::System.Drawing.Color value);
+
+		void ᜃ(string value);
 	}
 
 	[global::System.Reflection.DefaultMember("Item")]
@@ -492,6 +502,10 @@ namespace talvira
 		IAnnotationInfo InsertNode(int index, IAnnotationInfo node);
 		ICursor GetEnumerator();
 		int Count {get;}
+
+		IAnnotationInfo GetItem(int index);
+
+		IAnnotationInfo Add(string name, IPlacement placement);
 
 	}
 	
@@ -578,25 +592,25 @@ namespace talvira
 		global::System.Drawing.PointF Position();
 
 		[global::System.Runtime.CompilerServices.SpecialName]
-		void set_Location(global::System.Drawing.PointF value);
+		global::System.Drawing.PointF Location { set; }
 
 		[global::System.Runtime.CompilerServices.SpecialName]
 		float Scale();
 
 		[global::System.Runtime.CompilerServices.SpecialName]
-		void set_Zoom(float value);
+		float Zoom { set; }
 		
 		[global::System.Runtime.CompilerServices.SpecialName]
 		IRenderOptions Anchor();
 
 		[global::System.Runtime.CompilerServices.SpecialName]
-		void set_Page(IRenderOptions value);
+		IRenderOptions Page { set; }
 		
 		[global::System.Runtime.CompilerServices.SpecialName]
 		DestinationFitType Pivot();
 
 		[global::System.Runtime.CompilerServices.SpecialName]
-		void set_Mode(DestinationFitType value);
+		DestinationFitType Mode { set; }
 	}
 	
 	internal delegate void DrawCallback(global::System.Drawing.PointF location, string text, ActionSet actions, IPdfWriterOptions options, global::System.Drawing.RectangleF bounds);
@@ -661,6 +675,8 @@ namespace talvira
 
 		[global::System.Runtime.CompilerServices.SpecialName]
 		void SetPlacement(IPlacement value);
+
+		void ᝐ(IPlacement value);
 	}
 	
 	internal interface IGradientBrush : ISizedElement

@@ -10,6 +10,11 @@ namespace talvira
 			return this.values;
 		}
 
+		public int[] GlyphOffsets()
+		{
+			return this.values;
+		}
+
         [System.Runtime.CompilerServices.SpecialName]
 		public void SetValues(int[] newValues)
 		{

@@ -67,6 +67,18 @@ namespace talvira
 			return InnerList.IndexOf(item);
 		}
 
+		public IStreamState ᜎ(int index) { return GetItem(index); }
+
+		public void ᜎ(int index, IStreamState item) { SetItem(index, item); }
+
+		public int ᜎ(IStreamState item) { return IndexOfItem(item); }
+
+		public bool ᜏ(IStreamState item) { return ContainsItem(item); }
+
+		public IStreamState ItemAt(int index) { return GetItem(index); }
+
+		public void AddElement(IStreamState item) { AddItem(item); }
+
 		public ListEnumerator GetTypedEnumerator() {
 			return new ListEnumerator (this);
 		}
@@ -236,6 +248,16 @@ namespace talvira
 			InnerList.Add(field);
 			Wrapper wrapper = new Wrapper(field);GetTypedEnumerator().AppendItem(wrapper);
 		}
+
+		public void ᨢ(IFormControl control) { RemoveNode(control); }
+
+		public IFormControl GetFieldAt(int index) { return GetAt(index); }
+
+		public IFormControl GetFieldByName(string name) { return FindByName(name); }
+
+		public void RemoveField(IFormControl control) { RemoveNode(control); }
+
+		public void AddField(IFormControl control) { AppendNode(control); }
 
 		public void AddRange(IFormControl[] controls)
 		{

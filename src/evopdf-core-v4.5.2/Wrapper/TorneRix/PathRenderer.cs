@@ -45,7 +45,7 @@ internal partial class PathRenderer : GraphicsHandleBase
                     Marshal.FreeHGlobal(idc);
                 }
 
-                GdiNative.SelectObject(GetCanvas().DeviceHandle(), hOldFont);
+                GdiNative.SelectObject(hdc, hOldFont);
                 GdiNative.DeleteObject(myhfont);
 
                 g.ReleaseHdc(hdc);
@@ -168,7 +168,7 @@ internal partial class PathRenderer : GraphicsHandleBase
         {
             if (useDesignGlyphMetrics)
             {
-                GetCanvas().CurrentPath().AddString(text, new FontFamily(EvoPdf.ViewerPreferences.DecryptString("", 9)), (int)glyphsFontInfo.Style(), glyphsFontInfo.Size(), rect.Location, stringFormat);
+                GetCanvas().CurrentPath().AddString(text, new FontFamily("Arial"), (int)glyphsFontInfo.Style(), glyphsFontInfo.Size(), rect.Location, stringFormat);
             }
             else
             {
@@ -237,7 +237,7 @@ internal partial class PathRenderer : GraphicsHandleBase
         return arr;
     }
 
-    private void RenderGlyphs(int bitmapInfoSize, uint bitsSize, IntPtr bitmapInfo, IntPtr bits, RectangleF destRect, RectangleF srcRect, BrushRecord rasterOperation, int usage)
+    private void RenderGlyphs(int bitmapInfoSize, uint bitsSize, IntPtr bitmapInfo, IntPtr bits, RectangleF destRect, RectangleF srcRect, BlendMode rasterOperation, int usage)
     {
         RenderGlyphsWithBitmap(bitmapInfoSize, bitsSize, bitmapInfo, bits, destRect, srcRect, rasterOperation, usage, false, null, false);
     }
@@ -245,7 +245,7 @@ internal partial class PathRenderer : GraphicsHandleBase
     /// <summary>
     /// Draws a device independent bitmap, switching the overlapping page elements around it.
     /// </summary>
-    private void RenderGlyphsWithBitmap(int bitmapInfoSize, uint bitsSize, IntPtr bitmapInfo, IntPtr bits, RectangleF destRect, RectangleF srcRect, BrushRecord rasterOperation, int usage, bool draw, Bitmap glyphMaskBitmap, bool usingMask)
+    private void RenderGlyphsWithBitmap(int bitmapInfoSize, uint bitsSize, IntPtr bitmapInfo, IntPtr bits, RectangleF destRect, RectangleF srcRect, BlendMode rasterOperation, int usage, bool draw, Bitmap glyphMaskBitmap, bool usingMask)
     {
         Bitmap bmp = null;
         if (bitmapInfoSize > 0 && bitsSize > 0u)

@@ -20,8 +20,8 @@ namespace EvoPdf
 
 			talvira.Document2 nativeDocument = new talvira.Document2(talvira.EnumMapper.ConvertStandardSubset(this.PdfDocumentOptions.PdfStandardSubset),
 								talvira.EnumMapper.ConvertColorSpace(this.PdfDocumentOptions.ColorSpace),
-								this.PdfDocumentOptions.ColorProfile == PdfColorProfile.None ? talvira.LineJoinStyle2.Miter :
-								talvira.LineJoinStyle2.Round);
+								this.PdfDocumentOptions.ColorProfile == ColorProfile.Default ? talvira.LineJoinStyle2.Fill :
+								talvira.LineJoinStyle2.Stroke);
 
 			Document document = Document.CreateFromNative(nativeDocument);
 			nativeDocument.SetLicense(talvira.RecordFactory.Create(licenseKey));
@@ -42,49 +42,49 @@ namespace EvoPdf
 				talvira.Visibility.Visible : talvira.Visibility.Hidden);
 			nativeDocument.SetJpegCompressionEnabled(this.PdfDocumentOptions.JpegCompressionEnabled);
 			nativeDocument.SetJpegCompressionLevel(this.PdfDocumentOptions.JpegCompressionEnabled ? this.PdfDocumentOptions.JpegCompressionLevel : 0);
-			nativeDocument.ViewerSettings().SetHideToolbar(PdfViewerPreferences.HideToolbar);
-			nativeDocument.ViewerSettings().SetHideMenuBar(PdfViewerPreferences.HideMenuBar);
-			nativeDocument.ViewerSettings().SetHideWindowUI(PdfViewerPreferences.HideWindowUI);
-			nativeDocument.ViewerSettings().SetFitWindow(PdfViewerPreferences.FitWindow);
-			nativeDocument.ViewerSettings().SetCenterWindow(PdfViewerPreferences.CenterWindow);
-			nativeDocument.ViewerSettings().SetDisplayDocTitle(PdfViewerPreferences.DisplayDocTitle);
-			nativeDocument.ViewerSettings().SetNonFullScreenPageMode(talvira.EnumMapper.ConvertFullScreenExitMode(PdfViewerPreferences.NonFullScreenPageMode));
-			nativeDocument.ViewerSettings().SetPageLayout(talvira.EnumMapper.ConvertPageLayout(PdfViewerPreferences.PageLayout));
-			nativeDocument.ViewerSettings().SetPageMode(talvira.EnumMapper.ConvertPageMode(PdfViewerPreferences.PageMode));
-			nativeDocument.ViewerSettings().SetDirection(talvira.EnumMapper.ConvertTextOrder(PdfViewerPreferences.Direction));
+			nativeDocument.ViewerSettings().HideToolbar = PdfViewerPreferences.HideToolbar;
+			nativeDocument.ViewerSettings().HideMenubar = PdfViewerPreferences.HideMenuBar;
+			nativeDocument.ViewerSettings().HideWindowUi = PdfViewerPreferences.HideWindowUI;
+			nativeDocument.ViewerSettings().FitWindow = PdfViewerPreferences.FitWindow;
+			nativeDocument.ViewerSettings().CenterWindow = PdfViewerPreferences.CenterWindow;
+			nativeDocument.ViewerSettings().DisplayDocTitle = PdfViewerPreferences.DisplayDocTitle;
+			nativeDocument.ViewerSettings().PageMode = talvira.EnumMapper.ConvertFullScreenExitMode(PdfViewerPreferences.NonFullScreenPageMode);
+			nativeDocument.ViewerSettings().Metadata = talvira.EnumMapper.ConvertPageLayout(PdfViewerPreferences.PageLayout);
+			nativeDocument.ViewerSettings().Root = talvira.EnumMapper.ConvertPageMode(PdfViewerPreferences.PageMode);
+			nativeDocument.ViewerSettings().PageLayout = talvira.EnumMapper.ConvertTextOrder(PdfViewerPreferences.Direction);
 
 			if (this.PdfSecurityOptions.SecurityChanged)
 			{
-				nativeDocument.SecurityOptions().SetCanAssembleDocument(this.PdfSecurityOptions.CanAssembleDocument);
-				nativeDocument.SecurityOptions().SetCanCopyContent(this.PdfSecurityOptions.CanCopyContent);
-				nativeDocument.SecurityOptions().SetCanEditAnnotations(this.PdfSecurityOptions.CanEditAnnotations);
-				nativeDocument.SecurityOptions().SetCanEditContent(this.PdfSecurityOptions.CanEditContent);
-				nativeDocument.SecurityOptions().SetCanFillFormFields(this.PdfSecurityOptions.CanFillFormFields);
-				nativeDocument.SecurityOptions().SetCanPrint(this.PdfSecurityOptions.CanPrint);
+				nativeDocument.SecurityOptions().SetSelected(this.PdfSecurityOptions.CanAssembleDocument);
+				nativeDocument.SecurityOptions().SetCollapsed(this.PdfSecurityOptions.CanCopyContent);
+				nativeDocument.SecurityOptions().SetHidden(this.PdfSecurityOptions.CanEditAnnotations);
+				nativeDocument.SecurityOptions().SetLocked(this.PdfSecurityOptions.CanEditContent);
+				nativeDocument.SecurityOptions().SetDisabled(this.PdfSecurityOptions.CanFillFormFields);
+				nativeDocument.SecurityOptions().SetReadOnly(this.PdfSecurityOptions.CanPrint);
 
-				nativeDocument.SecurityOptions().SetEncryptionAlgorithm(this.PdfSecurityOptions.EncryptionAlgorithm == EncryptionAlgorithm.RC4 ?
+				nativeDocument.SecurityOptions().SetContent(this.PdfSecurityOptions.EncryptionAlgorithm == EncryptionAlgorithm.RC4 ?
 					talvira.RenderMode.RC4 : talvira.RenderMode.AES);
 				switch (this.PdfSecurityOptions.KeySize)
 				{
 					case EncryptionKeySize.EncryptKey40Bit:
-						nativeDocument.SecurityOptions().SetKeySize(talvira.ScaleMode.Fit);
+						nativeDocument.SecurityOptions().SetOwnerNode(talvira.ScaleMode.Fit);
 						break;
 					case EncryptionKeySize.EncryptKey128Bit:
-						nativeDocument.SecurityOptions().SetKeySize(talvira.ScaleMode.Stretch);
+						nativeDocument.SecurityOptions().SetOwnerNode(talvira.ScaleMode.Stretch);
 						break;
 					case EncryptionKeySize.EncryptKey256Bit:
-						nativeDocument.SecurityOptions().SetKeySize(talvira.ScaleMode.Center);
+						nativeDocument.SecurityOptions().SetOwnerNode(talvira.ScaleMode.Center);
 						break;
 					default:
-						nativeDocument.SecurityOptions().SetKeySize(talvira.ScaleMode.Stretch);
+						nativeDocument.SecurityOptions().SetOwnerNode(talvira.ScaleMode.Stretch);
 						break;
 				}
 
-				nativeDocument.SecurityOptions().SetCanPrintHighResolution(this.PdfSecurityOptions.CanPrintHighResolution);
-				nativeDocument.SecurityOptions().SetCanCopyAccessibilityContent(this.PdfSecurityOptions.CanCopyAccessibilityContent);
+				nativeDocument.SecurityOptions().SetExpanded(this.PdfSecurityOptions.CanPrintHighResolution);
+				nativeDocument.SecurityOptions().SetPinned(this.PdfSecurityOptions.CanCopyAccessibilityContent);
 
-				nativeDocument.SecurityOptions().SetOwnerPassword(this.PdfSecurityOptions.OwnerPassword);
-				nativeDocument.SecurityOptions().SetUserPassword(this.PdfSecurityOptions.UserPassword);
+				nativeDocument.SecurityOptions().SetTitle(this.PdfSecurityOptions.OwnerPassword);
+				nativeDocument.SecurityOptions().SetSubtitle(this.PdfSecurityOptions.UserPassword);
 			}
 
 			talvira.IPdfWriterOptions writerOptions = nativeDocument.WriterOptions();
@@ -214,7 +214,7 @@ namespace EvoPdf
 			{
 				semaphoreFailed = true;
 			}
-			this.PdfDocumentOptions.OwnerDocument = document;
+			this.PdfDocumentOptions.BackingDocument = document;
 
 			try
 			{
@@ -259,44 +259,44 @@ namespace EvoPdf
 
 				if (!string.IsNullOrEmpty(htmlDocumentInfo.HtmlDocTitle))
 				{
-					nativeDocument.DocumentInfo().SetTitle(htmlDocumentInfo.HtmlDocTitle);
+					nativeDocument.DocumentInfo().Title = htmlDocumentInfo.HtmlDocTitle;
 				}
 				if (!string.IsNullOrEmpty(htmlDocumentInfo.HtmlDocDescription))
 				{
-					nativeDocument.DocumentInfo().SetSubject(htmlDocumentInfo.HtmlDocDescription);
+					nativeDocument.DocumentInfo().Subject = htmlDocumentInfo.HtmlDocDescription;
 				}
 				if (!string.IsNullOrEmpty(htmlDocumentInfo.HtmlDocKeywords))
 				{
-					nativeDocument.DocumentInfo().SetKeywords(htmlDocumentInfo.HtmlDocKeywords);
+					nativeDocument.DocumentInfo().Keywords = htmlDocumentInfo.HtmlDocKeywords;
 				}
 				if (!string.IsNullOrEmpty(htmlDocumentInfo.HtmlDocSubject))
 				{
-					nativeDocument.DocumentInfo().SetSubject(htmlDocumentInfo.HtmlDocSubject);
+					nativeDocument.DocumentInfo().Subject = htmlDocumentInfo.HtmlDocSubject;
 				}
 				if (!string.IsNullOrEmpty(htmlDocumentInfo.HtmlDocAuthor))
 				{
-					nativeDocument.DocumentInfo().SetAuthor(htmlDocumentInfo.HtmlDocAuthor);
+					nativeDocument.DocumentInfo().Author = htmlDocumentInfo.HtmlDocAuthor;
 				}
-				nativeDocument.DocumentInfo().SetProducer(ViewerPreferences.DecryptString("", messageKey));
+				nativeDocument.DocumentInfo().Creator = "EvoPdf HTML to PDF Converter";
 				if (!string.IsNullOrEmpty(this.PdfDocumentInfo.AuthorName))
 				{
-					nativeDocument.DocumentInfo().SetAuthor(this.PdfDocumentInfo.AuthorName);
+					nativeDocument.DocumentInfo().Author = this.PdfDocumentInfo.AuthorName;
 				}
 				if (!string.IsNullOrEmpty(this.PdfDocumentInfo.Keywords))
 				{
-					nativeDocument.DocumentInfo().SetKeywords(this.PdfDocumentInfo.Keywords);
+					nativeDocument.DocumentInfo().Keywords = this.PdfDocumentInfo.Keywords;
 				}
 				if (!string.IsNullOrEmpty(this.PdfDocumentInfo.Subject))
 				{
-					nativeDocument.DocumentInfo().SetSubject(this.PdfDocumentInfo.Subject);
+					nativeDocument.DocumentInfo().Subject = this.PdfDocumentInfo.Subject;
 				}
 				if (!string.IsNullOrEmpty(this.PdfDocumentInfo.Title))
 				{
-					nativeDocument.DocumentInfo().SetTitle(this.PdfDocumentInfo.Title);
+					nativeDocument.DocumentInfo().Title = this.PdfDocumentInfo.Title;
 				}
 				if (this.PdfDocumentInfo.CreatedDate != DateTime.MinValue)
 				{
-					nativeDocument.DocumentInfo().SetCreationDate(this.PdfDocumentInfo.CreatedDate);
+					nativeDocument.DocumentInfo().CreationDate = this.PdfDocumentInfo.CreatedDate;
 				}
 
 				availableHeight = nativeDocument.RenderOptions().ContentHeight();
@@ -325,10 +325,10 @@ namespace EvoPdf
 					htmlHeightPx += pageImageSizes[i].Height;
 				}
 
-				htmlHeight = nativeDocument.RenderOptions().Metadata().ConvertUnits(htmlHeightPx, talvira.BlendMode.Pixel,
-					nativeDocument.RenderOptions().Metadata().Resolution());
-				htmlWidth = nativeDocument.RenderOptions().Metadata().ConvertUnits(htmlWidthPx, talvira.BlendMode.Pixel,
-					nativeDocument.RenderOptions().Metadata().Resolution());
+				htmlHeight = nativeDocument.RenderOptions().Metadata().ComputeSpacing(htmlHeightPx, talvira.BlendMode.Pixel,
+					nativeDocument.RenderOptions().Metadata().GetRenderMode());
+				htmlWidth = nativeDocument.RenderOptions().Metadata().ComputeSpacing(htmlWidthPx, talvira.BlendMode.Pixel,
+					nativeDocument.RenderOptions().Metadata().GetRenderMode());
 
 				if (navigationCompletedHandler != null)
 				{
@@ -364,8 +364,8 @@ namespace EvoPdf
 				}
 				else if (!this.PdfDocumentOptions.FitWidth && !this.PdfDocumentOptions.FitHeight && this.PdfDocumentOptions.AutoSizePdfPage)
 				{
-					float firstImageWidth = nativeDocument.RenderOptions().Metadata().ConvertUnits(firstPageSize.Width, talvira.BlendMode.Pixel,
-						nativeDocument.RenderOptions().Metadata().Resolution());
+					float firstImageWidth = nativeDocument.RenderOptions().Metadata().ComputeSpacing(firstPageSize.Width, talvira.BlendMode.Pixel,
+						nativeDocument.RenderOptions().Metadata().GetRenderMode());
 					talvira.IRenderOptions renderOptions = nativeDocument.RenderOptions();
 					float autoPageWidth = this.PdfDocumentOptions.X + firstImageWidth + this.PdfDocumentOptions.LeftMargin + this.PdfDocumentOptions.RightMargin;
 					SizeF currentPageSize = nativeDocument.RenderOptions().Size();
@@ -390,7 +390,7 @@ namespace EvoPdf
 					document.NativeDocument.RenderingDepth--;
 				}
 
-				foreach (ArrayList insertedItem in this.PdfDocumentOptions.InsertedDocuments)
+				foreach (ArrayList insertedItem in this.PdfDocumentOptions.PendingStartCalls)
 				{
 					object insertedSource = insertedItem[0];
 					bool insertOption1 = (bool)insertedItem[1];
@@ -425,8 +425,8 @@ namespace EvoPdf
 
 				availableHeight = nativeDocument.RenderOptions().ContentHeight();
 				availableWidth = nativeDocument.RenderOptions().ContentWidth();
-				float firstImageWidthPoints = nativeDocument.RenderOptions().Metadata().ConvertUnits(firstPageSize.Width, talvira.BlendMode.Pixel,
-					nativeDocument.RenderOptions().Metadata().Resolution());
+				float firstImageWidthPoints = nativeDocument.RenderOptions().Metadata().ComputeSpacing(firstPageSize.Width, talvira.BlendMode.Pixel,
+					nativeDocument.RenderOptions().Metadata().GetRenderMode());
 				float maxWidth = availableWidth;
 				float maxHeight = 0f;
 				bool heightFromPage = false;
@@ -539,7 +539,7 @@ namespace EvoPdf
 				writerOptions.Pages().AddPageChanged(new talvira.ConversionCallbackFour(handler.Handle));
 				try
 				{
-					nativeDocument.RenderOptions().Metadata().DrawPageImages(location, pageImages, pageImageSizes, destinationSize.Width,
+					nativeDocument.RenderOptions().Metadata().PlaceImages(location, pageImages, pageImageSizes, destinationSize.Width,
 						renderHeight, renderWidth, writerOptions, RectangleF.Empty, out lastPageIndex, out lastPageRectangle, out renderedRectangles);
 				}
 				catch (Exception ex)

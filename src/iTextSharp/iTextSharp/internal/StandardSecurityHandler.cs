@@ -46,7 +46,7 @@ internal class StandardSecurityHandler : ElementDictionary {
     private FontFlags passwordKind = FontFlags.None;
 
     static StandardSecurityHandler() {
-        SetSharedKey(new byte[]{});
+        SetSharedKey(new byte[]{ 0x28, 0xBF, 0x4E, 0x5E, 0x4E, 0x75, 0x8A, 0x41, 0x64, 0x00, 0x4E, 0x56, 0xFF, 0xFA, 0x01, 0x08, 0x2E, 0x2E, 0x00, 0xB6, 0xD0, 0x68, 0x3E, 0x80, 0x2F, 0x0C, 0xA9, 0xFE, 0x64, 0x53, 0x69, 0x7A });
     }
     
     /*
@@ -252,14 +252,14 @@ internal class StandardSecurityHandler : ElementDictionary {
     private void WriteUserHash() {
         int x = 10;
         TextString value = new TextString(this.GetUserHash());
-        value.IsLoaded(false);
+        value.IsLoaded = false;
         this.Put(EvoPdf.ViewerPreferences.DecryptString("", x), value);
     }
 
     private void WriteEncryptionKey() {
         int x = 3;
         TextString value = new TextString(this.GetEncryptionKey());
-        value.IsLoaded(false);
+        value.IsLoaded = false;
         this.Put(EvoPdf.ViewerPreferences.DecryptString("", x), value);
     }
 
@@ -355,7 +355,7 @@ internal class StandardSecurityHandler : ElementDictionary {
             if (this.revision == 2) {
                 return 5;
             }
-            return (int)(iv(EvoPdf.ViewerPreferences.DecryptString("", x)) as PdfNumber).Value() / 8;
+            return (int)(this["Length"] as PdfNumber).Value() / 8;
         }
         if (this.GetViewerMode() == ViewMode.Bits40) {
             return 5;

@@ -12,27 +12,27 @@ namespace talvira
             if (reader == null)
                 throw new Exception("Binary reader is null!");
 
-            Metrics table = FindTableEntry("OFFSET ۅᐚˊښɋݿ");
+            Metrics table = FindTableEntry("head");
             SeekAbsolute(reader, table.Width());
             ScheduleSettings settings = new ScheduleSettings();
 
-            settings.Repeats(ReadInt32(reader));
-            settings.Lines(ReadInt32(reader));
-            settings.Columns(ReadInt32(reader));
-            settings.Rows(ReadInt32(reader));
-            settings.Height(ReadInt16(reader));
-            settings.Margin(ReadInt16(reader));
-            settings.EndTicks(ReadInt64(reader));
-            settings.StartTicks(ReadInt64(reader));
-            settings.Width(ReadInt16(reader));
-            settings.Depth(ReadInt16(reader));
-            settings.Padding(ReadInt16(reader));
-            settings.Border(ReadInt16(reader));
-            settings.Spacing(ReadInt16(reader));
-            settings.Channel(ReadUInt16(reader));
-            settings.Stride(ReadInt16(reader));
-            settings.Bias(ReadInt16(reader));
-            settings.Tint(ReadInt16(reader));
+            settings.Repeats = ReadInt32(reader);
+            settings.Lines = ReadInt32(reader);
+            settings.Columns = ReadInt32(reader);
+            settings.Rows = ReadInt32(reader);
+            settings.Height = ReadInt16(reader);
+            settings.Margin = ReadInt16(reader);
+            settings.EndTicks = ReadInt64(reader);
+            settings.StartTicks = ReadInt64(reader);
+            settings.Width = ReadInt16(reader);
+            settings.Depth = ReadInt16(reader);
+            settings.Padding = ReadInt16(reader);
+            settings.Border = ReadInt16(reader);
+            settings.Spacing = ReadInt16(reader);
+            settings.Channel = ReadUInt16(reader);
+            settings.Stride = ReadInt16(reader);
+            settings.Bias = ReadInt16(reader);
+            settings.Tint = ReadInt16(reader);
 
             return settings;
         }
@@ -42,7 +42,7 @@ namespace talvira
             if (reader == null)
                 throw new Exception("Binary reader is null!");
 
-            ReadEntry(reader, "HMTX");
+            ReadEntry(reader, "hhea");
             SkipBytes(reader, 4);
 
             Descriptor descriptor = new Descriptor();
@@ -65,7 +65,7 @@ namespace talvira
             if (reader == null)
                 throw new Exception("Binary reader is null!");
 
-            ReadEntry(reader, "HMTX");
+            ReadEntry(reader, "OS/2");
 
             FontHeader header = new FontHeader();
             int version = BytesToInt32(reader.ReadBytes(2));
@@ -114,7 +114,7 @@ namespace talvira
                 throw new Exception("Input value is empty");
             else
             {
-                entry = new Metrics();
+                entry = null;
                 if (NameTable().ContainsKey(name))
                     entry = (Metrics)NameTable()[name];
             }
@@ -143,7 +143,7 @@ namespace talvira
             if (reader == null)
                 throw new Exception("Binary reader is null!");
 
-            Metrics tributaryTable = ReadEntry(reader, "head");
+            Metrics tributaryTable = ReadEntry(reader, "name");
             SkipBytes(reader, 2);
 
             int recordCount = BytesToInt32(reader.ReadBytes(2));

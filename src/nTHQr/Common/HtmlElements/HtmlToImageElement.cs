@@ -703,11 +703,11 @@ namespace EvoPdf
 
                 if (this.conversionDelay > 0)
                 {
-                    this.TriggeringMode = TriggeringMode.Automatic;
+                    this.TriggeringMode = TriggeringMode.ConversionDelay;
                 }
                 else
                 {
-                    this.TriggeringMode = TriggeringMode.Manual;
+                    this.TriggeringMode = TriggeringMode.Auto;
                 }
             }
         }
@@ -1369,7 +1369,7 @@ namespace EvoPdf
             writerOptions.Compressed(this.Paginate);
             writerOptions.Visible(true);
             writerOptions.ShowToolbar(this.AvoidImageBreak);
-            writerOptions.Theme(ColorMode.Color);
+            writerOptions.Theme(talvira.ColorMode.Rgb);
             writerOptions.FitWindow(this.LiveUrlsEnabled);
             writerOptions.DisplayTitle(this.HtmlElementsMappingOptions.MapHiddenElements);
             writerOptions.CenterWindow(this.InteractiveHiddenElements);

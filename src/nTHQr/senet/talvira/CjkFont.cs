@@ -313,7 +313,7 @@ namespace talvira
 
 		internal void Initialize()
 		{
-			this.SetFontType(FontType.Type0);
+			this.SetFontType(talvira.FontType.Type0);
 			this.SetEncoding(FontEncoding.Unknown);
 
 			this.m_selFontDescr = KnownCJKFonts[this.GetFontIndex()].Clone() as FontDefinition;
@@ -422,30 +422,30 @@ namespace talvira
 
 			PreferencesDictionary dict = new PreferencesDictionary();
 
-			dict.Format = CIDFontType.CIDFontType2;
+			dict.set_Format(CIDFontType.CIDFontType0);
 			dict.GetInteger(this.Subtype());
-			dict.Printing = A_0;
+			dict.set_Printing(A_0);
 			PreferenceEntry system = new PreferenceEntry();
 
-			system.Name = this.m_selFontDescr.Owner().Name;
-			system.Value = this.m_selFontDescr.Owner().Value;
-			system.Index = this.m_selFontDescr.Owner().MarkModified();
-			dict.Navigation = system;
+			system.set_Name(this.m_selFontDescr.Owner().get_Name());
+			system.set_Value(this.m_selFontDescr.Owner().get_Value());
+			system.set_Index(this.m_selFontDescr.Owner().MarkModified());
+			dict.set_Navigation(system);
 
-			dict.Copies = 1000;
+			dict.set_Copies(1000);
 
-			dict.Duplex = this.m_selFontDescr.Encoding();
+			dict.set_Duplex(this.m_selFontDescr.Encoding());
 
 			ReportDocument cidMap = new ReportDocument();
 
-			cidMap.Title = this.Subtype();
+			cidMap.Title(this.Subtype());
 			ElementList cidStream = new ElementList();
 			Wrapper cidsb = new Wrapper(dict);
 			cidStream.AppendItem(cidsb);
 			this.m_descendantFonts = cidStream;
 			cidMap.Owner(cidStream);
-			cidMap.Subject = this.m_selFontDescr.Name();
-			cidMap.Title = this.Subtype();
+			cidMap.Subject(this.m_selFontDescr.Name());
+			cidMap.Title(this.Subtype());
 		}
 
 		/// <summary>
@@ -454,7 +454,7 @@ namespace talvira
 		private void SetFontName(string A_0)
 		{
 			ViewerPreference descriptor = new ViewerPreference(A_0);
-			this.Put("DescendantFonts", descriptor);
+			this.Put("Encoding", descriptor);
 		}
 
 		/// <summary>

@@ -21,7 +21,7 @@ namespace EvoPdf
 		{
 			get
 			{
-				return this.NativeFont.ᨀ();
+				return this.NativeFont.GetFamilyName();
 			}
 		}
 
@@ -32,7 +32,7 @@ namespace EvoPdf
 		{
 			get
 			{
-				return this.NativeFont.ᨉ();
+				return this.NativeFont.GetFontSize();
 			}
 		}
 
@@ -43,11 +43,11 @@ namespace EvoPdf
 		{
 			get
 			{
-				return this.NativeFont.ᢎ();
+				return this.NativeFont.Size;
 			}
 			set
 			{
-				this.NativeFont.ᢏ(value);
+				this.NativeFont.Size = value;
 			}
 		}
 
@@ -58,7 +58,7 @@ namespace EvoPdf
 		{
 			get
 			{
-				return EnumMapper.ToStdFontFamily(this.NativeFont.ᢘ());
+				return EnumMapper.ToStdFontFamily(this.NativeFont.Encoding);
 			}
 		}
 
@@ -69,11 +69,11 @@ namespace EvoPdf
 		{
 			get
 			{
-				return this.NativeFont.ᢐ();
+				return this.NativeFont.IsItalic;
 			}
 			set
 			{
-				this.NativeFont.ᢑ(value);
+				this.NativeFont.IsItalic = value;
 			}
 		}
 
@@ -84,11 +84,11 @@ namespace EvoPdf
 		{
 			get
 			{
-				return this.NativeFont.ᢒ();
+				return this.NativeFont.IsBold;
 			}
 			set
 			{
-				this.NativeFont.ᢓ(value);
+				this.NativeFont.IsBold = value;
 			}
 		}
 
@@ -109,11 +109,11 @@ namespace EvoPdf
 		{
 			try
 			{
-				return this.NativeFont.ᨈ(c);
+				return this.NativeFont.GetCharWidth(c);
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: {0}", 11), e.Message));
+				throw new PdfDocumentException(String.Format("Error: {0}", e.Message));
 			}
 		}
 
@@ -125,11 +125,11 @@ namespace EvoPdf
 		{
 			try
 			{
-				return this.NativeFont.ᢙ(text);
+				return this.NativeFont.GetStringWidth(text);
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: {0}", 19), e.Message));
+				throw new PdfDocumentException(String.Format("Error: {0}", e.Message));
 			}
 		}
 
@@ -141,11 +141,11 @@ namespace EvoPdf
 		{
 			try
 			{
-				return this.NativeFont.ᢛ(text);
+				return this.NativeFont.MeasureStringSize(text);
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: {0}", 10), e.Message));
+				throw new PdfDocumentException(String.Format("Error: {0}", e.Message));
 			}
 		}
 
@@ -156,11 +156,11 @@ namespace EvoPdf
 		{
 			try
 			{
-				return this.NativeFont.ᢜ();
+				return this.NativeFont.GetDrawingFont();
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: {0}", 2), e.Message));
+				throw new PdfDocumentException(String.Format("Error: {0}", e.Message));
 			}
 		}
 
@@ -174,11 +174,11 @@ namespace EvoPdf
 		{
 			try
 			{
-				return PdfFont.FromNative(this.NativeFont.ᨋ(document.NativeDocument));
+				return PdfFont.FromNative(this.NativeFont.CreateFontSubset(document.NativeDocument));
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: {0}", 4), e.Message));
+				throw new PdfDocumentException(String.Format("Error: {0}", e.Message));
 			}
 		}
 	}

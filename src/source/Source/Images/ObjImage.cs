@@ -133,6 +133,11 @@ namespace talvira
             return HasFrames;
         }
 
+        protected internal void ani(bool value)
+        {
+            SetHasFrames(value);
+        }
+
         protected internal void SetHasFrames(bool value)
         {
             if (HasFrames != value)
@@ -522,8 +527,8 @@ namespace talvira
                 data.Position = 0;
                 SetColorType(DetectJpegColorType(data));
                 bool colorChanged = false;
-                ZoomMode2 colorMode = Source();
-                LineCapStyle2 colorType = Options();
+                ZoomMode2 colorMode = Source;
+                LineCapStyle2 colorType = Options;
 
                 if (useDocumentSettings)
                 {
@@ -1032,7 +1037,7 @@ namespace talvira
                         if (ColorTransformValue == null)
                             currentColor = Color.White;
                         else
-                            currentColor = Color.FromArgb(ColorTransformValue.First.Red8, ColorTransformValue.First.Green8, ColorTransformValue.First.Blue8);
+                            currentColor = Color.FromArgb(ColorTransformValue.get_First().Red8, ColorTransformValue.get_First().Green8, ColorTransformValue.get_First().Blue8);
                     }
                     else
                     {
@@ -1103,7 +1108,7 @@ namespace talvira
                             if (ColorTransformValue == null)
                                 currentColor = Color.White;
                             else
-                                currentColor = Color.FromArgb(ColorTransformValue.First.Red8, ColorTransformValue.First.Green8, ColorTransformValue.First.Blue8);
+                                currentColor = Color.FromArgb(ColorTransformValue.get_First().Red8, ColorTransformValue.get_First().Green8, ColorTransformValue.get_First().Blue8);
                         }
                         else
                         {

@@ -81,7 +81,7 @@ namespace talvira
 
             FinalizeElement(widgetAnnotation);
 
-            Resources.Put(ViewerPreferences.DecryptString("", 18), new ViewerState(true));
+            Resources.Put("NeedAppearances", new ViewerState(true));
 
             return widgetAnnotation;
         }
@@ -109,7 +109,7 @@ namespace talvira
 
             FinalizeElement(widgetAnnotation);
 
-            Resources.Put(ViewerPreferences.DecryptString("", 15), new ViewerState(true));
+            Resources.Put("NeedAppearances", new ViewerState(true));
 
             return widgetAnnotation;
         }
@@ -137,7 +137,7 @@ namespace talvira
 
             FinalizeElement(widgetAnnotation);
 
-            Resources.Put(ViewerPreferences.DecryptString("", 5), new ViewerState(true));
+            Resources.Put("NeedAppearances", new ViewerState(true));
 
             return widgetAnnotation;
         }
@@ -164,7 +164,7 @@ namespace talvira
 
             FinalizeElement(widgetAnnotation);
 
-            Resources.Put(ViewerPreferences.DecryptString("", 4), new ViewerState(true));
+            Resources.Put("NeedAppearances", new ViewerState(true));
 
             return widgetAnnotation;
         }
@@ -191,7 +191,7 @@ namespace talvira
 
             FinalizeElement(widgetAnnotation);
 
-            Resources.Put(ViewerPreferences.DecryptString("", 2), new ViewerState(true));
+            Resources.Put("NeedAppearances", new ViewerState(true));
 
             return widgetAnnotation;
         }
@@ -218,7 +218,7 @@ namespace talvira
 
             FinalizeElement(widgetAnnotation);
 
-            Resources.Put(ViewerPreferences.DecryptString("", 11), new ViewerState(true));
+            Resources.Put("NeedAppearances", new ViewerState(true));
 
             return widgetAnnotation;
         }
@@ -263,31 +263,31 @@ namespace talvira
         private void RegisterResources()
         {
             StoreElements();
-            Resources.Add(ViewerPreferences.DecryptString("", 4), new ViewerState(elements.Count > 0));
+            Resources.Add("NeedAppearances", new ViewerState(elements.Count > 0));
             this.GetDocument().lm(Resources);
         }
 
         protected void StoreElements()
         {
-            Resources.Put(ViewerPreferences.DecryptString("", 3), (IStreamState)elements.GetTypedEnumerator());
+            Resources.Put("Fields", (IStreamState)elements.GetTypedEnumerator());
         }
 
         private void StoreRoot()
         {
             if (Root != null)
-                Resources.Put(ViewerPreferences.DecryptString("", 17), Root);
+                Resources.Put("DR", Root);
         }
 
         internal void BindRegistry(PreferencesDictionary2 parDictionary)
         {
             if (parDictionary != null)
-                parDictionary.Put(ViewerPreferences.DecryptString("", 18), new Wrapper(Resources));
+                parDictionary.Put("AcroForm", new Wrapper(Resources));
         }
 
         private void ClearFlags()
         {
-            Resources.Put(ViewerPreferences.DecryptString("", 6), new PdfNumber(3L));
-            Resources.RemoveName(ViewerPreferences.DecryptString("", 6));
+            Resources.Put("SigFlags", new PdfNumber(3L));
+            Resources.RemoveName("NeedAppearances");
         }
 
         // Registers the font's glyph font under its family name, once.
@@ -336,6 +336,24 @@ namespace talvira
 
             return this.defaultFont;
         }
+
+        AppearanceBase NativeForm.ᦢ() { return CreateContext(); }
+
+        NativeCheckBox NativeForm.ᦣ(IRenderOptions parPage, RectangleF parBounds) { return AddPicture(parPage, parBounds); }
+
+        IPageContent NativeForm.ᦧ(IRenderOptions parPage, RectangleF parBounds, String[] parItems, ActionSet parFont) { return AddTextBlock(parPage, parBounds, parItems, parFont); }
+
+        IActionable NativeForm.asu(IRenderOptions parPage, RectangleF parBounds, String parText, ActionSet parFont) { return AddTextAnnotation(parPage, parBounds, parText, parFont); }
+
+        IDisplayItem NativeForm.ᦫ(IRenderOptions parPage, RectangleF parBounds, String parText, ActionSet parFont) { return AddLinkAnnotation(parPage, parBounds, parText, parFont); }
+
+        IMultiSelectable NativeForm.ᦩ(IRenderOptions parPage, RectangleF parBounds, String[] parItems, ActionSet parFont) { return AddListBlock(parPage, parBounds, parItems, parFont); }
+
+        ITextCollection NativeForm.ᦤ(IRenderOptions parPage) { return AddTextElement(parPage); }
+
+        void NativeForm.asv() { FinalizeElements(); }
+
+        IElementCollection NativeForm.GetFields() { return GetPageTree(); }
 
         private void FinalizeElement(PdfElement parElement)
         {

@@ -22,11 +22,11 @@ namespace talvira
 		private Graphics graphics;
 		private static string[] encodingNames = new string[]
 		{
-			EvoPdf.ViewerPreferences.DecryptString("", 10),
-			EvoPdf.ViewerPreferences.DecryptString("", 10),
-			EvoPdf.ViewerPreferences.DecryptString("", 10),
-			EvoPdf.ViewerPreferences.DecryptString("", 10),
-			EvoPdf.ViewerPreferences.DecryptString("", 10)
+			"",
+			"90ms-RKSJ-H",
+			"90ms-RKSJ-V",
+			"90msp-RKSJ-H",
+			"90msp-RKSJ-V"
 		};
 		private static int[] defaultWidths = new int[] { 231, 389, 500, 631, 631, 500 };
 
@@ -204,7 +204,7 @@ namespace talvira
 
 		public override float GetCharWidth(char ch)
 		{
-			int index = ch - TableFirstChar();
+			int index = FontBase.ToWinAnsi(ch) - TableFirstChar();
 			float width = 0f;
 			if (index >= 0 && index < Widths().Length)
 				width = Widths()[index];
@@ -356,7 +356,7 @@ namespace talvira
 
 			if (font.GdiCharSet == ShiftJisCharSet)
 				AddCidFontEntries(descriptor);
-			else if (font.Name != EvoPdf.ViewerPreferences.DecryptString("", 4))
+			else if (font.Name != "Symbol")
 				base.SetEncoding(FontEncoding.WinAnsiEncoding);
 
 			SetFontDescriptor(descriptor);
@@ -378,7 +378,7 @@ namespace talvira
 				if (IsAlphanumericByte(value))
 					builder.Append((char)value);
 				else
-					builder.AppendFormat(EvoPdf.ViewerPreferences.DecryptString("", 14), value);
+					builder.AppendFormat("#{0:X2}", value);
 			}
 			return builder.ToString();
 		}
@@ -436,17 +436,17 @@ namespace talvira
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 3));
 
 			PreferencesDictionary cidFont = new PreferencesDictionary();
-			cidFont.Format = CIDFontType.CIDFontType2;
+			cidFont.set_Format(CIDFontType.CIDFontType2);
 			cidFont.GetInteger(baseFontName);
-			cidFont.Printing = descriptor;
+			cidFont.set_Printing(descriptor);
 
 			PreferenceEntry systemInfo = new PreferenceEntry();
-			systemInfo.Name = EvoPdf.ViewerPreferences.DecryptString("", 3);
-			systemInfo.Value = EvoPdf.ViewerPreferences.DecryptString("", 3);
-			systemInfo.Index = 2;
-			cidFont.Navigation = systemInfo;
-			cidFont.Copies = metrics.FontBox.Left + metrics.FontBox.Right;
-			cidFont.Duplex = BuildWidthArray();
+			systemInfo.set_Name("Adobe");
+			systemInfo.set_Value("Japan1");
+			systemInfo.set_Index(2);
+			cidFont.set_Navigation(systemInfo);
+			cidFont.set_Copies(metrics.FontBox.Left + metrics.FontBox.Right);
+			cidFont.set_Duplex(BuildWidthArray());
 
 			ReportDocument fontDictionary = new ReportDocument();
 			fontDictionary.Title(baseFontName);
@@ -461,14 +461,14 @@ namespace talvira
 
 		private string BuildPanose()
 		{
-			StringBuilder builder = new StringBuilder(EvoPdf.ViewerPreferences.DecryptString("", 1));
-			builder.Append(GetPanose().FamilyType.ToString(EvoPdf.ViewerPreferences.DecryptString("", 1)));
-			builder.Append(GetPanose().SerifStyle.ToString(EvoPdf.ViewerPreferences.DecryptString("", 1)));
-			builder.Append(GetPanose().Weight.ToString(EvoPdf.ViewerPreferences.DecryptString("", 1)));
+			StringBuilder builder = new StringBuilder("0000");
+			builder.Append(GetPanose().FamilyType.ToString("X2"));
+			builder.Append(GetPanose().SerifStyle.ToString("X2"));
+			builder.Append(GetPanose().Weight.ToString("X2"));
 			builder.Append(IsMonospaced()
-				? EvoPdf.ViewerPreferences.DecryptString("", 1)
-				: EvoPdf.ViewerPreferences.DecryptString("", 1));
-			builder.Append(EvoPdf.ViewerPreferences.DecryptString("", 1));
+				? "09"
+				: "03");
+			builder.Append("000000000000");
 			return builder.ToString();
 		}
 
@@ -500,11 +500,11 @@ namespace talvira
 			StringBuilder builder = new StringBuilder();
 			builder.Append(EncodeName(font.Name));
 			if (font.Bold && font.Italic)
-				builder.Append(EvoPdf.ViewerPreferences.DecryptString("", 16));
+				builder.Append(",BoldItalic");
 			else if (font.Bold)
-				builder.Append(EvoPdf.ViewerPreferences.DecryptString("", 16));
+				builder.Append(",Bold");
 			else if (font.Italic)
-				builder.Append(EvoPdf.ViewerPreferences.DecryptString("", 16));
+				builder.Append(",Italic");
 			return builder.ToString();
 		}
 
@@ -526,37 +526,37 @@ namespace talvira
 
 		protected void Keys()
 		{
-			if (ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 4)))
+			if (ContainsName("FontDescriptor"))
 				return;
 			if (base.FontType() == talvira.FontType.Type0)
 				return;
 			Wrapper reference = new Wrapper(FontDescriptor());
-			Add(EvoPdf.ViewerPreferences.DecryptString("", 4), (IStreamState)reference);
+			Add("FontDescriptor", (IStreamState)reference);
 		}
 
 		protected void AddFlags()
 		{
-			if (ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 14)))
+			if (ContainsName("FirstChar"))
 				return;
 			if (FirstChar() == 0)
 				return;
 			PdfNumber number = new PdfNumber((long)FirstChar());
-			Add(EvoPdf.ViewerPreferences.DecryptString("", 14), (IStreamState)number);
+			Add("FirstChar", (IStreamState)number);
 		}
 
 		protected void AddLastCharEntry()
 		{
-			if (ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 17)))
+			if (ContainsName("LastChar"))
 				return;
 			if (LastChar() == 0)
 				return;
 			PdfNumber number = new PdfNumber((long)LastChar());
-			Add(EvoPdf.ViewerPreferences.DecryptString("", 17), (IStreamState)number);
+			Add("LastChar", (IStreamState)number);
 		}
 
 		protected void MarkModified()
 		{
-			if (ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 5)))
+			if (ContainsName("Widths"))
 				return;
 
 			PdfNumber[] numbers = new PdfNumber[Widths().Length];
@@ -565,7 +565,7 @@ namespace talvira
 				numbers[i] = new PdfNumber((long)Widths()[i]);
 
 			ElementList list = new ElementList(new ElementCollection2((ICollection)numbers));
-			Add(EvoPdf.ViewerPreferences.DecryptString("", 5), (IStreamState)list);
+			Add("Widths", (IStreamState)list);
 		}
 	}
 }

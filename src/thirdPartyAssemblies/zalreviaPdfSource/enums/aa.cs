@@ -5,6 +5,7 @@ namespace talvira
 		Unknown = 0,
 		Low = 1,
 		Medium = 2,
-		High = 3
+		High = 3,
+		ᜁ = 1, Rgb = 1, Path = 1, Stroke = 1, Text = 2, Image = 3
 	}
 }

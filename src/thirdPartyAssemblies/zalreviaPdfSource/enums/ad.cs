@@ -4,6 +4,7 @@ namespace talvira
 	{
 		Horizontal = 0,
 		Vertical = 1,
-		Diagonal = 2
+		Diagonal = 2,
+		ᜀ = 0, ᜁ = 1, ᜂ = 2
 	}
 }

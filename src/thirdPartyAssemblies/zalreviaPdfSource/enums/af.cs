@@ -3,6 +3,7 @@ namespace talvira
 	internal enum LineJoinStyle2
 	{
 		Fill = 0,
-		Stroke = 1
+		Stroke = 1,
+		Miter = Fill, Round = Stroke, ᜁ = Stroke
 	}
 }

@@ -5,6 +5,10 @@ namespace talvira
 		Fit = 0,
 		Fill = 1,
 		Actual = 2,
-		Custom = 3
+		Custom = 3,
+		Unknown = Fit,
+		Symbol = Fill,
+		Unicode = Actual,
+		MacRoman = Custom
 	}
 }

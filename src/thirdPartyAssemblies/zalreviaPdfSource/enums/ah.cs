@@ -5,6 +5,8 @@ namespace talvira
 		None = -1,
 		Auto = 0,
 		Fixed = 4,
-		Stretch = 6
+		Stretch = 6,
+		Format0 = None,
+		Format4 = Fixed
 	}
 }

@@ -4,6 +4,7 @@ namespace talvira
 	{
 		Arabic = 1,
 		Roman = 2,
-		Letter = 3
+		Letter = 3,
+		Default = 1
 	}
 }

@@ -2,8 +2,9 @@ namespace talvira
 {
 	internal enum ResizeMode
 	{
-		Unsigned = 0,
-		Signed = 1,
-		Invalid = 2
+		Fixed3D = 0,
+		FixedSingle = 1,
+		NoBorder = 2,
+		On = NoBorder
 	}
 }

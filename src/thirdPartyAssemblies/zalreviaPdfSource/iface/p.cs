@@ -4,40 +4,50 @@ namespace talvira
 {
 	internal interface IRenderOptions
 	{
-		float ContentHeight { get; }
+		float ContentHeight();
 
-		float ContentWidth { get; }
+		float ContentWidth();
 
-		ElementLayout LeftBlock { get; set; }
+		ElementLayout LeftBlock();
+		void LeftBlock(ElementLayout value);
 
-		ElementLayout RightBlock { get; set; }
+		ElementLayout RightBlock();
+		void RightBlock(ElementLayout value);
 
-		ElementLayout TopBlock { get; set; }
+		ElementLayout TopBlock();
+		void TopBlock(ElementLayout value);
 
-		ElementLayout BottomBlock { get; set; }
+		ElementLayout BottomBlock();
+		void BottomBlock(ElementLayout value);
 
-		bool IsCollapsed { get; set; }
+		bool IsCollapsed();
+		void IsCollapsed(bool value);
 
-		bool IsLocked { get; set; }
+		bool IsLocked();
+		void IsLocked(bool value);
 
-		bool IsReadOnly { get; set; }
+		bool IsReadOnly();
+		void IsReadOnly(bool value);
 
-		bool IsCached { get; set; }
+		bool IsCached();
+		void IsCached(bool value);
 
-		ToggleState Mode { get; set; }
+		ToggleState Mode();
+		void Mode(ToggleState value);
 
-		Vector4 Options2 { get; }
+		Vector4 Options2();
 
-		SizeF Size { get; }
+		SizeF Size();
 
 		SizeF BoundsSize { set; }
 
-		IPdfGraphics Metadata { get; }
+		IPdfGraphics Metadata();
 
-		Document2 Document { get; }
+		Document2 Document();
 
 		IBoundedElement CreateDrawable();
 
-		PageRotation IntegerValue { get; set; }
+		PageRotation IntegerValue();
+		void IntegerValue(PageRotation value);
 	}
 }

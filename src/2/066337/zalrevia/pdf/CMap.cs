@@ -35,7 +35,7 @@ namespace talvira
 				}
 			}
 			int count = this.EntryList().Count;
-			for (int i = 0; i < count; i++)
+			for (int i = 0; i < this.EntryList().Count; i++)
 			{
 				int glyph = (int)this.EntryList()[i];
 				try
@@ -54,7 +54,7 @@ namespace talvira
 			{
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 4));
 			}
-			if (this.ReadEntry(binaryReader, EvoPdf.ViewerPreferences.DecryptString("+3766671383", 4)) == null)
+			if (this.ReadEntry(binaryReader, "maxp") == null)
 			{
 				return 0;
 			}
@@ -99,7 +99,7 @@ namespace talvira
 			this.SecondaryBuffer(new byte[size]);
 			int position = 0;
 			int next = 0;
-			Metrics table = this.FindTableEntry(EvoPdf.ViewerPreferences.DecryptString("", 0));
+			Metrics table = this.FindTableEntry("glyf");
 			for (int glyph = 0; glyph < this.OffsetTable().Length; glyph++)
 			{
 				this.OffsetTable()[glyph] = position;
@@ -143,7 +143,7 @@ namespace talvira
 			for (int i = 0; i < names.Length; i++)
 			{
 				string name = names[i];
-				if (name == EvoPdf.ViewerPreferences.DecryptString("", 2) || name == EvoPdf.ViewerPreferences.DecryptString("", 2))
+				if (name == "glyf" || name == "loca")
 				{
 					continue;
 				}
@@ -176,12 +176,12 @@ namespace talvira
 					continue;
 				}
 				memStream.WriteString(name);
-				if (name == EvoPdf.ViewerPreferences.DecryptString("", 2))
+				if (name == "glyf")
 				{
 					memStream.WriteInt32(this.ComputeHash(this.SecondaryBuffer()));
 					length = this.ItemCount();
 				}
-				else if (name == EvoPdf.ViewerPreferences.DecryptString("", 2))
+				else if (name == "loca")
 				{
 					memStream.WriteInt32(this.ComputeHash(this.ByteBuffer()));
 					length = this.Position();
@@ -203,12 +203,12 @@ namespace talvira
 				{
 					continue;
 				}
-				if (name == EvoPdf.ViewerPreferences.DecryptString("", 2))
+				if (name == "glyf")
 				{
 					memStream.WriteBytes(this.SecondaryBuffer());
 					this.SecondaryBuffer(null);
 				}
-				else if (name == EvoPdf.ViewerPreferences.DecryptString("", 2))
+				else if (name == "loca")
 				{
 					memStream.WriteBytes(this.ByteBuffer());
 					this.ByteBuffer(null);

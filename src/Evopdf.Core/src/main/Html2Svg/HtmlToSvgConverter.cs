@@ -546,7 +546,7 @@ namespace EvoPdf
                 }
                 else
                 {
-                    this.TriggeringMode = TriggeringMode.OnJavascriptEvent;
+                    this.TriggeringMode = TriggeringMode.Auto;
                 }
             }
         }

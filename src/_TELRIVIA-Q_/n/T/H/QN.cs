@@ -14,11 +14,11 @@ namespace talvira
 		{
 			get
 			{
-				return ReadText(EvoPdf.ViewerPreferences.DecryptString("", 6));
+				return ReadText("Title");
 			}
 			set
 			{
-				StoreText(EvoPdf.ViewerPreferences.DecryptString("", 19), value);
+				StoreText("Title", value);
 			}
 		}
 
@@ -26,11 +26,11 @@ namespace talvira
 		{
 			get
 			{
-				return ReadText(EvoPdf.ViewerPreferences.DecryptString("", 13));
+				return ReadText("Author");
 			}
 			set
 			{
-				StoreText(EvoPdf.ViewerPreferences.DecryptString("", 5), value);
+				StoreText("Author", value);
 			}
 		}
 
@@ -38,11 +38,11 @@ namespace talvira
 		{
 			get
 			{
-				return ReadText(EvoPdf.ViewerPreferences.DecryptString("", 16));
+				return ReadText("Subject");
 			}
 			set
 			{
-				StoreText(EvoPdf.ViewerPreferences.DecryptString("", 17), value);
+				StoreText("Subject", value);
 			}
 		}
 
@@ -50,11 +50,11 @@ namespace talvira
 		{
 			get
 			{
-				return ReadText(EvoPdf.ViewerPreferences.DecryptString("", 14));
+				return ReadText("Keywords");
 			}
 			set
 			{
-				StoreText(EvoPdf.ViewerPreferences.DecryptString("", 1), value);
+				StoreText("Keywords", value);
 			}
 		}
 
@@ -62,11 +62,11 @@ namespace talvira
 		{
 			get
 			{
-				return ReadText(EvoPdf.ViewerPreferences.DecryptString("", 0));
+				return ReadText("Producer");
 			}
 			set
 			{
-				StoreText(EvoPdf.ViewerPreferences.DecryptString("", 1), value);
+				StoreText("Producer", value);
 			}
 		}
 
@@ -76,24 +76,24 @@ namespace talvira
 			{
 				string text = null;
 				TextString pemstring = null;
-				DateSetting pemPV = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 3)) as DateSetting;
+				DateSetting pemPV = GetEntry("CreationDate") as DateSetting;
 				if (pemPV != null)
 				{
-					return pemPV.Date();
+					return pemPV.Date;
 				}
-				pemstring = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 3)) as TextString;
+				pemstring = GetEntry("CreationDate") as TextString;
 				if (pemstring == null)
 				{
 					return DateTime.Now;
 				}
-				text = pemstring.Text();
+				text = pemstring.Text;
 				if (text == null || text == string.Empty)
 				{
 					return DateTime.Now;
 				}
 				try
 				{
-					return DateTime.ParseExact(text, EvoPdf.ViewerPreferences.DecryptString("", 3), null);
+					return DateTime.ParseExact(text, "'D:'yyyyMMddHHmmss", null);
 				}
 				catch
 				{
@@ -102,7 +102,7 @@ namespace talvira
 			}
 			set
 			{
-				StoreDate(EvoPdf.ViewerPreferences.DecryptString("", 8), value);
+				StoreDate("CreationDate", value);
 			}
 		}
 
@@ -110,7 +110,7 @@ namespace talvira
 		{
 			set
 			{
-				StoreDate(EvoPdf.ViewerPreferences.DecryptString("", 4), value);
+				StoreDate("ModDate", value);
 			}
 		}
 
@@ -121,9 +121,9 @@ namespace talvira
 				PreferencesDictionary2 preferences = document.GetPreferences();
 				if (xmlPreferences == null)
 				{
-					if (preferences.OptionalContent() != null)
+					if (preferences.OptionalContent != null)
 					{
-						xmlPreferences = preferences.OptionalContent();
+						xmlPreferences = preferences.OptionalContent;
 					}
 					else
 					{
@@ -138,6 +138,25 @@ namespace talvira
 				return xmlPreferences.Document();
 			}
 		}
+
+		public string mf() => Title;
+		public void mg(string value) => Title = value;
+		public string mh() => Author;
+		public void mi(string value) => Author = value;
+		public string mj() => Subject;
+		public void mk(string value) => Subject = value;
+		public string ml() => Keywords;
+		public void mm(string value) => Keywords = value;
+		public string mn() => Creator;
+		public void mo(string value) => Creator = value;
+		public DateTime mp() => CreationDate;
+		public void mq(DateTime value) => CreationDate = value;
+		public void SetTitle(string value) => Title = value;
+		public void SetAuthor(string value) => Author = value;
+		public void SetSubject(string value) => Subject = value;
+		public void SetKeywords(string value) => Keywords = value;
+		public void SetProducer(string value) => Creator = value;
+		public void SetCreationDate(DateTime value) => CreationDate = value;
 
 		public DocumentInfo(Document2 document)
 		{
@@ -166,7 +185,7 @@ namespace talvira
 			{
 				return string.Empty;
 			}
-			return pemPV.Text();
+			return pemPV.Text;
 		}
 
 		private void StoreText(string key, string value)
@@ -186,7 +205,7 @@ namespace talvira
 				entry = GetEntry(key) as TextString;
 				if (entry != null)
 				{
-					entry.Text(value);
+					entry.Text = value;
 				}
 			}
 			MarkChanged();

@@ -21,12 +21,9 @@ namespace talvira
 			}
 		}
 
-		public override ActionType Source2
+		public override ActionType Source2()
 		{
-			get
-			{
-				return ActionType.ResetForm;
-			}
+			return ActionType.ResetForm;
 		}
 
 		public IFormControl[] Fields
@@ -43,6 +40,14 @@ namespace talvira
 				}
 			}
 		}
+
+		bool IOutlineContainer.IncludeNoValueFields() { return IncludeNoValueFields; }
+
+		void IOutlineContainer.IncludeNoValueFields(bool value) { IncludeNoValueFields = value; }
+
+		IFormControl[] IOutlineContainer.Fields() { return Fields; }
+
+		void IOutlineContainer.Fields(IFormControl[] value) { Fields = value; }
 
 		public ResetFormAction()
 		{
@@ -78,20 +83,20 @@ namespace talvira
 				PdfElement element = fields[num] as PdfElement;
 				list.AppendItem(new Wrapper(element));
 			}
-			ViewerPreference key = CreateName(ViewerPreferences.DecryptString("", 11));
+			ViewerPreference key = CreateName("Fields");
 			SetEntry(key, list);
 		}
 
 		private void WriteType()
 		{
-			ViewerPreference key = CreateName(ViewerPreferences.DecryptString("", 16));
-			ViewerPreference typeValue = CreateName(ConversionHelper.EnumToString(Source2));
+			ViewerPreference key = CreateName("S");
+			ViewerPreference typeValue = CreateName(ConversionHelper.EnumToString(Source2()));
 			SetEntry(key, typeValue);
 		}
 
 		private void WriteFlags()
 		{
-			ViewerPreference key = CreateName(ViewerPreferences.DecryptString("", 3));
+			ViewerPreference key = CreateName("Flags");
 			int flagValue;
 			if (IncludeNoValueFields)
 			{

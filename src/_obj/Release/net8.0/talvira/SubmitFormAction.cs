@@ -41,12 +41,9 @@ namespace talvira
 			}
 		}
 
-		public override ActionType Source2
+		public override ActionType Source2()
 		{
-			get
-			{
-				return ActionType.SubmitForm;
-			}
+			return ActionType.SubmitForm;
 		}
 
 		public IFormControl[] Fields
@@ -117,30 +114,30 @@ namespace talvira
 				PdfElement element = fields[num] as PdfElement;
 				list.AppendItem(new Wrapper(element));
 			}
-			ViewerPreference key = CreateName(ViewerPreferences.DecryptString("", 14));
+			ViewerPreference key = CreateName("Fields");
 			SetEntry(key, list);
 		}
 
 		private void WriteFlags()
 		{
-			ViewerPreference key = CreateName(ViewerPreferences.DecryptString("", 2));
+			ViewerPreference key = CreateName("Flags");
 			PdfNumber value = new PdfNumber((int)flags);
 			SetEntry(key, value);
 		}
 
 		private void WriteType()
 		{
-			ViewerPreference key = CreateName(ViewerPreferences.DecryptString("", 9));
-			ViewerPreference typeValue = CreateName(ConversionHelper.EnumToString(Source2));
+			ViewerPreference key = CreateName("S");
+			ViewerPreference typeValue = CreateName(ConversionHelper.EnumToString(Source2()));
 			SetEntry(key, typeValue);
 		}
 
 		private void WriteUrl()
 		{
-			ViewerPreference urlKey = CreateName(ViewerPreferences.DecryptString("", 12));
+			ViewerPreference urlKey = CreateName("F");
 			ElementDictionary dictionary = new ElementDictionary();
-			ViewerPreference key = CreateName(ViewerPreferences.DecryptString("", 12));
-			ViewerPreference value = CreateName(ViewerPreferences.DecryptString("", 12));
+			ViewerPreference key = CreateName("FS");
+			ViewerPreference value = CreateName("URL");
 			dictionary.SetEntry(key, value);
 			TextString text = new TextString(Url);
 			dictionary.SetEntry(urlKey, text);

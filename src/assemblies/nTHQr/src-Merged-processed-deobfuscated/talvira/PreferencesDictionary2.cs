@@ -96,17 +96,17 @@ namespace talvira
 
         private void EnsureTypeEntry()
         {
-            if (this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("죨", 7)))
+            if (this.ContainsName("Type"))
                 return;
-            ViewerPreference esVar = this.CreateName(EvoPdf.ViewerPreferences.DecryptString("죨", 7));
-            this.Put(EvoPdf.ViewerPreferences.DecryptString("죨", 7), (IStreamState) esVar);
+            ViewerPreference esVar = this.CreateName("Catalog");
+            this.Put("Type", (IStreamState) esVar);
         }
 
         private void LoadEntries()
         {
             bool resolveFlag = this.document == null || !this.document.IsLoading();
 
-            IStreamState x = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("젧", 14));
+            IStreamState x = this.GetItem("PageMode");
             if (x != null)
             {
                 x = this.document.ResolveObject(x, resolveFlag);
@@ -115,7 +115,7 @@ namespace talvira
                 this.InitialMode = this.ParsePageMode(x as ViewerPreference);
             }
 
-            x = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("젭", 14));
+            x = this.GetItem("PageLayout");
             if (x != null)
             {
                 x = this.document.ResolveObject(x, resolveFlag);
@@ -124,7 +124,7 @@ namespace talvira
                 this.InitialLayout = this.ParsePageLayout(x as ViewerPreference);
             }
 
-            x = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("젨", 14));
+            x = this.GetItem("Outlines");
             if (x != null)
             {
                 x = this.document.ResolveObject(x, resolveFlag);
@@ -133,7 +133,7 @@ namespace talvira
                 this.outlines = x as ElementDictionary;
             }
 
-            x = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("사", 14));
+            x = this.GetItem("Names");
             if (x != null)
             {
                 x = this.document.ResolveObject(x, resolveFlag);
@@ -142,7 +142,7 @@ namespace talvira
                 this.attachments = x as ElementDictionary;
             }
 
-            x = this.GetItem(EvoPdf.ViewerPreferences.DecryptString("죨", 14));
+            x = this.GetItem("Metadata");
             if (x == null)
                 return;
             x = this.document.ResolveObject(x, resolveFlag);
@@ -155,13 +155,13 @@ namespace talvira
         private PageLayout ParsePageLayout(ViewerPreference A_0)
         {
             string name = A_0.GetName();
-            if (name == EvoPdf.ViewerPreferences.DecryptString("젚", 7))
+            if (name == "OneColumn")
                 return PageLayout.OneColumn;
-            if (name == EvoPdf.ViewerPreferences.DecryptString("정", 7))
+            if (name == "SinglePage")
                 return PageLayout.SinglePage;
-            if (name == EvoPdf.ViewerPreferences.DecryptString("젣", 7))
+            if (name == "TwoColumnLeft")
                 return PageLayout.TwoColumnLeft;
-            if (name == EvoPdf.ViewerPreferences.DecryptString("젔", 7))
+            if (name == "TwoColumnRight")
                 return PageLayout.TwoColumnRight;
             return PageLayout.OneColumn;
         }
@@ -169,17 +169,17 @@ namespace talvira
         private ViewerPageMode2 ParsePageMode(ViewerPreference A_0)
         {
             string name = A_0.GetName();
-            if (name == EvoPdf.ViewerPreferences.DecryptString("젫", 12))
+            if (name == "FullScreen")
                 return ViewerPageMode2.FullScreen;
-            if (name == EvoPdf.ViewerPreferences.DecryptString("젯", 12))
+            if (name == "UseNone")
                 return ViewerPageMode2.UseNone;
-            if (name == EvoPdf.ViewerPreferences.DecryptString("제", 12))
+            if (name == "UseOC")
                 return ViewerPageMode2.UseOC;
-            if (name == EvoPdf.ViewerPreferences.DecryptString("첖", 12))
+            if (name == "UseOutlines")
                 return ViewerPageMode2.UseOutlines;
-            if (name == EvoPdf.ViewerPreferences.DecryptString("젩", 12))
+            if (name == "UseThumbs")
                 return ViewerPageMode2.UseThumbs;
-            if (name == EvoPdf.ViewerPreferences.DecryptString("저", 12))
+            if (name == "UseAttachments")
                 return ViewerPageMode2.UseAttachments;
             return ViewerPageMode2.UseNone;
         }
@@ -187,16 +187,16 @@ namespace talvira
         private void WritePageSettings()
         {
             ViewerPreference mode = this.CreateName(ConversionHelper.EnumToString((Enum) this.InitialMode));
-            this.Put(EvoPdf.ViewerPreferences.DecryptString("젧", 10), (IStreamState) mode);
+            this.Put("PageMode", (IStreamState) mode);
             ViewerPreference layout = this.CreateName(ConversionHelper.EnumToString((Enum) this.InitialLayout));
-            this.Put(EvoPdf.ViewerPreferences.DecryptString("젭", 10), (IStreamState) layout);
+            this.Put("PageLayout", (IStreamState) layout);
         }
 
         private void WriteOutlines()
         {
-            if (this.outlines != null && !this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("젨", 11)))
+            if (this.outlines != null && !this.ContainsName("Outlines"))
             {
-                this.Put(EvoPdf.ViewerPreferences.DecryptString("젨", 11), (IStreamState) new Wrapper(this.outlines));
+                this.Put("Outlines", (IStreamState) new Wrapper(this.outlines));
             }
 
             if (this.document.GetCatalog().GetSizeProvider() == null)
@@ -208,7 +208,7 @@ namespace talvira
         {
             if (this.document.GetCatalog().GetSizeProvider() == null)
                 return;
-            ViewerPreference pref = this.CreateName(EvoPdf.ViewerPreferences.DecryptString("젒", 17));
+            ViewerPreference pref = this.CreateName("OpenAction");
             this.Add(pref, (IStreamState) (this.document.GetCatalog().GetSizeProvider() as SizeProviderBase));
         }
     }

@@ -39,6 +39,14 @@ namespace talvira
 			get { return enabled; }
 			set { enabled = value; }
 		}
+
+		internal IStreamState Target() => inner;
+		internal IStreamState GetTarget() => inner;
+		internal IStreamState ᜄ() => inner;
+		internal IStreamState Value() => inner;
+		internal IStreamState Unwrap() => inner;
+		public static bool Equality(Wrapper left, Wrapper right) => left == right;
+		public static bool Inequality(Wrapper left, Wrapper right) => left != right;
 		#endregion
 		#region Constructors
 
@@ -70,7 +78,7 @@ namespace talvira
 			{
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString(@"ߣ", 0));
 			}
-			writer.Root.mb().ᜏ(this).ApplyTo(writer);
+			writer.Root().mb().ᜏ(this).ApplyTo(writer);
 		}
 
 		public override bool Equals(object obj)

@@ -10,12 +10,9 @@ namespace talvira
 
 		private AnnotationIcon icon;
 
-		public override AnnotationType Parent
+		public override AnnotationType Parent()
 		{
-			get
-			{
-				return AnnotationType.Text;
-			}
+			return AnnotationType.Text;
 		}
 
 		public bool IsOpen
@@ -73,10 +70,10 @@ namespace talvira
 		private void AddEntries()
 		{
 			ViewerState viewerState = new ViewerState(IsOpen);
-			base.Add(ViewerPreferences.DecryptString("!", 1), viewerState);
+			base.Add("Open", viewerState);
 			AnnotationIcon iconKind = Icon;
 			ViewerPreference preference = new ViewerPreference(iconKind.ToString());
-			base.Add(ViewerPreferences.DecryptString("!", 1), preference);
+			base.Add("Name", preference);
 		}
 	}
 }

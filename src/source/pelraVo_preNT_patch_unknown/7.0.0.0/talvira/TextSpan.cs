@@ -67,6 +67,11 @@ namespace talvira
 			}
 		}
 
+		//the object number
+		internal long ᜆ() => offset;
+
+		internal long ObjectNumber => offset;
+
 		public TextSpan(long offset, int length)
 		{
 			this.offset = offset;
@@ -75,7 +80,7 @@ namespace talvira
 
 		public override string ToString()
 		{
-			return string.Format(ViewerPreferences.DecryptString("9uóþ÷àîà)úñûü)úøôñöû\u001f\u001d<&.,!>4))\r.=80%", 14), Offset, Length);
+			return string.Format("{0} {1} R", Offset, Length);
 		}
 
 		public override bool Equals(object obj)

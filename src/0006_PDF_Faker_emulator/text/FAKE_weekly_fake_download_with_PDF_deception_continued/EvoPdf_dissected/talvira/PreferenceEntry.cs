@@ -71,7 +71,7 @@ namespace talvira
             throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("\x0E", 8));
          }
          TextString c = new TextString(A_0);
-         Put(EvoPdf.ViewerPreferences.DecryptString("\x0E", 8), c);
+         Put("Registry", c);
       }
       private void AddValue(string A_0)
       {
@@ -80,12 +80,12 @@ namespace talvira
             throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("\x0E", 1));
          }
          TextString c = new TextString(A_0);
-         Put(EvoPdf.ViewerPreferences.DecryptString("\x0E", 1), c);
+         Put("Ordering", c);
       }
       private void AddIndex(int A_0)
       {
          PdfNumber c = new PdfNumber(A_0);
-         Put(EvoPdf.ViewerPreferences.DecryptString("\x0E", 1), c);
+         Put("Supplement", c);
       }
       // Fields
       private string name;

@@ -86,44 +86,44 @@ namespace talvira
       }
       private void AddTypeEntry()
       {
-         ViewerPreference c = CreateName(EvoPdf.ViewerPreferences.DecryptString("\x03", 19));
-         Add(EvoPdf.ViewerPreferences.DecryptString("\x03", 19), (IStreamState)c);
+         ViewerPreference c = CreateName("Font");
+         Add("Type", (IStreamState)c);
       }
       private void AddFormat(CIDFontType A_0)
       {
          ViewerPreference c = CreateName(A_0.ToString());
-         Add(EvoPdf.ViewerPreferences.DecryptString("\x03", 8), (IStreamState)c);
+         Add("Subtype", (IStreamState)c);
       }
       private void AddDirection(string A_0)
       {
          if (A_0 == null)
             throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("\x03", 16));
          ViewerPreference c = CreateName(A_0);
-         Add(EvoPdf.ViewerPreferences.DecryptString("\x03", 16), (IStreamState)c);
+         Add("BaseFont", (IStreamState)c);
       }
       private void AddNavigation(PreferenceEntry A_0)
       {
          if (A_0 == null)
             throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("\x03", 12));
-         Add(EvoPdf.ViewerPreferences.DecryptString("\x03", 12), (IStreamState)A_0);
+         Add("CIDSystemInfo", (IStreamState)A_0);
       }
       private void AddPrinting(ViewerLayout A_0)
       {
          if (A_0 == null)
             throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("\x03", 11));
          Wrapper c = new Wrapper(A_0);
-         Add(EvoPdf.ViewerPreferences.DecryptString("\x03", 11), (IStreamState)c);
+         Add("FontDescriptor", (IStreamState)c);
       }
       private void AddCopies(int A_0)
       {
          PdfNumber c = new PdfNumber(A_0);
-         Add(EvoPdf.ViewerPreferences.DecryptString("\x03", 4), (IStreamState)c);
+         Add("DW", (IStreamState)c);
       }
       private void AddDuplex(ElementList A_0)
       {
          if (A_0 == null)
             throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("\x03", 13));
-         Add(EvoPdf.ViewerPreferences.DecryptString("\x03", 13), (IStreamState)A_0);
+         Add("W", (IStreamState)A_0);
       }
       // Fields
       private CIDFontType format;

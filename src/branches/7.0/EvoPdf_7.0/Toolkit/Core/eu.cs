@@ -94,6 +94,7 @@ namespace talvira
 			{
 				throw new Exception(ViewerPreferences.DecryptString("", 0));
 			}
+			this.writtenSpans = null;
 			this.RegisterViewState();
 			ListEnumerator enumerator = base.GetTypedEnumerator();
 			try
@@ -156,7 +157,7 @@ namespace talvira
 			{
 				return;
 			}
-			if (item is StandardSecurityHandler && !(item as StandardSecurityHandler).HasPassword)
+			if (item is StandardSecurityHandler && !(item as StandardSecurityHandler).HasPassword())
 			{
 				return;
 			}
@@ -172,10 +173,10 @@ namespace talvira
 			this.writtenSpans.Add(span);
 			if (item is PreferencesDictionary2)
 			{
-				this.rootDictionary.Put(ViewerPreferences.DecryptString("", 7), (IStreamState)span);
+				this.rootDictionary.Put("Root", (IStreamState)span);
 				if (this.document.Source == ZoomMode2.Standard || this.document.Source == ZoomMode2.Extended)
 				{
-					this.rootDictionary.SetValue(ViewerPreferences.DecryptString("", 7), (IStreamState)this.FileIdentifier);
+					this.rootDictionary.SetValue("ID", (IStreamState)this.FileIdentifier);
 				}
 			}
 			this.document.AddObject(span);
@@ -185,7 +186,7 @@ namespace talvira
 			}
 			else
 			{
-				this.objectWriter.RegisterEntry(writer.Position, span);
+				this.objectWriter.RegisterEntry(writer.Position(), span);
 				this.WriteIndirectObject(item, span, writer);
 				if ((object)item == this.objectStream)
 				{
@@ -218,18 +219,18 @@ namespace talvira
 		private void WriteIndirectObject(IStreamState item, TextSpan span, ObjectStreamWriter writer)
 		{
 			writer.WriteString(span.Offset.ToString(CultureInfo.InvariantCulture));
-			writer.WriteString(ViewerPreferences.DecryptString("", 18));
+			writer.WriteString(" ");
 			writer.WriteString(span.Length.ToString(CultureInfo.InvariantCulture));
-			writer.WriteString(ViewerPreferences.DecryptString("", 18));
-			writer.WriteString(ViewerPreferences.DecryptString("", 18));
-			writer.WriteString(ViewerPreferences.DecryptString("", 18));
+			writer.WriteString(" ");
+			writer.WriteString("obj");
+			writer.WriteString("\n");
 			item.Source = this.document.Source;
 			item.Options = this.document.Options;
 			item.IsActive = this.document.IsActive;
 			item.ApplyTo(writer);
-			writer.WriteString(ViewerPreferences.DecryptString("", 18));
-			writer.WriteString(ViewerPreferences.DecryptString("", 18));
-			writer.WriteString(ViewerPreferences.DecryptString("", 18));
+			writer.WriteString("\n");
+			writer.WriteString("endobj");
+			writer.WriteString("\n");
 		}
 
 		internal TextSpan ContainsItem(IStreamState item)
@@ -238,7 +239,7 @@ namespace talvira
 			Wrapper wrapper = item as Wrapper;
 			if (wrapper != null)
 			{
-				item = wrapper.Target;
+				item = wrapper.Inner;
 				item = this.IndexOfItem(item);
 				enabled = wrapper.Enabled;
 			}
@@ -255,6 +256,31 @@ namespace talvira
 			return span;
 		}
 
+		internal PdfObjectWriter ObjectWriter()
+		{
+			return this.objectWriter;
+		}
+
+		internal TextSpan ᜏ(IStreamState item)
+		{
+			return this.ContainsItem(item);
+		}
+
+		internal void WriteObject(IStreamState item, ObjectStreamWriter writer)
+		{
+			this.Process(item, writer);
+		}
+
+		internal void ᜎ(IStreamState key, IStreamState value)
+		{
+			this.Register(key, value);
+		}
+
+		internal void Replace(IStreamState key, IStreamState value)
+		{
+			this.Register(key, value);
+		}
+
 		internal void Register(IStreamState key, IStreamState value)
 		{
 			if (this.substitutions == null)
@@ -267,9 +293,9 @@ namespace talvira
 			{
 				return;
 			}
-			while (container.ParentContainer != null)
+			while (container.ParentContainer() != null)
 			{
-				container = container.ParentContainer;
+				container = container.ParentContainer();
 				this.substitutions[container] = value;
 			}
 		}
@@ -291,20 +317,20 @@ namespace talvira
 		private void RegisterViewState()
 		{
 			ViewState state = this.document.ViewState;
-			if (state.HasNode)
+			if (state.HasNode())
 			{
-				TextSpan value = this.ContainsItem((IStreamState)state.Node);
-				this.rootDictionary.Put(ViewerPreferences.DecryptString("", 8), (IStreamState)value);
-				this.rootDictionary.Put(ViewerPreferences.DecryptString("", 8), (IStreamState)state.Node.GetReference());
+				TextSpan value = this.ContainsItem((IStreamState)state.Node());
+				this.rootDictionary.Put("Encrypt", (IStreamState)value);
+				this.rootDictionary.Put("ID", (IStreamState)state.Node().CreateFileIdArray());
 			}
 		}
 
 		private void ApplyViewState()
 		{
 			ViewState state = this.document.ViewState;
-			if (state.HasNode)
+			if (state.HasNode())
 			{
-				this.rootDictionary.Put(ViewerPreferences.DecryptString("", 8), (IStreamState)state.Node.GetReference());
+				this.rootDictionary.Put("ID", (IStreamState)state.Node().CreateFileIdArray());
 			}
 		}
 
@@ -338,7 +364,7 @@ namespace talvira
 			if (this.Document != null)
 			{
 				TextSpan span = this.ContainsItem((IStreamState)(this.documentInfo as DocumentInfo));
-				this.rootDictionary.Put(ViewerPreferences.DecryptString("", 16), (IStreamState)span);
+				this.rootDictionary.Put("Info", (IStreamState)span);
 			}
 		}
 	}

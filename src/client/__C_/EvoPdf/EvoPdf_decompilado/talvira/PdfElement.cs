@@ -175,6 +175,48 @@ namespace talvira
 			}
 		}
 
+		ValueCell IFormControl.ᜟ() { return this.GetOptions(); }
+
+		string IFormControl.th() { return this.GetLabel(); }
+
+		void IFormControl.atr(string A_0) { this.SetLabel(A_0); }
+
+		bool IFormControl.ᜎ() { return this.GetHidden(); }
+
+		void IFormControl.ᜏ(bool A_0) { this.SetHidden(A_0); }
+
+		bool IFormControl.ᜐ() { return this.GetSelected(); }
+
+		void IFormControl.ᜑ(bool A_0) { this.SetSelected(A_0); }
+
+		bool IFormControl.atp() { return this.GetEnabled(); }
+
+		void IFormControl.atq(bool A_0) { this.SetEnabled(A_0); }
+
+		string IFormControl.atw() { return this.GetDescription(); }
+
+		void IFormControl.atx(string A_0) { this.SetDescription(A_0); }
+
+		AppearanceBase IFormControl.ats() { return this.GetPage(); }
+
+		void IFormControl.att(AppearanceBase A_0) { this.SetPage(A_0); }
+
+		System.Drawing.RectangleF IFormControl.atu() { return this.GetBounds(); }
+
+		void IFormControl.atv(System.Drawing.RectangleF A_0) { this.SetBounds(A_0); }
+
+		IRenderOptions IFormControl.tp() { return this.GetDocument(); }
+
+		bool IFormControl.tn() { return this.CanResolve(); }
+
+		void IFormControl.to(bool A_0) { this.SetDeferred(A_0); }
+
+		string IFormControl.DefaultValue() { return this.GetLabel(); }
+
+		void IFormControl.Value(object A_0) { ((IFormControl)this).tk(A_0); }
+
+		bool IFormControl.IsReadOnly { set { this.SetHidden(value); } }
+
 		object IFormControl.tl()
 		{
 			return heading;
@@ -350,7 +392,7 @@ namespace talvira
 		protected void AddFlagsItem()
 		{
 			PdfNumber c = new PdfNumber((long)(int)flags);
-			Add(EvoPdf.ViewerPreferences.DecryptString("ၰᆪြ⻠ᘰ⚰ᘑᡘᚪᱡᨲඡඈീഡᨰᜱġ㘪", 7), c);
+			Add("Ff", c);
 		}
 
 		protected void DrawOutline(IPdfGraphics A_0, IPdfWriterOptions A_1, ref System.Drawing.RectangleF A_2, bool A_3)
@@ -483,7 +525,7 @@ namespace talvira
 				while (enumerator.MoveNext())
 				{
 					DictionaryEntryWrapper entry = (DictionaryEntryWrapper)enumerator.Current;
-					if (entry.GetKey().ᜄ() != EvoPdf.ViewerPreferences.DecryptString("ၴᆪြ⢠ക䩭ကᬭᔦᨥ𥬲ᨔࢪాీᨱे」乾ᨰᨥ⢠ᘔᱯᨭ婔ᨯメ̓ड़ഉﯷ", 16))
+					if (entry.GetKey().ᜄ() != "Parent")
 					{
 						this.Add(entry.GetKey(), entry.GetValue());
 					}
@@ -516,13 +558,13 @@ namespace talvira
 			{
 				return;
 			}
-			ViewerPreference p = CreateName(EvoPdf.ViewerPreferences.DecryptString("ၹᆪြ⣢ക䩤Ⴥ᳁", 8));
+			ViewerPreference p = CreateName("A");
 			this.Add(p, (IStreamState)(GetOptions().ᜁ() as SizeProviderBase));
 		}
 
 		private void AddNameItem()
 		{
-			ViewerPreference p = CreateName(EvoPdf.ViewerPreferences.DecryptString("ၱᆪြ⣢ക䩤Ⴥ᳟ሸ⤾ತ෣ሠእ൞ᚪᰤẒ罣ᘑ᳘ഷᙴកᬣ乾ᚪᬷඐീഡᤰаᬮ乱", 19));
+			ViewerPreference p = CreateName("FT");
 			this.Add(p, (IStreamState)GetRootName());
 		}
 
@@ -530,7 +572,7 @@ namespace talvira
 		{
 			if (GetCaption() != null)
 			{
-				this.Add(EvoPdf.ViewerPreferences.DecryptString("", 14), new TextString(GetCaption()));
+				this.Add("V", new TextString(GetCaption()));
 			}
 		}
 
@@ -538,13 +580,13 @@ namespace talvira
 		{
 			if (heading != null)
 			{
-				this.Add(EvoPdf.ViewerPreferences.DecryptString("ၯᆪြ⣢\u173dက䠲௶ቢᰣጤጔׯՊҔಃ", 4), new TextString(GetHeading()));
+				this.Add("DV", new TextString(GetHeading()));
 			}
 		}
 
 		private void AddDescriptionItem()
 		{
-			this.Add(CreateName(EvoPdf.ViewerPreferences.DecryptString("ၯᆪြ⣢ക䩤Ⴥ᳁ᬮᰬደ❧", 12)), new TextString(GetDescription()));
+			this.Add(CreateName("TU"), new TextString(GetDescription()));
 		}
 
 		private void AddLabelItem()
@@ -552,7 +594,7 @@ namespace talvira
 			if (GetLabel() != null)
 			{
 				TextString p = new TextString(GetLabel());
-				this.Add(EvoPdf.ViewerPreferences.DecryptString("ၫᆪြ⣢ക䩤Ⴥ᳃ഷ⤱ᰰᘚ⡳⃚", 8), p);
+				this.Add("T", p);
 			}
 		}
 

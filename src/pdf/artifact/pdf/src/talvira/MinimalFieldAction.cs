@@ -106,6 +106,30 @@ namespace talvira
       }
     }
 
+    public string[] GetListItems() { return Items; }
+
+    public void SetListItems(string[] value) { Items = value; }
+
+    public FontInfo GetFont() { return Action; }
+
+    public void SetFont(FontInfo value) { Action = value; }
+
+    public bool GetAllowMultiSelect() { return Sorted; }
+
+    public void SetAllowMultiSelect(bool value) { Sorted = value; }
+
+    public bool GetSortItems() { return ReadOnly; }
+
+    public void SetSortItems(bool value) { ReadOnly = value; }
+
+    public bool GetSpellChecking() { return Enabled; }
+
+    public void SetSpellChecking(bool value) { Enabled = value; }
+
+    public bool GetCommitOnSelectionChanged() { return Required; }
+
+    public void SetCommitOnSelectionChanged(bool value) { Required = value; }
+
     #endregion
 
     #region Construction
@@ -139,7 +163,7 @@ namespace talvira
 
     protected internal override string GetRootKey()
     {
-      return ViewerPreferences.DecryptString("ƹȴȽȳĿȽȶǺ̃ǺǴȳĹ̄ȲȲȳ", 12);
+      return "Ch";
     }
 
     protected override void CollectItems()
@@ -155,7 +179,7 @@ namespace talvira
 
     private void WriteMult()
     {
-      ViewerPreference key = CreateName(ViewerPreferences.DecryptString("śƯ̂ǺűŲƼƿ̀̂", 17));
+      ViewerPreference key = CreateName("Opt");
       ElementList array = new ElementList();
       int count = Items.Length;
       for (int i = 0; i < count; i++)

@@ -25,6 +25,10 @@ namespace talvira
       }
     }
 
+    public bool IsEditable() { return MultiSelect; }
+
+    public void SetEditable(bool value) { MultiSelect = value; }
+
     #endregion
 
     #region Construction
@@ -82,7 +86,7 @@ namespace talvira
       IPdfWriterOptions options = pdfText.CreateLayoutContext();
       pdfText.WriteElement(options, GetPage().HoverState, asStr);
       pdfText.WriteObjectContent(Action, asStr);
-      Add(ViewerPreferences.DecryptString("ŸƟƾűǽ̀", 18), new TextString(asStr.ToString()));
+      Add("DA", new TextString(asStr.ToString()));
 
       if (ReadOnly)
         Array.Sort(Items, Comparer.Default);

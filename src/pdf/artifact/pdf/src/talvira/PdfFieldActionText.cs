@@ -26,7 +26,7 @@ namespace talvira
 
     #region Public methods
 
-    public ResizeMode Style
+    public override ResizeMode Style
     {
       get
       {
@@ -39,7 +39,7 @@ namespace talvira
       }
     }
 
-    public ColorValue NormalState
+    public override ColorValue NormalState
     {
       get
       {
@@ -51,7 +51,7 @@ namespace talvira
       }
     }
 
-    public ColorValue HoverState
+    public override ColorValue HoverState
     {
       get
       {
@@ -63,7 +63,7 @@ namespace talvira
       }
     }
 
-    public ColorValue PressedState
+    public override ColorValue PressedState
     {
       get
       {

@@ -7,928 +7,788 @@ namespace talvira
 {
 	internal class ViewerSettings2 : IPdfWriterOptions
 	{
-		public bool Visible
+		public bool Visible()
 		{
-			get
-			{
-				return this.visible;
-			}
-			set
-			{
-				if (this.visible != value)
-				{
-					this.visible = value;
-				}
-			}
+			return this.visible;
 		}
 
-		public bool ShowBorder
+		public void Visible(bool value)
 		{
-			get
-			{
-				return this.showBorder;
-			}
-			set
+			if (this.visible != value)
 			{
-				this.showBorder = value;
+				this.visible = value;
 			}
 		}
 
-		public bool ShowToolbar
+		public bool ShowBorder()
 		{
-			get
-			{
-				return this.showToolbar;
-			}
-			set
-			{
-				this.showToolbar = value;
-			}
+			return this.showBorder;
 		}
 
-		public bool ShowScrollbar
+		public void ShowBorder(bool value)
 		{
-			get
-			{
-				return this.showScrollbar;
-			}
-			set
-			{
-				this.showScrollbar = value;
-			}
+			this.showBorder = value;
 		}
 
-		public bool ShowStatusBar
+		public bool ShowToolbar()
 		{
-			get
-			{
-				return this.showStatusBar;
-			}
-			set
-			{
-				this.showStatusBar = value;
-			}
+			return this.showToolbar;
 		}
 
-		public bool FitWindow
+		public void ShowToolbar(bool value)
 		{
-			get
-			{
-				return this.fitWindow;
-			}
-			set
-			{
-				this.fitWindow = value;
-			}
+			this.showToolbar = value;
 		}
 
-		public bool CenterWindow
+		public bool ShowScrollbar()
 		{
-			get
-			{
-				return this.centerWindow;
-			}
-			set
-			{
-				this.centerWindow = value;
-			}
+			return this.showScrollbar;
 		}
 
-		public bool DisplayTitle
+		public void ShowScrollbar(bool value)
 		{
-			get
-			{
-				return this.displayTitle;
-			}
-			set
-			{
-				this.displayTitle = value;
-			}
+			this.showScrollbar = value;
 		}
 
-		public bool HideMenubar
+		public bool ShowStatusBar()
 		{
-			get
-			{
-				return this.hideMenubar;
-			}
-			set
-			{
-				this.hideMenubar = value;
-			}
+			return this.showStatusBar;
 		}
 
-		public Hashtable NamedDestinations
+		public void ShowStatusBar(bool value)
 		{
-			get
-			{
-				return this.namedDestinations;
-			}
-			set
-			{
-				this.namedDestinations = value;
-			}
+			this.showStatusBar = value;
 		}
 
-		public Hashtable Metadata
+		public bool FitWindow()
 		{
-			get
-			{
-				return this.metadata;
-			}
-			set
-			{
-				this.metadata = value;
-			}
+			return this.fitWindow;
 		}
 
-		public DocumentAssembler Outlines
+		public void FitWindow(bool value)
 		{
-			get
-			{
-				return this.outlines;
-			}
-			set
-			{
-				this.outlines = value;
-			}
+			this.fitWindow = value;
 		}
 
-		public PathData Actions
+		public bool CenterWindow()
 		{
-			get
-			{
-				return this.actions;
-			}
-			set
-			{
-				this.actions = value;
-			}
+			return this.centerWindow;
 		}
 
-		public PageEvents Pages
+		public void CenterWindow(bool value)
 		{
-			get
-			{
-				return this.pages;
-			}
-			set
-			{
-				this.pages = value;
-			}
+			this.centerWindow = value;
 		}
 
-		public CatalogDictionary Catalog
+		public bool DisplayTitle()
 		{
-			get
-			{
-				if (this.catalog == null)
-				{
-					this.catalog = new CatalogDictionary();
-				}
-				return this.catalog;
-			}
-			set
-			{
-				this.catalog = value;
-			}
+			return this.displayTitle;
 		}
 
-		public TrailerDictionary Trailer
+		public void DisplayTitle(bool value)
 		{
-			get
-			{
-				if (this.trailer == null)
-				{
-					this.trailer = new TrailerDictionary();
-				}
-				return this.trailer;
-			}
-			set
-			{
-				this.trailer = value;
-			}
+			this.displayTitle = value;
 		}
 
-		public InfoDictionary Info
+		public bool HideMenubar()
 		{
-			get
-			{
-				if (this.info == null)
-				{
-					this.info = new InfoDictionary();
-				}
-				return this.info;
-			}
-			set
-			{
-				this.info = value;
-			}
+			return this.hideMenubar;
 		}
 
-		public ShapeCollection Resources
+		public void HideMenubar(bool value)
 		{
-			get
-			{
-				if (this.resources == null)
-				{
-					this.resources = new ShapeCollection();
-				}
-				return this.resources;
-			}
-			set
-			{
-				this.resources = value;
-			}
+			this.hideMenubar = value;
 		}
 
-		public int Rotation
+		public Hashtable NamedDestinations()
 		{
-			get
-			{
-				return this.rotation;
-			}
-			set
-			{
-				this.rotation = value;
-			}
+			return this.namedDestinations;
 		}
 
-		public int MaxWidth
+		public void NamedDestinations(Hashtable value)
 		{
-			get
-			{
-				return this.maxWidth;
-			}
-			set
-			{
-				this.maxWidth = value;
-			}
+			this.namedDestinations = value;
 		}
 
-		public RectangleF Bounds
+		public Hashtable Metadata()
 		{
-			get
-			{
-				return this.bounds;
-			}
-			set
-			{
-				this.bounds = value;
-			}
+			return this.metadata;
 		}
 
-		public bool Compressed
+		public void Metadata(Hashtable value)
 		{
-			get
-			{
-				return this.compressed;
-			}
-			set
-			{
-				this.compressed = value;
-			}
+			this.metadata = value;
 		}
 
-		public bool Linearized
+		public DocumentAssembler Outlines()
 		{
-			get
-			{
-				return this.linearized;
-			}
-			set
-			{
-				this.linearized = value;
-			}
+			return this.outlines;
 		}
 
-		public bool Encrypted
+		public void Outlines(DocumentAssembler value)
 		{
-			get
-			{
-				return this.encrypted;
-			}
-			set
-			{
-				this.encrypted = value;
-			}
+			this.outlines = value;
 		}
 
-		public bool Signed
+		public PathData Actions()
 		{
-			get
-			{
-				return this.signed;
-			}
-			set
-			{
-				this.signed = value;
-			}
+			return this.actions;
 		}
 
-		public bool Locked
+		public void Actions(PathData value)
 		{
-			get
-			{
-				return this.locked;
-			}
-			set
-			{
-				this.locked = value;
-			}
+			this.actions = value;
 		}
 
-		public float Scale
+		public PageEvents Pages()
 		{
-			get
-			{
-				return this.scale;
-			}
-			set
-			{
-				this.scale = value;
-			}
+			return this.pages;
 		}
 
-		public float Width
+		public void Pages(PageEvents value)
 		{
-			get
-			{
-				return this.width;
-			}
-			set
-			{
-				this.width = value;
-			}
+			this.pages = value;
 		}
 
-		public bool Selectable
+		public CatalogDictionary Catalog()
 		{
-			get
-			{
-				return this.selectable;
-			}
-			set
+			if (this.catalog == null)
 			{
-				this.selectable = value;
+				this.catalog = new CatalogDictionary();
 			}
+			return this.catalog;
 		}
 
-		public bool Printable
+		public void Catalog(CatalogDictionary value)
 		{
-			get
-			{
-				return this.printable;
-			}
-			set
-			{
-				this.printable = value;
-			}
+			this.catalog = value;
 		}
 
-		public bool Editable
+		public TrailerDictionary Trailer()
 		{
-			get
-			{
-				return this.editable;
-			}
-			set
+			if (this.trailer == null)
 			{
-				this.editable = value;
+				this.trailer = new TrailerDictionary();
 			}
+			return this.trailer;
 		}
 
-		public int Margin
+		public void Trailer(TrailerDictionary value)
 		{
-			get
-			{
-				return this.margin;
-			}
-			set
-			{
-				this.margin = value;
-			}
+			this.trailer = value;
 		}
 
-		public int Padding
+		public InfoDictionary Info()
 		{
-			get
-			{
-				return this.padding;
-			}
-			set
+			if (this.info == null)
 			{
-				this.padding = value;
+				this.info = new InfoDictionary();
 			}
+			return this.info;
 		}
 
-		public bool Animated
+		public void Info(InfoDictionary value)
 		{
-			get
-			{
-				return this.animated;
-			}
-			set
-			{
-				this.animated = value;
-			}
+			this.info = value;
 		}
 
-		public bool Highlighted
+		public ShapeCollection Resources()
 		{
-			get
-			{
-				return this.highlighted;
-			}
-			set
+			if (this.resources == null)
 			{
-				this.highlighted = value;
+				this.resources = new ShapeCollection();
 			}
+			return this.resources;
 		}
 
-		public float Opacity
+		public void Resources(ShapeCollection value)
 		{
-			get
-			{
-				return this.opacity;
-			}
-			set
-			{
-				this.opacity = value;
-			}
+			this.resources = value;
 		}
 
-		public float Contrast
+		public int Rotation()
 		{
-			get
-			{
-				return this.contrast;
-			}
-			set
-			{
-				this.contrast = value;
-			}
+			return this.rotation;
 		}
 
-		public bool Readable
+		public void Rotation(int value)
 		{
-			get
-			{
-				return this.readable;
-			}
-			set
-			{
-				this.readable = value;
-			}
+			this.rotation = value;
 		}
 
-		public bool Writable
+		public int MaxWidth()
 		{
-			get
-			{
-				return this.writable;
-			}
-			set
-			{
-				this.writable = value;
-			}
+			return this.maxWidth;
 		}
 
-		public static int DefaultIndex
+		public void MaxWidth(int value)
 		{
-			get
-			{
-				return -1;
-			}
+			this.maxWidth = value;
 		}
 
-		public bool Dirty
+		public RectangleF Bounds()
 		{
-			get
-			{
-				return this.dirty;
-			}
-			set
-			{
-				this.dirty = value;
-			}
+			return this.bounds;
 		}
 
-		public bool Ready
+		public void Bounds(RectangleF value)
 		{
-			get
-			{
-				return this.ready;
-			}
-			set
-			{
-				if (this.ready != value)
-				{
-					this.ready = value;
-				}
-			}
+			this.bounds = value;
 		}
 
-		public bool Closed
+		public bool Compressed()
 		{
-			get
-			{
-				return this.closed;
-			}
-			set
-			{
-				if (this.closed != value)
-				{
-					this.closed = value;
-				}
-			}
+			return this.compressed;
 		}
 
-		public bool Secured
+		public void Compressed(bool value)
 		{
-			get
-			{
-				return this.secured;
-			}
-			set
-			{
-				if (this.secured != value)
-				{
-					this.secured = value;
-				}
-			}
+			this.compressed = value;
 		}
 
-		public bool Focused
+		public bool Linearized()
 		{
-			get
-			{
-				return this.focused;
-			}
-			set
-			{
-				if (this.focused != value)
-				{
-					this.focused = value;
-				}
-			}
+			return this.linearized;
 		}
 
-		public ColorMode Theme
+		public void Linearized(bool value)
 		{
-			get
-			{
-				return this.theme;
-			}
-			set
-			{
-				if (this.theme != value)
-				{
-					this.theme = value;
-				}
-			}
+			this.linearized = value;
 		}
 
-		public IGradientBrush Renderer
+		public bool Encrypted()
 		{
-			get
-			{
-				return this.renderer;
-			}
-			set
-			{
-				if ((object)this.renderer != (object)value)
-				{
-					this.renderer = value as GradientFill;
-					this.Brush = value;
-				}
-			}
+			return this.encrypted;
 		}
 
-		public ISizedElement Brush
+		public void Encrypted(bool value)
 		{
-			get
-			{
-				return this.brush;
-			}
-			set
-			{
-				if ((object)this.brush != (object)value)
-				{
-					this.brush = value;
-				}
-			}
+			this.encrypted = value;
 		}
 
-		public LineCapStyle2 Font
+		public bool Signed()
 		{
-			get
-			{
-				return this.font;
-			}
-			set
-			{
-				if (this.font != value)
-				{
-					this.font = value;
-				}
-			}
+			return this.signed;
 		}
 
-		public bool Underlined
+		public void Signed(bool value)
 		{
-			get
-			{
-				return this.underlined;
-			}
-			set
-			{
-				if (this.underlined != value)
-				{
-					this.underlined = value;
-				}
-			}
+			this.signed = value;
 		}
 
-		public Vector4 StartPoint
+		public bool Locked()
 		{
-			get
-			{
-				return this.startPoint;
-			}
-			set
-			{
-				if (Vector4.AreNotEqual(this.startPoint, value))
-				{
-					this.startPoint = value;
-				}
-			}
+			return this.locked;
 		}
 
-		public Vector4 EndPoint
+		public void Locked(bool value)
 		{
-			get
-			{
-				return this.endPoint;
-			}
-			set
-			{
-				if (Vector4.AreNotEqual(this.endPoint, value))
-				{
-					this.endPoint = value;
-				}
-			}
+			this.locked = value;
 		}
 
-		public LineCap2 Layout
+		public float Scale()
 		{
-			get
-			{
-				return this.layout;
-			}
-			set
-			{
-				if (this.layout != value)
-				{
-					this.layout = value;
-				}
-			}
+			return this.scale;
 		}
 
-		public TextRenderMode Style
+		public void Scale(float value)
 		{
-			get
-			{
-				return this.style;
-			}
-			set
-			{
-				if (this.style != value)
-				{
-					this.style = value;
-				}
-			}
+			this.scale = value;
 		}
 
-		public BlendMode2 Alignment
+		public float Width()
 		{
-			get
-			{
-				return this.alignment;
-			}
-			set
-			{
-				if (this.alignment != value)
-				{
-					this.alignment = value;
-				}
-			}
+			return this.width;
+		}
+
+		public void Width(float value)
+		{
+			this.width = value;
+		}
+
+		public bool Selectable()
+		{
+			return this.selectable;
+		}
+
+		public void Selectable(bool value)
+		{
+			this.selectable = value;
+		}
+
+		public bool Printable()
+		{
+			return this.printable;
+		}
+
+		public void Printable(bool value)
+		{
+			this.printable = value;
+		}
+
+		public bool Editable()
+		{
+			return this.editable;
+		}
+
+		public void Editable(bool value)
+		{
+			this.editable = value;
+		}
+
+		public int Margin()
+		{
+			return this.margin;
+		}
+
+		public void Margin(int value)
+		{
+			this.margin = value;
+		}
+
+		public int Padding()
+		{
+			return this.padding;
+		}
+
+		public void Padding(int value)
+		{
+			this.padding = value;
+		}
+
+		public bool Animated()
+		{
+			return this.animated;
+		}
+
+		public void Animated(bool value)
+		{
+			this.animated = value;
+		}
+
+		public bool Highlighted()
+		{
+			return this.highlighted;
+		}
+
+		public void Highlighted(bool value)
+		{
+			this.highlighted = value;
+		}
+
+		public float Opacity()
+		{
+			return this.opacity;
+		}
+
+		public void Opacity(float value)
+		{
+			this.opacity = value;
+		}
+
+		public float Contrast()
+		{
+			return this.contrast;
+		}
+
+		public void Contrast(float value)
+		{
+			this.contrast = value;
+		}
+
+		public bool Readable()
+		{
+			return this.readable;
+		}
+
+		public void Readable(bool value)
+		{
+			this.readable = value;
+		}
+
+		public bool Writable()
+		{
+			return this.writable;
+		}
+
+		public void Writable(bool value)
+		{
+			this.writable = value;
+		}
+
+		public static int DefaultIndex()
+		{
+			return -1;
 		}
 
-		public ShadingType Direction
+		public bool Dirty()
 		{
-			get
+			return this.dirty;
+		}
+
+		public void Dirty(bool value)
+		{
+			this.dirty = value;
+		}
+
+		public bool Ready()
+		{
+			return this.ready;
+		}
+
+		public void Ready(bool value)
+		{
+			if (this.ready != value)
 			{
-				return this.direction;
+				this.ready = value;
 			}
-			set
+		}
+
+		public bool Closed()
+		{
+			return this.closed;
+		}
+
+		public void Closed(bool value)
+		{
+			if (this.closed != value)
 			{
-				if (this.direction != value)
-				{
-					this.direction = value;
-				}
+				this.closed = value;
 			}
+		}
+
+		public bool Secured()
+		{
+			return this.secured;
 		}
 
-		public DashPattern Source
+		public void Secured(bool value)
 		{
-			get
+			if (this.secured != value)
 			{
-				return this.source;
+				this.secured = value;
 			}
-			set
+		}
+
+		public bool Focused()
+		{
+			return this.focused;
+		}
+
+		public void Focused(bool value)
+		{
+			if (this.focused != value)
 			{
-				if ((object)this.source != (object)value)
-				{
-					this.source = value;
-				}
+				this.focused = value;
 			}
+		}
+
+		public ColorMode Theme()
+		{
+			return this.theme;
 		}
 
-		public TargetRef Target
+		public void Theme(ColorMode value)
 		{
-			get
+			if (this.theme != value)
 			{
-				return this.target;
+				this.theme = value;
 			}
-			set
+		}
+
+		public IGradientBrush Renderer()
+		{
+			return this.renderer;
+		}
+
+		public void Renderer(IGradientBrush value)
+		{
+			if ((object)this.renderer != (object)value)
 			{
-				if (this.target != value)
-				{
-					this.target = value;
-				}
+				this.renderer = value as GradientFill;
+				this.Brush(value);
 			}
+		}
+
+		public ISizedElement Brush()
+		{
+			return this.brush;
 		}
 
-		public float Ratio
+		public void Brush(ISizedElement value)
 		{
-			get
+			if ((object)this.brush != (object)value)
 			{
-				return this.ratio;
+				this.brush = value;
 			}
-			set
+		}
+
+		public LineCapStyle2 Font()
+		{
+			return this.font;
+		}
+
+		public void Font(LineCapStyle2 value)
+		{
+			if (this.font != value)
 			{
-				if (this.ratio != value)
-				{
-					this.ratio = value;
-				}
+				this.font = value;
 			}
+		}
+
+		public bool Underlined()
+		{
+			return this.underlined;
 		}
 
-		public float Offset
+		public void Underlined(bool value)
 		{
-			get
+			if (this.underlined != value)
 			{
-				return this.offset;
+				this.underlined = value;
 			}
-			set
+		}
+
+		public Vector4 StartPoint()
+		{
+			return this.startPoint;
+		}
+
+		public void StartPoint(Vector4 value)
+		{
+			if (Vector4.AreNotEqual(this.startPoint, value))
 			{
-				if (this.offset != value)
-				{
-					this.offset = value;
-				}
+				this.startPoint = value;
 			}
 		}
 
-		public float Angle
+		public Vector4 EndPoint()
 		{
-			get
+			return this.endPoint;
+		}
+
+		public void EndPoint(Vector4 value)
+		{
+			if (Vector4.AreNotEqual(this.endPoint, value))
 			{
-				return this.angle;
+				this.endPoint = value;
 			}
-			set
+		}
+
+		public LineCap2 Layout()
+		{
+			return this.layout;
+		}
+
+		public void Layout(LineCap2 value)
+		{
+			if (this.layout != value)
 			{
-				if (this.angle != value)
-				{
-					this.angle = value;
-				}
+				this.layout = value;
 			}
 		}
 
-		public float Height
+		public TextRenderMode Style()
 		{
-			get
+			return this.style;
+		}
+
+		public void Style(TextRenderMode value)
+		{
+			if (this.style != value)
 			{
-				return this.height;
+				this.style = value;
 			}
-			set
+		}
+
+		public BlendMode2 Alignment()
+		{
+			return this.alignment;
+		}
+
+		public void Alignment(BlendMode2 value)
+		{
+			if (this.alignment != value)
 			{
-				if (this.height != value)
-				{
-					this.height = value;
-				}
+				this.alignment = value;
 			}
+		}
+
+		public ShadingType Direction()
+		{
+			return this.direction;
 		}
 
-		public float Depth
+		public void Direction(ShadingType value)
 		{
-			get
+			if (this.direction != value)
 			{
-				return this.depth;
+				this.direction = value;
 			}
-			set
+		}
+
+		public DashPattern Source()
+		{
+			return this.source;
+		}
+
+		public void Source(DashPattern value)
+		{
+			if ((object)this.source != (object)value)
 			{
-				if (this.depth != value)
-				{
-					this.depth = value;
-				}
+				this.source = value;
 			}
+		}
+
+		public TargetRef Target()
+		{
+			return this.target;
 		}
 
-		public int Count
+		public void Target(TargetRef value)
 		{
-			get
+			if (this.target != value)
 			{
-				return this.count;
+				this.target = value;
 			}
-			set
+		}
+
+		public float Ratio()
+		{
+			return this.ratio;
+		}
+
+		public void Ratio(float value)
+		{
+			if (this.ratio != value)
 			{
-				if ((value < 0 || value > 100) && value != -1)
-				{
-					throw new Exception(ViewerPreferences.DecryptString("", 0));
-				}
-				if (this.count != value)
-				{
-					this.count = value;
-				}
+				this.ratio = value;
 			}
+		}
+
+		public float Offset()
+		{
+			return this.offset;
 		}
 
-		public float Spacing
+		public void Offset(float value)
 		{
-			get
+			if (this.offset != value)
 			{
-				return this.spacing;
+				this.offset = value;
 			}
-			set
+		}
+
+		public float Angle()
+		{
+			return this.angle;
+		}
+
+		public void Angle(float value)
+		{
+			if (this.angle != value)
 			{
-				if (this.spacing != value)
-				{
-					this.spacing = value;
-				}
+				this.angle = value;
 			}
 		}
 
-		public ColorValue Background
+		public float Height()
 		{
-			get
+			return this.height;
+		}
+
+		public void Height(float value)
+		{
+			if (this.height != value)
 			{
-				return this.background;
+				this.height = value;
 			}
-			set
+		}
+
+		public float Depth()
+		{
+			return this.depth;
+		}
+
+		public void Depth(float value)
+		{
+			if (this.depth != value)
 			{
-				this.background = value;
+				this.depth = value;
 			}
+		}
+
+		public int Count()
+		{
+			return this.count;
 		}
 
-		public ColorBox Stream
+		public void Count(int value)
 		{
-			get
+			if ((value < 0 || value > 100) && value != -1)
 			{
-				if (this.stream == null)
-				{
-					this.stream = new ColorBox(ColorValue.ToColor(this.Foreground));
-				}
-				return this.stream;
+				throw new Exception(ViewerPreferences.DecryptString("", 0));
 			}
-			set
+			if (this.count != value)
 			{
-				if (value == null)
-				{
-					throw new Exception(ViewerPreferences.DecryptString("", 0));
-				}
-				this.stream = value;
+				this.count = value;
 			}
+		}
+
+		public float Spacing()
+		{
+			return this.spacing;
 		}
 
-		public ColorValue Foreground
+		public void Spacing(float value)
 		{
-			get
+			if (this.spacing != value)
 			{
-				return this.foreground;
+				this.spacing = value;
 			}
-			set
+		}
+
+		public ColorValue Background()
+		{
+			return this.background;
+		}
+
+		public void Background(ColorValue value)
+		{
+			this.background = value;
+		}
+
+		public ColorBox Stream()
+		{
+			if (this.stream == null)
 			{
-				this.foreground = value;
+				this.stream = new ColorBox(ColorValue.ToColor(this.Foreground()));
 			}
+			return this.stream;
 		}
 
-		public Vector4 Selection
+		public void Stream(ColorBox value)
 		{
-			get
+			if (value == null)
 			{
-				return this.selection;
+				throw new Exception(ViewerPreferences.DecryptString("", 0));
 			}
+			this.stream = value;
+		}
+
+		public ColorValue Foreground()
+		{
+			return this.foreground;
+		}
+
+		public void Foreground(ColorValue value)
+		{
+			this.foreground = value;
+		}
+
+		public Vector4 Selection()
+		{
+			return this.selection;
 		}
 
 		public float TransformOffsetX
@@ -987,81 +847,68 @@ namespace talvira
 			}
 		}
 
-		public IImageSettings Container
+		public IImageSettings Container()
 		{
-			get
+			return this.container;
+		}
+
+		public void Container(IImageSettings value)
+		{
+			if ((object)this.container != (object)value)
 			{
-				return this.container;
-			}
-			set
-			{
-				if ((object)this.container != (object)value)
-				{
-					this.container = value;
-				}
+				this.container = value;
 			}
 		}
 
-		public DashStyle2 Settings
+		public DashStyle2 Settings()
 		{
-			get
+			return this.settings;
+		}
+
+		public void Settings(DashStyle2 value)
+		{
+			this.settings = value;
+		}
+
+		public ImageScaling Handler()
+		{
+			return this.handler;
+		}
+
+		public void Handler(ImageScaling value)
+		{
+			if (value != this.handler)
 			{
-				return this.settings;
-			}
-			set
-			{
-				this.settings = value;
+				this.handler = value;
 			}
 		}
 
-		public ImageScaling Handler
+		public TransformBuilder Engine()
 		{
-			get
+			return this.engine;
+		}
+
+		public float Gap()
+		{
+			return this.gap;
+		}
+
+		public void Gap(float value)
+		{
+			if (this.gap != value)
 			{
-				return this.handler;
-			}
-			set
-			{
-				if (value != this.handler)
-				{
-					this.handler = value;
-				}
+				this.gap = value;
 			}
 		}
 
-		public TransformBuilder Engine
+		internal ViewerSettings2.OptionValue Option()
 		{
-			get
-			{
-				return this.engine;
-			}
+			return this.option;
 		}
 
-		public float Gap
+		internal void Option(ViewerSettings2.OptionValue value)
 		{
-			get
-			{
-				return this.gap;
-			}
-			set
-			{
-				if (this.gap != value)
-				{
-					this.gap = value;
-				}
-			}
-		}
-
-		internal ViewerSettings2.OptionValue Option
-		{
-			get
-			{
-				return this.option;
-			}
-			set
-			{
-				this.option = value;
-			}
+			this.option = value;
 		}
 
 		public void SetEngineOffset(float A_0, float A_1)
@@ -1249,36 +1096,32 @@ namespace talvira
 
 		public struct OptionValue
 		{
-			public string Text
+			public string Text()
 			{
-				get
+				if (this.text != null)
 				{
-					if (this.text != null)
-					{
-						return this.text;
-					}
-					return string.Empty;
+					return this.text;
 				}
-				set
-				{
-					if (value == null)
-					{
-						throw new Exception(ViewerPreferences.DecryptString("", 7));
-					}
-					this.text = value;
-				}
+				return string.Empty;
 			}
 
-			public bool Flag
+			public void Text(string value)
 			{
-				get
+				if (value == null)
 				{
-					return this.flag;
+					throw new Exception(ViewerPreferences.DecryptString("", 7));
 				}
-				set
-				{
-					this.flag = value;
-				}
+				this.text = value;
+			}
+
+			public bool Flag()
+			{
+				return this.flag;
+			}
+
+			public void Flag(bool value)
+			{
+				this.flag = value;
 			}
 
 			public OptionValue(string A_0, bool A_1)

@@ -644,7 +644,7 @@ namespace EvoPdf
 			set
 			{
 				this.conversionDelay = value;
-				this.TriggeringMode = ((this.conversionDelay > 0) ? TriggeringMode.ConversionDelay : TriggeringMode.AutomaticBasedOnHtml);
+				this.TriggeringMode = ((this.conversionDelay > 0) ? TriggeringMode.ConversionDelay : TriggeringMode.Auto);
 			}
 		}
 		public int ManualTriggeringConversionDelay
@@ -763,7 +763,7 @@ namespace EvoPdf
 			Image firstImage = result[0].GetImage();
 			if (applyWatermark && RecordFactory.Create(this.licenseKey).IsEvaluation())
 			{
-				this.DrawWatermark(firstImage, ViewerPreferences.DecryptString("", 1));
+				this.DrawWatermark(firstImage, "This output was made in evaluation mode.");
 			}
 			return result;
 		}
@@ -810,7 +810,7 @@ namespace EvoPdf
 			Image firstImage = result[0].GetImage();
 			if (applyWatermark && RecordFactory.Create(this.licenseKey).IsEvaluation())
 			{
-				this.DrawWatermark(firstImage, ViewerPreferences.DecryptString("", 18));
+				this.DrawWatermark(firstImage, "This output was made in evaluation mode.");
 			}
 			return result;
 		}
@@ -938,7 +938,7 @@ namespace EvoPdf
 		{
 			Graphics graphics = Graphics.FromImage(image);
 			Brush brush = new SolidBrush(Color.Red);
-			Font font = new Font(ViewerPreferences.DecryptString("", 19), 18f, GraphicsUnit.Pixel);
+			Font font = new Font("Arial", 18f, GraphicsUnit.Pixel);
 			graphics.DrawString(text, font, brush, new PointF(0f, 0f));
 			SizeF sizeF = graphics.MeasureString(text, font);
 			graphics.DrawString(text, font, brush, new PointF(0f, (float)image.Height - sizeF.Height));

@@ -179,7 +179,7 @@ namespace talvira
 			while ((object)current != (object)previous);
 		}
 
-		public void RaiseOpening(OpeningArgs args)
+		public void ᜄ(OpeningArgs args)
 		{
 			if (this.opening != null)
 			{
@@ -195,7 +195,7 @@ namespace talvira
 			}
 		}
 
-		public void RaiseClicked(ClickArgs args)
+		public void ᜄ(ClickArgs args)
 		{
 			if (this.clicked != null)
 			{
@@ -211,7 +211,7 @@ namespace talvira
 			}
 		}
 
-		public void RaiseResized(ResizeArgs args)
+		public void ᜄ(ResizeArgs args)
 		{
 			if (this.resized != null)
 			{
@@ -227,7 +227,7 @@ namespace talvira
 			}
 		}
 
-		public void RaisePageChanged(PageChangedArgs args)
+		public void ᜄ(PageChangedArgs args)
 		{
 			if (this.pageChanged != null)
 			{
@@ -388,6 +388,35 @@ namespace talvira
 		public bool IsRelative;
 
 		public bool IsEvenOdd;
+
+		public int ᜅ { get { return this.Index; } set { this.Index = value; } }
+		public int PageIndex { get { return this.Index; } set { this.Index = value; } }
+		public int Current { get { return this.Index; } }
+		public int CurrentPage { get { return this.Index; } }
+		public int Target { get { return this.Index; } }
+		public int Layout { get { return this.Index; } }
+		public int Mode { get { return this.Index; } }
+		public int Scope { get { return this.Index; } }
+		public int Page { get { return this.Index; } }
+		public Size ᜄ { get { return this.Offset; } set { this.Offset = value; } }
+		public Size PageSize { get { return this.Offset; } }
+		public Size Bounds { get { return this.Offset; } }
+		public bool ᜋ { get { return this.IsEvenOdd; } }
+		public bool ᜊ { get { return this.IsRelative; } }
+		public bool Hierarchical { get { return this.IsAntialiased; } }
+		public bool UseRecordedCoordinates { get { return this.ShowBorder; } }
+		public bool HasGenerator { get { return this.ShowBorder; } }
+		public bool ᜀ { get { return this.IsVisible; } }
+		public bool ᜂ { get { return this.IsFilled; } }
+		public bool CenterWindow { get { return this.IsFilled; } }
+		public bool ᜃ { get { return this.IsStroked; } }
+		public bool ᜉ { get { return this.IsSmooth; } }
+		public bool ᜁ { get { return this.IsClosed; } set { this.IsClosed = value; } }
+		public bool TextOnly { get { return this.IsClosed; } }
+		public bool FitWindow { get { return this.IsClosed; } }
+		public NumberCursor Coordinates() { return this.GetCursor(); }
+		public NumberCursor Generator() { return this.GetCursor(); }
+		public ItemCursor Markers() { return this.CurrentSegment(); }
 	}
 
 	internal class NumberCursor
@@ -406,6 +435,11 @@ namespace talvira
 			double result = this.values[this.position];
 			this.position++;
 			return result;
+		}
+
+		public double NextValue()
+		{
+			return this.Next();
 		}
 
 		public double[] values;

@@ -1,0 +1,33 @@
+namespace talvira
+{
+	internal enum PdfTokenType
+	{
+		Unknown,
+		Eof,
+		Number,
+		Real,
+		String,
+		UnicodeString,
+		HexStringStart,
+		HexStringEnd,
+		HexDigit,
+		HexStringWeird,
+		HexStringWeirdEscape,
+		Name,
+		ArrayStart,
+		ArrayEnd,
+		DictionaryStart,
+		DictionaryEnd,
+		StreamStart,
+		StreamEnd,
+		ObjectStart,
+		ObjectEnd,
+		Reference,
+		Boolean,
+		Null,
+		XRef,
+		Trailer,
+		StartXRef,
+		ObjectType
+	}
+}

@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+
+namespace talvira
+{
+	//one pixel of a 24 bpp bitmap as it lies in memory
+	[StructLayout(LayoutKind.Sequential, Pack = 1)]
+	internal struct RgbPixel
+	{
+		public byte Blue;
+
+		public byte Green;
+
+		public byte Red;
+	}
+}

@@ -1,0 +1,13 @@
+namespace talvira
+{
+	internal enum AnnotationIcon
+	{
+		Note,
+		Comment,
+		Help,
+		Insert,
+		Key,
+		NewParagraph,
+		Paragraph
+	}
+}

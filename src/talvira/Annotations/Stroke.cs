@@ -1,0 +1,10 @@
+namespace talvira
+{
+	internal enum Stroke
+	{
+		Raw,
+		Signed,
+		muLaw,
+		ALaw
+	}
+}

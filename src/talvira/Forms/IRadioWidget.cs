@@ -1,0 +1,17 @@
+using System.Drawing;
+
+namespace talvira
+{
+	internal interface IRadioWidget
+	{
+		string GetName();
+
+		string ExportValue();
+
+		bool IsChecked();
+
+		RectangleF GetBoundingRectangle();
+
+		void SetBoundingRectangle(RectangleF value);
+	}
+}

@@ -1,0 +1,23 @@
+using System;
+
+namespace talvira
+{
+	[Flags]
+	internal enum NativeFormSubmitFlags
+	{
+		None = 0,
+		Exclude = 1,
+		IncludeNoValueFields = 2,
+		ExportFormat = 4,
+		GetMethod = 8,
+		SubmitCoordinates = 16,
+		XFDF = 32,
+		IncludeAppendSaves = 64,
+		IncludeAnnotations = 128,
+		SubmitPDF = 256,
+		CanonicalFormat = 512,
+		ExclNonUserAnnots = 1024,
+		ExclFKey = 2048,
+		EmbedForm = 8192
+	}
+}

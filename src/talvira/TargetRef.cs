@@ -1,0 +1,16 @@
+global using CharCode = talvira.TargetRef;
+namespace talvira
+{
+	internal enum TargetRef
+	{
+		Fill,
+		Stroke,
+		FillStroke,
+		Invisible,
+		FillClip,
+		StrokeClip,
+		FillStrokeClip,
+		Clip,
+		Default = 0
+	}
+}
