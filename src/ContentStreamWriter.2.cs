@@ -18,7 +18,7 @@ namespace talvira
             for (int i = 0; i < captions.Length; i++)
             {
                 Caption caption = captions[i];
-                RectangleF bounds = caption.Bounds();
+                RectangleF bounds = caption.Bounds;
                 if (!options.CenterWindow() && options.Resources().Contains(bounds.X, bounds.Y, bounds.Width, bounds.Height))
                     continue;
 
@@ -42,7 +42,7 @@ namespace talvira
                 if (!leftInside && !rightInside && !(left < clipLeft && left + width > clipLeft + clipWidth))
                     continue;
 
-                string text = caption.Text();
+                string text = caption.Text;
 
                 double areaTop;
                 double areaHeight;
@@ -106,8 +106,8 @@ namespace talvira
             for (int i = 0; i < options.Outlines().Annotations().Count; i++)
             {
                 Annotation2 annotation = (Annotation2)options.Outlines().Annotations().GetByIndex(i);
-                uint number = annotation.Number();
-                RectangleF bounds = annotation.Bounds();
+                uint number = annotation.Number;
+                RectangleF bounds = annotation.Bounds;
                 if (!options.CenterWindow() && options.Resources().Contains(bounds.X, bounds.Y, bounds.Width, bounds.Height))
                     continue;
 
@@ -146,9 +146,9 @@ namespace talvira
 
                 IAnnotationInfo outline = null;
                 if (parent != null)
-                    outline = parent.Children.Add(annotation.Text(), placement);
+                    outline = parent.Children.Add(annotation.Text, placement);
                 else
-                    outline = document.AddOutline(annotation.Text(), placement);
+                    outline = document.AddOutline(annotation.Text, placement);
 
                 if (hierarchical)
                     sections.Push(new SectionRef(outline, number));

@@ -127,7 +127,7 @@ namespace talvira
 					point,
 					point2
 				};
-				TransformPoints(settings.Engine().GetTransform(), array);
+				TransformPoints(settings.Engine().Transform(), array);
 				point = Point.Ceiling(array[0]);
 				point2 = Point.Ceiling(array[1]);
 			}
@@ -161,15 +161,15 @@ namespace talvira
 			{
 				throw new Exception(ViewerPreferences.DecryptString("", 4));
 			}
-			ViewerPreference preference = new ViewerPreference(ViewerPreferences.DecryptString("", 4));
+			ViewerPreference preference = new ViewerPreference("Pattern");
 			WriteText(preference.ToString());
-			WriteText(ViewerPreferences.DecryptString("", 4));
-			WriteText(ViewerPreferences.DecryptString("", 4));
-			WriteText(ViewerPreferences.DecryptString("", 4));
+			WriteText(" ");
+			WriteText("cs");
+			WriteText("\n");
 			WriteText(A_0.GetText().ToString());
-			WriteText(ViewerPreferences.DecryptString("", 4));
-			WriteText(ViewerPreferences.DecryptString("", 4));
-			WriteText(ViewerPreferences.DecryptString("", 4));
+			WriteText(" ");
+			WriteText("scn");
+			WriteText("\n");
 		}
 
 		private void WriteAnnotation(IAnnotationHolder A_0)
@@ -179,16 +179,16 @@ namespace talvira
 				return;
 			}
 			PageItem pageItem = A_0 as PageItem;
-			WriteText(ViewerPreferences.DecryptString("", 5));
-			WriteText(ViewerPreferences.DecryptString("", 5));
-			WriteText(ViewerPreferences.DecryptString("", 5));
-			WriteText(ViewerPreferences.DecryptString("", 5));
-			WriteText(ViewerPreferences.DecryptString("", 5));
-			WriteText(ViewerPreferences.DecryptString("", 5));
+			WriteText("/");
+			WriteText("Pattern");
+			WriteText(" ");
+			WriteText("cs");
+			WriteText("\n");
+			WriteText("/");
 			WriteText(pageItem.ItemName);
-			WriteText(ViewerPreferences.DecryptString("", 5));
-			WriteText(ViewerPreferences.DecryptString("", 5));
-			WriteText(ViewerPreferences.DecryptString("", 5));
+			WriteText(" ");
+			WriteText("scn");
+			WriteText("\n");
 			context.Offset().Add(pageItem);
 		}
 
@@ -202,7 +202,7 @@ namespace talvira
 			DisplayOptions colors = CreateGradient(gradientFill.ForeColor(), gradientFill.BackColor());
 			ContentNode pattern = CreateGradientPattern(colors, (IGradientBrush)gradientFill, A_1, A_0);
 			PageViewerSettings settings = document.CreateObject(EncodingVariant.Default) as PageViewerSettings;
-			settings.SetPattern(pattern);
+			settings.SetTarget(pattern);
 			ActionHolder holder = AddPageObject(settings);
 			WriteObjectInfo(holder);
 		}
@@ -219,23 +219,23 @@ namespace talvira
 			{
 				if (gradientFill != null)
 				{
-					gradientFill.Bounds = A_1;
+					gradientFill.set_Bounds(A_1);
 					PaintShape(A_0, A_1);
 				}
 				return;
 			}
-			if (!pageBox.Bounds.IsEmpty)
+			if (!pageBox.Bounds().IsEmpty)
 			{
 				A_1.Size = A_0.Brush().Size();
 			}
 			else
 			{
-				pageBox.Bounds = A_1;
+				pageBox.set_Bounds(A_1);
 			}
 			IAnnotationHolder annotation = CreateLine(pageBox, A_1);
 			PointF point = new PointF(A_1.Location.X, A_1.Location.Y);
 			point = ToLocalPoint(point, A_1, pageBox);
-			annotation.BoundsLocation = point;
+			annotation.set_BoundsLocation(point);
 			FillRule2 zoomMode = annotation.Metadata().GetZoomMode();
 			annotation.Metadata().SetZoomMode(FillRule2.EvenOdd);
 			point.Y += pageBox.Size().Height;

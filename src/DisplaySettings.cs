@@ -183,17 +183,17 @@ namespace talvira
 
 		private void FlushEntries()
 		{
-			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
+			if (!this.ContainsName("Type"))
 			{
-				ViewerPreference preference = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 2));
-				this.Add(EvoPdf.ViewerPreferences.DecryptString("", 2), preference);
+				ViewerPreference preference = new ViewerPreference("ExtGState");
+				this.Add("Type", preference);
 			}
-			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
+			if (!this.ContainsName("AIS"))
 			{
 				ViewerState state = new ViewerState(false);
-				this.Add(EvoPdf.ViewerPreferences.DecryptString("", 2), state);
+				this.Add("AIS", state);
 			}
-			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
+			if (!this.ContainsName("CA"))
 			{
 				float magnification = this.ZoomPercent / 100f;
 				if (!this.IsActive || this.Source == ZoomMode2.Default || this.Source == ZoomMode2.Inherit)
@@ -201,9 +201,9 @@ namespace talvira
 					magnification = 1f;
 				}
 				NumericElement magnificationElement = new NumericElement(magnification);
-				this.Add(EvoPdf.ViewerPreferences.DecryptString("", 2), magnificationElement);
+				this.Add("CA", magnificationElement);
 			}
-			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
+			if (!this.ContainsName("ca"))
 			{
 				float zoom = this.ZoomPercent / 100f;
 				if (!this.IsActive || this.Source == ZoomMode2.Default || this.Source == ZoomMode2.Inherit)
@@ -211,9 +211,9 @@ namespace talvira
 					zoom = 1f;
 				}
 				NumericElement zoomElement = new NumericElement(zoom);
-				this.Add(EvoPdf.ViewerPreferences.DecryptString("", 2), zoomElement);
+				this.Add("ca", zoomElement);
 			}
-			if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
+			if (!this.ContainsName("BM"))
 			{
 				string pageModeName = this.PageMode.ToString();
 				if (!this.IsActive || this.Source == ZoomMode2.Default || this.Source == ZoomMode2.Inherit)
@@ -221,7 +221,7 @@ namespace talvira
 					pageModeName = IStyle.Normal.ToString();
 				}
 				ViewerPreference pageModeElement = new ViewerPreference(pageModeName);
-				this.Add(EvoPdf.ViewerPreferences.DecryptString("", 2), pageModeElement);
+				this.Add("BM", pageModeElement);
 			}
 		}
 	}

@@ -37,12 +37,12 @@ namespace talvira
 		protected override void AddNumberEntry()
 		{
 			base.AddNumberEntry();
-			if (ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 4)))
+			if (ContainsName("Shading"))
 			{
 				return;
 			}
 			Wrapper wrapper = new Wrapper(this.MarkModified());
-			Add(EvoPdf.ViewerPreferences.DecryptString("", 4), wrapper);
+			Add("Shading", wrapper);
 		}
 	}
 }

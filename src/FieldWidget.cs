@@ -17,7 +17,7 @@ namespace talvira
 		/// </summary>
 		protected internal override string GetRootKey()
 		{
-			return ViewerPreferences .DecryptString("u≈ɬĦʯҍӬѬѩÖùʔÝjɰ̛ƸნïӻâɥїŜg", 1);
+			return "Sig";
 		}
 
 		/// <summary>
@@ -62,7 +62,7 @@ namespace talvira
 		private void WritePageEntry()
 		{
 			Wrapper page = new Wrapper(pageWriter);
-			this.Put(ViewerPreferences .DecryptString("Ao¥fn¢lc¢\x0081€~³xõ>¢x{Å~}â|307", 4), page);
+			this.Put("V", page);
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace talvira
 		   }
 		   this.Resources = root;
 		   this.writer = writer;
-		   IStreamState kidsEntry = root.iv(ViewerPreferences.DecryptString("Pg", 0));
+		   IStreamState kidsEntry = root.iv("Fields");
 		   ElementList kids = writer.Resolve(kidsEntry) as ElementList;
 
 		   this.AddPageResources();
@@ -40,17 +40,22 @@ namespace talvira
 			   (base.GetPageTree() as NamedElementCollection).AddElement(field);
 		   }
 
-		   ElementDictionary rootEntry = writer.Resolve(this.Resources.iv(ViewerPreferences.DecryptString("", 0))) as ElementDictionary;
+		   ElementDictionary rootEntry = writer.Resolve(this.Resources.iv("DR")) as ElementDictionary;
 		   if (rootEntry != null)
 		   {
 			   this.Root = new OutlineNode(rootEntry, writer);
 			   writer.LinkNodes(rootEntry, this.Root);
 		   }
 		   this.WriteCatalog(document);
-		   if (this.Resources.iv(ViewerPreferences.DecryptString("", 0)) != null)
+		   if (this.Resources.iv("XFA") != null)
 		   {
-			   this.nameTree = new PageDocument(this.writer, this.Resources.iv(ViewerPreferences.DecryptString("", 0)));
+			   this.nameTree = new PageDocument(this.writer, this.Resources.iv("XFA"));
 		   }
+	   }
+
+	   private void AddPageResources()
+	   {
+		   this.StoreElements();
 	   }
 
 	   internal ContentBuffer GetBuffer(ElementDictionary node)
@@ -68,7 +73,7 @@ namespace talvira
 		   buffer = new ContentBuffer();
 		   this.buffers[node] = buffer;
 		   this.writer.AppendNode(buffer);
-		   IStreamState entry = node.iv(ViewerPreferences.DecryptString("Pg", 2));
+		   IStreamState entry = node.iv("Contents");
 		   ElementList list;
 		   if (entry is Wrapper)
 		   {
@@ -80,7 +85,7 @@ namespace talvira
 			   else if (resolved is ContentBuffer)
 			   {
 				   list = new ElementList();
-				   node.Put(ViewerPreferences.DecryptString("Pg", 2), list);
+				   node.Put("Contents", list);
 			   }
 			   else
 			   {
@@ -141,7 +146,7 @@ namespace talvira
 	   {
 		   if (this.rootNode == null)
 		   {
-			   ElementDictionary node = this.writer.Resolve(this.Resources.iv(ViewerPreferences.DecryptString("Pg", 10))) as ElementDictionary;
+			   ElementDictionary node = this.writer.Resolve(this.Resources.iv("DR")) as ElementDictionary;
 			   this.rootNode = new OutlineNode(node);
 		   }
 		   return this.rootNode;
@@ -180,7 +185,7 @@ namespace talvira
 		   int count = 0;
 		   bool running = true;
 		   TraversalFrame frame = new TraversalFrame(kids, 0);
-		   IStreamState entry = this.Resources.iv(ViewerPreferences.DecryptString("K", 10));
+		   IStreamState entry = this.Resources.iv("DA");
 		   if (entry != null)
 		   {
 			   frame.Label = this.writer.Resolve(entry) as TextString;
@@ -241,7 +246,7 @@ namespace talvira
 		   PreferencesDictionary2 catalog = document.lz();
 		   if (this.isFinalized)
 		   {
-			   catalog.RemoveName(ViewerPreferences.DecryptString("", 14));
+			   catalog.RemoveName("AcroForm");
 			   this.AddToDocument(catalog);
 			   document.mb().AddItem(catalog);
 			   if (((ElementCollection2)document.mb()).ContainsItem(this.Resources))
@@ -251,7 +256,7 @@ namespace talvira
 		   }
 		   else if (this.isMarked)
 		   {
-			   if (catalog.iv(ViewerPreferences.DecryptString("", 14)) is Wrapper)
+			   if (catalog.iv("AcroForm") is Wrapper)
 			   {
 				   document.lm(this.Resources);
 			   }
@@ -271,14 +276,14 @@ namespace talvira
 		   }
 		   if (this.NameTree.CurrentPage != null)
 		   {
-			   this.NameTree.CurrentPage.ᜰ(this.NameTree.Document.Value);
+			   this.NameTree.CurrentPage.GetInteger(this.NameTree.Document.OuterXml);
 			   return;
 		   }
-		   if (this.NameTree.ᜀ(ViewerPreferences.DecryptString("", 14)) == null)
+		   if (this.NameTree.ᜀ("datasets") == null)
 		   {
 			   throw new Exception(ViewerPreferences.DecryptString("", 14));
 		   }
-		   ContentBuffer buffer = this.NameTree.ᜀ(ViewerPreferences.DecryptString("", 14));
+		   ContentBuffer buffer = this.NameTree.ᜀ("datasets");
 		   buffer.LoadBytes(Encoding.UTF8.GetBytes(this.NameTree.Editor.ᜄ()));
 		   document.lm(buffer);
 	   }
@@ -290,7 +295,7 @@ namespace talvira
 
 	   private void MarkResources()
 	   {
-		   this.Resources.Put(ViewerPreferences.DecryptString("Pg", 19), new ViewerState(true));
+		   this.Resources.Put("NeedAppearances", new ViewerState(true));
 		   this.isMarked = true;
 	   }
 

@@ -16,7 +16,7 @@ namespace talvira
 		{
 			if (firstChild != value)
 			{
-				this.CopyChildren(EvoPdf.ViewerPreferences.DecryptString("", 2), (ElementDictionary)value);
+				this.CopyChildren("Pattern", (ElementDictionary)value);
 				firstChild = value;
 			}
 		}
@@ -27,9 +27,9 @@ namespace talvira
 			if (pages == null)
 			{
 				pages = new ElementDictionary();
-				if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 10)))
+				if (!ContainsName("XObject"))
 				{
-					ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("", 10));
+					ViewerPreference name = CreateName("XObject");
 					Add(name, (IStreamState)pages);
 				}
 			}
@@ -43,9 +43,9 @@ namespace talvira
 			if (keys == null)
 			{
 				keys = new ElementDictionary();
-				if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
+				if (!ContainsName("Font"))
 				{
-					ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("", 2));
+					ViewerPreference name = CreateName("Font");
 					Add(name, (IStreamState)keys);
 				}
 			}
@@ -59,9 +59,9 @@ namespace talvira
 			if (destinations == null)
 			{
 				destinations = new ElementDictionary();
-				if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 2)))
+				if (!ContainsName("Pattern"))
 				{
-					ViewerPreference name = CreateName(EvoPdf.ViewerPreferences.DecryptString("", 2));
+					ViewerPreference name = CreateName("Pattern");
 					Add(name, (IStreamState)destinations);
 				}
 			}
@@ -83,27 +83,27 @@ namespace talvira
 		public OutlineNode()
 		{
 			entries = new EntryList();
-			Add(EvoPdf.ViewerPreferences.DecryptString("", 3), (IStreamState)entries);
+			Add("ProcSet", (IStreamState)entries);
 		}
 		
 		internal OutlineNode(ElementDictionary source)
 			: base(source)
 		{
-			IStreamState entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2));
+			IStreamState entry = GetEntry("Font");
 			keys = this.Unwrap(entry) as ElementDictionary;
-			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2));
+			entry = GetEntry("XObject");
 			pages = this.Unwrap(entry) as ElementDictionary;
-			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2));
+			entry = GetEntry("ProcSet");
 			if (entry != null)
 			{
 				entries = new EntryList(this.Unwrap(entry) as ElementList);
 			}
-			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2));
+			entry = GetEntry("Pattern");
 			if (entry != null)
 			{
 				firstChild = new EntryCollection(this.Unwrap(entry) as ElementDictionary);
 			}
-			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2));
+			entry = GetEntry("ExtGState");
 			actions = this.Unwrap(entry) as ElementDictionary;
 		}
 		
@@ -111,11 +111,11 @@ namespace talvira
 			: base(source)
 		{
 			Render(writer);
-			IStreamState entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 18));
+			IStreamState entry = GetEntry("Font");
 			keys = writer.Resolve(entry) as ElementDictionary;
-			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 18));
+			entry = GetEntry("XObject");
 			pages = writer.Resolve(entry) as ElementDictionary;
-			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 18));
+			entry = GetEntry("ProcSet");
 			if (entry != null)
 			{
 				ElementList list = writer.Resolve(entry) as ElementList;
@@ -124,12 +124,12 @@ namespace talvira
 					entries = new EntryList(list);
 				}
 			}
-			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 18));
+			entry = GetEntry("Pattern");
 			if (entry != null)
 			{
 				firstChild = new EntryCollection(writer.Resolve(entry) as ElementDictionary);
 			}
-			entry = GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 18));
+			entry = GetEntry("ExtGState");
 			actions = writer.Resolve(entry) as ElementDictionary;
 		}
 
@@ -141,27 +141,27 @@ namespace talvira
 			if (source.pages != null)
 			{
 				pages = new ElementDictionary(source.pages);
-				SetItem(EvoPdf.ViewerPreferences.DecryptString("", 9), (IStreamState)pages);
+				SetItem("XObject", (IStreamState)pages);
 			}
 			if (source.keys != null)
 			{
 				keys = new ElementDictionary(source.keys);
-				SetItem(EvoPdf.ViewerPreferences.DecryptString("", 9), (IStreamState)keys);
+				SetItem("Font", (IStreamState)keys);
 			}
 			if (source.actions != null)
 			{
 				actions = new ElementDictionary(source.actions);
-				SetItem(EvoPdf.ViewerPreferences.DecryptString("", 9), (IStreamState)actions);
+				SetItem("ExtGState", (IStreamState)actions);
 			}
 			if (source.firstChild != null)
 			{
 				firstChild = new EntryCollection((ElementDictionary)source.firstChild);
-				SetItem(EvoPdf.ViewerPreferences.DecryptString("", 9), (IStreamState)firstChild);
+				SetItem("Pattern", (IStreamState)firstChild);
 			}
 			if (source.entries != null)
 			{
 				entries = new EntryList((ElementList)source.entries);
-				SetItem(EvoPdf.ViewerPreferences.DecryptString("", 9), (IStreamState)entries);
+				SetItem("ProcSet", (IStreamState)entries);
 			}
 		}
 		
@@ -287,11 +287,11 @@ namespace talvira
 
 		internal void LoadFrom(PdfObjectWriter writer)
 		{
-			this.WriteEntry(GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2)), writer);
-			this.WriteEntry(GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2)), writer);
-			this.WriteEntry(GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2)), writer);
-			this.WriteEntry(GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2)), writer);
-			this.WriteEntry(GetEntry(EvoPdf.ViewerPreferences.DecryptString("", 2)), writer);
+			this.WriteEntry(GetEntry("Font"), writer);
+			this.WriteEntry(GetEntry("XObject"), writer);
+			this.WriteEntry(GetEntry("ProcSet"), writer);
+			this.WriteEntry(GetEntry("Pattern"), writer);
+			this.WriteEntry(GetEntry("ExtGState"), writer);
 		}
 		
 		protected void CopyChildren(string name, ElementDictionary children)
@@ -325,10 +325,10 @@ namespace talvira
 
 		private void EnsureActions()
 		{
-			if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 15)))
+			if (!ContainsName("ExtGState"))
 			{
 				actions = new ElementDictionary();
-				Add(EvoPdf.ViewerPreferences.DecryptString("", 15), (IStreamState)actions);
+				Add("ExtGState", (IStreamState)actions);
 			}
 		}
 		

@@ -10,6 +10,11 @@ namespace talvira
 			this.items.Add(placement);
 		}
 
+		public void ᜁ(Placement placement)
+		{
+			this.Add(placement);
+		}
+
 		public Placement[] ᜁ()
 		{
 			Placement[] array = new Placement[this.items.Count];

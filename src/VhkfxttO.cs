@@ -10,6 +10,11 @@ namespace talvira
 			this.items.Add(placement);
 		}
 
+		public void ᜁ(LinkedPlacement placement)
+		{
+			this.Add(placement);
+		}
+
 		public LinkedPlacement[] ᜁ()
 		{
 			LinkedPlacement[] array = new LinkedPlacement[this.items.Count];

@@ -12,7 +12,7 @@ namespace talvira
 		private Document2 root;
 		private XmlDocument document;
 		private XmlNamespaceManager namespaceManager;
-		private ViewerOptions viewerOptions;
+		private object viewerOptions;
 
 
 		public Document2 GetRoot()

@@ -41,7 +41,7 @@ namespace talvira
             {
                 TextBlock block =
                     (TextBlock)(options.Outlines().TextBlocks().GetByIndex(blockIndex));
-                RectangleF bounds = block.Bounds();
+                RectangleF bounds = block.Bounds;
 
                 if (!options.CenterWindow() &&
                     options.Resources().Contains(bounds.X, bounds.Y,
@@ -140,7 +140,7 @@ namespace talvira
                     (float)rectTop,
                     (float)rectWidth,
                     (float)rectHeight);
-                block.Annotations().Add(area);
+                block.Annotations.Add(area);
                 block.Lines().Add(objectIndex);
             }
 
@@ -153,12 +153,12 @@ namespace talvira
                 TextSpan2 span =
                     (TextSpan2)(options.Outlines().Spans().GetByIndex(spanIndex));
 
-                if (span.Index() >= 0)
+                if (span.Index >= 0)
                 {
                     continue;
                 }
 
-                RectangleF spanBounds = span.Bounds();
+                RectangleF spanBounds = span.Bounds;
                 graphics.GetPageBounds();
 
                 double spanTop = spanBounds.Y * scaleY + origin.Y - offsetY;
@@ -200,10 +200,10 @@ namespace talvira
                     spanTop = 0d;
                 }
 
-                span.Position(new System.Drawing.PointF(
+                span.Position = new System.Drawing.PointF(
                     (float)spanLeft,
-                    (float)spanTop));
-                span.Index(objectIndex);
+                    (float)spanTop);
+                span.Index = objectIndex;
             }
         }
 

@@ -15,7 +15,7 @@ namespace talvira
                 WriteFloatOperator(A_0.Spacing());
                 WriteStrokeStyle(A_0.Alignment());
                 WriteFillRule(A_0.Direction());
-                WriteCharCode(A_0.Source());
+                WriteObjectValue(A_0.Source());
             }
         }
 
@@ -109,7 +109,7 @@ namespace talvira
 
                 if(A_3 != int.MaxValue)
                 {
-                    x = A_2.ᢙ(out_str);
+                    x = A_2.GetStringWidth(out_str);
                     if((sx ? x : x - 0.0001f) > A_3)
                     {
                         by = pos == 0 ? 1 : pos;
@@ -123,7 +123,7 @@ namespace talvira
 
             ty = A_1.Substring(A_0, by);
             if(A_3 == int.MaxValue)
-                y = A_2.ᢙ(ty);
+                y = A_2.GetStringWidth(ty);
 
             y = ConversionHelper.RoundCoordinate(y);
             return new TextStyle(last, sw, y, by, ty);
@@ -137,13 +137,13 @@ namespace talvira
 
             float width, span;
             LineCap2 align = GetLengthValue(A_5);
-            width = A_3.Scale();
+            width = A_3.Scale;
             if(A_5 != null)
                 span = A_5.Height();
             else
                 span = 0f;
-            width = MeasureTextWidth(A_3.Text(), width, A_4, A_5);
-            A_3.Scale(width);
+            width = MeasureTextWidth(A_3.Text, width, A_4, A_5);
+            A_3.Scale = width;
             bool first_in_line = A_5 != null ? A_5.Ready() : false;
             if(width < A_2)
             {
@@ -156,7 +156,7 @@ namespace talvira
                         A_0 += (A_2 - width);
                         break;
                     case LineCap2.Justify2:
-                        if(A_3.Enabled())
+                        if(A_3.Enabled)
                         {
                             if(first_in_line)
                                 A_0 += (A_2 - width);
@@ -171,7 +171,7 @@ namespace talvira
                         break;
                 }
             }
-            WriteTextRun(A_0, A_1, A_3.Text(), A_4, A_5, false);
+            WriteTextRun(A_0, A_1, A_3.Text, A_4, A_5, false);
             if(A_5 != null)
                 A_5.Height(span);
         }
@@ -179,8 +179,8 @@ namespace talvira
         private float ComputeWordSpacing(CountedText A_0, float A_1)
         {
             float interword_space = 0;
-            if(A_0.Scale() < A_1 && A_0.WordCount() > 1)
-                interword_space = (A_1 - A_0.Scale()) / (A_0.WordCount() - 1);
+            if(A_0.Scale < A_1 && A_0.WordCount > 1)
+                interword_space = (A_1 - A_0.Scale) / (A_0.WordCount - 1);
             return interword_space;
         }
 
@@ -222,9 +222,9 @@ namespace talvira
 				System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
 				sb.Append((int)A_0);
-				sb.Append(ViewerPreferences.DecryptString("秄不好", 16));
-				sb.Append(ViewerPreferences.DecryptString("秄不好", 16));
-				sb.Append(ViewerPreferences.DecryptString("秄不好", 16));
+				sb.Append(" ");
+				sb.Append("Tr");
+				sb.Append("\n");
 				WriteText(sb.ToString());
 			}
 		}
@@ -236,9 +236,9 @@ namespace talvira
 				System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
 				sb.Append(talvira.ConversionHelper.FormatNumber(A_0));
-				sb.Append(ViewerPreferences.DecryptString("固好不好", 8));
-				sb.Append(ViewerPreferences.DecryptString("固好不好", 8));
-				sb.Append(ViewerPreferences.DecryptString("固好不好", 8));
+				sb.Append(" ");
+				sb.Append("Tz");
+				sb.Append("\n");
 				WriteText(sb.ToString());
 			}
 		}
@@ -252,9 +252,9 @@ namespace talvira
 				float w = RoundValue(A_0);
 
 				sb.Append(talvira.ConversionHelper.FormatNumber(w));
-				sb.Append(ViewerPreferences.DecryptString("固好不好", 11));
-				sb.Append(ViewerPreferences.DecryptString("固好不好", 11));
-				sb.Append(ViewerPreferences.DecryptString("固好不好", 11));
+				sb.Append(" ");
+				sb.Append("Ts");
+				sb.Append("\n");
 				WriteText(sb.ToString());
 			}
 		}

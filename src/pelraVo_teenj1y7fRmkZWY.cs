@@ -120,7 +120,7 @@ namespace talvira
             float num2 = 0f;
             ActionSet font = ((FontCollection2)document.GetFonts()).FontByKey(FontKey.ZapfDingbats);
             float h = bounds.Height * 0.2f;
-            font.SetSize(bounds.Height - h);
+            font.SetFontSize(bounds.Height - h);
             System.Drawing.RectangleF area = bounds;
             IPdfWriterOptions options = document.CreateWriterOptions();
             IPdfWriterOptions target = options;

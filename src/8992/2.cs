@@ -134,19 +134,19 @@ namespace talvira
             int index = 0;
             while (index < items.Count)
             {
-                PreferenceEntry2 entry = (object)items.ᨒ(index) as PreferenceEntry2;
-                if (entry == null || entry.get_Value() == null || entry.get_Value().ឲ() == null)
+                PreferenceEntry2 entry = (object)items.GetNode(index) as PreferenceEntry2;
+                if (entry == null || entry.Value == null || entry.Value.Anchor() == null)
                 {
                     index++;
                     continue;
                 }
-                if (!removed.Contains((object)entry.get_Value().ឲ()))
+                if (!removed.Contains((object)entry.Value.Anchor()))
                 {
                     index++;
-                    RemoveOutlineEntries((object)entry.get_Children() as NodeList, removed);
+                    RemoveOutlineEntries((object)entry.Children as NodeList, removed);
                     continue;
                 }
-                NodeList children = (object)entry.get_Children() as NodeList;
+                NodeList children = (object)entry.Children as NodeList;
                 items.RemoveItemAt(index);
                 if (children == null || children.Count <= 0)
                 {
@@ -160,7 +160,7 @@ namespace talvira
                     {
                         PreferenceEntry2 child = (PreferenceEntry2)(object)cursor.CurrentItem();
                         items.InsertNode(insertIndex++, child);
-                        child.set_Owner(items.Root());
+                        child.Owner = items.Root();
                     }
                 }
                 finally

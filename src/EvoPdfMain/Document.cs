@@ -195,7 +195,7 @@ namespace EvoPdf {
 				NativeDocument.ln(RecordFactory.Create(null));
 				if (isNewDocument) {
 					try {
-						NativeDocument.lx().mo(EvoPdf.ViewerPreferences.DecryptString("봡뽲벯뺼", key));
+						NativeDocument.lx().mo("EVO PDF Library");
 					} catch {
 					}
 				}

@@ -184,6 +184,16 @@ namespace EvoPdf
             set { export = value; }
         }
 
+        internal bool ᜁ() { return HasFont(); }
+
+        internal bool ᜀ() { return HasBorder(); }
+
+        internal PdfFont ᜀ(Document doc) { return CreateFont(doc); }
+
+        internal void ᜀ(PdfFormFieldStyle fieldStyle) { CopyStyleTo(fieldStyle); }
+
+        internal void ᜀ(PdfFormField formField) { CopyFlagsTo(formField); }
+
         internal bool HasFont()
         {
             return this.standardFont != StdFontBaseFamily.Custom || this.systemFont != null

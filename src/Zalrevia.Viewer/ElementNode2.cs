@@ -73,18 +73,18 @@ namespace talvira
 
 		private string ReadTitle()
 		{
-			string key = EvoPdf.ViewerPreferences.DecryptString("\b\v\u000bȹஶ서惺閼蚾褀ﮂ轄ൌࡎ<?", 18);
+			string key = "Title";
 			string result = string.Empty;
 			if (base.AsNode().ContainsName(key))
 			{
-				result = (this.writer.Resolve(base.AsNode().GetValue(key)) as TextString).Text();
+				result = (this.writer.Resolve(base.AsNode().GetValue(key)) as TextString).Text;
 			}
 			return result;
 		}
 
 		private ColorValue ReadColor()
 		{
-			string key = EvoPdf.ViewerPreferences.DecryptString("\u0006\u0011\u0017̺க锠惾\uba55\udb30\uf6a1缆", 9);
+			string key = "C";
 			ColorValue color = ColorValue.DefaultValue;
 			if (!base.AsNode().ContainsName(key))
 			{
@@ -144,13 +144,13 @@ namespace talvira
 				return color;
 			}
 
-			color = new ColorValue((byte)red, (byte)green, (byte)blue);
+			color = new ColorValue((byte)(red * 255f), (byte)(green * 255f), (byte)(blue * 255f));
 			return color;
 		}
 
 		private NativeBookmarkStyle ReadStyle()
 		{
-			string key = EvoPdf.ViewerPreferences.DecryptString("\u001b\u000e\u0012\r Ƙ்扼苸艺浼纶\ud93b쯬\udafb똕돛", 8);
+			string key = "F";
 			NativeBookmarkStyle style = NativeBookmarkStyle.None;
 			if (!base.AsNode().ContainsName(key))
 			{
@@ -177,7 +177,7 @@ namespace talvira
 
 		private PageDestination ReadDestination()
 		{
-			string destinationKey = EvoPdf.ViewerPreferences.DecryptString("\u001b\u000e\u0012\r Ƙ்扼苸艺浼纶\ud93b쯬\udafb똕돛", 18);
+			string destinationKey = "Dest";
 			if (base.AsNode().ContainsName(destinationKey) && base.Value == null)
 			{
 				IStreamState destination = this.writer.Resolve(base.AsNode().GetValue(destinationKey));
@@ -212,7 +212,7 @@ namespace talvira
 				}
 				base.Value = new PageDestination(page);
 				ViewerPreference fitType = target.GetItem(1) as ViewerPreference;
-				if (!ViewerPreference.AreNotEqual(fitType, null) || !(fitType.Name() == EvoPdf.ViewerPreferences.DecryptString("", 18)))
+				if (!ViewerPreference.AreNotEqual(fitType, null) || !(fitType.Name == "XYZ"))
 				{
 					return base.Value as PageDestination;
 				}
@@ -261,12 +261,12 @@ namespace talvira
 				return base.Value as PageDestination;
 			}
 
-			string actionKey = EvoPdf.ViewerPreferences.DecryptString("", 18);
+			string actionKey = "A";
 			if (!base.AsNode().ContainsName(actionKey) || base.Value != null)
 			{
 				return base.Value as PageDestination;
 			}
-			IStreamState actionTarget = (this.writer.Resolve(base.AsNode().GetValue(actionKey)) as ElementDictionary).GetValue(EvoPdf.ViewerPreferences.DecryptString("", 18));
+			IStreamState actionTarget = (this.writer.Resolve(base.AsNode().GetValue(actionKey)) as ElementDictionary).GetValue("D");
 			ElementList actionDestination = actionTarget as ElementList;
 			ViewerPreference actionName = actionTarget as ViewerPreference;
 			TextString actionText = actionTarget as TextString;
@@ -303,7 +303,7 @@ namespace talvira
 				return base.Value as PageDestination;
 			}
 
-			if (actionFitType.Name() == EvoPdf.ViewerPreferences.DecryptString("", 18))
+			if (actionFitType.Name == "FitH")
 			{
 				NumericElement fitTopNumeric = actionDestination.GetItem(2) as NumericElement;
 				PdfNumber fitTopNumber = actionDestination.GetItem(2) as PdfNumber;
@@ -322,7 +322,7 @@ namespace talvira
 				return base.Value as PageDestination;
 			}
 
-			if (!(actionFitType.Name() == EvoPdf.ViewerPreferences.DecryptString("", 18)))
+			if (!(actionFitType.Name == "XYZ"))
 			{
 				return base.Value as PageDestination;
 			}
@@ -470,7 +470,7 @@ namespace talvira
 
 		private ElementNode2 ReadFirst(ElementNode2 A_0)
 		{
-			string key = EvoPdf.ViewerPreferences.DecryptString("", 2);
+			string key = "First";
 			ElementNode2 result = null;
 			ElementDictionary node = A_0.AsNode();
 			if (node.ContainsName(key))
@@ -482,7 +482,7 @@ namespace talvira
 
 		private PreferenceEntry2 ReadNext()
 		{
-			string key = EvoPdf.ViewerPreferences.DecryptString("", 18);
+			string key = "Next";
 			PreferenceEntry2 result = null;
 			if (base.AsNode().ContainsName(key))
 			{

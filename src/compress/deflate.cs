@@ -47,7 +47,7 @@ namespace talvira {
 		/// </summary>
 		private static void EncodePaethRow(byte[] input, long inputPosition, int rowLength, byte[] output, long outputPosition, int outputLength) {
 			long above = inputPosition - (long)rowLength;
-			output[outputPosition] = 3;
+			output[outputPosition] = 4;
 			outputPosition++;
 			for (int i = 0; i < rowLength; i++) {
 				byte left = (i > 0) ? input[inputPosition - 1L] : (byte)0;

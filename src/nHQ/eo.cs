@@ -94,7 +94,7 @@ namespace talvira
                 throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 8));
             }
                 SizeF x = SizeF.Empty;
-                string[] array = text.Split(EvoPdf.ViewerPreferences.DecryptString("", 8).ToCharArray());
+                string[] array = text.Split("\n".ToCharArray());
                 float num = 0f;
                 float num2 = 0f;
                 SynchronizedFont syncFont = font as SynchronizedFont;
@@ -222,12 +222,7 @@ namespace talvira
             if (points == null) {
                 throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 10));
             }
-            using (Bitmap bitmap = new Bitmap(1, 1)) {
-                using (Graphics graphics = Graphics.FromImage(bitmap)) {
-                    graphics.MultiplyTransform(matrix);
-                    graphics.TransformPoints(CoordinateSpace.Page, CoordinateSpace.World, points);
-                }
-            }
+            matrix.TransformPoints(points);
         }
     }
 }

@@ -366,8 +366,8 @@ namespace talvira
 					float y = g / 255f;
 					float z = b / 255f;
 
-					_result = string.Format(CultureInfo.InvariantCulture, EvoPdf.ViewerPreferences.DecryptString("", a),
-						x, y, z, A_0 ? EvoPdf.ViewerPreferences.DecryptString("", a) : EvoPdf.ViewerPreferences.DecryptString("", a), EvoPdf.ViewerPreferences.DecryptString("", a));
+					_result = string.Format(CultureInfo.InvariantCulture, "{0:0.###} {1:0.###} {2:0.###} {3}{4}",
+						x, y, z, A_0 ? "RG" : "rg", " ");
 					rgbCache[by] = _result;
 				}
 			}
@@ -388,8 +388,8 @@ namespace talvira
 					_result = cached.ToString();
 				}
 				else {
-					_result = string.Format(CultureInfo.InvariantCulture, EvoPdf.ViewerPreferences.DecryptString("", a),
-						x, A_0 ? EvoPdf.ViewerPreferences.DecryptString("", a) : EvoPdf.ViewerPreferences.DecryptString("", a), EvoPdf.ViewerPreferences.DecryptString("", a));
+					_result = string.Format(CultureInfo.InvariantCulture, "{0:0.###} {1}{2}",
+						x, A_0 ? "G" : "g", " ");
 					cache[x] = _result;
 				}
 			}
@@ -399,8 +399,8 @@ namespace talvira
 		private string FormatCmyk(bool A_0)
 		{
 			int a = 5;
-			return string.Format(CultureInfo.InvariantCulture, EvoPdf.ViewerPreferences.DecryptString("\0\0ﾻ ﾴ", a),
-				cyan, magenta, yellow, black, A_0 ? EvoPdf.ViewerPreferences.DecryptString("\0\0ﾻ ﾴ", a) : EvoPdf.ViewerPreferences.DecryptString("\0\0ﾻ ﾴ", a), EvoPdf.ViewerPreferences.DecryptString("\0\0ﾻ ﾴ", a));
+			return string.Format(CultureInfo.InvariantCulture, "{0:0.###} {1:0.###} {2:0.###} {3:0.###} {4}{5}",
+				cyan, magenta, yellow, black, A_0 ? "K" : "k", " ");
 		}
 
 		private void AppendRgb(StringBuilder A_0, bool A_1)
@@ -412,21 +412,21 @@ namespace talvira
 			float x = this.Blue8 / 255f;
 
 			A_0.Append(ConversionHelper.FormatNumber(b));
-			A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\b\0ﾻ ﾵ", a));
+			A_0.Append(" ");
 
 			A_0.Append(ConversionHelper.FormatNumber(c));
-			A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\b\0ﾻ ﾵ", a));
+			A_0.Append(" ");
 
 			A_0.Append(ConversionHelper.FormatNumber(x));
-			A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\b\0ﾻ ﾵ", a));
+			A_0.Append(" ");
 
 			if (A_1) {
-				A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\b\0ﾻ ﾶ", a));
+				A_0.Append("RG");
 
 				return;
 			}
 
-			A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\b\0ﾻ ﾶ", a));
+			A_0.Append("rg");
 		}
 
 		private void AppendCmyk(StringBuilder A_0, bool A_1)
@@ -434,23 +434,23 @@ namespace talvira
 			int a = 12;
 
 			A_0.Append(ConversionHelper.FormatNumber(cyan));
-			A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\f\0ﾻ ﾵ", a));
+			A_0.Append(" ");
 
 			A_0.Append(ConversionHelper.FormatNumber(magenta));
-			A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\f\0ﾻ ﾵ", a));
+			A_0.Append(" ");
 
 			A_0.Append(ConversionHelper.FormatNumber(yellow));
-			A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\f\0ﾻ ﾵ", a));
+			A_0.Append(" ");
 
 			A_0.Append(ConversionHelper.FormatNumber(black));
-			A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\f\0ﾻ ﾵ", a));
+			A_0.Append(" ");
 
 			if (A_1) {
-				A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\f\0ﾻ ﾶ", a));
+				A_0.Append("K");
 				return;
 			}
 
-			A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\f\0ﾻ ﾶ", a));
+			A_0.Append("k");
 		}
 
 		private void AppendGray(StringBuilder A_0, bool A_1)
@@ -458,14 +458,14 @@ namespace talvira
 			int a = 1;
 
 			A_0.Append(ConversionHelper.FormatNumber(this.Brightness));
-			A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\0\0ﾻﾳ", a));
+			A_0.Append(" ");
 
 			if (A_1) {
-				A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\0\0ﾻﾴ", a));
+				A_0.Append("G");
 				return;
 			}
 
-			A_0.Append(EvoPdf.ViewerPreferences.DecryptString("\0\0ﾻﾴ", a));
+			A_0.Append("g");
 		}
 
 		internal string FormatAs(LineCapStyle2 A_0, bool A_1)

@@ -24,7 +24,7 @@ namespace talvira
 		protected internal abstract float CapHeight();
 		public FontBase()
 		{
-			fontFamily = FontKey.Helvetica;
+			fontFamily = FontKey.Custom;
 			this.Initialize();
 		}
 		protected FontBase(FontKey A_0)
@@ -337,6 +337,15 @@ namespace talvira
 			{
 				this.embedded = A_0;
 			}
+		}
+		internal static string ToWinAnsi(string A_0)
+		{
+			char[] chars = A_0.ToCharArray();
+			for (int i = 0; i < chars.Length; i++)
+			{
+				chars[i] = FontBase.ToWinAnsi(chars[i]);
+			}
+			return new string(chars);
 		}
 		internal static char ToWinAnsi(char A_0)
 		{

@@ -52,6 +52,11 @@ namespace talvira
             return this.buffers[name] as ContentBuffer;
         }
 
+        internal ContentBuffer ᜀ(string name)
+        {
+            return this.GetBuffer(name);
+        }
+
         public PageDocument(PdfObjectWriter objectWriter, IStreamState source)
         {
             if (objectWriter == null)
@@ -93,7 +98,7 @@ namespace talvira
                     IStreamState current = (IStreamState)enumerator.Current;
                     if (current is TextString)
                     {
-                        key = (current as TextString).Text();
+                        key = (current as TextString).Text;
                         continue;
                     }
                     if (current is Wrapper)
@@ -131,12 +136,12 @@ namespace talvira
                     throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 19));
                 if (path == null)
                     throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 19));
-                return this.owner.Document.SelectNodes(EvoPdf.ViewerPreferences.DecryptString("", 19) + path, this.namespaceManager);
+                return this.owner.Document.SelectNodes("//xfa:datasets/xfa:data/" + path, this.namespaceManager);
             }
 
             internal string Markup
             {
-                get { return this.owner.Document.SelectSingleNode(EvoPdf.ViewerPreferences.DecryptString("", 1), this.namespaceManager).OuterXml; }
+                get { return this.owner.Document.SelectSingleNode("//xfa:datasets", this.namespaceManager).OuterXml; }
             }
 
             internal bool IsChanged
@@ -146,7 +151,7 @@ namespace talvira
 
             internal XmlNode Node
             {
-                get { return this.owner.Document.SelectSingleNode(EvoPdf.ViewerPreferences.DecryptString("", 18), this.namespaceManager); }
+                get { return this.owner.Document.SelectSingleNode("//xfa:datasets/xfa:data", this.namespaceManager); }
             }
 
             #region Methods
@@ -154,6 +159,21 @@ namespace talvira
             internal void MarkChanged()
             {
                 this.changed = true;
+            }
+
+            internal void ᜁ()
+            {
+                this.MarkChanged();
+            }
+
+            internal bool ᜃ()
+            {
+                return this.IsChanged;
+            }
+
+            internal string ᜄ()
+            {
+                return this.Markup;
             }
 
             #endregion
@@ -177,8 +197,8 @@ namespace talvira
             private XmlNamespaceManager CreateNamespaceManager()
             {
                 XmlNamespaceManager namespaceManager = new XmlNamespaceManager(this.owner.Document.NameTable);
-                namespaceManager.AddNamespace(EvoPdf.ViewerPreferences.DecryptString("", 9), EvoPdf.ViewerPreferences.DecryptString("", 9));
-                namespaceManager.AddNamespace(EvoPdf.ViewerPreferences.DecryptString("", 9), EvoPdf.ViewerPreferences.DecryptString("", 9));
+                namespaceManager.AddNamespace("xfa", "http://www.xfa.org/schema/xfa-data/1.0/");
+                namespaceManager.AddNamespace("xdp", "http://ns.adobe.com/xdp/");
                 return namespaceManager;
             }
 

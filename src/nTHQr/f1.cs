@@ -219,39 +219,39 @@ namespace talvira
 
         private void WriteTypeEntry()
         {
-            ViewerPreference value = CreateName(ViewerPreferences.DecryptString("", 10));
-            this.Put(ViewerPreferences.DecryptString("ÉË~\ue819Ý×·¸èþç®×²\u009fá¢ÿΤ\u0093ÏÑ\uf1a3\uede0", 10), value);
+            ViewerPreference value = CreateName("XObject");
+            this.Put("Type", value);
         }
 
         private void WriteSubtypeEntry()
         {
-            ViewerPreference value = CreateName(ViewerPreferences.DecryptString("", 4));
-            this.Put(ViewerPreferences.DecryptString("ËÂÜ\ue84cÄØ©ûðð£óÜ¬ßºòÙÑÂÕ\ue809", 4), value);
+            ViewerPreference value = CreateName("Form");
+            this.Put("Subtype", value);
         }
 
         private void WriteNameEntry()
         {
             ViewerPreference value = CreateName(this.GetText());
-            this.Put(ViewerPreferences.DecryptString("ÒÛ\uecaaÊ×©ÛßþàíÛ¨ßðàñÚùö\uf8eeȷ", 10), value);
+            this.Put("Name", value);
         }
 
         private void WriteBoundsEntry()
         {
             BoundedElement value = new BoundedElement(this.Bounds());
-            this.Put(ViewerPreferences.DecryptString("ÏÊ\ue6abΌ­ñÜëÒÈÓòææå٠Üà\uf730\uf6a0÷\ue11e", 3), value);
+            this.Put("BBox", value);
         }
 
         private void WriteMatrixEntry()
         {
             if (this.GetContainer() != null)
             {
-                this.Put(ViewerPreferences.DecryptString("ÕÍ\ueaafÔØ«ÊÌÚûÍÃ×ÑÒÌãÊ å\uf630\uf192ᩖ\uf273", 13), (IStreamState)ConversionHelper.ToMatrixData(this.GetContainer().Transform()));
+                this.Put("Matrix", (IStreamState)ConversionHelper.ToMatrixData(this.GetContainer().Transform()));
             }
         }
 
         private void WriteOffsetEntry()
         {
-            this.Put(ViewerPreferences.DecryptString("ÚØ\uedadÛ×¿ôïð\uee9bÑíòéì\u008bÓ\u008eÕ\u008cΩ", 18), (IStreamState)this.AsPlaceable().Offset());
+            this.Put("Resources", (IStreamState)this.AsPlaceable().Offset());
         }
     }
 }

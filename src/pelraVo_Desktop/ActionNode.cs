@@ -35,25 +35,25 @@ namespace talvira
 
 		protected virtual void AddNumberEntry()
 		{
-			if (!ContainsName(ViewerPreferences.DecryptString("", 5)))
+			if (!ContainsName("PatternType"))
 			{
-				Add(ViewerPreferences.DecryptString("", 5), new PdfNumber(GetLevel()));
+				Add("PatternType", new PdfNumber(GetLevel()));
 			}
 		}
 
 		protected virtual void AddStringChild()
 		{
-			if (!ContainsName(ViewerPreferences.DecryptString("", 11)) && ViewerPreference.AreNotEqual(GetValue(), null))
+			if (!ContainsName("Name") && ViewerPreference.AreNotEqual(GetValue(), null))
 			{
-				Add(ViewerPreferences.DecryptString("", 11), GetValue());
+				Add("Name", GetValue());
 			}
 		}
 
 		private void AddTypeEntry()
 		{
-			if (!ContainsName(ViewerPreferences.DecryptString("", 12)))
+			if (!ContainsName("Type"))
 			{
-				Add(ViewerPreferences.DecryptString("", 12), new ViewerPreference(ViewerPreferences.DecryptString("", 12)));
+				Add("Type", new ViewerPreference("Pattern"));
 			}
 		}
 	}

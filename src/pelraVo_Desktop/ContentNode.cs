@@ -59,17 +59,17 @@ namespace talvira
 		protected override void AddObjectChild()
 		{
 			base.AddObjectChild();
-			if (!ContainsName(ViewerPreferences.DecryptString("", 1)))
+			if (!ContainsName("Coords"))
 			{
-				Add(ViewerPreferences.DecryptString("", 1), GetElement());
+				Add("Coords", GetElement());
 			}
-			if (!ContainsName(ViewerPreferences.DecryptString("", 1)))
+			if (!ContainsName("Function"))
 			{
-				Add(ViewerPreferences.DecryptString("", 1), new Wrapper(GetDestination()));
+				Add("Function", new Wrapper(GetDestination()));
 			}
-			if (!ContainsName(ViewerPreferences.DecryptString("", 1)))
+			if (!ContainsName("Extend"))
 			{
-				Add(ViewerPreferences.DecryptString("", 1), MarkModified());
+				Add("Extend", MarkModified());
 			}
 		}
 

@@ -39,17 +39,17 @@ namespace talvira
 
 		private void AddTypeEntry()
 		{
-			if (!ContainsName(ViewerPreferences.DecryptString("", 5)))
+			if (!ContainsName("ShadingType"))
 			{
-				Add(ViewerPreferences.DecryptString("", 5), new PdfNumber(GetKind()));
+				Add("ShadingType", new PdfNumber(GetKind()));
 			}
 		}
 
 		protected virtual void AddObjectChild()
 		{
-			if (!ContainsName(ViewerPreferences.DecryptString("", 6)))
+			if (!ContainsName("ColorSpace"))
 			{
-				Add(ViewerPreferences.DecryptString("", 6), new ViewerPreference(GetReference().ToString()));
+				Add("ColorSpace", new ViewerPreference(GetReference().ToString()));
 			}
 		}
 	}

@@ -13,9 +13,9 @@ namespace talvira
 
             StringBuilder builder = new StringBuilder();
             builder.Append(ConversionHelper.FormatNumber(RoundValue(value)));
-            builder.Append(EvoPdf.ViewerPreferences.DecryptString("", 5));
-            builder.Append(EvoPdf.ViewerPreferences.DecryptString("", 5));
-            builder.Append(EvoPdf.ViewerPreferences.DecryptString("", 5));
+            builder.Append(" ");
+            builder.Append("TL");
+            builder.Append("\n");
             WriteText(builder.ToString());
         }
 
@@ -26,9 +26,9 @@ namespace talvira
 
             float rounded = RoundValue(value);
             WriteText(ConversionHelper.FormatNumber(rounded));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 1));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 1));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 1));
+            WriteText(" ");
+            WriteText("Tw");
+            WriteText("\n");
         }
 
         private void WriteScaledValue(float value)
@@ -38,9 +38,9 @@ namespace talvira
 
             float rounded = RoundValue(value);
             WriteText(ConversionHelper.FormatNumber(rounded));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 12));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 12));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 12));
+            WriteText(" ");
+            WriteText("Tc");
+            WriteText("\n");
         }
 
         private void WriteIntValue(int value)
@@ -50,9 +50,9 @@ namespace talvira
 
             float rounded = RoundValue((float)value);
             WriteText(ConversionHelper.FormatNumber(rounded));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 10));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 10));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 10));
+            WriteText(" ");
+            WriteText("i");
+            WriteText("\n");
         }
 
         private void WriteObjectValue(DashPattern pattern)
@@ -61,9 +61,9 @@ namespace talvira
                 return;
 
             WriteText(pattern.ToString());
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 17));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 17));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 17));
+            WriteText(" ");
+            WriteText("d");
+            WriteText("\n");
         }
 
         private void WriteFillRule(ShadingType shading)
@@ -72,20 +72,20 @@ namespace talvira
                 return;
 
             WriteText(((int)shading).ToString());
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 15));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 15));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 15));
+            WriteText(" ");
+            WriteText("j");
+            WriteText("\n");
         }
 
         private void WriteStrokeStyle(BlendMode2 mode)
         {
-            if (mode == BlendMode2.Normal)
+            if (mode == BlendMode2.Default)
                 return;
 
             WriteText(((int)mode).ToString());
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 11));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 11));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 11));
+            WriteText(" ");
+            WriteText("J");
+            WriteText("\n");
         }
 
         private void WriteFloatOperator(float value)
@@ -95,9 +95,9 @@ namespace talvira
 
             float rounded = RoundValue(value);
             WriteText(ConversionHelper.FormatNumber(rounded));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 9));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 9));
-            WriteText(EvoPdf.ViewerPreferences.DecryptString("", 9));
+            WriteText(" ");
+            WriteText("w");
+            WriteText("\n");
         }
 
         private void WriteGraphicsState(IPdfWriterOptions options)

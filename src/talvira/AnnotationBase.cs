@@ -10,35 +10,31 @@ namespace talvira
 		private ElementList secondary;
 		private ElementList primary;
 
-		protected abstract int ComputeLength { get; }
+		protected abstract int ComputeLength();
 
-		public ElementList Primary
+		public ElementList Primary()
 		{
-			get
+			return primary;
+		}
+
+		public void Primary(ElementList value)
+		{
+			if ((object)primary != (object)value)
 			{
-				return primary;
-			}
-			set
-			{
-				if ((object)primary != (object)value)
-				{
-					primary = value;
-				}
+				primary = value;
 			}
 		}
 
-		public ElementList Secondary
+		public ElementList Secondary()
 		{
-			get
+			return secondary;
+		}
+
+		public void Secondary(ElementList value)
+		{
+			if ((object)secondary != (object)value)
 			{
-				return secondary;
-			}
-			set
-			{
-				if ((object)secondary != (object)value)
-				{
-					secondary = value;
-				}
+				secondary = value;
 			}
 		}
 
@@ -64,23 +60,23 @@ namespace talvira
 		private void AddLength()
 		{
 			int key = 6;
-			if (!ContainsName(ViewerPreferences.DecryptString(string.Empty, key)))
+			if (!ContainsName("FunctionType"))
 			{
-				PdfNumber length = new PdfNumber((long)ComputeLength);
-				Add(ViewerPreferences.DecryptString(string.Empty, key), length);
+				PdfNumber length = new PdfNumber((long)ComputeLength());
+				Add("FunctionType", length);
 			}
 		}
 
 		protected virtual void AddItems()
 		{
 			int key = 17;
-			if (!ContainsName(ViewerPreferences.DecryptString(string.Empty, key)))
+			if (!ContainsName("Domain"))
 			{
-				Add(ViewerPreferences.DecryptString(string.Empty, key), Secondary);
+				Add("Domain", Secondary());
 			}
-			if (!ContainsName(ViewerPreferences.DecryptString(string.Empty, key)))
+			if (!ContainsName("Range"))
 			{
-				Add(ViewerPreferences.DecryptString(string.Empty, key), Primary);
+				Add("Range", Primary());
 			}
 		}
 

@@ -41,12 +41,12 @@ namespace talvira
 			A_0 = RoundPoint(A_0);
 			A_1 = RoundSize(A_1);
 			maskData = mask.GetSource();
-			ViewerPreference maskKey = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 11));
+			ViewerPreference maskKey = new ViewerPreference("SMask");
 			imageData.Add(maskKey, new Wrapper(maskData));
 			imageData.SetBitsFromFormat(imageData.GetFormat());
 			if (A_4 != null)
 			{
-				imageData.SetOwner(A_4.Font());
+				imageData.SetColorType(A_4.Font());
 			}
 			maskData.SetBitsFromFormat(maskData.GetFormat());
 			maskData.SetHasAlpha(true);
@@ -127,12 +127,12 @@ namespace talvira
 			A_0 = RoundPoint(A_0);
 			A_1 = RoundSize(A_1);
 			maskData = mask.GetSource();
-			ViewerPreference maskKey = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 15));
+			ViewerPreference maskKey = new ViewerPreference("Mask");
 			imageData.Add(maskKey, new Wrapper(maskData));
 			imageData.SetBitsFromFormat(imageData.GetFormat());
 			if (A_4 != null)
 			{
-				imageData.SetOwner(A_4.Font());
+				imageData.SetColorType(A_4.Font());
 			}
 			maskData.SetBitsPerComponent(1);
 			maskData.SetIsCompressed(true);

@@ -14,7 +14,7 @@ namespace talvira
 	{
 		private void WriteSeparator()
 		{
-			WriteText(EvoPdf.ViewerPreferences.DecryptString("шө", 14));
+			WriteText("S\n");
 		}
 
 		private void WritePoint(PointF A_0)
@@ -25,16 +25,16 @@ namespace talvira
 		private void WriteCoordinates(float A_0, float A_1)
 		{
 			WriteText(talvira.ConversionHelper.FormatNumber(A_0));
-			WriteText(EvoPdf.ViewerPreferences.DecryptString("", 0));
+			WriteText(" ");
 			WriteText(talvira.ConversionHelper.FormatNumber(A_1));
-			WriteText(EvoPdf.ViewerPreferences.DecryptString("", 0));
-			WriteText(EvoPdf.ViewerPreferences.DecryptString("", 0));
-			WriteText(EvoPdf.ViewerPreferences.DecryptString("ଈ", 0));
+			WriteText(" ");
+			WriteText("l");
+			WriteText("\n");
 		}
 
 		private void WriteNewline()
 		{
-			WriteText(EvoPdf.ViewerPreferences.DecryptString("ழ", 9));
+			WriteText("BT\n");
 		}
 
 		private void WriteElementContent(IPdfWriterOptions A_0)
@@ -48,7 +48,7 @@ namespace talvira
 				if (resultColors.Flag())
 				{
 					resultColors = transformedShading.Option();
-					WriteText(EvoPdf.ViewerPreferences.DecryptString("", 3) + resultColors.Text() + EvoPdf.ViewerPreferences.DecryptString("", 3));
+					WriteText("/Span <</ActualText (" + resultColors.Text() + ")>> BDC\n");
 				}
 			}
 		}
@@ -61,14 +61,14 @@ namespace talvira
 
 				if (resultColors.Flag())
 				{
-					AppendAltText(EvoPdf.ViewerPreferences.DecryptString("Š", 18));
+					AppendAltText("EMC\n");
 				}
 			}
 		}
 
 		private void WriteBreak()
 		{
-			AppendAltText(EvoPdf.ViewerPreferences.DecryptString("э", 9));
+			AppendAltText("ET\n");
 		}
 
 		private void WriteTextBlock(String A_0, IPdfWriterOptions A_1, bool A_2, bool A_3)
@@ -92,13 +92,13 @@ namespace talvira
 				WriteGraphicsState(A_1);
 			}
 			outputColor = new TextString(A_0);
-			outputColor.IsEscaped(A_2);
-			outputColor.Format(A_3 ? TextString.ValueFormat.Hex : TextString.ValueFormat.Literal);
-			outputColor.IsLoaded(false);
+			outputColor.IsEscaped = A_2 || A_3;
+			outputColor.Format = A_3 ? TextString.ValueFormat.Hex : TextString.ValueFormat.Literal;
+			outputColor.IsLoaded = false;
 			SetSurface(outputColor);
-			AppendAltText(EvoPdf.ViewerPreferences.DecryptString("", 0));
-			AppendAltText(EvoPdf.ViewerPreferences.DecryptString("", 0));
-			AppendAltText(EvoPdf.ViewerPreferences.DecryptString("Њ", 0));
+			AppendAltText(" ");
+			AppendAltText("Tj");
+			AppendAltText("\n");
 		}
 
 		private void WriteObject(ActionSet A_0)
@@ -108,7 +108,7 @@ namespace talvira
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("Пϔ", 11));
 			}
 			WriteObjectContent(A_0, GetLabelText());
-			AppendText(EvoPdf.ViewerPreferences.DecryptString("ᜭଉ", 11), GetLabelText());
+			AppendText("\n", GetLabelText());
 		}
 
 		internal void WriteObjectContent(ActionSet A_0, System.Text.StringBuilder A_1)
@@ -137,10 +137,10 @@ namespace talvira
 			this.context.Offset().AddFont(shading);
 
 			AppendText(shadingPattern.Keys().ToString(), A_1);
-			AppendText(EvoPdf.ViewerPreferences.DecryptString("", 0), A_1);
+			AppendText(" ", A_1);
 			AppendText(talvira.ConversionHelper.FormatNumber(A_0.Size), A_1);
-			AppendText(EvoPdf.ViewerPreferences.DecryptString("", 0), A_1);
-			AppendText(EvoPdf.ViewerPreferences.DecryptString("", 0), A_1);
+			AppendText(" ", A_1);
+			AppendText("Tf", A_1);
 		}
 
 		private void WritePositioned(float A_0, float A_1, IPdfWriterOptions A_2)
@@ -224,11 +224,11 @@ namespace talvira
 		private void WriteOffset(float A_0, float A_1)
 		{
 			WriteText(talvira.ConversionHelper.FormatNumber(A_0));
-			WriteText(EvoPdf.ViewerPreferences.DecryptString("ऩ", 15));
+			WriteText(" ");
 			WriteText(talvira.ConversionHelper.FormatNumber(A_1));
-			WriteText(EvoPdf.ViewerPreferences.DecryptString("ᜭख", 15));
-			WriteText(EvoPdf.ViewerPreferences.DecryptString("ԅḯĘɣ൭\u07f3བྷӣ", 15));
-			WriteText(EvoPdf.ViewerPreferences.DecryptString("ᜭख", 15));
+			WriteText(" ");
+			WriteText("m");
+			WriteText(" ");
 		}
 
 		private float ComputeOffsetX(float A_0, float A_1)

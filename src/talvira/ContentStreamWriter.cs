@@ -14,7 +14,7 @@ namespace talvira
         private IPlaceableElement context;
         private BlendMode renderMode;
         private FillRule2 zoomMode;
-        private Subscriber subscriber;
+        private object subscriber;
         private Document2 document;
         private bool visible;
         private bool locked;
@@ -241,7 +241,7 @@ namespace talvira
             float angle = (float)-ConversionHelper.ToDegrees(
                 (float)Math.Cos(ConversionHelper.ToRadians(GetPageWidth() / rectdiag)));
 
-            A_1.ᢏ(24f); 
+            A_1.Size = 24f; 
 
             IPdfWriterOptions graphics = this.document.ᜭ();
             graphics.Foreground(ColorValue.FromColor(System.Drawing.Color.Gray));

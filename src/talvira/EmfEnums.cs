@@ -65,8 +65,7 @@ namespace talvira
 		ᜀ = 0x2,
 		ᜁ = 0x4,
 		ᜂ = 0x10,
-		ᜅ = 0x80,
-		Pdy = 0x2000
+		ᜅ = 0x80
 	}
 
 	[Flags]

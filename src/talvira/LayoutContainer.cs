@@ -400,6 +400,7 @@ namespace talvira {
             throw  new System.NotSupportedException(EvoPdf.ViewerPreferences.DecryptString("", 1));
         }
         internal LayoutContainer CreateCopy(Document2 A_0, NodeCollection A_1) {
+            Document().lo().Materialize(this);
             Arrange(true);
             WriteEntries();
             WriteItems();

@@ -130,11 +130,11 @@ namespace talvira
 					if (fontBase != null)
 					{
 						SynchronizedFont synchronizedFont = new SynchronizedFont(fontBase);
-						synchronizedFont.set_Size(this.Layout().get_Size());
-						synchronizedFont.set_IsItalic(this.Layout().get_IsItalic());
-						synchronizedFont.set_IsBold(this.Layout().get_IsBold());
-						synchronizedFont.set_IsEmbedded(this.Layout().get_IsEmbedded());
-						synchronizedFont.set_IsEmbedded(this.Layout().get_IsVertical());
+						synchronizedFont.Size = this.Layout().Size;
+						synchronizedFont.IsItalic = this.Layout().IsItalic;
+						synchronizedFont.IsBold = this.Layout().IsBold;
+						synchronizedFont.IsEmbedded = this.Layout().IsEmbedded;
+						synchronizedFont.IsVertical = this.Layout().IsVertical;
 						this.set_Page(synchronizedFont);
 					}
 				}
@@ -153,6 +153,20 @@ namespace talvira
 			contentStreamWriter.WriteElement(options, this.GetPage().ᧁ(), stringBuilder);
 			contentStreamWriter.WriteObjectContent(this.Layout(), stringBuilder);
 			this.Add("DA", new TextString(stringBuilder.ToString()));
+			if (this.CanResolve())
+			{
+				RectangleF area = this.GetOrCreateList().Rect();
+				string text = this.Enabled() ? new string('*', this.GetCaption().Length) : this.GetCaption();
+				if (this.Visible())
+				{
+					area.Inflate(-2f, -2f);
+					contentStreamWriter.LayoutTextInRect(area, text, this.Layout());
+				}
+				else
+				{
+					contentStreamWriter.DrawTextAt(area.X + 2f, area.Y + (area.Height - this.Layout().GetFontSize()) / 2f, text, this.Layout());
+				}
+			}
 		}
 
 		private void AddIndexEntry()

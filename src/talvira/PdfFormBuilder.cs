@@ -43,13 +43,13 @@ namespace talvira
 					string attrName = region.Options().Keys[attrIndex].ToLower();
 					string attrValue = region.Options()[attrIndex];
 
-					if (attrName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					if (attrName == "checked")
 					{
 						isChecked = true;
 					}
-					else if (attrName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (attrName == "size")
 					{
-						if (tagName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+						if (tagName == "select")
 						{
 							try
 							{
@@ -60,37 +60,37 @@ namespace talvira
 							}
 						}
 					}
-					else if (attrName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (attrName == "value")
 					{
 						fieldValue = attrValue;
 					}
-					else if (attrName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (attrName == "type")
 					{
 						inputType = attrValue.ToLower();
 					}
-					else if (attrName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (attrName == "text")
 					{
-						if (tagName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+						if (tagName == "button")
 							buttonText = attrValue;
 					}
-					else if (attrName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (attrName == "selected")
 					{
 						selectedValue = attrValue;
 					}
-					else if (attrName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (attrName == "action")
 					{
 						actionUrl = attrValue;
 					}
-					else if (attrName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (attrName == "name")
 					{
 						fieldName = attrValue;
 					}
-					else if (attrName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (attrName == "font-size")
 					{
 						string sizeSpec = attrValue.ToLower();
-						if (sizeSpec.EndsWith(EvoPdf.ViewerPreferences.DecryptString("", 2)))
+						if (sizeSpec.EndsWith("px"))
 						{
-							string sizeText = sizeSpec.Substring(0, sizeSpec.Length - EvoPdf.ViewerPreferences.DecryptString("", 2).Length).Trim();
+							string sizeText = sizeSpec.Substring(0, sizeSpec.Length - "px".Length).Trim();
 							try
 							{
 								fontSize = Single.Parse(sizeText) * 72f / 96f * scale;
@@ -103,9 +103,9 @@ namespace talvira
 							{
 							}
 						}
-						else if (sizeSpec.EndsWith(EvoPdf.ViewerPreferences.DecryptString("", 2)))
+						else if (sizeSpec.EndsWith("pt"))
 						{
-							string sizeText = sizeSpec.Substring(0, sizeSpec.Length - EvoPdf.ViewerPreferences.DecryptString("", 2).Length).Trim();
+							string sizeText = sizeSpec.Substring(0, sizeSpec.Length - "pt".Length).Trim();
 							try
 							{
 								fontSize = Single.Parse(sizeText) * scale;
@@ -119,11 +119,11 @@ namespace talvira
 							}
 						}
 					}
-					else if (attrName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (attrName == "method")
 					{
 						method = attrValue.ToLower();
 					}
-					else if (attrName.StartsWith(EvoPdf.ViewerPreferences.DecryptString("", 2)))
+					else if (attrName.StartsWith("option"))
 					{
 						options.Add(attrValue);
 					}
@@ -131,8 +131,8 @@ namespace talvira
 
 				if (fontSize <= 0)
 				{
-					if (tagName == EvoPdf.ViewerPreferences.DecryptString("", 2) &&
-						inputType == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					if (tagName == "input" &&
+						inputType == "submit")
 					{
 						if (bounds.Height > 8)
 							fontSize = bounds.Height - 8;
@@ -148,14 +148,14 @@ namespace talvira
 					}
 				}
 
-				if (tagName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+				if (tagName == "input")
 				{
-					if (inputType == EvoPdf.ViewerPreferences.DecryptString("", 2) ||
-						inputType == EvoPdf.ViewerPreferences.DecryptString("", 2) ||
-						inputType == EvoPdf.ViewerPreferences.DecryptString("", 2) ||
-						inputType == EvoPdf.ViewerPreferences.DecryptString("", 2) ||
-						inputType == EvoPdf.ViewerPreferences.DecryptString("", 2) ||
-						inputType == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					if (inputType == "text" ||
+						inputType == "email" ||
+						inputType == "number" ||
+						inputType == "search" ||
+						inputType == "tel" ||
+						inputType == "url")
 					{
 						EvoPdf.PdfFont textBoxFont;
 						if (formOptions.TextBoxStyle.ᜁ())
@@ -172,11 +172,11 @@ namespace talvira
 						if (fieldName.Length > 0)
 							textBox.Name = fieldName;
 						else
-							textBox.Name = EvoPdf.ViewerPreferences.DecryptString("", 2) + blockIndex.ToString() + Guid.NewGuid().ToString();
+							textBox.Name = "textbox_" + blockIndex.ToString() + Guid.NewGuid().ToString();
 
 						textBox.Text = fieldValue;
 					}
-					else if (inputType == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (inputType == "password")
 					{
 						EvoPdf.PdfFont passwordFont;
 						if (formOptions.PasswordTextBoxStyle.ᜁ())
@@ -193,11 +193,11 @@ namespace talvira
 						if (fieldName.Length > 0)
 							passwordBox.Name = fieldName;
 						else
-							passwordBox.Name = EvoPdf.ViewerPreferences.DecryptString("", 2) + blockIndex.ToString() + Guid.NewGuid().ToString();
+							passwordBox.Name = "password_" + blockIndex.ToString() + Guid.NewGuid().ToString();
 
 						passwordBox.IsPassword = true;
 					}
-					else if (inputType == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (inputType == "checkbox")
 					{
 						EvoPdf.PdfFormCheckBox checkBox = document.Form.AddCheckBox(page, bounds);
 						if (formOptions.CheckBoxStyle.ᜀ())
@@ -213,15 +213,15 @@ namespace talvira
 						{
 							string namePrefix;
 							if (fieldName.Length > 0)
-								namePrefix = fieldName + EvoPdf.ViewerPreferences.DecryptString("", 2);
+								namePrefix = fieldName + "_";
 							else
-								namePrefix = EvoPdf.ViewerPreferences.DecryptString("", 2);
+								namePrefix = "checkbox_";
 							checkBox.Name = namePrefix + blockIndex.ToString() + Guid.NewGuid().ToString();
 						}
 
 						checkBox.Checked = isChecked;
 					}
-					else if (inputType == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (inputType == "radio")
 					{
 						EvoPdf.PdfFormRadioButtonsGroup radioGroup;
 						if (radioGroups.Contains(fieldName))
@@ -242,7 +242,7 @@ namespace talvira
 							}
 							else
 							{
-								radioGroup.Name = EvoPdf.ViewerPreferences.DecryptString("", 2) + blockIndex.ToString() + Guid.NewGuid().ToString();
+								radioGroup.Name = "radio_" + blockIndex.ToString() + Guid.NewGuid().ToString();
 							}
 						}
 
@@ -250,7 +250,7 @@ namespace talvira
 						if (isChecked)
 							radioGroup.SetCheckedRadioButton(radioButton);
 					}
-					else if (inputType == EvoPdf.ViewerPreferences.DecryptString("", 2))
+					else if (inputType == "submit")
 					{
 						EvoPdf.PdfFont submitFont;
 						if (formOptions.SubmitButtonStyle.ᜁ())
@@ -259,7 +259,7 @@ namespace talvira
 						}
 						else
 						{
-							System.Drawing.Font systemFont = new System.Drawing.Font(EvoPdf.ViewerPreferences.DecryptString("", 2), fontSize, GraphicsUnit.Point);
+							System.Drawing.Font systemFont = new System.Drawing.Font("Arial", fontSize, GraphicsUnit.Point);
 							submitFont = document.AddFont(systemFont, true);
 						}
 
@@ -272,19 +272,19 @@ namespace talvira
 						if (fieldName.Length > 0)
 							submitButton.Name = fieldName;
 						else
-							submitButton.Name = EvoPdf.ViewerPreferences.DecryptString("", 2) + blockIndex.ToString() + Guid.NewGuid().ToString();
+							submitButton.Name = "submit_" + blockIndex.ToString() + Guid.NewGuid().ToString();
 
 						if (actionUrl.Length > 0)
 						{
 							EvoPdf.PdfSubmitFormAction submitAction = new EvoPdf.PdfSubmitFormAction(actionUrl);
 							submitAction.Flags |= EvoPdf.PdfFormSubmitFlags.ExportFormat;
-							if (method == EvoPdf.ViewerPreferences.DecryptString("", 2))
+							if (method == "get")
 								submitAction.Flags |= EvoPdf.PdfFormSubmitFlags.GetMethod;
 							submitButton.Action = submitAction;
 						}
 					}
 				}
-				else if (tagName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+				else if (tagName == "textarea")
 				{
 					EvoPdf.PdfFont multilineFont;
 					if (formOptions.MultilineTextBoxStyle.ᜁ())
@@ -301,12 +301,12 @@ namespace talvira
 					if (fieldName.Length > 0)
 						multilineBox.Name = fieldName;
 					else
-						multilineBox.Name = EvoPdf.ViewerPreferences.DecryptString("", 2) + blockIndex.ToString() + Guid.NewGuid().ToString();
+						multilineBox.Name = "textarea_" + blockIndex.ToString() + Guid.NewGuid().ToString();
 
 					multilineBox.Text = innerText;
 					multilineBox.IsMultiLine = true;
 				}
-				else if (tagName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+				else if (tagName == "select")
 				{
 					string[] optionValues = new string[options.Count];
 					options.CopyTo(optionValues);
@@ -328,7 +328,7 @@ namespace talvira
 						if (fieldName.Length > 0)
 							listBox.Name = fieldName;
 						else
-							listBox.Name = EvoPdf.ViewerPreferences.DecryptString("", 2) + blockIndex.ToString() + Guid.NewGuid().ToString();
+							listBox.Name = "listbox_" + blockIndex.ToString() + Guid.NewGuid().ToString();
 
 						if (selectedValue.Length > 0)
 							listBox.Value = selectedValue;
@@ -350,13 +350,13 @@ namespace talvira
 						if (fieldName.Length > 0)
 							comboBox.Name = fieldName;
 						else
-							comboBox.Name = EvoPdf.ViewerPreferences.DecryptString("", 2) + blockIndex.ToString() + Guid.NewGuid().ToString();
+							comboBox.Name = "combobox_" + blockIndex.ToString() + Guid.NewGuid().ToString();
 
 						if (selectedValue.Length > 0)
 							comboBox.Value = selectedValue;
 					}
 				}
-				else if (tagName == EvoPdf.ViewerPreferences.DecryptString("", 2))
+				else if (tagName == "button")
 				{
 					EvoPdf.PdfFont buttonFont;
 					if (formOptions.SubmitButtonStyle.ᜁ())
@@ -365,7 +365,7 @@ namespace talvira
 					}
 					else
 					{
-						System.Drawing.Font systemFont = new System.Drawing.Font(EvoPdf.ViewerPreferences.DecryptString("", 2), fontSize, GraphicsUnit.Point);
+						System.Drawing.Font systemFont = new System.Drawing.Font("Arial", fontSize, GraphicsUnit.Point);
 						buttonFont = document.AddFont(systemFont, true);
 					}
 
@@ -378,13 +378,13 @@ namespace talvira
 					if (fieldName.Length > 0)
 						button.Name = fieldName;
 					else
-						button.Name = EvoPdf.ViewerPreferences.DecryptString("", 2) + blockIndex.ToString() + Guid.NewGuid().ToString();
+						button.Name = "button_" + blockIndex.ToString() + Guid.NewGuid().ToString();
 
 					if (actionUrl.Length > 0)
 					{
 						EvoPdf.PdfSubmitFormAction buttonAction = new EvoPdf.PdfSubmitFormAction(actionUrl);
 						buttonAction.Flags |= EvoPdf.PdfFormSubmitFlags.ExportFormat;
-						if (method == EvoPdf.ViewerPreferences.DecryptString("", 2))
+						if (method == "get")
 							buttonAction.Flags |= EvoPdf.PdfFormSubmitFlags.GetMethod;
 						button.Action = buttonAction;
 					}

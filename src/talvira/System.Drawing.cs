@@ -105,7 +105,7 @@ namespace talvira
 			{
 				System.Drawing.Image image = textureBrush.Image;
 				IAnnotationHolder pdfImage = clipState.Document().lm(image.Size);
-				pdfImage.Metadata().ᡐ(System.Drawing.PointF.Empty, image);
+				pdfImage.Metadata().DrawImage(System.Drawing.PointF.Empty, image);
 				pdfModifierState.Brush(pdfImage);
 				return pdfModifierState;
 			}

@@ -68,6 +68,10 @@ namespace talvira
 					}
 					formatted = EncodeForFont(embeddedFont, formatted);
 				}
+				if (embeddedFont == null && !(((SynchronizedFont)font).GetGlyphFont() is CjkFont))
+				{
+					formatted = FontBase.ToWinAnsi(formatted);
+				}
 			}
 			if (formatted == null)
 			{

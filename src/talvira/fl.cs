@@ -211,7 +211,7 @@ namespace talvira
 			{
 				flag = this.geometry.ShowStatusBar();
 			}
-			return this.Document().lv().ᨳ(font, null, false, flag);
+			return this.Document().lv().AddFontWithOptions(font, null, false, flag);
 		}
 
 		public ActionSet GetGlyphOutline(ushort[] glyphs, Font font)
@@ -225,7 +225,7 @@ namespace talvira
 				throw new Exception(ViewerPreferences.DecryptString("L7]ET0NAV@LJE", 18));
 			}
 			font = (Font)font.Clone();
-			return this.Document().lv().ᨳ(font, null, false, true);
+			return this.Document().lv().AddFontWithOptions(font, null, false, true);
 		}
 
 		public ActionSet GetObjectOutline(FontSpec spec)
@@ -234,7 +234,7 @@ namespace talvira
 			{
 				throw new Exception(ViewerPreferences.DecryptString("DFGI\u0007", 1));
 			}
-			return this.Document().lv().ᨳ(null, spec, true, true);
+			return this.Document().lv().AddFontWithOptions(null, spec, true, true);
 		}
 	}
 }

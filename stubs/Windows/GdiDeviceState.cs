@@ -1,8 +1,8 @@
 // Stand-in for the state that gdi32 keeps in a device context, for GdiNative and PathNative: mapping mode, window and
 // viewport origin and extent, graphics mode and world transform, current position, text alignment and colours,
-// background mode, polygon fill mode, arc direction, miter limit, SaveDC/RestoreDC, and the conversion between
-// logical and device units. The state is found by the DC handle the caller holds (a handle
-// from Graphics.GetHdc, or one that GetDC/CreateCompatibleDC hand out) and lives until ReleaseDC/DeleteDC.
+// background mode, polygon fill mode, arc direction, miter limit, SaveDC/RestoreDC, and the conversion from logical
+// to device units. The state is found by the DC handle the caller holds (a handle from Graphics.GetHdc, or one that
+// GetDC/CreateCompatibleDC hand out) and lives until ReleaseDC/DeleteDC.
 using System;
 using System.Collections;
 
@@ -200,23 +200,6 @@ namespace talvira
 			double pageY = x * this.World.ᜁ + y * this.World.ᜃ + this.World.ᜅ;
 			deviceX = (pageX - this.WindowOrgX) * this.ViewportExtX / this.WindowExtX + this.ViewportOrgX;
 			deviceY = (pageY - this.WindowOrgY) * this.ViewportExtY / this.WindowExtY + this.ViewportOrgY;
-		}
-
-		public bool ToLogical(double deviceX, double deviceY, out double x, out double y)
-		{
-			double pageX = (deviceX - this.ViewportOrgX) * this.WindowExtX / this.ViewportExtX + this.WindowOrgX;
-			double pageY = (deviceY - this.ViewportOrgY) * this.WindowExtY / this.ViewportExtY + this.WindowOrgY;
-			double determinant = this.World.ᜀ * this.World.ᜃ - this.World.ᜁ * this.World.ᜂ;
-			if (determinant == 0.0)
-			{
-				x = y = 0.0;
-				return false;
-			}
-			pageX -= this.World.ᜄ;
-			pageY -= this.World.ᜅ;
-			x = (pageX * this.World.ᜃ - pageY * this.World.ᜂ) / determinant;
-			y = (pageY * this.World.ᜀ - pageX * this.World.ᜁ) / determinant;
-			return true;
 		}
 
 		public int Save()

@@ -416,14 +416,18 @@ namespace talvira
 			Bitmap bitmap;
 			if ((init & 4) != 0 && bits != null && info != IntPtr.Zero)
 			{
-				using (Bitmap dib = GdiNative.DecodeDib(GdiDeviceState.Of(hdc), info, bits, usage))
+				using (Bitmap dib = GdiNative.DecodeDib(info, bits, usage))
 				{
 					if (dib == null)
 					{
 						Kernel32Native.SetLastError(ERROR_INVALID_PARAMETER);
 						return IntPtr.Zero;
 					}
-					bitmap = dib.Clone(new Rectangle(0, 0, dib.Width, dib.Height), PixelFormat.Format32bppRgb);
+					bitmap = new Bitmap(dib.Width, dib.Height, PixelFormat.Format32bppRgb);
+					using (Graphics graphics = Graphics.FromImage(bitmap))
+					{
+						graphics.DrawImage(dib, new Rectangle(0, 0, dib.Width, dib.Height));
+					}
 				}
 			}
 			else
@@ -469,7 +473,7 @@ namespace talvira
 			}
 			GdiDeviceState state = GdiDeviceState.Of(hdc);
 			BitmapHeader bmih = (BitmapHeader)Marshal.PtrToStructure(info, typeof(BitmapHeader));
-			using (Bitmap dib = GdiNative.DecodeDib(state, info, bits, usage))
+			using (Bitmap dib = GdiNative.DecodeDib(info, bits, usage))
 			{
 				if (dib == null)
 				{
@@ -498,7 +502,7 @@ namespace talvira
 							Color color = dib.GetPixel(x, y);
 							if (mono)
 							{
-								bool set = bmih.BitCount == 1 ? (color.ToArgb() & 0xFFFFFF) != 0 : (color.ToArgb() & 0xFFFFFF) == (background.ToArgb() & 0xFFFFFF);
+								bool set = bmih.BitCount == 1 ? color.GetBrightness() >= 0.5f : (color.ToArgb() & 0xFFFFFF) == (background.ToArgb() & 0xFFFFFF);
 								byte value = Marshal.ReadByte(row, x / 8);
 								value = set ? (byte)(value | (0x80 >> (x % 8))) : (byte)(value & ~(0x80 >> (x % 8)));
 								Marshal.WriteByte(row, x / 8, value);
@@ -530,7 +534,7 @@ namespace talvira
 		}
 
 		// a packed DIB (BITMAPINFO with its colour table, then the bits) read as a BMP file
-		private static Bitmap DecodeDib(GdiDeviceState state, IntPtr info, byte[] bits, uint usage)
+		private static Bitmap DecodeDib(IntPtr info, byte[] bits, uint usage)
 		{
 			BitmapHeader bmih = (BitmapHeader)Marshal.PtrToStructure(info, typeof(BitmapHeader));
 			if (bmih.Compression == 4 || bmih.Compression == 5)
@@ -579,7 +583,7 @@ namespace talvira
 			{
 				using (Bitmap decoded = new Bitmap(stream))
 				{
-					return decoded.Clone(new Rectangle(0, 0, decoded.Width, decoded.Height), decoded.PixelFormat);
+					return new Bitmap(decoded);
 				}
 			}
 		}
@@ -744,8 +748,16 @@ namespace talvira
 				Kernel32Native.SetLastError(ERROR_INVALID_HANDLE);
 				return false;
 			}
-			using (Metafile metafile = new Metafile(hemf, true))
+			try
 			{
+				using (Metafile metafile = new Metafile(hemf, true))
+				{
+				}
+			}
+			catch (Exception)
+			{
+				Kernel32Native.SetLastError(ERROR_INVALID_HANDLE);
+				return false;
 			}
 			return true;
 		}

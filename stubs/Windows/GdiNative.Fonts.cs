@@ -22,7 +22,14 @@ namespace talvira
 			lock (GdiNative.selectedFonts)
 			{
 				object previous = GdiNative.selectedFonts[hdc];
-				GdiNative.selectedFonts[hdc] = hgdiobj;
+				if (hgdiobj == IntPtr.Zero)
+				{
+					GdiNative.selectedFonts.Remove(hdc);
+				}
+				else
+				{
+					GdiNative.selectedFonts[hdc] = hgdiobj;
+				}
 				return previous == null ? IntPtr.Zero : (IntPtr)previous;
 			}
 		}

@@ -250,6 +250,9 @@ namespace nHtmlToPdf
 					Thread.Sleep(100);
 				Thread.Sleep(s.ManualDelay);
 			}
+			//the page's own scripts were skipped while it loaded; the measuring script needs them on
+			if (!s.JavaScriptEnabled)
+				this.browser.Call("Emulation.setScriptExecutionDisabled", Args("value", false));
 			//fonts loaded and two frames painted
 			this.Evaluate("document.fonts.ready.then(function () { return new Promise(function (done) { requestAnimationFrame(function () { requestAnimationFrame(done); }); }); })", true);
 		}

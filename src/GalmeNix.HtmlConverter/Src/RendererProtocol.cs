@@ -192,7 +192,7 @@ namespace talvira
 		public int TextLength;
 	}
 
-	//Kind: 0 break before, 1 break after, 2 avoid break inside, 3 image
+	//Kind: 0 break before, 1 break after, 2 avoid break inside, 3 image, 4 text line
 	internal struct RectHeader
 	{
 		public int X;

@@ -599,6 +599,9 @@ namespace talvira
 					case 3:
 						assembler.AddBlankElement(bounds);
 						break;
+					case 4:
+						assembler.AddTextElement(bounds, string.Empty);
+						break;
 				}
 				current = new IntPtr(current.ToInt64() + headerSize);
 			}

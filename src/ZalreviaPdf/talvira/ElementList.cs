@@ -242,10 +242,10 @@ namespace talvira
 			for(int i = 0; i < words.Length; i++)
 			{
 				string word = words[i];
-				if(word.IndexOf(ViewerPreferences.DecryptString("[", 7)) != -1)
+				if(word.IndexOf("[") != -1)
 				{
-					word = word.Replace(ViewerPreferences.DecryptString("[", 7), string.Empty);
-					word = word.Replace(ViewerPreferences.DecryptString("]", 7), string.Empty);
+					word = word.Replace("[", string.Empty);
+					word = word.Replace("]", string.Empty);
 					ElementList returnArray = new ElementList();
 					AddNumber(returnArray, word);
 					arr.AppendItem(returnArray);
@@ -274,14 +274,14 @@ namespace talvira
 		{
 			if(clone == null)
 				throw new Exception(ViewerPreferences.DecryptString("", 18));
-			clone.WriteString(ViewerPreferences.DecryptString("[", 18));
+			clone.WriteString("[");
 			for(int i = 0, n = Count; i < n; i++)
 			{
                 (List[i] as IStreamState).ApplyTo(clone);
 				if(i + 1 != n)
-					clone.WriteString(ViewerPreferences.DecryptString(" ", 18));
+					clone.WriteString(" ");
 			}
-			clone.WriteString(ViewerPreferences.DecryptString("]", 18));
+			clone.WriteString("]");
 		}
 
 		/// <summary>

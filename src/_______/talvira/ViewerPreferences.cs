@@ -378,7 +378,7 @@ namespace talvira
 			Keys();
 			AddDestinationEntry();
 			AddFieldEntries();
-			if (this.Source() != ZoomMode2.None)
+			if (this.Source != ZoomMode2.None)
 			{
 				return;
 			}

@@ -322,33 +322,33 @@ namespace talvira
 			while (position < text.Length)
 			{
 				TextStyle token = this.ReadToken(position, text, font, width, options);
-				string word = text.Substring(position, token.Index());
-				bool isBreak = token.Visible();
+				string word = text.Substring(position, token.Index);
+				bool isBreak = token.Visible;
 				if (isBreak)
 				{
 					lineCount++;
 					top = this.ComputeOffsetX(top, lineHeight);
-					position += word.Length + token.Level();
+					position += word.Length + token.Level;
 					lineWidth = 0f;
 				}
 				else
 				{
-					bool wraps = ConversionHelper.RoundCoordinate(lineWidth + token.Size()) > width;
+					bool wraps = ConversionHelper.RoundCoordinate(lineWidth + token.Size) > width;
 					if (wraps)
 					{
 						lineCount++;
 						lineWidth = 0f;
 						top = this.ComputeOffsetX(top, lineHeight);
 					}
-					position += word.Length + token.Level();
+					position += word.Length + token.Level;
 					if (wraps)
 					{
 						int length = word.Length;
-						word = word.TrimStart(EvoPdf.ViewerPreferences.DecryptString("", 7).ToCharArray());
+						word = word.TrimStart(" ".ToCharArray());
 						int trimmed = length - word.Length;
-						token.Size(token.Size() - trimmed * spaceWidth);
+						token.Size = token.Size - trimmed * spaceWidth;
 					}
-					lineWidth += token.Size();
+					lineWidth += token.Size;
 					lineWidth = ConversionHelper.RoundCoordinate(lineWidth);
 					maxWidth = Math.Max(maxWidth, lineWidth);
 					bool atEnd = position >= text.Length;

@@ -39,6 +39,11 @@ namespace talvira
 			return this.Count();
 		}
 
+		public bool ᜁ(double x, double y, double width, double height)
+		{
+			return this.HitTest(x, y, width, height);
+		}
+
 		public bool ᜂ(double x, double y, double width, double height)
 		{
 			return this.HitTest(x, y, width, height);

@@ -371,10 +371,10 @@ namespace talvira
 			region = RoundRectangle(region);
 			region = TransformRectangle(region);
 			WriteRectangleOperator(region);
-			WriteText(ViewerPreferences.DecryptString("", 13));
-			WriteText(ViewerPreferences.DecryptString("", 13));
-			WriteText(ViewerPreferences.DecryptString("", 13));
-			WriteText(ViewerPreferences.DecryptString("", 13));
+			WriteText("W");
+			WriteText(" ");
+			WriteText("n");
+			WriteText("\n");
 			Flush();
 		}
 
@@ -403,27 +403,27 @@ namespace talvira
 
 			if (options != null && (int)options.Handler() != 0)
 			{
-				WriteText(ViewerPreferences.DecryptString("", 12));
+				WriteText("W*");
 			}
 			else
 			{
-				WriteText(ViewerPreferences.DecryptString("", 12));
+				WriteText("W");
 			}
 
-			WriteText(ViewerPreferences.DecryptString("", 12));
-			WriteText(ViewerPreferences.DecryptString("", 12));
-			WriteText(ViewerPreferences.DecryptString("", 12));
+			WriteText(" ");
+			WriteText("n");
+			WriteText("\n");
 			Flush();
 		}
 
 		internal void DumpDiagnostics()
 		{
-			WriteText(ViewerPreferences.DecryptString("", 8));
+			WriteText("q\n");
 		}
 
 		internal void ReportWarning()
 		{
-			AppendAltText(ViewerPreferences.DecryptString("", 12));
+			AppendAltText("Q\n");
 		}
 
 		/// <summary>
@@ -438,9 +438,9 @@ namespace talvira
 			}
 
 			AppendAltText(state.ToString());
-			AppendAltText(ViewerPreferences.DecryptString("", 14));
-			AppendAltText(ViewerPreferences.DecryptString("", 14));
-			AppendAltText(ViewerPreferences.DecryptString("", 14));
+			AppendAltText(" ");
+			AppendAltText("Do");
+			AppendAltText("\n");
 		}
 
 		/// <summary>

@@ -74,7 +74,7 @@ namespace talvira
 			intPtr = Crypt32Native.PFXImportCertStore(ref blob, password, 32u);
 			if (intPtr == IntPtr.Zero)
 			{
-				int lastWin32Error = Marshal.GetLastWin32Error();
+				int lastWin32Error = (int)Kernel32Native.GetLastError();
 				throw new Exception(new Win32Exception(lastWin32Error).Message);
 			}
 			Marshal.FreeHGlobal(blob.pbData);

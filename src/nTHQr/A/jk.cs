@@ -34,19 +34,19 @@ namespace talvira
 		{
 			int key = 19;
 			this.WriteText(talvira.ConversionHelper.FormatNumber(x1));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText(" ");
 			this.WriteText(talvira.ConversionHelper.FormatNumber(y1));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText(" ");
 			this.WriteText(talvira.ConversionHelper.FormatNumber(x2));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText(" ");
 			this.WriteText(talvira.ConversionHelper.FormatNumber(y2));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText(" ");
 			this.WriteText(talvira.ConversionHelper.FormatNumber(x3));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText(" ");
 			this.WriteText(talvira.ConversionHelper.FormatNumber(y3));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText(" ");
+			this.WriteText("c");
+			this.WriteText("\n");
 		}
 
 		private void WriteOperator(TransformBuilder transform)
@@ -58,9 +58,9 @@ namespace talvira
 		{
 			int key = 5;
 			this.AppendText(transform.ToString(), output);
-			this.AppendText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key), output);
-			this.AppendText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key), output);
-			this.AppendText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key), output);
+			this.AppendText(" ", output);
+			this.AppendText("Tm", output);
+			this.AppendText("\n", output);
 		}
 
 		private void WritePoint(float x, float y)
@@ -71,21 +71,21 @@ namespace talvira
 		private void WritePointTo(float x, float y, StringBuilder output)
 		{
 			int key = 6;
-			this.AppendText(x.ToString(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key), CultureInfo.InvariantCulture), output);
-			this.AppendText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key), output);
-			this.AppendText(y.ToString(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key), CultureInfo.InvariantCulture), output);
-			this.AppendText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key), output);
-			this.AppendText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key), output);
-			this.AppendText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key), output);
+			this.AppendText(x.ToString("0.###", CultureInfo.InvariantCulture), output);
+			this.AppendText(" ", output);
+			this.AppendText(y.ToString("0.###", CultureInfo.InvariantCulture), output);
+			this.AppendText(" ", output);
+			this.AppendText("Td", output);
+			this.AppendText("\n", output);
 		}
 
 		private void WriteValue(TransformBuilder transform)
 		{
 			int key = 4;
 			this.WriteText(transform.ToString());
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText(" ");
+			this.WriteText("cm");
+			this.WriteText("\n");
 		}
 
 		private void ProcessSegment(IPdfWriterOptions options)
@@ -150,34 +150,32 @@ namespace talvira
 				options.Container(settings);
 				settings.SaveState();
 			}
-			settings.IsActive = this.document.ᜰ();
-			settings.Source = this.document.ᜱ();
 			this.context.Offset().ᜮ(this.document, settings);
 			this.WriteText(talvira.ConversionHelper.PrefixWithTag(settings.PageLabel));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText(" ");
+			this.WriteText("gs");
+			this.WriteText("\n");
 		}
 
 		private void WriteRectangleCoords(RectangleF rect)
 		{
 			int key = 18;
 			this.WriteText(talvira.ConversionHelper.FormatNumber(rect.X));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText(" ");
 			this.WriteText(talvira.ConversionHelper.FormatNumber(rect.Y));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText(" ");
 			this.WriteText(talvira.ConversionHelper.FormatNumber(rect.Width));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText(" ");
 			this.WriteText(talvira.ConversionHelper.FormatNumber(rect.Height));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText(" ");
 		}
 
 		private void WriteRectangleOperator(RectangleF rect)
 		{
 			int key = 11;
 			this.WriteRectangleCoords(rect);
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText("re");
+			this.WriteText("\n");
 		}
 
 		private void WriteStrokePath(ColorValue first, ColorValue second, IPdfWriterOptions options)
@@ -254,12 +252,12 @@ namespace talvira
 			int key = 18;
 			if (options == null || options.Handler() == default(ImageScaling))
 			{
-				this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+				this.WriteText("B\n");
 				return;
 			}
 			if (options.Handler() == ImageScaling.ᜁ)
 			{
-				this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+				this.WriteText("B*\n");
 			}
 		}
 
@@ -268,20 +266,20 @@ namespace talvira
 			int key = 19;
 			if (options == null || options.Handler() == default(ImageScaling))
 			{
-				this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+				this.WriteText("f\n");
 				return;
 			}
 			if (options.Handler() == ImageScaling.ᜁ)
 			{
-				this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+				this.WriteText("f*\n");
 			}
 		}
 
 		private void WriteSeparator2()
 		{
 			int key = 13;
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
-			this.WriteText(EvoPdf.ViewerPreferences.DecryptString("®.ClientVersion {\r\n", key));
+			this.WriteText("h");
+			this.WriteText("\n");
 		}
 	}
 }

@@ -309,7 +309,7 @@ namespace talvira
 			}
 			string colorText = color.FormatAs(options.Font(), true);
 			this.AppendText(colorText, builder);
-			this.AppendText(ViewerPreferences.DecryptString("", 12), builder);
+			this.AppendText("\n", builder);
 		}
 	}
 }

@@ -124,7 +124,7 @@ namespace talvira
 				using (ObjectStreamWriter writer = new ObjectStreamWriter(memoryStream))
 				{
 					ElementList.FromFloats(this.dashArray).ApplyTo(writer);
-					writer.WriteString(ViewerPreferences.DecryptString("", 18));
+					writer.WriteString(" ");
 					new NumericElement(this.width).ApplyTo(writer);
 					writer.Flush();
 					result = new string(writer.Encoding.GetChars(memoryStream.ToArray()));

@@ -18,12 +18,12 @@ namespace talvira
 			}
 			Splittable = true;
 			this.writer = writer;
-			Parent = writer.ResolveNodeDepth(GetItem("P"), false, generation);
+			Parent = writer.ResolveNodeDepth(GetItem("Parent"), false, generation);
 			LoadStyle();
-			IStreamState box = GetItem(EvoPdf.ViewerPreferences.DecryptString("", 15));
+			IStreamState box = GetItem("MediaBox");
 			if (box == null)
 			{
-				box = FindInherited(EvoPdf.ViewerPreferences.DecryptString("", 15));
+				box = FindInherited("MediaBox");
 			}
 			if (box != null && !(box is ElementList) && box is TextSpan)
 			{
@@ -38,8 +38,8 @@ namespace talvira
 				Dimensions = new BoundedElement(PageSizes.A4);
 			}
 			LayoutMode = GetOrientation();
-			base.Items(writer.ResolveNode(GetItem(EvoPdf.ViewerPreferences.DecryptString("", 15)), false) as ElementList);
-			IStreamState entry = GetItem(EvoPdf.ViewerPreferences.DecryptString("", 15));
+			base.Items(writer.ResolveNode(GetItem("Annots"), false) as ElementList);
+			IStreamState entry = GetItem("Contents");
 			if (entry != null)
 			{
 				box = writer.ResolveNode(entry, false);
@@ -49,7 +49,7 @@ namespace talvira
 					list.AppendItem(new Wrapper(box));
 					box = list;
 				}
-				Put(EvoPdf.ViewerPreferences.DecryptString("", 15), box);
+				Put("Contents", box);
 				try
 				{
 					foreach (IStreamState item in box as ElementList)
@@ -68,7 +68,7 @@ namespace talvira
 				{
 					box = new ElementList();
 				}
-				Put(EvoPdf.ViewerPreferences.DecryptString("", 15), box);
+				Put("Contents", box);
 			}
 			Frame = Size();
 		}
@@ -152,7 +152,7 @@ namespace talvira
 					IStreamState item = (IStreamState)enumerator.Current;
 					ContentBuffer buffer = writer.Resolve(item) as ContentBuffer;
 					buffer.WriteEntries();
-					buffer.WriteText(EvoPdf.ViewerPreferences.DecryptString("", 14));
+					buffer.WriteText("\n");
 					byte[] array = buffer.GetData();
 					memoryStream.Write(array, 0, array.Length);
 				}
@@ -229,7 +229,7 @@ namespace talvira
 			visited.Add(current);
 			while (!found)
 			{
-				result = current.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 16));
+				result = current.GetItem("Parent");
 				if (result == null)
 				{
 					break;
@@ -255,9 +255,9 @@ namespace talvira
 			{
 				base.Offset().LoadFrom(writer);
 			}
-			if (GetItem(EvoPdf.ViewerPreferences.DecryptString("", 4)) is TextSpan || GetItem(EvoPdf.ViewerPreferences.DecryptString("", 4)) is Wrapper)
+			if (GetItem("Resources") is TextSpan || GetItem("Resources") is Wrapper)
 			{
-				writer.ResolveNode(GetItem(EvoPdf.ViewerPreferences.DecryptString("", 4)), false);
+				writer.ResolveNode(GetItem("Resources"), false);
 				writer.AppendNode(base.Offset());
 				return;
 			}
@@ -265,7 +265,7 @@ namespace talvira
 		}
 		private void LoadStyle()
 		{
-			IStreamState entry = GetItem(EvoPdf.ViewerPreferences.DecryptString("", 6));
+			IStreamState entry = GetItem("Resources");
 			ElementDictionary dictionary = writer.ResolveNode(entry, false) as ElementDictionary;
 			OutlineNode node = null;
 			if (dictionary != null)
@@ -274,7 +274,7 @@ namespace talvira
 			}
 			else
 			{
-				entry = FindInherited(EvoPdf.ViewerPreferences.DecryptString("", 6));
+				entry = FindInherited("Resources");
 				if (entry != null)
 				{
 					dictionary = writer.ResolveNode(entry, false) as ElementDictionary;
@@ -289,10 +289,10 @@ namespace talvira
 			if (entry is Wrapper || entry is TextSpan)
 			{
 				writer.LinkNodes(dictionary, node);
-				SetItem(EvoPdf.ViewerPreferences.DecryptString("", 6), new Wrapper(node));
+				SetItem("Resources", new Wrapper(node));
 				return;
 			}
-			SetItem(EvoPdf.ViewerPreferences.DecryptString("", 6), node);
+			SetItem("Resources", node);
 		}
 	}
 }

@@ -13,6 +13,10 @@ namespace talvira
     {
         private GraphicsResourceCache resourceCache = new GraphicsResourceCache();
 
+        private MemoryStream pendingObject;
+
+        private int pendingSize;
+
         private GraphicsResourceCache ResourceCache
         {
             get { return resourceCache; }
@@ -685,7 +689,24 @@ namespace talvira
             {
                 throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 3));
             }
-            ZoomLevel objectType = (ZoomLevel)(flags & 65280);
+            if ((flags & 0x8000) != 0 || this.pendingObject != null)
+            {
+                // an object larger than one record comes in parts, each after the 4-byte total size
+                if (this.pendingObject == null)
+                {
+                    this.pendingObject = new MemoryStream();
+                    this.pendingSize = BitConverter.ToInt32(data, 0);
+                }
+                int skip = (flags & 0x8000) != 0 || data.Length - 4 == this.pendingSize - this.pendingObject.Length ? 4 : 0;
+                this.pendingObject.Write(data, skip, data.Length - skip);
+                if (this.pendingObject.Length < this.pendingSize)
+                {
+                    return;
+                }
+                data = this.pendingObject.ToArray();
+                this.pendingObject = null;
+            }
+            ZoomLevel objectType = (ZoomLevel)(flags & 0x7F00);
             int objectId = this.GetObjectId(flags);
             int offset = 0;
             object obj = null;

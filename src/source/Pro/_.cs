@@ -23,7 +23,7 @@ namespace talvira {
           IRenderOptions targetPage = document.lu().sr(block.Span().ᜄ());
           IPlacement placement = document.ln(targetPage, targetPoint);
           for(int lineIndex = 0; lineIndex < block.Lines().Count; ++lineIndex) {
-            RectangleF area = (RectangleF)block.Annotations()[lineIndex];
+            RectangleF area = (RectangleF)block.Annotations[lineIndex];
             IRenderOptions page = document.lu().sr((int)block.Lines()[lineIndex]);
             try {
               document.ln(page, placement, area);

@@ -210,7 +210,7 @@ namespace talvira
 
 		private void WriteOffset()
 		{
-			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 11), (IStreamState)this.Placeable.Offset());
+			((ElementDictionary)this).Put("Resources", (IStreamState)this.Placeable.Offset());
 		}
 
 		private void WriteTransform()
@@ -220,54 +220,54 @@ namespace talvira
 
 		private void WriteType()
 		{
-			ViewerPreference type = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 4));
-			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 4), (IStreamState)type);
+			ViewerPreference type = new ViewerPreference("Pattern");
+			((ElementDictionary)this).Put("Type", (IStreamState)type);
 		}
 
 		private void WriteVersion()
 		{
 			PdfNumber version = new PdfNumber(1L);
-			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 14), (IStreamState)version);
+			((ElementDictionary)this).Put("PatternType", (IStreamState)version);
 		}
 
 		private void WriteVisibility()
 		{
 			long flags = this.Visible ? 1L : 2L;
 			PdfNumber number = new PdfNumber(flags);
-			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 9), (IStreamState)number);
+			((ElementDictionary)this).Put("PaintType", (IStreamState)number);
 		}
 
 		private void WriteMode()
 		{
 			PdfNumber number = new PdfNumber((long)(int)this.Mode());
-			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 15), (IStreamState)number);
+			((ElementDictionary)this).Put("TilingType", (IStreamState)number);
 		}
 
 		private void WriteBounds()
 		{
 			BoundedElement element = new BoundedElement(new RectangleF(this.Origin(), this.Size()));
-			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 6), (IStreamState)element);
+			((ElementDictionary)this).Put("BBox", (IStreamState)element);
 		}
 
 		private void WriteWidth()
 		{
 			SizeF size = this.Size();
 			PdfNumber width = new PdfNumber((long)size.Width);
-			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 10), (IStreamState)width);
+			((ElementDictionary)this).Put("XStep", (IStreamState)width);
 		}
 
 		private void WriteHeight()
 		{
 			SizeF size = this.Size();
 			PdfNumber height = new PdfNumber((long)size.Height);
-			((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 4), (IStreamState)height);
+			((ElementDictionary)this).Put("YStep", (IStreamState)height);
 		}
 
 		private void WriteMatrix()
 		{
 			if (this.Settings != null)
 			{
-				((ElementDictionary)this).Put(EvoPdf.ViewerPreferences.DecryptString("", 6), (IStreamState)ConversionHelper.ToMatrixData(this.Settings.Transform()));
+				((ElementDictionary)this).Put("Matrix", (IStreamState)ConversionHelper.ToMatrixData(this.Settings.Transform()));
 			}
 		}
 	}

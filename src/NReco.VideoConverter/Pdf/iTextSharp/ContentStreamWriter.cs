@@ -19,7 +19,7 @@ namespace talvira
 				currentCanvas.Font(document.LineCap());
 
 			color.AppendTo(output, currentCanvas.Font(), false);
-			this.AppendText(EvoPdf.ViewerPreferences.DecryptString("", 17), output);
+			this.AppendText("\n", output);
 		}
 
 		/// <summary>
@@ -50,7 +50,7 @@ namespace talvira
 						size.Height / image.Size().Height);
 			this.WriteValue(el);
 
-			this.WriteObject(img.GetTextRun());
+			this.ValidateKind(img.GetTextRun());
 			this.ProcessSegment(currentCanvas);
 			this.Flush();
 		}
@@ -117,7 +117,7 @@ namespace talvira
 				{
 					fontCalculator = this.ResolvePageContent(fontCalculator);
 					usedElement.Y = 0;
-					text = text.TrimStart("ж".ToCharArray());
+					text = text.TrimStart(" \r\n".ToCharArray());
 					SizeF size = MeasureTextBlock(text, renderingProperties, usedElement.Width, currentCanvas);
 					remaining = Math.Max(remaining, size.Height);
 					usedElement.Height = Math.Min(remaining, this.GetFreeHeight(fontCalculator));

@@ -42,12 +42,9 @@ namespace talvira
             }
         }
 
-        public ArrayList Lines
+        public ArrayList Lines()
         {
-            get
-            {
-                return _lines;
-            }
+            return _lines;
         }
 
         public ArrayList Annotations
@@ -58,12 +55,9 @@ namespace talvira
             }
         }
 
-        public TextSpan2 Span
+        public TextSpan2 Span()
         {
-            get
-            {
-                return _span;
-            }
+            return _span;
         }
     }
 
@@ -119,6 +113,10 @@ namespace talvira
                 _position = value;
             }
         }
+
+        public int ᜄ() { return _index; }
+
+        public PointF ᜃ() { return _position; }
     }
 
     // used to sort text blocks

@@ -36,7 +36,7 @@ namespace talvira
 			}
 			A_1 += offset;
 			A_0 += font.GetLineGap();
-			string[] lines = A_2.Split(ViewerPreferences.DecryptString("", 3).ToCharArray());
+			string[] lines = A_2.Split("\r\n".ToCharArray());
 			for (int i = 0; i < lines.Length; i++)
 			{
 				if (lines[i].Length == 0)
@@ -117,8 +117,8 @@ namespace talvira
 			while (position < A_4.Length && (fits | allFit))
 			{
 				TextStyle token = this.ReadToken(position, A_4, A_5, A_2, A_6);
-				string text = token.Label();
-				float width = ConversionHelper.RoundCoordinate(lineWidth + token.Size());
+				string text = token.Label;
+				float width = ConversionHelper.RoundCoordinate(lineWidth + token.Size);
 				string candidate = stringBuilder.ToString() + text;
 				bool overflow = false;
 				if (A_2 != 2.14748365E+09f)
@@ -126,17 +126,17 @@ namespace talvira
 					width = this.MeasureTextWidth(candidate, width, A_5, A_6);
 					overflow = width > A_2;
 				}
-				if (token.Visible() | overflow)
+				if (token.Visible | overflow)
 				{
 					if (overflow && !(fits && allFit))
 					{
 						break;
 					}
 					CountedText line = new CountedText(stringBuilder.ToString(), lineWidth);
-					if (token.Visible())
+					if (token.Visible)
 					{
-						line.Enabled(true);
-						position += token.Level();
+						line.Enabled = true;
+						position += token.Level;
 					}
 					this.LayoutLine(lineX, A_1, A_2 + 2f * lineGap, line, A_5, A_6);
 					lineCount++;
@@ -150,37 +150,37 @@ namespace talvira
 						break;
 					}
 				}
-				if (token.Visible())
+				if (token.Visible)
 				{
 					continue;
 				}
 				if (overflow)
 				{
 					int length = text.Length;
-					text = text.TrimStart(ViewerPreferences.DecryptString("", 12).ToCharArray());
+					text = text.TrimStart(" ".ToCharArray());
 					int trimmed = length - text.Length;
-					token.Size(token.Size() - trimmed * spaceWidth);
+					token.Size = token.Size - trimmed * spaceWidth;
 				}
 				if (A_2 != 2.14748365E+09f)
 				{
-					width = ConversionHelper.RoundCoordinate(lineWidth + token.Size());
+					width = ConversionHelper.RoundCoordinate(lineWidth + token.Size);
 					candidate = stringBuilder.ToString() + text;
 					width = this.MeasureTextWidth(candidate, width, A_5, A_6);
 					overflow = width > A_2;
 				}
 				if (!overflow)
 				{
-					lineWidth += token.Size();
+					lineWidth += token.Size;
 					stringBuilder.Append(text);
 					lineWidth = ConversionHelper.RoundCoordinate(lineWidth);
-					position += token.Index() + token.Level();
+					position += token.Index + token.Level;
 				}
 				if (position < A_4.Length)
 				{
 					continue;
 				}
 				CountedText lastLine = new CountedText(stringBuilder.ToString(), lineWidth);
-				lastLine.Enabled(true);
+				lastLine.Enabled = true;
 				this.LayoutLine(lineX, A_1, A_2 + 2f * lineGap, lastLine, A_5, A_6);
 				lineCount++;
 				stringBuilder.Length = 0;

@@ -92,7 +92,7 @@ namespace talvira
 	
 	internal struct ElementPair
 	{
-		public ElementData First;
+		public string First;
 		public ElementNode Second;
 	}
 	internal struct ElementSlot

@@ -83,18 +83,18 @@ namespace talvira
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 8));
 			}
 			FontInfo font = null;
-			ViewerPreference name = ResolveEntry(writer, dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8))) as ViewerPreference;
-			if (ViewerPreference.AreNotEqual(name, null) && name.Value() == EvoPdf.ViewerPreferences.DecryptString("", 8))
+			ViewerPreference name = ResolveEntry(writer, dictionary.GetItem("Type")) as ViewerPreference;
+			if (ViewerPreference.AreNotEqual(name, null) && name.Value() == "Font")
 			{
-				name = ResolveEntry(writer, dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8))) as ViewerPreference;
-				if (name.Value() == EvoPdf.ViewerPreferences.DecryptString("", 8))
+				name = ResolveEntry(writer, dictionary.GetItem("Subtype")) as ViewerPreference;
+				if (name.Value() == "Type1")
 				{
-					name = ResolveEntry(writer, dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8))) as ViewerPreference;
+					name = ResolveEntry(writer, dictionary.GetItem("BaseFont")) as ViewerPreference;
 					bool isStandard = true;
-					isStandard &= dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8)) == null;
-					isStandard &= dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8)) == null;
-					isStandard &= dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8)) == null;
-					isStandard &= dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8)) == null;
+					isStandard &= dictionary.GetItem("FirstChar") == null;
+					isStandard &= dictionary.GetItem("LastChar") == null;
+					isStandard &= dictionary.GetItem("Widths") == null;
+					isStandard &= dictionary.GetItem("FontDescriptor") == null;
 					if (name.Value() != null & isStandard)
 					{
 						try
@@ -122,7 +122,7 @@ namespace talvira
 			{
 				return font;
 			}
-			ViewerPreference encoding = ResolveEntry(writer, dictionary.GetItem(EvoPdf.ViewerPreferences.DecryptString("", 8))) as ViewerPreference;
+			ViewerPreference encoding = ResolveEntry(writer, dictionary.GetItem("Name")) as ViewerPreference;
 			if (ViewerPreference.AreNotEqual(encoding, null))
 			{
 				(font as FontBase).HasKey(encoding);
@@ -137,7 +137,7 @@ namespace talvira
 			TextSpan reference = entry as TextSpan;
 			if (Wrapper.Inequality(wrapper, null))
 			{
-				entry = wrapper.Inner();
+				entry = wrapper.Inner;
 			}
 			else if (TextSpan.NotEqualTo(reference, null))
 			{

@@ -85,7 +85,7 @@ namespace talvira
 			savedState.W = current.W;
 			savedState.Y = current.Y;
 			savedState.Z = current.Z;
-			options.Options2().SetAll(0f);
+			options.Options2().UniformValue = 0f;
 		}
 
 		public void EndFrame()

@@ -156,7 +156,7 @@ namespace talvira
                 }
 
                 float spacing = options.Spacing();
-                options.Spacing(font.get_Size() / 20f);
+                options.Spacing(font.Size / 20f);
 
                 this.LayoutLine(x, y, lineText, glyphs, useGlyphs, font, options);
                 this.DrawAlignedText(x, y, lineText, glyphs, useGlyphs, font, options);
@@ -180,7 +180,7 @@ namespace talvira
 
             float lineY = y + options.Spacing() * 2f;
 
-            if (!font.get_IsItalic())
+            if (!font.IsItalic)
             {
                 return;
             }
@@ -208,7 +208,7 @@ namespace talvira
 
             float lineY = y + options.Spacing() * 2f;
 
-            if (!font.get_IsItalic())
+            if (!font.IsItalic)
             {
                 return;
             }
@@ -229,7 +229,7 @@ namespace talvira
                 throw new Exception(ViewerPreferences.DecryptString(string.Empty, 15));
             }
 
-            if (!font.get_IsBold())
+            if (!font.IsBold)
             {
                 return;
             }
@@ -260,7 +260,7 @@ namespace talvira
                 throw new Exception(ViewerPreferences.DecryptString(string.Empty, 15));
             }
 
-            if (!font.get_IsBold())
+            if (!font.IsBold)
             {
                 return;
             }

@@ -232,7 +232,7 @@ namespace talvira
 		/// </summary>
 		protected internal override float Ascent()
 		{
-			return 0f;
+			return this.GetMetrics().Columns() * 0.001f * this.FontSize();
 		}
 
 		/// <summary>
@@ -240,7 +240,7 @@ namespace talvira
 		/// </summary>
 		protected internal override float Descent()
 		{
-			return 0f;
+			return this.GetMetrics().Rotation() * 0.001f * this.FontSize();
 		}
 
 		/// <summary>
@@ -257,9 +257,9 @@ namespace talvira
 		public override float GetCharWidth(char A_0)
 		{
 			if (A_0 < 256)
-				return 6;
+				return 0.5f * this.FontSize();
 			else
-				return 12;
+				return this.FontSize();
 		}
 
 		/// <summary>
@@ -316,88 +316,32 @@ namespace talvira
 			this.SetFontType(talvira.FontType.Type0);
 			this.SetEncoding(FontEncoding.Unknown);
 
-			this.m_selFontDescr = KnownCJKFonts[this.GetFontIndex()].Clone() as FontDefinition;
+			this.m_selFontDescr = KnownCJKFonts[(int)this.m_cjkFontName].Clone() as FontDefinition;
 		}
 
 		private static FontDefinition[] CreateKnownFonts()
 		{
-			ElementList job1 = ElementList.Parse("90ms-RKSJ-H");
-			TextEntry job2 = new TextEntry("90msp-RKSJ-H");
-			PreferenceEntry job3 = new PreferenceEntry("90pv-RKSJ-H", "90pv-RKSJ-V", 2);
-
-			Rectangle[] jobBounds = new Rectangle[] { 
-													  new Rectangle(-92,	-250,	1102, 1172),
-													  new Rectangle(-92,	-250,	1102, 1932),
-													  new Rectangle(-123,	-257,	1124, 1167)
-													  };
-
-			int[] jobHeights = new int[] { 0, 875, -125, 250, 718, 500, 93, 93, 689, 1000, 500 };
-			int[] jobWidths = new int[] { 0, 857, -143, 250, 718, 500, 93, 93, 702, 1000, 500 };
-
-			ElementList jt1 = ElementList.Parse("HKscs-B5-H");
-			TextEntry jt2 = new TextEntry("CNS-EUC-H");
-			PreferenceEntry jt3 = new PreferenceEntry("Adobe-CNS1-4", "UCS", 1);
-			Rectangle[] jtBounds = new Rectangle[] { 
-													   new Rectangle(-6,-145, 1009,1025),
-													   new Rectangle(0, -148, 1001, 1028)
-													   };
-
-			int[] jtHeights = new int[] { 0, 880, -120, 250, 880, 616, 93, 93, 1000, 1000, 500 };
-
-			ElementList kor1 = ElementList.Parse("KSCms-UHC-H");
-			PreferenceEntry kor2 = new PreferenceEntry("Adobe-Korea1-2", "UCS", 0);
-			Rectangle[] korBounds = new Rectangle[] { 
-														new Rectangle(-45,	-250,	1060,	1137),
-														new Rectangle(-160,	-249,	1175,	1137)
-														};
-
-			ElementList chn1 = ElementList.Parse("GBK2K-H");
-			PreferenceEntry chn2 = new PreferenceEntry("GBK2K-H", "GBK2K-V", 2);
-			Rectangle chnBounds = new Rectangle(-25, -254, 1025, 1134);
+			PreferenceEntry japan = new PreferenceEntry("Adobe", "Japan1", 2);
+			PreferenceEntry korea = new PreferenceEntry("Adobe", "Korea1", 1);
+			PreferenceEntry taiwan = new PreferenceEntry("Adobe", "CNS1", 0);
+			PreferenceEntry china = new PreferenceEntry("Adobe", "GB1", 2);
 
 			FontDefinition[] fonts = new FontDefinition[]
 			{
-				// Heisei Kaku Gothic W5
-				new FontDefinition("STSong-Light", job1, job2, job3, new ViewerLayout("HY-LightSC1", 4, jobBounds[0], jobHeights)),
-				new FontDefinition("STSong-Light", job1, job2, job3, new ViewerLayout("HY-LightSC1", 4, jobBounds[0], jobHeights)),
-				new FontDefinition("STSong-Light", job1, job2, job3, new ViewerLayout("HY-LightSC1", 4, jobBounds[1], jobHeights)),
-				new FontDefinition("STSong-Light", job1, job2, job3, new ViewerLayout("HY-LightSC1", 4, jobBounds[0], jobHeights)),
-
-				// Heisei Mincho W3
-				new FontDefinition("MSungLight", job1, job2, job3, new ViewerLayout("SungStd-Light", 6, jobBounds[2], jobWidths)),
-				new FontDefinition("MSungLight", job1, job2, job3, new ViewerLayout("SungStd-Light", 6, jobBounds[2], jobWidths)),
-				new FontDefinition("MSungLight", job1, job2, job3, new ViewerLayout("SungStd-Light", 6, jobBounds[2], jobWidths)),
-				new FontDefinition("MSungLight", job1, job2, job3, new ViewerLayout("SungStd-Light", 6, jobBounds[2], jobWidths)),
-
-				// Hanyang Systems Gothic Medium
-				new FontDefinition("AdobeMingStd-Light", jt1, jt2, jt3, new ViewerLayout("MSungStd-Light", 4, jtBounds[0], jtHeights)),
-				new FontDefinition("AdobeMingStd-Light", jt1, jt2, jt3, new ViewerLayout("MSungStd-Light", 4, jtBounds[0], jtHeights)),
-				new FontDefinition("AdobeMingStd-Light", jt1, jt2, jt3, new ViewerLayout("MSungStd-Light", 4, jtBounds[0], jtHeights)),
-				new FontDefinition("AdobeMingStd-Light", jt1, jt2, jt3, new ViewerLayout("MSungStd-Light", 4, jtBounds[0], jtHeights)),
-
-				// Hanyang Systems Shin Myeong Jo Medium
-				new FontDefinition("AdobeMingStd-Light", jt1, job2, jt3, new ViewerLayout("HYMyeongJoStd-Medium", 6, jtBounds[1], jtHeights)),
-				new FontDefinition("AdobeMingStd-Light", jt1, job2, jt3, new ViewerLayout("HYMyeongJoStd-Medium", 6, jtBounds[1], jtHeights)),
-				new FontDefinition("AdobeMingStd-Light", jt1, job2, jt3, new ViewerLayout("HYMyeongJoStd-Medium", 6, jtBounds[1], jtHeights)),
-				new FontDefinition("AdobeMingStd-Light", jt1, job2, jt3, new ViewerLayout("HYMyeongJoStd-Medium", 6, jtBounds[1], jtHeights)),
-
-				// Monotype Hei Medium
-				new FontDefinition("KozMinPr6N-Regular", kor1, jt2, kor2, new ViewerLayout("HYGoThic-Medium", 4, korBounds[0], jtHeights)),
-				new FontDefinition("KozMinPr6N-Regular", kor1, jt2, kor2, new ViewerLayout("HYGoThic-Medium", 4, korBounds[0], jtHeights)),
-				new FontDefinition("KozMinPr6N-Regular", kor1, jt2, kor2, new ViewerLayout("HYGoThic-Medium", 4, korBounds[0], jtHeights)),
-				new FontDefinition("KozMinPr6N-Regular", kor1, jt2, kor2, new ViewerLayout("HYGoThic-Medium", 4, korBounds[0], jtHeights)),
-
-				// Monotype Sung Light
-				new FontDefinition("KozMinPro-Regular", kor1, job2, kor2, new ViewerLayout("HYGoThic-Medium", 6, korBounds[1], jtHeights)),
-				new FontDefinition("KozMinPr6N-Regular", kor1, job2, kor2, new ViewerLayout("HYGoThic-Medium", 6, korBounds[1], jtHeights)),
-				new FontDefinition("KozMinPr6N-Regular", kor1, job2, kor2, new ViewerLayout("HYGoThic-Medium", 6, korBounds[1], jtHeights)),
-				new FontDefinition("KozMinPr6N-Regular", kor1, job2, kor2, new ViewerLayout("HYGoThic-Medium", 6, korBounds[1], jtHeights)),
-
-				// SinoType Song Light
-				new FontDefinition("KozMinPr6N-Regular", chn1, job2, chn2, new ViewerLayout("HYGoThic-Medium", 6, chnBounds, jtHeights)),
-				new FontDefinition("HeiseiKakuGo-W5", chn1, job2, chn2, new ViewerLayout("HYMyeongJoStd-Medium", 6, chnBounds, jtHeights)),
-				new FontDefinition("KozGoPr6N-Medium", chn1, job2, chn2, new ViewerLayout("HYMyeongJoStd-Medium", 6, chnBounds, jtHeights)),
-				new FontDefinition("KozGoPr6N-Medium", chn1, job2, chn2, new ViewerLayout("HYMyeongJoStd-Medium", 6, chnBounds, jtHeights))
+				new FontDefinition("UniJIS-UCS2-H", ElementList.Parse("1 95 500 231 632 500"), new TextEntry("0801020b0600000000000000"), japan,
+					new ViewerLayout("HeiseiKakuGo-W5", 4, new Rectangle(-92, -250, 1102, 1172), new int[] { 0, 752, -221, 0, 737, 0, 114, 114, 500, 1000, 1000 })),
+				new FontDefinition("UniJIS-UCS2-H", ElementList.Parse("1 95 500 231 632 500"), new TextEntry("010502020400000000000000"), japan,
+					new ViewerLayout("HeiseiMin-W3", 6, new Rectangle(-123, -257, 1124, 1167), new int[] { 0, 723, -241, 0, 709, 0, 69, 69, 500, 1000, 1000 })),
+				new FontDefinition("UniKS-UCS2-H", ElementList.Parse("1 95 500"), new TextEntry(), korea,
+					new ViewerLayout("HYGoThic-Medium", 4, new Rectangle(-6, -145, 1009, 1025), new int[] { 0, 880, -120, 0, 880, 0, 93, 93, 500, 1000, 1000 })),
+				new FontDefinition("UniKS-UCS2-H", ElementList.Parse("1 95 500"), new TextEntry(), korea,
+					new ViewerLayout("HYSMyeongJo-Medium", 6, new Rectangle(0, -148, 1001, 1028), new int[] { 0, 880, -120, 0, 880, 0, 91, 91, 500, 1000, 1000 })),
+				new FontDefinition("UniCNS-UCS2-H", ElementList.Parse("1 95 500"), new TextEntry(), taiwan,
+					new ViewerLayout("MHei-Medium", 4, new Rectangle(-45, -250, 1060, 1137), new int[] { 0, 880, -120, 0, 880, 0, 93, 93, 500, 1000, 1000 })),
+				new FontDefinition("UniCNS-UCS2-H", ElementList.Parse("1 95 500"), new TextEntry(), taiwan,
+					new ViewerLayout("MSung-Light", 6, new Rectangle(-160, -249, 1175, 1137), new int[] { 0, 880, -120, 0, 880, 0, 93, 93, 500, 1000, 1000 })),
+				new FontDefinition("UniGB-UCS2-H", ElementList.Parse("1 95 500"), new TextEntry(), china,
+					new ViewerLayout("STSong-Light", 6, new Rectangle(-25, -254, 1025, 1134), new int[] { 0, 880, -120, 0, 880, 0, 93, 93, 500, 1000, 1000 }))
 			};
 
 			return fonts;

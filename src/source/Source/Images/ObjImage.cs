@@ -380,43 +380,43 @@ namespace talvira
 
         private void WriteImageEntries(Document2 document)
         {
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 13)))
-                Add(EvoPdf.ViewerPreferences.DecryptString("", 13), new PdfNumber((long)(int)base.GetLength()));
+            if (!ContainsName("Length"))
+                Add("Length", new PdfNumber((long)(int)base.GetLength()));
 
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 13)))
+            if (!ContainsName("Width"))
             {
                 PdfNumber width = new PdfNumber((long)GetWidth());
-                Add(EvoPdf.ViewerPreferences.DecryptString("", 13), width);
+                Add("Width", width);
             }
 
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 13)))
+            if (!ContainsName("Height"))
             {
                 PdfNumber height = new PdfNumber((long)GetHeight());
-                Add(EvoPdf.ViewerPreferences.DecryptString("", 13), height);
+                Add("Height", height);
             }
 
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 13)))
+            if (!ContainsName("BitsPerComponent"))
             {
                 PdfNumber bits = new PdfNumber((long)BitsPerComponent);
-                Add(EvoPdf.ViewerPreferences.DecryptString("", 13), bits);
+                Add("BitsPerComponent", bits);
             }
 
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 13)))
+            if (!ContainsName("Name"))
             {
                 if (ViewerPreference.AreEqual(GetNameValue(), null))
                     GetInteger(document.ImageFilter());
 
-                Add(EvoPdf.ViewerPreferences.DecryptString("", 13), GetNameValue());
+                Add("Name", GetNameValue());
             }
 
             if (SourceImage == null)
                 return;
 
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 13)))
+            if (!ContainsName("Filter"))
             {
                 StreamFilter filter = StreamFilter.DCTDecode;
                 ViewerPreference filterName = new ViewerPreference(filter.ToString());
-                Add(EvoPdf.ViewerPreferences.DecryptString("", 13), filterName);
+                Add("Filter", filterName);
             }
         }
 
@@ -424,16 +424,16 @@ namespace talvira
         {
             BitsPerComponent = 8;
 
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 8)))
+            if (!ContainsName("Type"))
             {
-                ViewerPreference value = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 8));
-                Add(EvoPdf.ViewerPreferences.DecryptString("", 8), value);
+                ViewerPreference value = new ViewerPreference("XObject");
+                Add("Type", value);
             }
 
-            if (!ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 8)))
+            if (!ContainsName("Subtype"))
             {
-                ViewerPreference value = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 8));
-                Add(EvoPdf.ViewerPreferences.DecryptString("", 8), value);
+                ViewerPreference value = new ViewerPreference("Image");
+                Add("Subtype", value);
             }
 
             Guid[] dimensions = image.FrameDimensionsList;
@@ -478,8 +478,8 @@ namespace talvira
                 imageCompressedData.Dispose();
 
             imageCompressedData = null;
-            ViewerPreference decode = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 11));
-            ViewerPreference filter = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 11));
+            ViewerPreference decode = new ViewerPreference("DeviceRGB");
+            ViewerPreference filter = new ViewerPreference("DCTDecode");
             float[] decodeValues = new float[] { 0f, 1f, 0f, 1f, 0f, 1f };
             Bitmap bitmap = image as Bitmap;
             bool isSupported = IsSupportedFormat(bitmap);
@@ -511,7 +511,7 @@ namespace talvira
 
                 if (document.JpegCompressionEnabled())
                 {
-                    ImageCodecInfo encoder = GetEncoderInfo(EvoPdf.ViewerPreferences.DecryptString("", 11));
+                    ImageCodecInfo encoder = GetEncoderInfo("image/jpeg");
                     if (encoder != null)
                     {
                         EncoderParameters parameters = new EncoderParameters(1);
@@ -561,12 +561,12 @@ namespace talvira
 
                 if (GetChildren() == LineCapStyle2.Cmyk)
                 {
-                    decode.SetValue(EvoPdf.ViewerPreferences.DecryptString("", 11));
+                    decode.SetValue("DeviceCMYK");
                     decodeValues = new float[] { 0f, 1f, 0f, 1f, 0f, 1f, 0f, 1f };
                 }
                 else if (GetChildren() == LineCapStyle2.Gray)
                 {
-                    decode.SetValue(EvoPdf.ViewerPreferences.DecryptString("", 11));
+                    decode.SetValue("DeviceGray");
                     decodeValues = new float[] { 0f, 1f };
                 }
 
@@ -590,11 +590,11 @@ namespace talvira
 
                 if (data != null)
                 {
-                    filter.SetValue(EvoPdf.ViewerPreferences.DecryptString("", 11));
+                    filter.SetValue("DCTDecode");
                 }
                 else
                 {
-                    filter.SetValue(EvoPdf.ViewerPreferences.DecryptString("", 11));
+                    filter.SetValue("FlateDecode");
                     data = GetRawPixelData(bitmap, document);
 
                     if (document.CompressionLevel() == 0)
@@ -603,26 +603,26 @@ namespace talvira
                     if (data == null)
                     {
                         data = new MemoryStream();
-                        filter.SetValue(EvoPdf.ViewerPreferences.DecryptString("", 11));
+                        filter.SetValue("DCTDecode");
                         bitmap.Save(data, ImageFormat.Jpeg);
                     }
                 }
 
                 if (filter.GetValue().Length > 0)
-                    Put(EvoPdf.ViewerPreferences.DecryptString("", 11), filter);
+                    Put("Filter", filter);
                 else
-                    RemoveName(EvoPdf.ViewerPreferences.DecryptString("", 11));
+                    RemoveName("Filter");
 
                 if (decode.GetValue().Length > 0)
-                    Put(EvoPdf.ViewerPreferences.DecryptString("", 11), decode);
+                    Put("ColorSpace", decode);
 
                 PdfNumber length = new PdfNumber(data.Length);
-                Put(EvoPdf.ViewerPreferences.DecryptString("", 11), length);
+                Put("Length", length);
 
                 if (!WriteEntries() && !Keys())
                 {
                     ElementList decodeArray = new ElementList(decodeValues);
-                    Put(EvoPdf.ViewerPreferences.DecryptString("", 11), decodeArray);
+                    Put("Decode", decodeArray);
                 }
 
                 if (bitmap.PixelFormat == PixelFormat.Format1bppIndexed)
@@ -631,8 +631,8 @@ namespace talvira
                 if (Keys())
                 {
                     SetBitsPerComponent(1);
-                    Put(EvoPdf.ViewerPreferences.DecryptString("", 11), new ViewerState(true));
-                    RemoveName(EvoPdf.ViewerPreferences.DecryptString("", 11));
+                    Put("ImageMask", new ViewerState(true));
+                    RemoveName("ColorSpace");
                 }
                 else
                 {
@@ -640,7 +640,7 @@ namespace talvira
                 }
 
                 PdfNumber bits = new PdfNumber((long)BitsPerComponent);
-                Put(EvoPdf.ViewerPreferences.DecryptString("", 11), bits);
+                Put("BitsPerComponent", bits);
 
                 return data;
             }
@@ -678,23 +678,23 @@ namespace talvira
             value = new ColorValue(second);
             float secondBrightness = value.Brightness;
 
-            string colorSpaceKey = EvoPdf.ViewerPreferences.DecryptString("", 17);
+            string colorSpaceKey = "ColorSpace";
             ColorSpace2 colorSpace = ColorSpace2.DeviceGray;
             Put(colorSpaceKey, new ViewerPreference(colorSpace.ToString()));
-            Put(EvoPdf.ViewerPreferences.DecryptString("", 17), new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 17)));
+            Put("Filter", new ViewerPreference("CCITTFaxDecode"));
 
             float[] decode = new float[] { firstBrightness, secondBrightness };
             if (Keys() && GetIsFlipped())
                 decode = new float[] { secondBrightness, firstBrightness };
 
-            Put(EvoPdf.ViewerPreferences.DecryptString("", 17), new ElementList(decode));
+            Put("Decode", new ElementList(decode));
 
             ElementDictionary mask = new ElementDictionary();
-            mask.Add(EvoPdf.ViewerPreferences.DecryptString("", 17), new PdfNumber(-1L));
-            mask.Add(EvoPdf.ViewerPreferences.DecryptString("", 17), new PdfNumber((long)GetWidth()));
-            mask.Add(EvoPdf.ViewerPreferences.DecryptString("", 17), new PdfNumber((long)GetHeight()));
-            mask.Add(EvoPdf.ViewerPreferences.DecryptString("", 17), new ViewerState(true));
-            Add(EvoPdf.ViewerPreferences.DecryptString("", 17), mask);
+            mask.Add("K", new PdfNumber(-1L));
+            mask.Add("Columns", new PdfNumber((long)GetWidth()));
+            mask.Add("Rows", new PdfNumber((long)GetHeight()));
+            mask.Add("BlackIs1", new ViewerState(true));
+            Add("DecodeParms", mask);
         }
 
         private void SelectFrame(Image image)

@@ -75,15 +75,15 @@ namespace talvira
         protected override void AddItems()
         {
             base.AddItems();
-            if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 9)))
+            if (!this.ContainsName("Size"))
             {
-                ViewerPreference key = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 9));
+                ViewerPreference key = new ViewerPreference("Size");
                 this.Add(key, this.Data);
             }
-            if (!this.ContainsName(EvoPdf.ViewerPreferences.DecryptString("", 9)))
+            if (!this.ContainsName("BitsPerSample"))
             {
                 PdfNumber number = new PdfNumber((long)this.Index);
-                this.Add(EvoPdf.ViewerPreferences.DecryptString("", 9), number);
+                this.Add("BitsPerSample", number);
             }
         }
 

@@ -647,6 +647,10 @@ namespace EvoPdf
 			// the key of the error message
 			int errorKey = 13;
 
+			// a text with page numbers in a template is drawn again on each page
+			if (renderer is Template && ((Template)renderer).Core.AddNumbered(this, renderer.ParentDocument))
+				return new AddElementResult(-1, null, RectangleF.Empty);
+
 			// a font is needed to render the text
 			if (m_textFont == null && m_pdfFont == null && m_fontFamily == null && m_fontData == null
 				&& !m_isStandard && !m_isStandardCJK)

@@ -33,6 +33,12 @@ namespace talvira
 			options = value;
 		}
 
+		ZoomMode2 IStreamState.Source { get { return this.Source(); } set { this.Source(value); } }
+
+		LineCapStyle2 IStreamState.Options { get { return this.Options(); } set { this.Options(value); } }
+
+		bool IStreamState.IsActive { get { return this.IsActive(); } set { this.IsActive(value); } }
+
 		public bool IsActive()
 		{
 			return isActive;

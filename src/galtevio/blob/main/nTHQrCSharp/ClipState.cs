@@ -81,12 +81,12 @@ namespace talvira
 			Slot[] glyphGraphicsPaths;
 			if (!this.centerWindow)
 			{
-				drawMetrics.ᢏ(this.Renderer().ᢌ(drawMetrics.ᢎ(), this.Renderer().ny(), BlendMode.ᜅ));
+				drawMetrics.Size = this.Renderer().ᢌ(drawMetrics.Size, this.Renderer().ny(), BlendMode.ᜅ);
 			}
 			else if (this.glyphRuns != null && this.glyphRuns.Length != 0)
 			{
 				glyphGraphicsPaths = this.glyphRuns;
-				drawMetrics.ᢏ(glyphGraphicsPaths[0].Shape().ᢌ(drawMetrics.ᢎ(), glyphGraphicsPaths[0].Shape().ny(), BlendMode.ᜅ));
+				drawMetrics.Size = glyphGraphicsPaths[0].Shape().ᢌ(drawMetrics.Size, glyphGraphicsPaths[0].Shape().ny(), BlendMode.ᜅ);
 			}
 
 			this.RenderTextBlock(vText, drawMetrics, vRect, formatting);

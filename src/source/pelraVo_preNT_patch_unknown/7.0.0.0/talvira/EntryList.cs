@@ -7,29 +7,29 @@ namespace talvira
 	{
 		public void AddMissingEntry()
 		{
-			if (ContainsEntry(ViewerPreferences.DecryptString(" ùë", 6)))
+			if (ContainsEntry("PDF"))
 			{
 				return;
 			}
-			AddEntry(ViewerPreferences.DecryptString(" ùë", 6));
+			AddEntry("PDF");
 		}
 
 		public void AddOrUpdateEntry()
 		{
-			if (ContainsEntry(ViewerPreferences.DecryptString("$Ýîëüÿîèîôôïëûíïí", 12)))
+			if (ContainsEntry("Text"))
 			{
 				return;
 			}
-			AddEntry(ViewerPreferences.DecryptString("$Ýîëüÿîèîôôïëûíïí", 12));
+			AddEntry("Text");
 		}
 
 		public void Refresh()
 		{
-			if (ContainsEntry(ViewerPreferences.DecryptString("''\u001f\"--$&\u001f*#011-3â", 13)))
+			if (ContainsEntry("ImageC"))
 			{
 				return;
 			}
-			AddEntry(ViewerPreferences.DecryptString("''\u001f\"--$&\u001f*#011-3â", 13));
+			AddEntry("ImageC");
 		}
 
 		public EntryList()
@@ -61,7 +61,7 @@ namespace talvira
 			for (int index = 0; index < count; index++)
 			{
 				ViewerPreference preference = GetItem(index) as ViewerPreference;
-				if (ViewerPreference.AreNotEqual(preference, null) && preference.Value == name)
+				if (ViewerPreference.AreNotEqual(preference, null) && preference.Value() == name)
 				{
 					return true;
 				}

@@ -157,7 +157,7 @@ namespace talvira
 			{
 				return;
 			}
-			if (item is StandardSecurityHandler && !(item as StandardSecurityHandler).HasPassword())
+			if (item is PdfEncryptor && !(item as PdfEncryptor).IsPasswordValid())
 			{
 				return;
 			}
@@ -180,7 +180,7 @@ namespace talvira
 				}
 			}
 			this.document.AddObject(span);
-			if (!(item is ContentBuffer) && !(item is StandardSecurityHandler) && !(item is PreferencesDictionary2) && !(item is PdfPageWriter) && this.objectWriter.IsIndirect && span.Length == 0)
+			if (!(item is ContentBuffer) && !(item is PdfEncryptor) && !(item is PreferencesDictionary2) && !(item is PdfPageWriter) && this.objectWriter.IsIndirect && span.Length == 0)
 			{
 				this.AddToObjectStream(item, span);
 			}

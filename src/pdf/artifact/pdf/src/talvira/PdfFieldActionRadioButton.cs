@@ -62,7 +62,7 @@ namespace talvira
             fieldFont.IsItalic = Action.IsItalic;
             fieldFont.IsBold = Action.IsBold;
             fieldFont.IsEmbedded = Action.IsEmbedded;
-            fieldFont.IsEmbedded = Action.IsVertical;
+            fieldFont.IsVertical = Action.IsVertical;
             Action = fieldFont;
           }
         }

@@ -403,6 +403,7 @@ namespace talvira
 		public Size Bounds { get { return this.Offset; } }
 		public bool ᜋ { get { return this.IsEvenOdd; } }
 		public bool ᜊ { get { return this.IsRelative; } }
+		public bool Enabled { get { return this.IsRelative; } }
 		public bool Hierarchical { get { return this.IsAntialiased; } }
 		public bool UseRecordedCoordinates { get { return this.ShowBorder; } }
 		public bool HasGenerator { get { return this.ShowBorder; } }

@@ -43,12 +43,12 @@ namespace talvira
 				}
 				if (!this.centerWindow)
 				{
-					outline.ᢏ(this.Renderer().ᢌ(outline.ᢎ(), this.Renderer().ny(), BlendMode.ᜅ));
+					outline.Size = this.Renderer().ᢌ(outline.Size, this.Renderer().ny(), BlendMode.ᜅ);
 				}
 				else if (this.glyphRuns != null && this.glyphRuns.Length != 0)
 				{
 					Slot[] slots = this.glyphRuns;
-					outline.ᢏ(slots[0].Shape().ᢌ(outline.ᢎ(), slots[0].Shape().ny(), BlendMode.ᜅ));
+					outline.Size = slots[0].Shape().ᢌ(outline.Size, slots[0].Shape().ny(), BlendMode.ᜅ);
 				}
 			}
 			else

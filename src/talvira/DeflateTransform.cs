@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+
+namespace talvira
+{
+	/// <summary>
+	/// zlib (RFC 1950) compressor: header, deflate data and Adler-32 trailer, as the FlateDecode filter expects.
+	/// </summary>
+	internal class DeflateTransform
+	{
+		private Stream output;
+		private DeflateStream deflater;
+		private LineWeight level;
+		private bool noHeader;
+		private bool headerWritten;
+		private uint adlerA = 1;
+		private uint adlerB;
+
+		public DeflateTransform(Stream output, LineWeight level, bool noHeader)
+		{
+			if (output == null)
+			{
+				throw new ArgumentNullException("output");
+			}
+			this.output = output;
+			this.level = level;
+			this.noHeader = noHeader;
+		}
+
+		public void ᜂ(byte[] data, int offset, int count, bool finish)
+		{
+			if (!this.noHeader && !this.headerWritten)
+			{
+				this.WriteHeader();
+			}
+			if (this.deflater == null)
+			{
+				this.deflater = new DeflateStream(this.output, this.GetLevel(), true);
+			}
+			this.deflater.Write(data, offset, count);
+			this.UpdateChecksum(data, offset, count);
+			if (!finish)
+			{
+				return;
+			}
+			this.deflater.Close();
+			this.deflater = null;
+			if (!this.noHeader)
+			{
+				uint checksum = (this.adlerB << 16) | this.adlerA;
+				this.output.WriteByte((byte)(checksum >> 24));
+				this.output.WriteByte((byte)(checksum >> 16));
+				this.output.WriteByte((byte)(checksum >> 8));
+				this.output.WriteByte((byte)checksum);
+			}
+			this.output.Flush();
+		}
+
+		private CompressionLevel GetLevel()
+		{
+			if (this.level == LineWeight.Level0)
+			{
+				return CompressionLevel.NoCompression;
+			}
+			if ((int)this.level <= (int)LineWeight.Level2)
+			{
+				return CompressionLevel.Fastest;
+			}
+			return CompressionLevel.Optimal;
+		}
+
+		private void WriteHeader()
+		{
+			int flags;
+			if (this.level == LineWeight.Level0 || (int)this.level <= (int)LineWeight.Level2)
+			{
+				flags = 0;
+			}
+			else if (this.level == LineWeight.Level5)
+			{
+				flags = 3;
+			}
+			else
+			{
+				flags = 2;
+			}
+			int cmf = 0x78;
+			int flg = flags << 6;
+			flg += 31 - ((cmf << 8) + flg) % 31;
+			this.output.WriteByte((byte)cmf);
+			this.output.WriteByte((byte)flg);
+			this.headerWritten = true;
+		}
+
+		private void UpdateChecksum(byte[] data, int offset, int count)
+		{
+			const uint modulus = 65521;
+			uint a = this.adlerA;
+			uint b = this.adlerB;
+			int end = offset + count;
+			while (offset < end)
+			{
+				int block = Math.Min(end - offset, 3800);
+				for (int i = 0; i < block; i++)
+				{
+					a += data[offset++];
+					b += a;
+				}
+				a %= modulus;
+				b %= modulus;
+			}
+			this.adlerA = a;
+			this.adlerB = b;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace talvira
+{
+	internal delegate void ᣪ(Anchor anchor);
+}

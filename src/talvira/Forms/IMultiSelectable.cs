@@ -1,0 +1,9 @@
+namespace talvira
+{
+	internal interface IMultiSelectable : IChoiceOptions
+	{
+		bool IsEditable();
+
+		void SetEditable(bool value);
+	}
+}

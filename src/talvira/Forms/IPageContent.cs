@@ -1,0 +1,6 @@
+namespace talvira
+{
+	internal interface IPageContent : IChoiceOptions
+	{
+	}
+}

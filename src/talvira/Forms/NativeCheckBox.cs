@@ -1,0 +1,9 @@
+namespace talvira
+{
+	internal interface NativeCheckBox : IFormControl
+	{
+		bool ᦶ();
+
+		void ᦷ(bool value);
+	}
+}

@@ -1,0 +1,4 @@
+namespace talvira
+{
+	internal delegate void ChangeHandler(Slot2 slot);
+}
