@@ -82,6 +82,15 @@ namespace talvira
                 graphics = this.GetAppearance("Yes").Metadata();
             }
             this.DrawCheckMark(target, rectangleF, color, graphics);
+            if (!base.CanResolve())
+            {
+                this.WriteCharacteristics(base.GetOrCreateList(), "4");
+                System.Text.StringBuilder appearance = new System.Text.StringBuilder();
+                ContentStreamWriter writer = base.GetDocument().Metadata() as ContentStreamWriter;
+                writer.WriteElement(writer.CreateLayoutContext(), color.IsUnset ? ColorValue.FromColor(System.Drawing.Color.Black) : color, appearance);
+                writer.WriteObjectContent(((FontCollection2)document.GetFonts()).FontByKey(FontKey.ZapfDingbats), appearance);
+                this.Add("DA", new TextString(appearance.ToString()));
+            }
         }
 
         private void UpdateValue()

@@ -228,10 +228,10 @@ namespace talvira
 			green = (byte)(A_0 * 255f);
 			blue = (byte)(A_0 * 255f);
 
-			cyan = A_0;
-			magenta = A_0;
-			yellow = A_0;
-			black = A_0;
+			cyan = 0f;
+			magenta = 0f;
+			yellow = 0f;
+			black = 1f - A_0;
 			brightness = A_0;
 
 			alpha = byte.MaxValue;

@@ -232,16 +232,16 @@ namespace talvira
             }
 
             PointF sdo = new PointF(0, 0);
+            A_1.Size = 24f;
             SizeF textSizeFs = this.MeasureWrappedText(A_0, A_1, null);
             float realRectW = this.GetContentWidth();
             float realRectH = this.GetContentHeight();
             float rectdiag = (float)
                 Math.Sqrt(realRectW * realRectW + realRectH * realRectH);
             float scaleFactor = rectdiag / textSizeFs.Width;
-            float angle = (float)-ConversionHelper.ToDegrees(
-                (float)Math.Cos(ConversionHelper.ToRadians(GetPageWidth() / rectdiag)));
+            float angle = (float)ConversionHelper.ToDegrees(
+                (float)Math.Acos(realRectW / rectdiag));
 
-            A_1.Size = 24f; 
 
             IPdfWriterOptions graphics = this.document.ᜭ();
             graphics.Foreground(ColorValue.FromColor(System.Drawing.Color.Gray));

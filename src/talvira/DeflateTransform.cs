@@ -34,18 +34,30 @@ namespace talvira
 			{
 				this.WriteHeader();
 			}
-			if (this.deflater == null)
+			if (this.deflater == null && count > 0)
 			{
 				this.deflater = new DeflateStream(this.output, this.GetLevel(), true);
 			}
-			this.deflater.Write(data, offset, count);
-			this.UpdateChecksum(data, offset, count);
+			if (count > 0)
+			{
+				this.deflater.Write(data, offset, count);
+				this.UpdateChecksum(data, offset, count);
+			}
 			if (!finish)
 			{
 				return;
 			}
-			this.deflater.Close();
-			this.deflater = null;
+			if (this.deflater != null)
+			{
+				this.deflater.Close();
+				this.deflater = null;
+			}
+			else
+			{
+				//no data: a final empty block with fixed codes
+				this.output.WriteByte(0x03);
+				this.output.WriteByte(0x00);
+			}
 			if (!this.noHeader)
 			{
 				uint checksum = (this.adlerB << 16) | this.adlerA;

@@ -40,7 +40,7 @@ namespace nHtmlToPdf
 			this.profileDirectory = profileDirectory;
 			this.json.MaxJsonLength = int.MaxValue;
 
-			StringBuilder arguments = new StringBuilder("--headless --no-sandbox --disable-gpu --disable-quic --no-first-run --disable-background-networking --disable-component-update --disable-sync --hide-scrollbars --remote-debugging-port=0");
+			StringBuilder arguments = new StringBuilder("--headless --no-sandbox --disable-gpu --disable-quic --no-first-run --disable-background-networking --disable-component-update --disable-sync --disable-dev-shm-usage --hide-scrollbars --remote-debugging-port=0");
 			arguments.Append(" --user-data-dir=\"").Append(profileDirectory).Append('"');
 			foreach (string argument in extraArguments)
 				arguments.Append(' ').Append(argument);
@@ -57,8 +57,21 @@ namespace nHtmlToPdf
 			this.process.BeginOutputReadLine();
 			this.process.BeginErrorReadLine();
 
+			try
+			{
+				this.Connect();
+			}
+			catch (Exception)
+			{
+				this.Dispose();
+				throw;
+			}
+		}
+
+		private void Connect()
+		{
 			//the browser writes its DevTools port into the profile when it is ready
-			string portFile = Path.Combine(profileDirectory, "DevToolsActivePort");
+			string portFile = Path.Combine(this.profileDirectory, "DevToolsActivePort");
 			Stopwatch watch = Stopwatch.StartNew();
 			string[] lines = null;
 			while (lines == null)
@@ -81,6 +94,7 @@ namespace nHtmlToPdf
 			string page = null;
 			using (WebClient client = new WebClient())
 			{
+				client.Proxy = null;
 				object[] targets = (object[])this.json.DeserializeObject(client.DownloadString("http://127.0.0.1:" + lines[0].Trim() + "/json/list"));
 				foreach (Dictionary<string, object> target in targets)
 				{
@@ -93,6 +107,7 @@ namespace nHtmlToPdf
 
 			this.socket = new ClientWebSocket();
 			this.socket.Options.KeepAliveInterval = TimeSpan.Zero;
+			this.socket.Options.Proxy = null;
 			this.socket.ConnectAsync(new Uri(page), CancellationToken.None).Wait();
 			new Thread(this.Receive) { IsBackground = true }.Start();
 			new Thread(this.Dispatch) { IsBackground = true }.Start();

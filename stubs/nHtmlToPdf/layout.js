@@ -172,5 +172,12 @@
 			out.fields.push(r);
 		});
 	}
+	if (out.element) {
+		//only what lies on the rendered element
+		var w = out.element[2], h = out.element[3];
+		function inside(r, i) { return r[i] < w && r[i + 1] < h && r[i] + r[i + 2] > 0 && r[i + 1] + r[i + 3] > 0; }
+		['links', 'anchors', 'internal', 'breaks', 'mapped', 'fields', 'hidden'].forEach(function (n) { out[n] = out[n].filter(function (r) { return inside(r, 0); }); });
+		['bookmarks', 'toc'].forEach(function (n) { out[n] = out[n].filter(function (r) { return inside(r, 1); }); });
+	}
 	return out;
 })

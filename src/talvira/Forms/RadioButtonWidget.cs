@@ -59,7 +59,7 @@ namespace talvira
 			outline.Theme(ColorMode.ᜁ);
 			outline.Spacing(1f);
 			PointF center = new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f);
-			page.DrawCircleStyled(center, side / 2f - 0.5f, side / 2f - 0.5f, 0f, outline);
+			page.DrawCircleStyled(center, side / 2f - 0.5f, 0f, 0f, outline);
 			if (this.group.CanResolve())
 			{
 				if (this.isChecked)
@@ -68,6 +68,7 @@ namespace talvira
 				}
 				return;
 			}
+			this.Keys().Put("BC", (style.GetBorderColor().IsUnset ? ColorValue.FromColor(Color.Black) : style.GetBorderColor()).ToColorList());
 			IBoundedElement on = ((PageDictionary)this.Layout).Keys().HasKey(this.CreateName(this.exportValue));
 			this.DrawDot(on.Metadata(), new PointF(bounds.Width / 2f, bounds.Height / 2f), side, style);
 			this.Put("AS", this.CreateName(this.isChecked ? this.exportValue : "Off"));
@@ -80,7 +81,7 @@ namespace talvira
 			options.Foreground(color);
 			options.Background(color);
 			options.Theme(ColorMode.ᜁ);
-			graphics.DrawCircleStyled(center, side / 4f, side / 4f, 0f, options);
+			graphics.DrawCircleStyled(center, side / 4f, 0f, 0f, options);
 		}
 	}
 }

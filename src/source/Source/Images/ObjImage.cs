@@ -231,6 +231,13 @@ namespace talvira
             Format = image.PixelFormat;
             HorizontalResolution = image.HorizontalResolution;
             VerticalResolution = image.VerticalResolution;
+
+            // libgdiplus gives 0 for an image without a resolution where GDI+ gives the screen's 96 dpi
+            if (HorizontalResolution <= 0f || VerticalResolution <= 0f)
+            {
+                HorizontalResolution = 96f;
+                VerticalResolution = 96f;
+            }
         }
 
         // Ctor embedded image

@@ -542,6 +542,19 @@ namespace talvira
 			widget.pr();
 		}
 
+		protected void WriteCharacteristics(FormWidget A_0, string A_1)
+		{
+			ElementDictionary characteristics = A_0.Keys();
+			if (!GetPage().PressedState.IsUnset)
+			{
+				characteristics.Put("BC", GetPage().PressedState.ToColorList());
+			}
+			if (A_1 != null)
+			{
+				characteristics.Put("CA", new TextString(A_1));
+			}
+		}
+
 		protected virtual void InitializeItems()
 		{
 			this.AddCaptionItem();
