@@ -260,6 +260,7 @@ namespace talvira
             {
                 return;
             }
+            collection.LoadPages();
             if (!collection.GetDirty())
             {
                 return;

@@ -186,6 +186,7 @@ namespace EvoPdf
 				throw new PdfDocumentException(ViewerPreferences.DecryptString("", errorContext));
 			PdfSubmitFormAction result = new PdfSubmitFormAction();
 			result.NativeAction = A_0;
+			result.nativeAction = A_0;
 			return result;
 		}
 		#endregion

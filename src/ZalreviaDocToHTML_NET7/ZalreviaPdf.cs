@@ -123,7 +123,8 @@ namespace EvoPdf
         {
             return new PdfActionGoTo
             {
-                NativeAction = A_0
+                NativeAction = A_0,
+                nativeAction = A_0
             };
         }
         #endregion
@@ -209,7 +210,8 @@ namespace EvoPdf
         {
             return new PdfActionJavaScript
             {
-                NativeScript = A_0
+                NativeScript = A_0,
+                nativeAction = A_0
             };
         }
         #endregion

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Text;
 using System.Xml;
 
@@ -52,16 +51,7 @@ namespace talvira
 		{
 			if (this.xml != null)
 			{
-				using (MemoryStream stream = new MemoryStream())
-				{
-					XmlWriterSettings settings = new XmlWriterSettings();
-					settings.Encoding = new UTF8Encoding(false);
-					using (XmlWriter xmlWriter = XmlWriter.Create(stream, settings))
-					{
-						this.xml.GetDocument().Save(xmlWriter);
-					}
-					this.SetData(stream.ToArray());
-				}
+				this.SetData(Encoding.UTF8.GetBytes(this.xml.GetDocument().OuterXml));
 			}
 			base.ApplyTo(writer);
 		}

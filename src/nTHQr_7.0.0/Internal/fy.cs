@@ -71,6 +71,7 @@ namespace talvira
 				Put("Contents", box);
 			}
 			Frame = Size();
+			SetItem("Parent", new Wrapper(document.lu().GetOwnerLayer()));
 		}
 		public override OutlineNode Offset()
 		{

@@ -245,10 +245,20 @@ namespace talvira
 
 		public void DrawClosedCurve(Pen Pen, PointF[] Points, float Tension, FillMode FillMode)
 		{
+			using (GraphicsPath path = new GraphicsPath(FillMode))
+			{
+				path.AddClosedCurve(Points, Tension);
+				this.DrawPath(Pen, path);
+			}
 		}
 
 		public void DrawCurveSegment(Pen Pen, PointF[] Points, int Offset, int NumberOfSegments, float Tension)
 		{
+			using (GraphicsPath path = new GraphicsPath())
+			{
+				path.AddCurve(Points, Offset, NumberOfSegments, Tension);
+				this.DrawPath(Pen, path);
+			}
 		}
 	}
 }

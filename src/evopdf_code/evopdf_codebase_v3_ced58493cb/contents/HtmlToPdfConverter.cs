@@ -39,7 +39,7 @@ namespace EvoPdf
 			nativeDocument.SetPageSettings(pageSize, orientation, margins);
 			nativeDocument.SetCompressionLevel(this.ToCompressionType(this.PdfDocumentOptions.PdfCompressionLevel));
 			nativeDocument.SetCrossReferenceCompression(this.PdfDocumentOptions.CompressCrossReference ?
-				talvira.Visibility.Visible : talvira.Visibility.Hidden);
+				talvira.Visibility.Hidden : talvira.Visibility.Visible);
 			nativeDocument.SetJpegCompressionEnabled(this.PdfDocumentOptions.JpegCompressionEnabled);
 			nativeDocument.SetJpegCompressionLevel(this.PdfDocumentOptions.JpegCompressionEnabled ? this.PdfDocumentOptions.JpegCompressionLevel : 0);
 			nativeDocument.ViewerSettings().HideToolbar = PdfViewerPreferences.HideToolbar;

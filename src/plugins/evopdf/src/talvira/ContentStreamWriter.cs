@@ -287,6 +287,7 @@ namespace talvira
 								origin = new PointF(lastBounds.X, lastBounds.Y + lastBounds.Height);
 								break;
 							}
+							if (!(consumed < limit) && itemIndex == items.Length - 1) break;
 							segment++;
 							if (segment == lastSegment)
 							{

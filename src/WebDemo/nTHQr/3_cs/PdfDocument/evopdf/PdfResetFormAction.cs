@@ -34,7 +34,7 @@ namespace EvoPdf
 		{
 			if (A_0 != null)
 			{
-               	return new PdfResetFormAction(){nativeForm = A_0};
+               	return new PdfResetFormAction(){nativeForm = A_0, nativeAction = A_0};
 			}
             throw new PdfDocumentException(ViewerPreferences.DecryptString("", 11));			
 		}

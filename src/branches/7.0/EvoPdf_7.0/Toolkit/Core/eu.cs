@@ -208,6 +208,9 @@ namespace talvira
 			}
 			this.objectStream.GetEntryCount();
 			this.objectWriter.RegisterEntryFor(this.objectStream, span);
+			item.Source = this.document.Source;
+			item.Options = this.document.Options;
+			item.IsActive = this.document.IsActive;
 			this.objectStream.WriteObject(item, span);
 			if (this.objectStream.GetEntryCount() >= 100)
 			{

@@ -96,7 +96,7 @@ namespace talvira
         RectangleF backrect = GetOrCreateList().Rect();
         backrect.X += 2;
         backrect.Y += (backrect.Height - Action.GetFontSize()) / 2;
-        pdfText.DrawTextAt(backrect.X, backrect.Y, text, Action);
+        pdfText.DrawTextAt(backrect.X, backrect.Y, GetCaption(), Action);
       }
     }
 

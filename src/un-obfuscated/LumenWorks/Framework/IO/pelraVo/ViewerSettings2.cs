@@ -1086,7 +1086,7 @@ namespace talvira
 
 		private ShadingType direction = ShadingType.None;
 
-		private BlendMode2 alignment = BlendMode2.Normal;
+		private BlendMode2 alignment = BlendMode2.Default;
 
 		private Vector4 endPoint = Vector4.Zero();
 

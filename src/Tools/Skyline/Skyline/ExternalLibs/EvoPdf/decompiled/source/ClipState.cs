@@ -112,6 +112,11 @@ namespace talvira
 
 		public void FillClosedCurve(Brush brush, PointF[] points, FillMode fillMode, float tension)
 		{
+			using (GraphicsPath path = new GraphicsPath(fillMode))
+			{
+				path.AddClosedCurve(points, tension);
+				this.FillPath(brush, path);
+			}
 		}
 
 		public void FillRectangle(Brush brush, RectangleF rect)
