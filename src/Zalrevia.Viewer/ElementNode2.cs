@@ -23,6 +23,25 @@ namespace talvira
 			this.writer = A_1;
 		}
 
+		internal static OutlineItem LoadRoot(Document2 document, PreferencesDictionary2 catalog)
+		{
+			if (!document.ln())
+			{
+				return null;
+			}
+			PdfObjectWriter writer = document.lo();
+			ElementDictionary outlines = writer.Resolve(catalog.iv("Outlines")) as ElementDictionary;
+			if (outlines == null)
+			{
+				return null;
+			}
+			ElementNode2 root = new ElementNode2(outlines, writer);
+			root.set_IsOpen(true);
+			writer.LinkNodes(outlines, root);
+			catalog.Put("Outlines", new Wrapper(root));
+			return root;
+		}
+
 		protected internal override PreferenceEntry2 Previous
 		{
 			get

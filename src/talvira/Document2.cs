@@ -445,7 +445,7 @@ namespace talvira
 		{
 			if (this.outlines == null)
 			{
-				this.outlines = new OutlineItem(this.catalog);
+				this.outlines = ElementNode2.LoadRoot(this, this.catalog) ?? new OutlineItem(this.catalog);
 			}
 			return this.outlines.Children;
 		}
