@@ -31,7 +31,8 @@ namespace talvira
 			}
 			PdfObjectWriter writer = document.lo();
 			ElementDictionary outlines = writer.Resolve(catalog.iv("Outlines")) as ElementDictionary;
-			if (outlines == null)
+			// the pages are read first: the destinations of the items refer to them
+			if (outlines == null || document.lu().Count == 0)
 			{
 				return null;
 			}
@@ -219,7 +220,7 @@ namespace talvira
 				{
 					return null;
 				}
-				Wrapper pageReference = target.GetItem(0) as Wrapper;
+				Wrapper pageReference = new Wrapper(this.writer.Resolve(target.GetItem(0)));
 				if (Wrapper.Equality(pageReference, null) || pageReference.Target() == null)
 				{
 					return null;
@@ -305,7 +306,7 @@ namespace talvira
 			{
 				return null;
 			}
-			Wrapper actionPageReference = actionDestination.GetItem(0) as Wrapper;
+			Wrapper actionPageReference = new Wrapper(this.writer.Resolve(actionDestination.GetItem(0)));
 			if (Wrapper.Equality(actionPageReference, null) || actionPageReference.Target() == null)
 			{
 				return null;

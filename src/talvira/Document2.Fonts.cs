@@ -4,15 +4,15 @@ namespace talvira
 {
 	internal partial class Document2
 	{
-		//the standard Helvetica font of the document, added on first use (form fields, watermark)
+		//the standard Helvetica font of the document, added on first use (form fields, watermark), with its own size
 		public ActionSet lt()
 		{
-			ActionSet font = this.fonts.FontByKey(FontKey.Helvetica);
+			SynchronizedFont font = this.fonts.FontByKey(FontKey.Helvetica) as SynchronizedFont;
 			if (font == null)
 			{
-				font = this.fonts.Remove(FontKey.Helvetica);
+				return this.fonts.Remove(FontKey.Helvetica);
 			}
-			return font;
+			return new SynchronizedFont(font.GetGlyphFont());
 		}
 
 		//a font was attached to the document: the document has changed

@@ -297,6 +297,29 @@ public class AnnotationTests
     }
 
     [Fact]
+    public void BookmarksOfALoadedDocumentAreKept()
+    {
+        Document document = new Document();
+        PdfPage first = document.AddPage(PdfPageSize.A4, new Margins(0), PdfPageOrientation.Portrait);
+        PdfPage second = document.AddPage(PdfPageSize.A4, new Margins(0), PdfPageOrientation.Portrait);
+        Bookmark one = document.AddBookmark("One", new ExplicitDestination(first));
+        document.AddBookmark("One.1", new ExplicitDestination(second, new PointF(0, 42)), one);
+        Document loaded = new Document(new MemoryStream(document.Save()));
+
+        Assert.Equal(1, loaded.Bookmarks.Count);
+        Assert.Equal("One.1", loaded.Bookmarks[0].DescendantBookmarks[0].Text);
+        Assert.Equal(1, loaded.Bookmarks[0].DescendantBookmarks[0].Destination.DestPage.Index);
+        loaded.AddBookmark("Two", new ExplicitDestination(loaded.Pages[1]));
+
+        string[] objects = Objects(loaded);
+        string root = Single(objects, "/Type /Catalog");
+        string outlines = Single(objects, "\n" + Number(root, "Outlines") + " 0 obj\n");
+        Assert.Contains("/Count 3", outlines);
+        Assert.Matches(@"/Dest \[\s+\d+ 0 R\s+/XYZ\s+0\s+800\s+0\s+\]", Single(objects, @"/Title \(One.1\)"));
+        Assert.Equal(Regex.Match(Single(objects, @"/Title \(Two\)"), @"\n(\d+) 0 obj\n").Groups[1].Value, Number(Single(objects, @"/Title \(One\)"), "Next"));
+    }
+
+    [Fact]
     public void OpenActionRunsTheActionWhenTheDocumentOpens()
     {
         Document document = new Document();

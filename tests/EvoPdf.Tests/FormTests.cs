@@ -255,6 +255,29 @@ public class FormTests
     }
 
     [Fact]
+    public void FieldsOfALoadedDocumentCanBeFilled()
+    {
+        PdfPage page;
+        PdfFont font;
+        Document document = NewDocument(out page, out font);
+        document.Form.AddTextBox(page, new RectangleF(20, 30, 100, 20), "old", font).Name = "text";
+        document.Form.AddCheckBox(page, new RectangleF(20, 60, 12, 12)).Name = "box";
+        Document loaded = new Document(new MemoryStream(document.Save()));
+
+        Assert.Equal(new[] { "text", "box" }, loaded.Form.Fields.Cast<PdfFormField>().Select(f => f.Name).ToArray());
+        Assert.Equal("old", loaded.Form.Fields["text"].Value);
+        loaded.Form.Fields["text"].Value = "new";
+        loaded.Form.Fields["box"].Value = "Yes";
+        loaded.Form.Fields["box"].ReadOnly = true;
+
+        string[] objects = Objects(loaded);
+        Assert.Contains("/V (new)", Field(objects, "text"));
+        string box = Field(objects, "box");
+        Assert.Contains("/AS /Yes", box);
+        Assert.Equal(1, Flags(box));
+    }
+
+    [Fact]
     public void FlatteningDrawsTheFieldsOnThePageAndRemovesThem()
     {
         PdfPage page;

@@ -95,7 +95,7 @@ namespace talvira
 
 			IPlaceableElement fontCalculator = null;
 			float remaining = usedElement.Height;
-			if (IsTextElement(currentCanvas))
+			if (!IsTextElement(currentCanvas))
 			{
 				fontCalculator = this.ResolvePage();
 				usedElement.Y = 0;

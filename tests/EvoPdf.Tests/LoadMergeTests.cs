@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using EvoPdf;
+using Xunit;
+
+public class LoadMergeTests : IDisposable
+{
+    private readonly string directory = Path.Combine(Path.GetTempPath(), "evopdf-load-" + Guid.NewGuid().ToString("N"));
+
+    public LoadMergeTests()
+    {
+        Directory.CreateDirectory(this.directory);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(this.directory, true);
+    }
+
+    private static string Run(string tool, string arguments, out int exitCode)
+    {
+        ProcessStartInfo info = new ProcessStartInfo(tool, arguments);
+        info.UseShellExecute = false;
+        info.RedirectStandardOutput = true;
+        info.RedirectStandardError = true;
+        using (Process process = Process.Start(info))
+        {
+            string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+            process.WaitForExit();
+            exitCode = process.ExitCode;
+            return output;
+        }
+    }
+
+    private static byte[] Ascii(string text)
+    {
+        return Encoding.ASCII.GetBytes(text);
+    }
+
+    // a plain PDF with a classic xref table: catalog 1, pages 2, font 3, page/contents pairs, info last
+    private static List<string> Objects(string title, int pageCount)
+    {
+        List<string> objects = new List<string>();
+        string kids = "";
+        for (int i = 0; i < pageCount; i++)
+        {
+            kids += (4 + 2 * i) + " 0 R ";
+        }
+        objects.Add("<< /Type /Catalog /Pages 2 0 R >>");
+        objects.Add("<< /Type /Pages /Kids [" + kids + "] /Count " + pageCount + " >>");
+        objects.Add("<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>");
+        for (int i = 0; i < pageCount; i++)
+        {
+            string content = "BT /F1 20 Tf 72 700 Td (" + title + " page " + (i + 1) + ") Tj ET";
+            objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 " + (i % 2 == 0 ? 612 : 595) + " 792] /Resources << /Font << /F1 3 0 R >> >> /Contents " + (5 + 2 * i) + " 0 R >>");
+            objects.Add("<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream");
+        }
+        objects.Add("<< /Title (" + title + " title) >>");
+        return objects;
+    }
+
+    private string WritePdf(string name, string title, int pageCount)
+    {
+        List<string> objects = Objects(title, pageCount);
+        MemoryStream pdf = new MemoryStream();
+        pdf.Write(Ascii("%PDF-1.4\n"), 0, 9);
+        List<long> offsets = new List<long>();
+        for (int i = 0; i < objects.Count; i++)
+        {
+            offsets.Add(pdf.Position);
+            byte[] data = Ascii((i + 1) + " 0 obj\n" + objects[i] + "\nendobj\n");
+            pdf.Write(data, 0, data.Length);
+        }
+        StringBuilder xref = new StringBuilder("xref\n0 " + (objects.Count + 1) + "\n0000000000 65535 f \n");
+        foreach (long offset in offsets)
+        {
+            xref.Append(offset.ToString("D10") + " 00000 n \n");
+        }
+        xref.Append("trailer\n<< /Size " + (objects.Count + 1) + " /Root 1 0 R /Info " + objects.Count + " 0 R >>\nstartxref\n" + pdf.Position + "\n%%EOF\n");
+        byte[] tail = Ascii(xref.ToString());
+        pdf.Write(tail, 0, tail.Length);
+        string path = Path.Combine(this.directory, name);
+        File.WriteAllBytes(path, pdf.ToArray());
+        return path;
+    }
+
+    private string Qpdf(string source, string name, string options)
+    {
+        string path = Path.Combine(this.directory, name);
+        int exitCode;
+        string output = Run("qpdf", options + " \"" + source + "\" \"" + path + "\"", out exitCode);
+        Assert.True(exitCode == 0, output);
+        return path;
+    }
+
+    private static string PageText(string path, int page)
+    {
+        int exitCode;
+        return Run("pdftotext", "-f " + page + " -l " + page + " \"" + path + "\" -", out exitCode);
+    }
+
+    [Fact]
+    public void LoadsAFileWrittenByQpdf()
+    {
+        string path = this.Qpdf(this.WritePdf("plain.pdf", "Alpha", 2), "qdf.pdf", "--qdf");
+        Document document = new Document(path);
+        Assert.Equal(2, document.Pages.Count);
+        Assert.Equal(612, document.Pages[0].PageSize.Width);
+        Assert.Equal(595, document.Pages[1].PageSize.Width);
+        Assert.Equal(792, document.Pages[1].PageSize.Height);
+        Assert.Equal("Alpha title", document.DocumentInformation.Title);
+    }
+
+    [Fact]
+    public void LoadsXrefStreamsAndObjectStreams()
+    {
+        string path = this.Qpdf(this.WritePdf("plain.pdf", "Bravo", 3), "objstm.pdf", "--object-streams=generate");
+        Assert.Contains("/ObjStm", File.ReadAllText(path, Encoding.GetEncoding(28591)));
+        Document document = new Document(new MemoryStream(File.ReadAllBytes(path)));
+        Assert.Equal(3, document.Pages.Count);
+        Assert.Equal("Bravo title", document.DocumentInformation.Title);
+    }
+
+    [Fact]
+    public void PageCountAgreesWithPdfinfo()
+    {
+        string plain = this.WritePdf("plain.pdf", "Charlie", 3);
+        foreach (string path in new[] { plain, this.Qpdf(plain, "objstm.pdf", "--object-streams=generate") })
+        {
+            int exitCode;
+            string info = Run("pdfinfo", "\"" + path + "\"", out exitCode);
+            Assert.Contains("Pages:           " + HtmlToPdfConverter.GetPageCount(path), info);
+            using (FileStream stream = File.OpenRead(path))
+            {
+                Assert.Equal(3, Document.GetPageCount(stream));
+            }
+        }
+    }
+
+    [Fact]
+    public void TextAddedToALoadedPageIsSaved()
+    {
+        Document document = new Document(this.Qpdf(this.WritePdf("plain.pdf", "Delta", 2), "qdf.pdf", "--qdf"));
+        document.Pages[0].AddElement(new TextElement(72, 200, "Added later", document.AddFont(StdFontBaseFamily.Helvetica)));
+        string path = Path.Combine(this.directory, "edited.pdf");
+        document.Save(path);
+        int exitCode;
+        string check = Run("qpdf", "--check \"" + path + "\"", out exitCode);
+        Assert.True(exitCode == 0, check);
+        Assert.Contains("Added later", PageText(path, 1));
+        Assert.Contains("Delta page 1", PageText(path, 1));
+        Assert.Contains("Delta page 2", PageText(path, 2));
+    }
+
+    [Fact]
+    public void AppendedAndInsertedPagesKeepTheirOrder()
+    {
+        Document document = new Document(this.WritePdf("a.pdf", "Alpha", 2));
+        document.AppendDocument(new Document(this.WritePdf("b.pdf", "Bravo", 1)));
+        document.AppendDocument(new Document(this.Qpdf(this.WritePdf("c.pdf", "Charlie", 1), "c2.pdf", "--object-streams=generate")));
+        document.AppendDocument(new Document(this.WritePdf("d.pdf", "Delta", 1)));
+        document.InsertDocument(1, new Document(this.WritePdf("e.pdf", "Echo", 1)));
+        string path = Path.Combine(this.directory, "merged.pdf");
+        document.Save(path);
+        int exitCode;
+        string check = Run("qpdf", "--check \"" + path + "\"", out exitCode);
+        Assert.True(exitCode == 0, check);
+        string[] expected = { "Alpha page 1", "Echo page 1", "Alpha page 2", "Bravo page 1", "Charlie page 1", "Delta page 1" };
+        for (int i = 0; i < expected.Length; i++)
+        {
+            Assert.Contains(expected[i], PageText(path, i + 1));
+        }
+        Assert.Equal(6, Document.GetPageCount(path));
+    }
+
+    [Fact]
+    public void PagesAppendedWithHeaderAndFooterRaiseTheEvent()
+    {
+        Document document = new Document();
+        document.AddPage();
+        int added = 0;
+        document.ExternalPdfPageAddedEvent += pageParams => added++;
+        document.AppendDocument(new Document(this.WritePdf("a.pdf", "Alpha", 2)), true, false, false);
+        string path = Path.Combine(this.directory, "framed.pdf");
+        document.Save(path);
+        Assert.Equal(2, added);
+        Assert.Equal(3, document.Pages.Count);
+        Assert.Contains("Alpha page 2", PageText(path, 3));
+    }
+
+    [Fact]
+    public void EncryptedFileOpensWithItsPassword()
+    {
+        string path = this.Qpdf(this.WritePdf("plain.pdf", "Foxtrot", 1), "aes.pdf", "--object-streams=generate --encrypt user-pw owner-pw 128 --use-aes=y --");
+        Document document = new Document(path, "user-pw");
+        Assert.Equal("Foxtrot title", document.DocumentInformation.Title);
+        string saved = Path.Combine(this.directory, "decrypted.pdf");
+        document.Save(saved);
+        Assert.Contains("Foxtrot page 1", PageText(saved, 1));
+        Assert.Throws<PdfDocumentException>(() => new Document(path, "wrong"));
+    }
+
+    // an xref stream whose rows use each PNG predictor (None, Sub, Up, Average, Paeth)
+    [Fact]
+    public void XrefStreamPredictorsAreDecoded()
+    {
+        List<string> objects = Objects("Golf", 1);
+        MemoryStream pdf = new MemoryStream();
+        pdf.Write(Ascii("%PDF-1.5\n"), 0, 9);
+        List<int> offsets = new List<int> { 0 };
+        for (int i = 0; i < objects.Count; i++)
+        {
+            offsets.Add((int)pdf.Position);
+            byte[] data = Ascii((i + 1) + " 0 obj\n" + objects[i] + "\nendobj\n");
+            pdf.Write(data, 0, data.Length);
+        }
+        int xrefOffset = (int)pdf.Position;
+        offsets.Add(xrefOffset);
+        byte[] previous = new byte[4];
+        MemoryStream rows = new MemoryStream();
+        for (int i = 0; i < offsets.Count; i++)
+        {
+            byte[] row = { (byte)(i == 0 ? 0 : 1), (byte)(offsets[i] >> 8), (byte)offsets[i], (byte)(i == 0 ? 255 : 0) };
+            int filter = i % 5;
+            rows.WriteByte((byte)filter);
+            for (int k = 0; k < 4; k++)
+            {
+                int left = k > 0 ? row[k - 1] : 0;
+                int upLeft = k > 0 ? previous[k - 1] : 0;
+                int p = left + previous[k] - upLeft;
+                int paeth = Math.Abs(p - left) <= Math.Abs(p - previous[k]) && Math.Abs(p - left) <= Math.Abs(p - upLeft) ? left : Math.Abs(p - previous[k]) <= Math.Abs(p - upLeft) ? previous[k] : upLeft;
+                int[] predicted = { 0, left, previous[k], (left + previous[k]) / 2, paeth };
+                rows.WriteByte((byte)(row[k] - predicted[filter]));
+            }
+            previous = row;
+        }
+        byte[] compressed = Zlib(rows.ToArray());
+        string header = offsets.Count - 1 + " 0 obj\n<< /Type /XRef /Size " + offsets.Count + " /W [1 2 1] /Root 1 0 R /Info " + objects.Count + " 0 R /Filter /FlateDecode /DecodeParms << /Predictor 15 /Columns 4 >> /Length " + compressed.Length + " >>\nstream\n";
+        pdf.Write(Ascii(header), 0, header.Length);
+        pdf.Write(compressed, 0, compressed.Length);
+        byte[] tail = Ascii("\nendstream\nendobj\nstartxref\n" + xrefOffset + "\n%%EOF\n");
+        pdf.Write(tail, 0, tail.Length);
+        string path = Path.Combine(this.directory, "predictors.pdf");
+        File.WriteAllBytes(path, pdf.ToArray());
+
+        Document document = new Document(path);
+        Assert.Equal(1, document.Pages.Count);
+        Assert.Equal("Golf title", document.DocumentInformation.Title);
+    }
+
+    private static byte[] Zlib(byte[] data)
+    {
+        MemoryStream output = new MemoryStream();
+        output.WriteByte(0x78);
+        output.WriteByte(0x9C);
+        using (DeflateStream deflate = new DeflateStream(output, CompressionMode.Compress, true))
+        {
+            deflate.Write(data, 0, data.Length);
+        }
+        uint a = 1, b = 0;
+        foreach (byte value in data)
+        {
+            a = (a + value) % 65521;
+            b = (b + a) % 65521;
+        }
+        uint adler = (b << 16) | a;
+        output.Write(new[] { (byte)(adler >> 24), (byte)(adler >> 16), (byte)(adler >> 8), (byte)adler }, 0, 4);
+        return output.ToArray();
+    }
+
+    [Fact]
+    public void DamagedFileGivesTheDocumentError()
+    {
+        string path = this.WritePdf("plain.pdf", "Hotel", 1);
+        byte[] data = File.ReadAllBytes(path);
+        string text = Encoding.ASCII.GetString(data);
+        int trailer = text.IndexOf("trailer", StringComparison.Ordinal);
+        Array.Copy(Ascii("trailxr"), 0, data, trailer, 7);
+        File.WriteAllBytes(path, data);
+        Assert.Throws<PdfDocumentException>(() => new Document(path));
+        Assert.Throws<PdfDocumentException>(() => Document.GetPageCount(path));
+    }
+}
