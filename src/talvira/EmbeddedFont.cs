@@ -9,6 +9,7 @@ namespace talvira
 {
 	//a TrueType font embedded as a subset: a Type0 font with the Identity-H encoding over a CIDFontType2 font whose
 	//CIDs are the glyph indices, with the /W widths of the used glyphs and a ToUnicode CMap for text extraction
+	//(an OpenType font with CFF outlines is embedded whole, as a CIDFontType0 font)
 	internal class EmbeddedFont : FontBase
 	{
 		private static readonly object syncRoot = new object();
@@ -259,7 +260,7 @@ namespace talvira
 			return this.metrics.ColumnWidths;
 		}
 
-		//the PostScript name with the tag of the subset
+		//the PostScript name, with the tag of the subset when the font program is subset
 		public override string Subtype()
 		{
 			if (this.baseFontName == null)
@@ -276,7 +277,7 @@ namespace talvira
 					tag[i] = (char)('A' + hash % 26u);
 					hash /= 26u;
 				}
-				this.baseFontName = new string(tag) + "+" + name;
+				this.baseFontName = this.metrics.Enabled ? new string(tag) + "+" + name : name;
 			}
 			return this.baseFontName;
 		}

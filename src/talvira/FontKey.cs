@@ -7,7 +7,7 @@ namespace talvira
 		Helvetica,
 		HelveticaBold,
 		HelveticaOblique,
-		HelvetivaBoldOblique,
+		HelveticaBoldOblique,
 		Courier,
 		CourierBold,
 		CourierOblique,
@@ -19,6 +19,6 @@ namespace talvira
 		Symbol,
 		ZapfDingbats,
 		Custom,
-		HelveticaBoldOblique = HelvetivaBoldOblique
+		HelvetivaBoldOblique = HelveticaBoldOblique
 	}
 }

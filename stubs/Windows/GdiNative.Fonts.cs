@@ -97,8 +97,8 @@ namespace talvira
 			text.Weight = face.WeightClass;
 			text.Field09 = 96;
 			text.Field10 = 96;
-			text.FirstChar = (byte)Math.Min(face.FirstChar, 255);
-			text.LastChar = (byte)Math.Min(face.LastChar, 255);
+			text.FirstChar = (byte)(face.Symbolic ? Math.Min(face.FirstChar & 0xFF, 32) : 32);
+			text.LastChar = (byte)(face.Symbolic ? Math.Min(face.LastChar & 0xFF, 255) : 255);
 			text.DefaultChar = 31;
 			text.BreakChar = 32;
 			text.Italic = (byte)((face.Selection & 1) != 0 ? 255 : 0);

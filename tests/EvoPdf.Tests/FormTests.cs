@@ -116,6 +116,24 @@ public class FormTests
     }
 
     [Fact]
+    public void FieldStyleDrawsTheBorderAndBackgroundOnThePage()
+    {
+        PdfPage page;
+        PdfFont font;
+        Document document = NewDocument(out page, out font);
+        PdfFormFieldStyle style = document.Form.CreateFieldStyle();
+        style.BorderStyle = PdfBorderStyle.FixedSingle;
+        style.BorderColor = new PdfColor(Color.Red);
+        style.BackColor = new PdfColor(Color.Yellow);
+        PdfFormTextBox text = document.Form.AddTextBox(page, new RectangleF(20, 30, 100, 20), "styled", font);
+        text.Style = style;
+        Assert.Equal(PdfBorderStyle.FixedSingle, text.Style.BorderStyle);
+
+        string content = string.Join("", Objects(document));
+        Assert.Matches(@"1 0 0 RG\s+1 1 0 rg\s+20.5 792.5 99 19 re\s+B", content);
+    }
+
+    [Fact]
     public void CheckBoxHasAnOnAppearanceAndItsState()
     {
         PdfPage page;

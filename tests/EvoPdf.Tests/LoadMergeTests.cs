@@ -193,6 +193,20 @@ public class LoadMergeTests : IDisposable
     }
 
     [Fact]
+    public void ConversionHoldsTheStartAndEndDocuments()
+    {
+        HtmlToPdfConverter converter = new HtmlToPdfConverter();
+        converter.PdfDocumentOptions.AddStartDocument(this.WritePdf("start.pdf", "Start", 1));
+        converter.PdfDocumentOptions.AddEndDocument(new MemoryStream(File.ReadAllBytes(this.WritePdf("end.pdf", "End", 1))));
+        string path = Path.Combine(this.directory, "converted.pdf");
+        File.WriteAllBytes(path, converter.ConvertHtml("<html><body><p>Converted body</p></body></html>", ""));
+        int count = Document.GetPageCount(path);
+        Assert.True(count >= 3);
+        Assert.Contains("Start page 1", PageText(path, 1));
+        Assert.Contains("End page 1", PageText(path, count));
+    }
+
+    [Fact]
     public void EncryptedFileOpensWithItsPassword()
     {
         string path = this.Qpdf(this.WritePdf("plain.pdf", "Foxtrot", 1), "aes.pdf", "--object-streams=generate --encrypt user-pw owner-pw 128 --use-aes=y --");

@@ -65,6 +65,31 @@ public class SecurityTests
     }
 
     [Fact]
+    public void ConverterSecurityOptionsProtectTheOutput()
+    {
+        HtmlToPdfConverter converter = new HtmlToPdfConverter();
+        converter.PdfSecurityOptions.UserPassword = "user-pw";
+        converter.PdfSecurityOptions.OwnerPassword = "owner-pw";
+        converter.PdfSecurityOptions.EncryptionAlgorithm = EncryptionAlgorithm.AES;
+        converter.PdfSecurityOptions.CanCopyContent = false;
+        string path = Path.Combine(Path.GetTempPath(), "evopdf-sec-" + Guid.NewGuid().ToString("N") + ".pdf");
+        File.WriteAllBytes(path, converter.ConvertHtml("<html><body><p>Converted</p></body></html>", ""));
+        try
+        {
+            int exitCode;
+            string output = Run("qpdf", "--password=user-pw --show-encryption \"" + path + "\"", out exitCode);
+            Assert.Contains("Supplied password is user password", output);
+            Assert.Contains("file encryption method: AESv2", output);
+            Assert.Contains("extract for any purpose: not allowed", output);
+            Assert.Contains("print low resolution: allowed", output);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
     public void OwnerPasswordAloneOpensWithoutPasswordAndKeepsRestrictions()
     {
         string path = Save(EncryptionAlgorithm.RC4, EncryptionKeySize.EncryptKey128Bit, null, security => security.CanPrint = false);

@@ -324,7 +324,7 @@ namespace talvira
 			}
 			if (!found)
 			{
-				result = new SynchronizedFont(this.innerFont.CreateFontSubset(document));
+				result = document.lv().Attach(new SynchronizedFont(this.innerFont.CreateFontSubset(document)));
 			}
 			result.Size = this.Size;
 			return result;

@@ -115,11 +115,19 @@ namespace talvira
 
 		public ElementLayout DefaultTop()
 		{
+			if (this.left == null)
+			{
+				this.left = this.Assign(null, this.FindDocked(ViewMode2.Mode3), ElementLevel.Level3, ViewMode2.Mode3);
+			}
 			return this.left;
 		}
 
 		public ElementLayout DefaultBottom()
 		{
+			if (this.right == null)
+			{
+				this.right = this.Assign(null, this.FindDocked(ViewMode2.Mode4), ElementLevel.Level4, ViewMode2.Mode4);
+			}
 			return this.right;
 		}
 

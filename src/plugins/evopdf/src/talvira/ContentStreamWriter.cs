@@ -51,7 +51,7 @@ namespace talvira
 			{
 				this.ArrangeRows(options, items, sizes, isFlow, layoutMap, sizeMap);
 			}
-			if (isValid && options.Outlines() != null)
+			if (options.Outlines() != null)
 			{
 				foreach (BoundsBox current in options.Outlines().bcf())
 				{
