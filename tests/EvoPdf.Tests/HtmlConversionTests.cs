@@ -150,6 +150,20 @@ public class HtmlConversionTests
     }
 
     [Fact]
+    public void ElementThatMustNotBreakStartsOnTheNextPage()
+    {
+        HtmlToPdfConverter converter = new HtmlToPdfConverter();
+        converter.PdfDocumentOptions.AvoidHtmlElementsBreakSelectors = new string[] { ".keep" };
+        converter.HtmlElementsMappingOptions.HtmlElementSelectors = new string[] { ".keep" };
+        converter.ConvertHtml(Page("<div style='height:1300px'></div><div class='keep' id='k' style='height:300px;background:#fc9'>kept together</div>"), null);
+
+        HtmlElementPdfRectangle[] rectangles = converter.HtmlElementsMappingOptions.HtmlElementsMappingResult.GetElementByHtmlId("k").PdfRectangles;
+        Assert.Single(rectangles);
+        Assert.Equal(1, rectangles[0].PageIndex);
+        Assert.InRange(rectangles[0].Rectangle.Y, 0, 2);
+    }
+
+    [Fact]
     public void PageEventsAreRaisedForTheRenderedPages()
     {
         HtmlToPdfConverter converter = new HtmlToPdfConverter();
