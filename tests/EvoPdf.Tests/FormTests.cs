@@ -7,44 +7,10 @@ using System.Text;
 using System.Text.RegularExpressions;
 using EvoPdf;
 using Xunit;
+using static Tools;
 
 public class FormTests
 {
-    private static string Run(string tool, string arguments, out int exitCode)
-    {
-        ProcessStartInfo info = new ProcessStartInfo(tool, arguments);
-        info.UseShellExecute = false;
-        info.RedirectStandardOutput = true;
-        info.RedirectStandardError = true;
-        using (Process process = Process.Start(info))
-        {
-            string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-            process.WaitForExit();
-            exitCode = process.ExitCode;
-            return output;
-        }
-    }
-
-    // the objects of the saved document, uncompressed by qpdf, after qpdf --check accepted it
-    private static string[] Objects(Document document)
-    {
-        string path = Path.Combine(Path.GetTempPath(), "evopdf-form-" + Guid.NewGuid().ToString("N"));
-        document.Save(path + ".pdf");
-        try
-        {
-            int exitCode;
-            string check = Run("qpdf", "--check \"" + path + ".pdf\"", out exitCode);
-            Assert.True(exitCode == 0, check);
-            Run("qpdf", "--qdf --object-streams=disable \"" + path + ".pdf\" \"" + path + ".qdf\"", out exitCode);
-            string text = Encoding.GetEncoding(28591).GetString(File.ReadAllBytes(path + ".qdf"));
-            return Regex.Split(text, @"\nendobj\n");
-        }
-        finally
-        {
-            File.Delete(path + ".pdf");
-            File.Delete(path + ".qdf");
-        }
-    }
 
     private static string Field(string[] objects, string name)
     {

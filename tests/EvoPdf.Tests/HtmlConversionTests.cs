@@ -8,6 +8,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using EvoPdf;
 using Xunit;
+using static Tools;
 
 // HTML conversion through the renderer stand-in nHtmlToPdf.exe (next to EvoPdf.dll)
 public class HtmlConversionTests
@@ -22,22 +23,6 @@ public class HtmlConversionTests
     private static string Tall(int height)
     {
         return Page("<h1>Top</h1><div style='height:" + height + "px;background:#9cf'></div><p>Bottom</p>");
-    }
-
-    private static string Run(string tool, string arguments, out int exitCode)
-    {
-        ProcessStartInfo info = new ProcessStartInfo(tool, arguments);
-        info.UseShellExecute = false;
-        info.RedirectStandardOutput = true;
-        info.RedirectStandardError = true;
-        using (Process process = Process.Start(info))
-        {
-            string output = process.StandardOutput.ReadToEnd();
-            string error = process.StandardError.ReadToEnd();
-            process.WaitForExit();
-            exitCode = process.ExitCode;
-            return output + error;
-        }
     }
 
     // runs a tool on the PDF after qpdf --check accepted it

@@ -6,6 +6,7 @@ using System.IO.Compression;
 using System.Text;
 using EvoPdf;
 using Xunit;
+using static Tools;
 
 public class LoadMergeTests : IDisposable
 {
@@ -19,21 +20,6 @@ public class LoadMergeTests : IDisposable
     public void Dispose()
     {
         Directory.Delete(this.directory, true);
-    }
-
-    private static string Run(string tool, string arguments, out int exitCode)
-    {
-        ProcessStartInfo info = new ProcessStartInfo(tool, arguments);
-        info.UseShellExecute = false;
-        info.RedirectStandardOutput = true;
-        info.RedirectStandardError = true;
-        using (Process process = Process.Start(info))
-        {
-            string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-            process.WaitForExit();
-            exitCode = process.ExitCode;
-            return output;
-        }
     }
 
     private static byte[] Ascii(string text)

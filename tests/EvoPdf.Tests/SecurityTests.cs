@@ -3,23 +3,10 @@ using System.Diagnostics;
 using System.IO;
 using EvoPdf;
 using Xunit;
+using static Tools;
 
 public class SecurityTests
 {
-    private static string Run(string tool, string arguments, out int exitCode)
-    {
-        ProcessStartInfo info = new ProcessStartInfo(tool, arguments);
-        info.UseShellExecute = false;
-        info.RedirectStandardOutput = true;
-        info.RedirectStandardError = true;
-        using (Process process = Process.Start(info))
-        {
-            string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-            process.WaitForExit();
-            exitCode = process.ExitCode;
-            return output;
-        }
-    }
 
     private static string Save(EncryptionAlgorithm algorithm, EncryptionKeySize keySize, string userPassword, Action<Security> permissions)
     {

@@ -4,23 +4,10 @@ using System.Drawing;
 using System.IO;
 using EvoPdf;
 using Xunit;
+using static Tools;
 
 public class SignatureTests
 {
-    private static string Run(string tool, string arguments, out int exitCode)
-    {
-        ProcessStartInfo info = new ProcessStartInfo(tool, arguments);
-        info.UseShellExecute = false;
-        info.RedirectStandardOutput = true;
-        info.RedirectStandardError = true;
-        using (Process process = Process.Start(info))
-        {
-            string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-            process.WaitForExit();
-            exitCode = process.ExitCode;
-            return output;
-        }
-    }
 
     // a self-signed certificate and its key in a PFX made by openssl (PKCS#12 with the 3DES/SHA-1 algorithms Mono reads)
     private static string CreatePfx(string directory)
