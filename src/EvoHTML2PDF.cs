@@ -20,11 +20,6 @@ namespace talvira
                     ViewerPreferences.DecryptString("", 11));
             }
 
-            if (A_1.IsValid())
-            {
-                return null;
-            }
-
             bool adjustBlockWidth = false;
 
             if (A_5 != null && A_5.Secured())
@@ -139,7 +134,7 @@ namespace talvira
                     A_5.Pages().ᜄ(clickArgs);
                 }
 
-                if ((A_5 != null && A_5.Signed()) || (GetIsVisible() && GetIsLocked()))
+                if (!A_1.IsValid() && ((A_5 != null && A_5.Signed()) || (GetIsVisible() && GetIsLocked())))
                 {
                     A_1.Render(document);
                 }
@@ -150,7 +145,10 @@ namespace talvira
                     A_5.Pages().ᜄ(resizeArgs);
                 }
 
-                writer.RenderElement(A_0, A_1, A_2, A_5, A_6);
+                if (A_1.IsValid())
+                    writer.FitElementSize(A_0, A_1, new Size(A_1.GetWidth(), A_1.GetHeight()), A_2, A_5, A_6);
+                else
+                    writer.RenderElement(A_0, A_1, A_2, A_5, A_6);
 
                 if (!continueOnNextPages)
                 {

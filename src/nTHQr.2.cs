@@ -76,11 +76,6 @@ namespace talvira
 			{
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("⑓㫝䕙哏夵儳葵㇡㔯余塖㋶÷䂜㪈㕴汾䠍ᑿ堸б熦夰䌲⦔若冈ṟ秦緔あʐ", key));
 			}
-			if (item.IsValid())
-			{
-				return null;
-			}
-
 			bool secured = options != null && options.Secured();
 			float available = this.ComputeAvailableWidthInContext(location.Y, options);
 			IPdfGraphics graphics = this;
@@ -146,7 +141,10 @@ namespace talvira
 				{
 					options.Pages().ᜄ(placed);
 				}
-				writer.RenderShape(location, size, item, mask, options, clip);
+				if (item.IsValid())
+					writer.FitElementSize(location, item, new Size(item.GetWidth(), item.GetHeight()), size, options, clip);
+				else
+					writer.RenderShape(location, size, item, mask, options, clip);
 				ResizeArgs resized = new ResizeArgs(pageIndex, sliceBounds, -1, this.document);
 				if (options != null && options.Pages() != null)
 				{

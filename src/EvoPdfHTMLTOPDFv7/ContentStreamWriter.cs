@@ -227,14 +227,14 @@ namespace talvira
 			return image;
 		}
 
-		private BoxElement CreateRenderedPage(System.Drawing.Imaging.Metafile metafile, System.Drawing.SizeF size)
+		private BoxElement CreateRenderedPage(System.Drawing.Imaging.Metafile metafile, System.Drawing.SizeF size, IPdfWriterOptions options)
 		{
 			if (metafile == null)
 			{
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("ᜀ# ᜁ#", 9));
 			}
 			BoxElement page = (BoxElement)this.document.ln(size);
-			using (MetafileDrawer drawer = new MetafileDrawer((IGraphicsContext)new ClipState(this.document, page.Metadata()), metafile))
+			using (MetafileDrawer drawer = new MetafileDrawer((IGraphicsContext)new ClipState(this.document, page.Metadata(), options), metafile, options))
 			{
 				drawer.TryRender();
 				page.SetTag(drawer.Content);

@@ -157,14 +157,18 @@ namespace talvira
 			{
 				RectangleF area = this.GetOrCreateList().Rect();
 				string text = this.Enabled() ? new string('*', this.GetCaption().Length) : this.GetCaption();
+				if (!this.GetPage().ᧁ().IsUnset)
+				{
+					options.Foreground(this.GetPage().ᧁ());
+				}
 				if (this.Visible())
 				{
 					area.Inflate(-2f, -2f);
-					contentStreamWriter.LayoutTextInRect(area, text, this.Layout());
+					contentStreamWriter.LayoutTextWithContext(area, text, this.Layout(), options);
 				}
 				else
 				{
-					contentStreamWriter.DrawTextAt(area.X + 2f, area.Y + (area.Height - this.Layout().GetFontSize()) / 2f, text, this.Layout());
+					contentStreamWriter.DrawTextAtWithState(area.X + 2f, area.Y + (area.Height - this.Layout().GetFontSize()) / 2f, text, this.Layout(), options);
 				}
 			}
 		}

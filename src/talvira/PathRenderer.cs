@@ -93,6 +93,8 @@ namespace talvira
 			DashStyleKind dash = (DashStyleKind)(data.Style & 0xF);
 			if ((int)dash < 5)
 				pen.DashStyle = (DashStyle)dash;
+			else if (dash == DashStyleKind.Null)
+				pen.Color = Color.Transparent;
 
 			PenEndKind endCap = (PenEndKind)(data.Style & 0xF00);
 			if ((int)endCap == 0)

@@ -112,7 +112,7 @@ internal class PdfPageWriter : ElementDictionary
     private void SetNameEntry()
     {
         int num = 5;
-        TextString value = new TextString(widget.Page.Name());
+        TextString value = new TextString(widget.Page.Title());
         this.Put("Name", value);
     }
 

@@ -153,4 +153,72 @@ public class FontTests
 		Assert.InRange(WordRight(file, "RightWord"), 448f, 451f);
 		Assert.InRange(WordRight(file, "CenterWord"), 250f + centerWidth / 2f - 2f, 250f + centerWidth / 2f + 2f);
 	}
+
+	[Fact]
+	public void TextThatMayNotBePaginatedMovesWholeToTheNextPage()
+	{
+		Document document = new Document();
+		PdfPage page = document.AddPage();
+		PdfFont font = document.AddFont(StdFontBaseFamily.Courier);
+		string text = "";
+		for (int i = 1; i <= 20; i++)
+		{
+			text += "Sentence " + i + " of a text kept in one piece. ";
+		}
+		TextElement element = new TextElement(50, 780, 300, text, font);
+		element.Paginate = false;
+		AddElementResult result = page.AddElement(element);
+		string file = Save(document);
+
+		Assert.Equal(1, result.EndPageIndex);
+		Assert.DoesNotContain("Sentence", Text(file, 1));
+		Assert.Contains("Sentence 1 of", Text(file, 2));
+		Assert.Contains("Sentence 20 of", Text(file, 2));
+	}
+
+	[Fact]
+	public void StandardCjkFontWritesUnicodeThroughItsCMap()
+	{
+		Document document = new Document();
+		PdfPage page = document.AddPage();
+		PdfFont font = document.AddFont(StandardCJKFont.HeiseiKakuGothicW5);
+		font.Size = 14;
+		page.AddElement(new TextElement(50, 50, "\u65e5\u672c\u8a9e", font));
+
+		string pdf = string.Join("\n", Tools.Objects(document));
+
+		Assert.Matches(@"/BaseFont /HeiseiKakuGo-W5\s+/DescendantFonts \[\s+\d+ 0 R\s+\]\s+/Encoding /UniJIS-UCS2-H", pdf);
+		Assert.Matches(@"/Ordering \(Japan1\)\s+/Registry \(Adobe\)", pdf);
+		Assert.Contains("<65e5672c8a9e>", pdf);
+		Assert.Equal(42f, font.GetTextWidth("\u65e5\u672c\u8a9e"), 3);
+	}
+
+	[Fact]
+	public void FontCollectionAddsFindsRemovesAndEnumerates()
+	{
+		Document document = new Document();
+		PdfFont times = document.Fonts.Add(StdFontBaseFamily.TimesRoman);
+		PdfFont courier = document.Fonts.Add(StdFontBaseFamily.CourierBold);
+		Assert.True(document.Fonts.Contains(courier));
+		Assert.Equal(1, document.Fonts.IndexOf(courier));
+
+		document.Fonts.Remove(times);
+		PdfPage page = document.AddPage();
+		page.AddElement(new TextElement(50, 50, "kept", courier));
+		StdFontBaseFamily[] families = new StdFontBaseFamily[2];
+		int count = 0;
+		foreach (PdfFont font in document.Fonts)
+		{
+			families[count++] = font.FontBaseFamily;
+		}
+		bool timesKept = document.Fonts.Contains(times);
+		string file = Save(document);
+
+		Assert.False(timesKept);
+		Assert.Equal(1, count);
+		Assert.Equal(StdFontBaseFamily.CourierBold, families[0]);
+		string fonts = Run("pdffonts", "\"" + file + "\"");
+		Assert.Contains("Courier-Bold", fonts);
+		Assert.DoesNotContain("Times-Roman", fonts);
+	}
 }

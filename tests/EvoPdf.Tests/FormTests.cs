@@ -124,6 +124,22 @@ public class FormTests
     }
 
     [Fact]
+    public void CheckBoxFontIsInTheFormResourcesWhenTheDocumentAlreadyHasIt()
+    {
+        PdfPage page;
+        PdfFont font;
+        Document document = NewDocument(out page, out font);
+        document.AddFont(StdFontBaseFamily.ZapfDingbats);
+        document.Form.AddCheckBox(page, new RectangleF(20, 30, 15, 15)).Name = "box";
+
+        string[] objects = Objects(document);
+        string name = Regex.Match(Field(objects, "box"), @"/DA \(0 0 0 rg\\n/(\w+) ").Groups[1].Value;
+        string resources = Regex.Match(objects.Single(o => o.Contains("/NeedAppearances true")), @"/DR <<\s+/Font <<[^>]*>>").Value;
+        Assert.Matches(@"/" + name + @" \d+ 0 R", resources);
+        Assert.Matches(@"/ZaDb \d+ 0 R", resources);
+    }
+
+    [Fact]
     public void RadioGroupSelectsOneButton()
     {
         PdfPage page;
@@ -297,5 +313,24 @@ public class FormTests
         {
             File.Delete(path);
         }
+    }
+
+    [Fact]
+    public void FlattenedTextIsDrawnInTheForeColour()
+    {
+        PdfPage page;
+        PdfFont font;
+        Document document = NewDocument(out page, out font);
+        PdfFormFieldStyle style = document.Form.CreateFieldStyle();
+        style.ForeColor = new PdfColor(Color.Red);
+        document.Form.AddTextBox(page, new RectangleF(20, 30, 200, 20), "Red text", font).Style = style;
+        document.Form.AddComboBox(page, new RectangleF(20, 60, 200, 20), new[] { "Red item" }, font).Style = style;
+        document.Form.AddListBox(page, new RectangleF(20, 90, 200, 40), new[] { "Red line" }, font).Style = style;
+        document.Form.FlattenFields();
+
+        string content = string.Join("", Objects(document));
+        Assert.Matches(@"1 0 0 rg\s+\(Red text\)", content);
+        Assert.Matches(@"1 0 0 rg\s+\(Red item\)", content);
+        Assert.Matches(@"1 0 0 rg\s+\(Red line\)", content);
     }
 }

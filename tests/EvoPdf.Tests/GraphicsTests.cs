@@ -98,6 +98,7 @@ public class GraphicsTests
         RectangleElement faded = new RectangleElement(10, 10, 50, 50);
         faded.BackColor = Color.Green;
         faded.Opacity = 40;
+        faded.Blending = Blending.Multiply;
         page.AddElement(faded);
         RectangleElement gradient = new RectangleElement(100, 10, 50, 50);
         gradient.Gradient = new GradientColor(GradientDirection.Horizontal, Color.Red, Color.Blue);
@@ -105,10 +106,27 @@ public class GraphicsTests
 
         string pdf = SaveUncompressed(document);
 
-        Assert.Matches(@"/CA 0.4\s+/Type /ExtGState\s+/ca 0.4", pdf);
+        Assert.Matches(@"/BM /Multiply\s+/CA 0.4\s+/Type /ExtGState\s+/ca 0.4", pdf);
         Assert.Matches(@"/Pattern cs\n/\w+ scn\n", pdf);
         Assert.Matches(@"/Coords \[\s+100\s+807\s+150\s+807\s+\]", pdf);
         Assert.Contains("/ShadingType 2", pdf);
+    }
+
+    [Fact]
+    public void TransformsAreWrittenAsTheElementMatrix()
+    {
+        Document document = new Document();
+        PdfPage page = document.AddPage();
+        RectangleElement rotated = new RectangleElement(0, 0, 80, 40);
+        rotated.BackColor = Color.Magenta;
+        rotated.Translate(100, 360);
+        rotated.Rotate(30);
+        page.AddElement(rotated);
+
+        string pdf = SaveUncompressed(document);
+
+        // the rectangle is drawn at the page's top left (y 842 - 40) and the matrix takes that corner to 100, 360 from the top
+        Assert.Matches(@"0.866 -0.5 0.5 0.866 -321 -247.1934 +cm\n[^Q]*\n0 802 80 40 re\nf", pdf);
     }
 
     [Fact]

@@ -87,6 +87,8 @@ namespace EvoPdf
 			}
 			try
 			{
+				if (formField.nativeField is talvira.PdfElement && this[formField.Name] == null)
+					((talvira.PdfElement)formField.nativeField).Bind(this.document.NativeDocument);
 				this.form.nativeForm.GetFields().AddField(formField.nativeField);
 			}
 			catch

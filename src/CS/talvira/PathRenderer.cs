@@ -86,7 +86,7 @@ namespace talvira
         {
             ElementRecord record =
                 (ElementRecord)this.ReadStructure(A_0, typeof(ElementRecord));
-            Pen pen = new Pen(ColorHelper.ColorFromBgr(record.Options.ᜂ));
+            Pen pen = new Pen(record.Options.ᜀ == 5u ? Color.Transparent : ColorHelper.ColorFromBgr(record.Options.ᜂ));
             Point size = BezierPoints.ᜃ(record.Options.ᜁ);
             if (size.IsEmpty)
             {

@@ -1147,29 +1147,7 @@ namespace talvira
             int intSize = GraphicsHandleBase.IntSize;
             int count = BitConverter.ToInt32(data, offset);
             offset += intSize;
-            count /= 2;
-            CheckCount(data, offset, count, intSize);
-            CombineMode[] combineModes = new CombineMode[count];
-            for (int i = 0; i < count; i++)
-            {
-                CombineMode combineMode = (CombineMode)BitConverter.ToInt32(data, offset);
-                offset += intSize;
-                combineModes[combineModes.Length - 1 - i] = combineMode;
-            }
             region = this.ReadRegionNode(data, ref offset, intSize);
-            if (offset >= data.Length || combineModes.Length == 0)
-            {
-                return region;
-            }
-            for (int i = 0; i < combineModes.Length; i++)
-            {
-                if (offset >= data.Length)
-                {
-                    break;
-                }
-                Region node = this.ReadRegionNode(data, ref offset, intSize);
-                region = this.CombineRegions(region, node, combineModes[i]);
-            }
             return region;
         }
 
@@ -1609,6 +1587,9 @@ namespace talvira
                 case RegionKind.ᜃ:
                     region = new Region();
                     region.MakeInfinite();
+                    break;
+                default:
+                    region = this.CombineRegions(this.ReadRegionNode(data, ref offset, size), this.ReadRegionNode(data, ref offset, size), (CombineMode)kind);
                     break;
             }
             return region;

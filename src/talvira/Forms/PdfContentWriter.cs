@@ -55,6 +55,8 @@ namespace talvira
 				RectangleF area = GetOrCreateList().Rect();
 				float lineHeight = Action.GetFontSize() + 2;
 				float top = area.Y;
+				if (!GetPage().HoverState.IsUnset)
+					options.Foreground(GetPage().HoverState);
 				for (int i = 0; i < Items.Length && top + lineHeight <= area.Bottom; i++)
 				{
 					if (Items[i] == GetCaption())
@@ -64,7 +66,7 @@ namespace talvira
 						selection.Theme(ColorMode.ᜁ);
 						pdfText.DrawRectangleBoxStyled(new RectangleF(area.X, top, area.Width, lineHeight), selection);
 					}
-					pdfText.DrawTextAt(area.X + 2, top + 1, Items[i], Action);
+					pdfText.DrawTextAtWithState(area.X + 2, top + 1, Items[i], Action, options);
 					top += lineHeight;
 				}
 			}

@@ -308,11 +308,14 @@ namespace talvira
 
         private void EnsureZapfDingbatsFont()
         {
-            if ((this.GetDocument().lv() as FontCollection2).FontByKey(FontKey.ZapfDingbats) == null)
+            ActionSet font = (this.GetDocument().lv() as FontCollection2).FontByKey(FontKey.ZapfDingbats);
+            if (font == null)
             {
-                ActionSet font = this.GetDocument().lv().Remove(FontKey.ZapfDingbats);
-                this.ApplyFont(font);
+                font = this.GetDocument().lv().Remove(FontKey.ZapfDingbats);
             }
+            this.ApplyFont(font);
+            if (!GetRoot().Keys().ContainsName("ZaDb"))
+                GetRoot().Keys().Add("ZaDb", new Wrapper((font as SynchronizedFont).GetGlyphFont()));
         }
 
         public FontBase GetDefaultFont()

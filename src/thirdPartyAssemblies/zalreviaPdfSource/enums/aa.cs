@@ -7,6 +7,6 @@ namespace talvira
 		Medium = 2,
 		High = 3,
 		ᜁ = 1, Rgb = 1, Path = 1, Stroke = 1, Text = 2, Image = 3,
-		Paginated = Text, Single = Unknown, Fill = Unknown
+		Paginated = Text, Single = Image, Fill = Unknown
 	}
 }

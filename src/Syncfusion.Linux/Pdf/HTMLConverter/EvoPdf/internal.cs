@@ -97,7 +97,7 @@ namespace talvira
             }
             else
             {
-                page = this.CreateRenderedPage(metafile, imageSize);
+                page = this.CreateRenderedPage(metafile, imageSize, options);
                 image.SetOwner(page);
             }
             this.ArrangeBlock(location, size, (IBoundedElement)page, options, bounds);

@@ -96,7 +96,9 @@ namespace talvira
         RectangleF backrect = GetOrCreateList().Rect();
         backrect.X += 2;
         backrect.Y += (backrect.Height - Action.GetFontSize()) / 2;
-        pdfText.DrawTextAt(backrect.X, backrect.Y, GetCaption(), Action);
+        if (!GetPage().HoverState.IsUnset)
+          options.Foreground(GetPage().HoverState);
+        pdfText.DrawTextAtWithState(backrect.X, backrect.Y, GetCaption(), Action, options);
       }
     }
 
