@@ -116,7 +116,7 @@ public class FormTests
         Assert.Contains("/FT /Btn", checkedBox);
         Assert.Contains("/V /Yes", checkedBox);
         Assert.Contains("/AS /Yes", checkedBox);
-        Assert.Matches(@"/AP <<\s+/N \d+ 0 R", checkedBox);
+        Assert.Matches(@"/AP <<\s+/N <<\s+/Yes \d+ 0 R", checkedBox);
         Assert.Equal(0, Flags(checkedBox));
         string uncheckedBox = Field(objects, "off");
         Assert.Contains("/V /Off", uncheckedBox);
@@ -252,6 +252,26 @@ public class FormTests
         Assert.DoesNotContain(objects, o => o.Contains("/T (b)"));
         string form = objects.Single(o => o.Contains("/NeedAppearances true"));
         Assert.Matches(@"/Fields \[(\s+\d+ 0 R){2}\s+\]", form);
+    }
+
+    [Fact]
+    public void ARemovedFieldCanBeAddedAgain()
+    {
+        PdfPage page;
+        PdfFont font;
+        Document document = NewDocument(out page, out font);
+        PdfFormCheckBox box = document.Form.AddCheckBox(page, new RectangleF(20, 60, 10, 10));
+        box.Name = "back";
+        box.Checked = true;
+        document.Form.Fields.Remove(box);
+        document.Form.Fields.Add(box);
+
+        string[] objects = Objects(document);
+        string field = Field(objects, "back");
+        Assert.Contains("/Subtype /Widget", field);
+        Assert.Contains("/AS /Yes", field);
+        string number = Regex.Match(field, @"\n(\d+) 0 obj\n").Groups[1].Value;
+        Assert.Matches(@"/Annots \[\s+" + number + " 0 R", objects.Single(o => o.Contains("/Type /Page\n")));
     }
 
     [Fact]

@@ -153,8 +153,7 @@ namespace talvira
 				this.bounds = this.CreateBox();
 			}
 			IStreamState current = (this.keys != null) ? (IStreamState)this.keys : (IStreamState)this.bounds;
-			Wrapper value = new Wrapper(current);
-			Add("N", value);
+			Add("N", (this.keys != null) ? current : new Wrapper(current));
 		}
 
 		private void AddBoxEntries()

@@ -252,7 +252,7 @@ namespace talvira
 			}
 			bool created;
 			TextSpan span = this.objectWriter.FindOrCreateEntry(item, out created);
-			if (created && !enabled)
+			if (created && !enabled && !(item is LayoutContainer && (item as LayoutContainer).Document() != this.document))
 			{
 				this.AddItem(item);
 			}
