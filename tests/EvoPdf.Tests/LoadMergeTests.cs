@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using System.Text.RegularExpressions;
 using EvoPdf;
 using Xunit;
 using static Tools;
@@ -51,7 +52,11 @@ public class LoadMergeTests : IDisposable
 
     private string WritePdf(string name, string title, int pageCount)
     {
-        List<string> objects = Objects(title, pageCount);
+        return this.WritePdf(name, Objects(title, pageCount));
+    }
+
+    private string WritePdf(string name, List<string> objects)
+    {
         MemoryStream pdf = new MemoryStream();
         pdf.Write(Ascii("%PDF-1.4\n"), 0, 9);
         List<long> offsets = new List<long>();
@@ -161,6 +166,18 @@ public class LoadMergeTests : IDisposable
             Assert.Contains(expected[i], PageText(path, i + 1));
         }
         Assert.Equal(6, Document.GetPageCount(path));
+    }
+
+    // a link on the first page points to the second: appending the first page alone must not write the second
+    [Fact]
+    public void AppendingPartOfADocumentWritesOnlyThosePages()
+    {
+        List<string> objects = Objects("India", 2);
+        objects[3] = objects[3].Replace("/Contents 5 0 R", "/Contents 5 0 R /Annots [<< /Type /Annot /Subtype /Link /Rect [0 0 50 50] /Dest [6 0 R /Fit] >>]");
+        Document document = new Document();
+        document.AppendDocument(new Document(this.WritePdf("linked.pdf", objects)), 0, 1);
+        string[] saved = Tools.Objects(document);
+        Assert.Equal(1, Regex.Matches(string.Join("\n", saved), @"/Type /Page\n").Count);
     }
 
     [Fact]
