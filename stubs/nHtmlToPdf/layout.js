@@ -5,6 +5,7 @@
 // Mapped elements: those of the mapping selectors and every element with a data-mapping-id attribute.
 // Form fields carry these attributes: type, name, value, checked (only when checked), size, selected,
 // option0..optionN (the option texts), text (a button's text), font-size (px), action and method (of the form).
+// A control that becomes a PDF form field is not painted, so that the field takes its place.
 (function (p) {
 	var zoom = p.zoom, sx = window.scrollX, sy = window.scrollY, ox = 0, oy = 0;
 	var out = { links: [], anchors: [], internal: [], breaks: [], bookmarks: [], toc: [], mapped: [], fields: [], hidden: [] };
@@ -170,6 +171,7 @@
 			var r = record(e, a);
 			if (e.tagName == 'TEXTAREA') r[4][5] = e.value.replace(/&/g, '&amp;').replace(/</g, '&lt;');
 			out.fields.push(r);
+			if (e.tagName != 'INPUT' || /^(text|email|number|search|tel|url|password|checkbox|radio|submit)$/.test(e.type)) e.style.setProperty('visibility', 'hidden', 'important');
 		});
 	}
 	if (out.element) {

@@ -139,6 +139,24 @@ public class DocumentTests
         Assert.Contains("/CreationDate (D:20240506070809", body.Groups[1].Value);
     }
 
+    // a saved stream keeps its data unencoded, so its dictionary must not keep the /Filter of that save:
+    // a saved document appended to another one gives page contents that decode
+    [Fact]
+    public void ASavedDocumentAppendedToAnotherKeepsReadableContents()
+    {
+        Document source = CreateDocument();
+        source.Pages[0].AddElement(new TextElement(20, 20, "Saved before", source.AddFont(StdFontBaseFamily.Helvetica)));
+        source.Save();
+        Document target = new Document();
+        target.AddPage();
+        target.AppendDocument(source);
+        byte[] pdf = target.Save();
+
+        int exitCode;
+        string check = Run("qpdf", "--check", pdf, out exitCode);
+        Assert.True(exitCode == 0, check);
+    }
+
     [Fact]
     public void SavingADocumentWithoutPagesFails()
     {

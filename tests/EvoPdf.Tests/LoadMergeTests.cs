@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -178,6 +179,22 @@ public class LoadMergeTests : IDisposable
         document.AppendDocument(new Document(this.WritePdf("linked.pdf", objects)), 0, 1);
         string[] saved = Tools.Objects(document);
         Assert.Equal(1, Regex.Matches(string.Join("\n", saved), @"/Type /Page\n").Count);
+    }
+
+    // a field of a loaded form, asked for before the pages: its page, and its box measured from the top of that page
+    [Fact]
+    public void FieldsOfALoadedFormKnowTheirPage()
+    {
+        List<string> objects = Objects("Juliet", 1);
+        objects.Insert(objects.Count - 1, "<< /Type /Annot /Subtype /Widget /FT /Tx /T (name) /V (Jane) /Rect [100 600 300 630] /P 4 0 R >>");
+        objects[0] = "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [6 0 R] >> >>";
+        objects[3] = objects[3].Replace("/Contents 5 0 R", "/Contents 5 0 R /Annots [6 0 R]");
+        Document document = new Document(this.WritePdf("form.pdf", objects));
+        PdfFormField field = document.Form.Fields["name"];
+        PdfPage page = field.Page;
+        RectangleF box = field.BoundingRectangle;
+        Assert.Equal(0, document.Pages.IndexOf(page));
+        Assert.Equal(new RectangleF(100, 162, 200, 30), box);
     }
 
     [Fact]

@@ -140,6 +140,7 @@ namespace talvira {
 			filter_stream.Dispose();
 			buffer.Position = position;
 			buffer.SetLength(length);
+			if(IsDirty) {RemoveName("Filter");}
 		}
 		internal void SetBuffer(MemoryStream A_0){
 			if(A_0 == null) {

@@ -301,7 +301,7 @@ namespace talvira
 			this.initialized = false;
 		}
 
-		IRenderOptions IFormControl.tp() { return this.writer.Resolve(this.GetItem("P")) as IRenderOptions; }
+		IRenderOptions IFormControl.tp() { this.writer.Catalog().ᜨ(); return this.writer.Resolve(this.GetItem("P")) as IRenderOptions; }
 
 		bool IFormControl.tn() { return this.flatten; }
 
