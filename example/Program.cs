@@ -32,7 +32,9 @@ static class Program
             pdf = converter.ConvertHtml(Html, null);
         string htmlPdf = Path.Combine(outDir, "html-to-pdf.pdf");
         File.WriteAllBytes(htmlPdf, pdf);
-        Console.WriteLine("{0}: {1} page(s)", htmlPdf, new Document(htmlPdf).Pages.Count);
+        var converted = new Document(htmlPdf);
+        Console.WriteLine("{0}: {1} page(s)", htmlPdf, converted.Pages.Count);
+        converted.Close();
 
         // 2. A PDF built in code
         var doc = new Document();

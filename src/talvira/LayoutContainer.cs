@@ -20,6 +20,7 @@ namespace talvira {
         private IPdfGraphics graphics;
         private ContentBuffer section;
         private bool arranged;
+        private bool clipped;
         private bool disposed;
         private Document2 document;
         private LayoutContainer parentContainer;
@@ -555,6 +556,10 @@ namespace talvira {
             if (Section().GetLength() <= 0L && Section().GetChildren().Count <= 0) {
                 return ;
             }
+            if (clipped) {
+                return ;
+            }
+            clipped = true;
             float left = Options2().X;
             float top = Options2().Z;
             float width = Size().Width - Options2().X - Options2().Y;

@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -155,6 +157,26 @@ public class DocumentTests
         int exitCode;
         string check = Run("qpdf", "--check", pdf, out exitCode);
         Assert.True(exitCode == 0, check);
+    }
+
+    // a second save writes the objects of the first again: the image data once, the contents compressed once, one page clip
+    [Fact]
+    public void SavingTwiceWritesTheSameFile()
+    {
+        Document document = new Document();
+        PdfPage page = document.AddPage();
+        using (Bitmap photo = new Bitmap(40, 30, PixelFormat.Format24bppRgb))
+        {
+            page.AddElement(new ImageElement(20, 20, 40, 30, photo));
+            page.AddElement(new TextElement(20, 100, "Saved twice", document.AddFont(StdFontBaseFamily.Helvetica)));
+            byte[] first = document.Save();
+            byte[] second = document.Save();
+
+            Assert.Equal(first.Length, second.Length);
+            int exitCode;
+            string check = Run("qpdf", "--check", second, out exitCode);
+            Assert.True(exitCode == 0, check);
+        }
     }
 
     [Fact]

@@ -283,6 +283,7 @@ namespace talvira {
 				throw new Exception(ViewerPreferences.DecryptString("",11));
 			}
 			document = A_0.Root();
+			ciphers.Clear();
 			if(document.ᝁ() == 0) {
 				return;
 			}

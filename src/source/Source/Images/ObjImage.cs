@@ -311,6 +311,7 @@ namespace talvira
 
             WriteImageEntries(writer.Root());
 
+            buffer.SetLength(0L);
             if (SourceImage != null)
                 WriteEncodedImage(buffer, writer.Root());
             else if (imageCompressedData != null)
