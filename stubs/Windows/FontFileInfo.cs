@@ -1,5 +1,6 @@
-// Stand-in for the gdi32 font structures: OUTLINETEXTMETRICA (FontFileInfo) with its TEXTMETRICA (FontTableSet),
-// PANOSE (FontVersion) and ABC (GlyphAbcWidths), as GdiNative.GetOutlineTextMetrics and GetCharABCWidths fill them.
+// Stand-in for the gdi32 font structures: OUTLINETEXTMETRICA (FontFileInfo) with its TEXTMETRICA (FontTableSet) and
+// ABC (GlyphAbcWidths), as GdiNative.GetOutlineTextMetrics and GetCharABCWidths fill them; its PANOSE (FontVersion),
+// RECT and POINT are the ones of RecordSource (src/GalmeNix.HtmlConverter/Src/RendererProtocol.cs).
 // The ValueNN/FieldNN members follow the structure order; the named members are the same fields.
 using System.Runtime.InteropServices;
 
@@ -23,15 +24,15 @@ namespace talvira
 		public uint Value12;
 		public uint Value13;
 		public uint Value14;
-		public FontFileInfo.Box Value15;
+		public RecordSource.Box Value15;
 		public int Value16;
 		public int Value17;
 		public uint Value18;
 		public uint Value19;
-		public FontFileInfo.Point Value20;
-		public FontFileInfo.Point Value21;
-		public FontFileInfo.Point Value22;
-		public FontFileInfo.Point Value23;
+		public RecordSource.Point Value20;
+		public RecordSource.Point Value21;
+		public RecordSource.Point Value22;
+		public RecordSource.Point Value23;
 		public uint Value24;
 		public int Value25;
 		public int Value26;
@@ -55,7 +56,7 @@ namespace talvira
 		public uint LineGap { get { return this.Value12; } set { this.Value12 = value; } }
 		public uint CapEmHeight { get { return this.Value13; } set { this.Value13 = value; } }
 		public uint XHeight { get { return this.Value14; } set { this.Value14 = value; } }
-		public FontFileInfo.Box FontBox { get { return this.Value15; } set { this.Value15 = value; } }
+		public RecordSource.Box FontBox { get { return this.Value15; } set { this.Value15 = value; } }
 		public int MacAscent { get { return this.Value16; } set { this.Value16 = value; } }
 		public int MacDescent { get { return this.Value17; } set { this.Value17 = value; } }
 		public uint MacLineGap { get { return this.Value18; } set { this.Value18 = value; } }
@@ -63,32 +64,6 @@ namespace talvira
 		public int StrikeoutPosition { get { return this.Value25; } set { this.Value25 = value; } }
 		public int UnderscoreSize { get { return this.Value26; } set { this.Value26 = value; } }
 		public int UnderscorePosition { get { return this.Value27; } set { this.Value27 = value; } }
-
-		[StructLayout(LayoutKind.Sequential)]
-		internal struct Box
-		{
-			public int Left;
-			public int Top;
-			public int Right;
-			public int Bottom;
-
-			public static implicit operator FontFileInfo.Box(RecordSource.Box box)
-			{
-				return new FontFileInfo.Box { Left = box.Left, Top = box.Top, Right = box.Right, Bottom = box.Bottom };
-			}
-		}
-
-		[StructLayout(LayoutKind.Sequential)]
-		internal struct Point
-		{
-			public int X;
-			public int Y;
-
-			public static implicit operator FontFileInfo.Point(RecordSource.Point point)
-			{
-				return new FontFileInfo.Point { X = point.X, Y = point.Y };
-			}
-		}
 	}
 
 	[StructLayout(LayoutKind.Sequential)]
@@ -130,26 +105,6 @@ namespace talvira
 		public byte Italic { get { return this.Field15; } set { this.Field15 = value; } }
 		public byte PitchAndFamily { get { return this.Field18; } set { this.Field18 = value; } }
 		public byte CharSet { get { return this.Field19; } set { this.Field19 = value; } }
-	}
-
-	[StructLayout(LayoutKind.Sequential)]
-	internal struct FontVersion
-	{
-		public byte FamilyType;
-		public byte SerifStyle;
-		public byte Weight;
-		public byte Proportion;
-		public byte Contrast;
-		public byte StrokeVariation;
-		public byte ArmStyle;
-		public byte Letterform;
-		public byte Midline;
-		public byte XHeight;
-
-		public static implicit operator FontVersion(RecordSource.Panose panose)
-		{
-			return new FontVersion { FamilyType = panose.FamilyType, SerifStyle = panose.SerifStyle, Weight = panose.Weight, Proportion = panose.Proportion, Contrast = panose.Contrast, StrokeVariation = panose.StrokeVariation, ArmStyle = panose.ArmStyle, Letterform = panose.Letterform, Midline = panose.Midline, XHeight = panose.XHeight };
-		}
 	}
 
 	[StructLayout(LayoutKind.Sequential)]

@@ -120,7 +120,7 @@ namespace talvira
 			metrics.LineGap = (uint)Math.Max(0, GdiNative.Scale(face.TypoLineGap, scale));
 			metrics.CapEmHeight = (uint)Math.Max(0, GdiNative.Scale(face.CapHeight, scale));
 			metrics.XHeight = (uint)Math.Max(0, GdiNative.Scale(face.XHeight, scale));
-			FontFileInfo.Box box = default(FontFileInfo.Box);
+			RecordSource.Box box = default(RecordSource.Box);
 			box.Left = GdiNative.Scale(face.XMin, scale);
 			box.Top = GdiNative.Scale(face.YMax, scale);
 			box.Right = GdiNative.Scale(face.XMax, scale);

@@ -246,7 +246,7 @@ namespace talvira
 		public uint Value00;
 		public RecordSource.TextMetric Tables;
 		public byte Value02;
-		public RecordSource.Panose Value03;
+		public FontVersion Value03;
 		public uint Value04;
 		public uint Value05;
 		public int Value06;
@@ -302,20 +302,6 @@ namespace talvira
 			public byte Field19;
 		}
 
-		internal struct Panose
-		{
-			public byte FamilyType;
-			public byte SerifStyle;
-			public byte Weight;
-			public byte Proportion;
-			public byte Contrast;
-			public byte StrokeVariation;
-			public byte ArmStyle;
-			public byte Letterform;
-			public byte Midline;
-			public byte XHeight;
-		}
-
 		internal struct Box
 		{
 			public int Left;
@@ -329,5 +315,20 @@ namespace talvira
 			public int X;
 			public int Y;
 		}
+	}
+
+	//PANOSE, of a web font (RecordSource) and of a system font (FontFileInfo)
+	internal struct FontVersion
+	{
+		public byte FamilyType;
+		public byte SerifStyle;
+		public byte Weight;
+		public byte Proportion;
+		public byte Contrast;
+		public byte StrokeVariation;
+		public byte ArmStyle;
+		public byte Letterform;
+		public byte Midline;
+		public byte XHeight;
 	}
 }
