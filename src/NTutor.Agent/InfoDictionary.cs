@@ -1,70 +1,22 @@
 using System;
-using System.Collections;
 
 namespace talvira
 {
-	internal class InfoDictionary
+	internal class InfoDictionary : GroupIndex<TileGroup, Tile>
 	{
-		private ArrayList groups = new ArrayList();
-
-		public void ᜂ(TileGroup group)
+		protected override Tile[] ItemsOf(TileGroup group)
 		{
-			this.groups.Add(group);
+			return group.Tiles();
 		}
 
-		public int ᜂ()
+		protected override bool Matches(Tile item, int index, double x, double y, double width, double height)
 		{
-			return this.groups.Count;
-		}
-
-		public int Count()
-		{
-			return this.groups.Count;
-		}
-
-		public Tile[] ᜃ()
-		{
-			ArrayList all = new ArrayList();
-			foreach (TileGroup group in this.groups)
-			{
-				all.AddRange(group.Tiles());
-			}
-			Tile[] array = new Tile[all.Count];
-			all.CopyTo(array);
-			return array;
+			return item.Index() == index && item.Intersects(x, y, width, height);
 		}
 
 		public Tile[] GetTiles()
 		{
 			return this.ᜃ();
-		}
-
-		public Tile[] ᜂ(int index, double x, double y, double width, double height)
-		{
-			ArrayList found = new ArrayList();
-			foreach (TileGroup group in this.groups)
-			{
-				foreach (Tile item in group.Tiles())
-				{
-					if (item.Index() == index && item.Intersects(x, y, width, height))
-					{
-						found.Add(item);
-					}
-				}
-			}
-			Tile[] array = new Tile[found.Count];
-			found.CopyTo(array);
-			return array;
-		}
-
-		public Tile[] Find(int index, double x, double y, double width, double height)
-		{
-			return this.ᜂ(index, x, y, width, height);
-		}
-
-		public Tile[] FindInRect(int index, double x, double y, double width, double height)
-		{
-			return this.ᜂ(index, x, y, width, height);
 		}
 
 		public Tile[] FindTiles(int index, double x, double y, double width, double height)
@@ -73,11 +25,6 @@ namespace talvira
 		}
 
 		public Tile[] GetTiles(int index, double x, double y, double width, double height)
-		{
-			return this.ᜂ(index, x, y, width, height);
-		}
-
-		public Tile[] Query(int index, double x, double y, double width, double height)
 		{
 			return this.ᜂ(index, x, y, width, height);
 		}
