@@ -7,12 +7,20 @@ namespace talvira
 	{
 		internal static void Update(ref long checksum, byte[] buffer, int offset, int length)
 		{
+			const long modulus = 65521;
 			long a = checksum & 0xFFFF;
 			long b = (checksum >> 16) & 0xFFFF;
-			for (int i = offset; i < offset + length; i++)
+			int end = offset + length;
+			while (offset < end)
 			{
-				a = (a + buffer[i]) % 65521;
-				b = (b + a) % 65521;
+				int block = System.Math.Min(end - offset, 3800);
+				for (int i = 0; i < block; i++)
+				{
+					a += buffer[offset++];
+					b += a;
+				}
+				a %= modulus;
+				b %= modulus;
 			}
 			checksum = (b << 16) | a;
 		}

@@ -14,8 +14,7 @@ namespace talvira
 		private LineWeight level;
 		private bool noHeader;
 		private bool headerWritten;
-		private uint adlerA = 1;
-		private uint adlerB;
+		private long checksum = 1;
 
 		public DeflateTransform(Stream output, LineWeight level, bool noHeader)
 		{
@@ -41,7 +40,7 @@ namespace talvira
 			if (count > 0)
 			{
 				this.deflater.Write(data, offset, count);
-				this.UpdateChecksum(data, offset, count);
+				Adler32.Update(ref this.checksum, data, offset, count);
 			}
 			if (!finish)
 			{
@@ -60,11 +59,10 @@ namespace talvira
 			}
 			if (!this.noHeader)
 			{
-				uint checksum = (this.adlerB << 16) | this.adlerA;
-				this.output.WriteByte((byte)(checksum >> 24));
-				this.output.WriteByte((byte)(checksum >> 16));
-				this.output.WriteByte((byte)(checksum >> 8));
-				this.output.WriteByte((byte)checksum);
+				this.output.WriteByte((byte)(this.checksum >> 24));
+				this.output.WriteByte((byte)(this.checksum >> 16));
+				this.output.WriteByte((byte)(this.checksum >> 8));
+				this.output.WriteByte((byte)this.checksum);
 			}
 			this.output.Flush();
 		}
@@ -85,7 +83,7 @@ namespace talvira
 		private void WriteHeader()
 		{
 			int flags;
-			if (this.level == LineWeight.Level0 || (int)this.level <= (int)LineWeight.Level2)
+			if ((int)this.level <= (int)LineWeight.Level2)
 			{
 				flags = 0;
 			}
@@ -103,27 +101,6 @@ namespace talvira
 			this.output.WriteByte((byte)cmf);
 			this.output.WriteByte((byte)flg);
 			this.headerWritten = true;
-		}
-
-		private void UpdateChecksum(byte[] data, int offset, int count)
-		{
-			const uint modulus = 65521;
-			uint a = this.adlerA;
-			uint b = this.adlerB;
-			int end = offset + count;
-			while (offset < end)
-			{
-				int block = Math.Min(end - offset, 3800);
-				for (int i = 0; i < block; i++)
-				{
-					a += data[offset++];
-					b += a;
-				}
-				a %= modulus;
-				b %= modulus;
-			}
-			this.adlerA = a;
-			this.adlerB = b;
 		}
 	}
 }
