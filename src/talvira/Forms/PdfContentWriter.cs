@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Drawing;
-using System.Text;
 
 namespace talvira
 {
@@ -14,41 +12,9 @@ namespace talvira
 
 		protected override void WriteTo(Document2 document)
 		{
-			if (Painter != null)
-			{
-				if (!((Action as SynchronizedFont).GetGlyphFont() is EmbeddedFont))
-				{
-					Painter.ApplyFont(Action);
-				}
-				else
-				{
-					FontBase defaultFont = Painter.GetDefaultFont();
-					if (defaultFont != null)
-					{
-						SynchronizedFont fieldFont = new SynchronizedFont(defaultFont);
-						fieldFont.Size = Action.Size;
-						fieldFont.IsItalic = Action.IsItalic;
-						fieldFont.IsBold = Action.IsBold;
-						fieldFont.IsVertical = Action.IsVertical;
-						Action = fieldFont;
-					}
-				}
-			}
-
-			if (GetPage().Style != default(ResizeMode))
-				DrawMarker(GetDocument().Metadata());
-			else
-				DrawElement(GetDocument().Metadata());
-
-			StringBuilder asStr = new StringBuilder();
-			ContentStreamWriter pdfText = GetDocument().Metadata() as ContentStreamWriter;
-			IPdfWriterOptions options = pdfText.CreateLayoutContext();
-			pdfText.WriteElement(options, GetPage().HoverState, asStr);
-			pdfText.WriteObjectContent(Action, asStr);
-			Add("DA", new TextString(asStr.ToString()));
-
-			if (ReadOnly)
-				Array.Sort(Items, Comparer.Default);
+			UseFormFont();
+			ContentStreamWriter pdfText;
+			IPdfWriterOptions options = WriteDefaultAppearance(out pdfText);
 
 			if (CanResolve())
 			{

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Drawing;
+using System.Text;
 using EvoPdf;
 
 namespace talvira
@@ -129,6 +131,57 @@ namespace talvira
     public bool GetCommitOnSelectionChanged() { return Required; }
 
     public void SetCommitOnSelectionChanged(bool value) { Required = value; }
+
+    #endregion
+
+    #region Render
+
+    //the font of the field: an embedded font is replaced by the form's default font with its size and style
+    protected void UseFormFont()
+    {
+      if (Painter != null)
+      {
+        if (!((Action as SynchronizedFont).GetGlyphFont() is EmbeddedFont))
+        {
+          Painter.ApplyFont(Action);
+        }
+        else
+        {
+          FontBase defaultFont = Painter.GetDefaultFont();
+          if (defaultFont != null)
+          {
+            SynchronizedFont fieldFont = new SynchronizedFont(defaultFont);
+            fieldFont.Size = Action.Size;
+            fieldFont.IsItalic = Action.IsItalic;
+            fieldFont.IsBold = Action.IsBold;
+            fieldFont.IsEmbedded = Action.IsEmbedded;
+            fieldFont.IsVertical = Action.IsVertical;
+            Action = fieldFont;
+          }
+        }
+      }
+    }
+
+    //draws the field's border and background and writes its default appearance (/DA); the options draw its text
+    protected IPdfWriterOptions WriteDefaultAppearance(out ContentStreamWriter pdfText)
+    {
+      if (GetPage().Style != default(ResizeMode))
+        DrawMarker(GetDocument().Metadata());
+      else
+        DrawElement(GetDocument().Metadata());
+
+      StringBuilder asStr = new StringBuilder();
+      pdfText = GetDocument().Metadata() as ContentStreamWriter;
+      IPdfWriterOptions options = pdfText.CreateLayoutContext();
+      pdfText.WriteElement(options, GetPage().HoverState, asStr);
+      pdfText.WriteObjectContent(Action, asStr);
+      Add("DA", new TextString(asStr.ToString()));
+
+      if (ReadOnly)
+        Array.Sort(Items, Comparer.Default);
+
+      return options;
+    }
 
     #endregion
 

@@ -46,27 +46,7 @@ namespace talvira
 
     protected override void WriteTo(Document2 document)
     {
-      if (Painter != null)
-      {
-        if (!((Action as SynchronizedFont).GetGlyphFont() is EmbeddedFont))
-        {
-          Painter.ApplyFont(Action);
-        }
-        else
-        {
-          FontBase defaultFont = Painter.GetDefaultFont();
-          if (defaultFont != null)
-          {
-            SynchronizedFont fieldFont = new SynchronizedFont(defaultFont);
-            fieldFont.Size = Action.Size;
-            fieldFont.IsItalic = Action.IsItalic;
-            fieldFont.IsBold = Action.IsBold;
-            fieldFont.IsEmbedded = Action.IsEmbedded;
-            fieldFont.IsVertical = Action.IsVertical;
-            Action = fieldFont;
-          }
-        }
-      }
+      UseFormFont();
 
       string text = Items.Length == 0 ? string.Empty : Items[0];
 
@@ -76,20 +56,8 @@ namespace talvira
       if (GetHeading() == null || GetHeading().Length == 0)
         HasName(text);
 
-      if (GetPage().Style != default(ResizeMode))
-        DrawMarker(GetDocument().Metadata());
-      else
-        DrawElement(GetDocument().Metadata());
-
-      StringBuilder asStr = new StringBuilder();
-      ContentStreamWriter pdfText = GetDocument().Metadata() as ContentStreamWriter;
-      IPdfWriterOptions options = pdfText.CreateLayoutContext();
-      pdfText.WriteElement(options, GetPage().HoverState, asStr);
-      pdfText.WriteObjectContent(Action, asStr);
-      Add("DA", new TextString(asStr.ToString()));
-
-      if (ReadOnly)
-        Array.Sort(Items, Comparer.Default);
+      ContentStreamWriter pdfText;
+      IPdfWriterOptions options = WriteDefaultAppearance(out pdfText);
 
       if (CanResolve())
       {
