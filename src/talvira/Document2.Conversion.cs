@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 
 namespace talvira
@@ -8,7 +9,7 @@ namespace talvira
 		private const string EvaluationWatermark = "This output was made in evaluation mode.";
 
 		private VersionCheck license;
-		private bool watermarkStamped;
+		private readonly HashSet<ContentStreamWriter> watermarkedPages = new HashSet<ContentStreamWriter>();
 		private SizeF pageSize = new SizeF(595f, 842f);
 		private ToggleState pageOrientation = ToggleState.Off;
 		private Vector4 pageMargins;
@@ -48,19 +49,18 @@ namespace talvira
 			this.ln(license);
 		}
 
-		//without a verified licence every page carries the evaluation watermark; it is drawn once, when the document is first saved
+		//without a verified licence every page carries the evaluation watermark; each save draws it on the pages that do not carry it yet
 		internal void StampWatermark()
 		{
-			if (this.watermarkStamped || !this.ᝌ().IsEvaluation())
+			if (!this.ᝌ().IsEvaluation())
 			{
 				return;
 			}
-			this.watermarkStamped = true;
 			IPageCollection pages = this.lu();
 			for (int i = 0; i < pages.Count; i++)
 			{
 				ContentStreamWriter writer = pages.GetPageAt(i).Metadata() as ContentStreamWriter;
-				if (writer != null)
+				if (writer != null && this.watermarkedPages.Add(writer))
 				{
 					writer.DrawWatermark(EvaluationWatermark, this.lt());
 				}

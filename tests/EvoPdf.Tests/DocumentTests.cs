@@ -179,6 +179,18 @@ public class DocumentTests
         }
     }
 
+    // without a licence key each save stamps the pages added since the last one, and no page twice
+    [Fact]
+    public void EverySavedPageCarriesTheEvaluationWatermarkOnce()
+    {
+        Document document = new Document();
+        document.AddPage();
+        document.Save();
+        document.AddPage();
+        string objects = string.Join("\n", Tools.Objects(document));
+        Assert.Equal(2, Regex.Matches(objects, @"\(This output was made in evaluation mode\.\)").Count);
+    }
+
     [Fact]
     public void SavingADocumentWithoutPagesFails()
     {
