@@ -25,7 +25,7 @@ public class PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 19));
+                throw new PdfDocumentException("Could not set the action of the form field. The action must not be null.");
             }
         }
     }
@@ -47,7 +47,7 @@ public class PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 6));
+                throw new PdfDocumentException("Could not set the name of the form field. The name must not be null.");
             }
         }
     }
@@ -69,7 +69,7 @@ public class PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 3));
+                throw new PdfDocumentException("Could not set the value of the form field.");
             }
         }
     }
@@ -91,7 +91,7 @@ public class PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 4));
+                throw new PdfDocumentException("Could not set the default value of the form field.");
             }
         }
     }
@@ -113,7 +113,7 @@ public class PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 2));
+                throw new PdfDocumentException("Could not set the ReadOnly property of the form field.");
             }
         }
     }
@@ -135,7 +135,7 @@ public class PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 17));
+                throw new PdfDocumentException("Could not set the Required property of the form field.");
             }
         }
     }
@@ -157,7 +157,7 @@ public class PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 11));
+                throw new PdfDocumentException("Could not set the Export property of the form field.");
             }
         }
     }
@@ -179,7 +179,7 @@ public class PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 19));
+                throw new PdfDocumentException("Could not set the tooltip of the form field.");
             }
         }
     }
@@ -201,7 +201,7 @@ public class PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 15));
+                throw new PdfDocumentException("Could not set the style of the form field. The style must not be null.");
             }
         }
     }
@@ -223,7 +223,7 @@ public class PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 12));
+                throw new PdfDocumentException("Could not set the bounding rectangle of the form field.");
             }
         }
     }
@@ -249,7 +249,7 @@ public class PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 18));
+                throw new PdfDocumentException("Could not get the page of the form field.");
             }
             return result;
         }
@@ -272,7 +272,7 @@ public class PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 19));
+                throw new PdfDocumentException("Could not set the Flatten property of the form field.");
             }
         }
     }

@@ -13,7 +13,7 @@ namespace EvoPdf
 		{
 			if (style == null)
 			{
-				throw new PdfDocumentException(ViewerPreferences.DecryptString("木ঢ늨睪瞎玼Ṑ୘潺ꥬഈ譸", 2));
+				throw new PdfDocumentException("Could not get the form field style.");
 			}
 			return new PdfFormFieldStyle
 			{

@@ -28,7 +28,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("絊竜轜젝ஞ磠敢载翤覦編蠪묬霮", 19), new object[0]));
+					throw new PdfDocumentException(string.Format("Could not get the form field at the given index. The index is out of range.", new object[0]));
 				}
 				if (formControl == null)
 				{
@@ -53,7 +53,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("絊竜轜젝ஞ磠敟载翊覤緪蠖묖霰", 16), new object[0]));
+					throw new PdfDocumentException(string.Format("Could not get the form field with the given name. The name must not be empty.", new object[0]));
 				}
 				if (formControl == null)
 				{
@@ -75,7 +75,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("絋竝轞젋ஈ磞敡载翜覡緔蠳묜", 16), new object[0]));
+				throw new PdfDocumentException(string.Format("Could not remove the form field from the form.", new object[0]));
 			}
 		}
 
@@ -93,7 +93,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("絋竝轞젋ஈ磔敪载翜覃緩蠦묊霴", 6), new object[0]));
+				throw new PdfDocumentException(string.Format("Could not add the form field to the form.", new object[0]));
 			}
 		}
 
@@ -112,7 +112,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("絊竜轛젚ஞ磞敡载翔覡緛蠴묞霴Ē掅捩眯胙橧", 10));
+					throw new PdfDocumentException("Could not enumerate the form fields.");
 				}
 			}
 
@@ -125,7 +125,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("絊竝轟젍ⱷम翓褀蜛羷郶", 19));
+					throw new PdfDocumentException("Could not move to the next form field.");
 				}
 				return result;
 			}
@@ -138,7 +138,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("絊竜轛젚ஞ磔敡载翖覀", 19));
+					throw new PdfDocumentException("Could not reset the form fields enumerator.");
 				}
 			}
 
@@ -153,7 +153,7 @@ namespace EvoPdf
 					}
 					catch
 					{
-						throw new PdfDocumentException(ViewerPreferences.DecryptString("絊竜轚젎户मח褆蜎羕俽", 18));
+						throw new PdfDocumentException("Could not get the current form field.");
 					}
 					return result;
 				}
