@@ -55,7 +55,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: Can't create PdfFormFieldStyle", 6)));
+				throw new PdfDocumentException(String.Format("Could not create the form field style."));
 			}
 			if (fieldStyle == null)
 				return null;
@@ -76,7 +76,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: Can't create form check box", 16)));
+				throw new PdfDocumentException(String.Format("Could not add the form check box to the page. The page must not be null."));
 			}
 			if (pdfCheckBox == null)
 				return null;
@@ -99,7 +99,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: Can't create form list box", 16)));
+				throw new PdfDocumentException(String.Format("Could not add the form list box to the page. The page, the items and the font must not be null."));
 			}
 			if (pdfListBox == null)
 				return null;
@@ -122,7 +122,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: Can't create form button", 13)));
+				throw new PdfDocumentException(String.Format("Could not add the form button to the page. The page and the font must not be null."));
 			}
 			if (pdfButton == null)
 				return null;
@@ -145,7 +145,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: Can't create form text box", 3)));
+				throw new PdfDocumentException(String.Format("Could not add the form text box to the page. The page, the text and the font must not be null."));
 			}
 			if (pdfTextBox == null)
 				return null;
@@ -168,7 +168,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: Can't create form combo box", 3)));
+				throw new PdfDocumentException(String.Format("Could not add the form combo box to the page. The page, the items and the font must not be null."));
 			}
 			if (pdfComboBox == null)
 				return null;
@@ -188,7 +188,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: Can't create form radio buttons", 9)));
+				throw new PdfDocumentException(String.Format("Could not add the form radio buttons group to the page. The page must not be null."));
 			}
 			if (pdfRadioButtons == null)
 				return null;
@@ -206,7 +206,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("Error: Can't flatten the form fields", 8)));
+				throw new PdfDocumentException(String.Format("Could not flatten the form fields."));
 			}
 		}
 	}
