@@ -29,7 +29,7 @@ namespace EvoPdf
         {
             if (nativeObject == null)
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 1));
+                throw new PdfDocumentException("Could not create the form list box.");
             }
             else
             {
@@ -61,7 +61,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 8));
+                    throw new PdfDocumentException("Could not get the font of the list box.");
                 }
             }
             set
@@ -72,7 +72,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 4));
+                    throw new PdfDocumentException("Could not set the font of the list box. The font must not be null.");
                 }
             }
         }
@@ -91,7 +91,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 17));
+                    throw new PdfDocumentException("Could not set the AllowMultiSelect property of the list box.");
                 }
             }
         }
@@ -110,7 +110,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 7));
+                    throw new PdfDocumentException("Could not set the SortItems property of the list box.");
                 }
             }
         }
@@ -129,7 +129,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 5));
+                    throw new PdfDocumentException("Could not set the SpellChecking property of the list box.");
                 }
             }
         }
@@ -148,7 +148,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 19));
+                    throw new PdfDocumentException("Could not set the CommitOnSelectionChanged property of the list box.");
                 }
             }
         }
@@ -203,7 +203,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 19));
+                    throw new PdfDocumentException("Could not set the bounding rectangle of the radio button.");
                 }
             }
         }
@@ -231,7 +231,7 @@ namespace EvoPdf
         {
             if (nativeObject == null)
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 9));
+                throw new PdfDocumentException("Could not create the form radio buttons group.");
             }
             else
             {
@@ -249,7 +249,7 @@ namespace EvoPdf
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 1));
+                throw new PdfDocumentException("Could not add the radio button to the group. The radio button name must not be null.");
             }
         }
 
@@ -261,7 +261,7 @@ namespace EvoPdf
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 19));
+                throw new PdfDocumentException("Could not add the radio button to the group. The radio button name and the page must not be null.");
             }
         }
 
@@ -273,7 +273,7 @@ namespace EvoPdf
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 14));
+                throw new PdfDocumentException("Could not check the radio button at the given index. The index is out of range.");
             }
         }
 
@@ -285,7 +285,7 @@ namespace EvoPdf
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 17));
+                throw new PdfDocumentException("Could not check the radio button with the given name.");
             }
         }
 
@@ -297,7 +297,7 @@ namespace EvoPdf
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 16));
+                throw new PdfDocumentException("Could not check the radio button. The radio button must not be null and must belong to this group.");
             }
         }
 
@@ -323,7 +323,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 2));
+                    throw new PdfDocumentException("Could not get the radio button at the given index. The index is out of range.");
                 }
             }
         }
@@ -338,7 +338,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 9));
+                    throw new PdfDocumentException("Could not get the radio button with the given name.");
                 }
             }
         }

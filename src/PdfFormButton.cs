@@ -16,7 +16,7 @@ public class PdfFormButton : PdfFormField
     {
         if (mPdfFormButton == null)
         {
-            throw new PdfDocumentException(ViewerPreferences.DecryptString("", 6));
+            throw new PdfDocumentException("Could not create the form button.");
         }
         return new PdfFormButton(mPdfFormButton, mDocument);
     }
@@ -38,7 +38,7 @@ public class PdfFormButton : PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 19));
+                throw new PdfDocumentException("Could not set the text of the button.");
             }
         }
     }
@@ -56,7 +56,7 @@ public class PdfFormButton : PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 5));
+                throw new PdfDocumentException("Could not get the font of the button.");
             }
         }
         set
@@ -67,7 +67,7 @@ public class PdfFormButton : PdfFormField
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 11));
+                throw new PdfDocumentException("Could not set the font of the button. The font must not be null.");
             }
         }
     }

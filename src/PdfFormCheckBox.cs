@@ -16,7 +16,7 @@ public class PdfFormCheckBox : PdfFormField
     {
         if (mPdfFormCheckBox == null)
         {
-            throw new PdfDocumentException(ViewerPreferences.DecryptString("", 1));
+            throw new PdfDocumentException("Could not create the form check box.");
         }
         return new PdfFormCheckBox(mPdfFormCheckBox, mDocument);
     }

@@ -21,7 +21,7 @@ namespace EvoPdf
         {
             if (field == null)
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", 11));
+                throw new PdfDocumentException("Could not create the form text box.");
             }
             return new PdfFormTextBox(field, document);
         }
@@ -41,7 +41,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 16));
+                    throw new PdfDocumentException("Could not set the text of the text box. The text must not be null.");
                 }
             }
         }
@@ -59,7 +59,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 12));
+                    throw new PdfDocumentException("Could not get the font of the text box.");
                 }
             }
             set
@@ -70,7 +70,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 17));
+                    throw new PdfDocumentException("Could not set the font of the text box. The font must not be null.");
                 }
             }
         }
@@ -89,7 +89,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 8));
+                    throw new PdfDocumentException("Could not set the IsMultiLine property of the text box.");
                 }
             }
         }
@@ -108,7 +108,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 12));
+                    throw new PdfDocumentException("Could not set the IsPassword property of the text box.");
                 }
             }
         }
@@ -127,7 +127,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("", 9));
+                    throw new PdfDocumentException("Could not set the MaxLength property of the text box. The maximum length must not be negative.");
                 }
             }
         }

@@ -13,7 +13,7 @@ namespace EvoPdf
 		{
 			if (field == null)
 			{
-				throw new PdfDocumentException(ViewerPreferences.DecryptString("ê­³鼍봑鍗ꍱ芷놵⅌钖ᵜ騜롎玠찒蛦ꞈ謊왜⃖⍖覴궊鍄Ꚓ苌", 7));
+				throw new PdfDocumentException("Could not create the form combo box.");
 			}
 			return new PdfFormComboBox(field, document);
 		}
@@ -32,7 +32,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("ěꭿ鼡봕鍅", 11));
+					throw new PdfDocumentException("Could not set the Editable property of the combo box.");
 				}
 			}
 		}
@@ -60,7 +60,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("ě꭯鼂봅鍗ꍱ苐놃⅁钖邷騙샣独읓蜩ꜧ薻廒", 11));
+					throw new PdfDocumentException("Could not get the font of the combo box.");
 				}
 				return result;
 			}
@@ -72,7 +72,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 0));
+					throw new PdfDocumentException("Could not set the font of the combo box. The font must not be null.");
 				}
 			}
 		}
@@ -91,7 +91,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 14));
+					throw new PdfDocumentException("Could not set the AllowMultiSelect property of the combo box.");
 				}
 			}
 		}
@@ -110,7 +110,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 10));
+					throw new PdfDocumentException("Could not set the SortItems property of the combo box.");
 				}
 			}
 		}
@@ -129,7 +129,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 18));
+					throw new PdfDocumentException("Could not set the SpellChecking property of the combo box.");
 				}
 			}
 		}
@@ -148,7 +148,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 8));
+					throw new PdfDocumentException("Could not set the CommitOnSelectionChanged property of the combo box.");
 				}
 			}
 		}
