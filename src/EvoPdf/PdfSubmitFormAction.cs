@@ -31,7 +31,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(ViewerPreferences.DecryptString("", errorContext));
+				throw new PdfDocumentException("Could not create the submit form action.");
 			}
 		}
 		#endregion
@@ -58,7 +58,7 @@ namespace EvoPdf
 					}
 					catch
 					{
-						throw new PdfDocumentException(ViewerPreferences.DecryptString("", errorContext));
+						throw new PdfDocumentException("Could not set the URL of the submit form action.");
 					}
 				}
 				else
@@ -69,7 +69,7 @@ namespace EvoPdf
 					}
 					catch
 					{
-						throw new PdfDocumentException(ViewerPreferences.DecryptString("", errorContext));
+						throw new PdfDocumentException("Could not set the URL of the submit form action.");
 					}
 				}
 			}
@@ -93,7 +93,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", errorContext));
+					throw new PdfDocumentException("Could not set the Flags property of the submit form action.");
 				}
 			}
 		}
@@ -117,7 +117,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", errorContext));
+					throw new PdfDocumentException("Could not set the IncludeFields property of the submit form action.");
 				}
 			}
 		}
@@ -142,7 +142,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", errorContext));
+					throw new PdfDocumentException("Could not get the fields of the submit form action.");
 				}
 			}
 			set
@@ -169,7 +169,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", errorContext));
+					throw new PdfDocumentException("Could not set the fields of the submit form action. The fields must not be null.");
 				}
 			}
 		}
@@ -183,7 +183,7 @@ namespace EvoPdf
 		{
 			int errorContext = 14;
 			if (A_0 == null)
-				throw new PdfDocumentException(ViewerPreferences.DecryptString("", errorContext));
+				throw new PdfDocumentException("Could not get the submit form action. The action is null.");
 			PdfSubmitFormAction result = new PdfSubmitFormAction();
 			result.NativeAction = A_0;
 			result.nativeAction = A_0;

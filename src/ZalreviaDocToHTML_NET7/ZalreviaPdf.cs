@@ -35,7 +35,7 @@ namespace EvoPdf
             int methodId = 6;
 
             if (goToDestination == null)
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("ˇˇ¯ž˘ÿ", methodId));
+                throw new PdfDocumentException("Could not create the GoTo action. The destination must not be null.");
 
             try
             {
@@ -44,7 +44,7 @@ namespace EvoPdf
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("Àƈ·ƉŸƈ·Ũ", methodId));
+                throw new PdfDocumentException("Could not create the GoTo action.");
             }
             this.document = goToDestination.DestPage.Document;
         }
@@ -68,7 +68,7 @@ namespace EvoPdf
                     }
                     catch
                     {
-                        throw new PdfDocumentException(ViewerPreferences.DecryptString("ȊȑȔȃżȞљȚȌȎ˺", methodId));
+                        throw new PdfDocumentException("Could not get the destination of the GoTo action.");
                     }
                 }
                 else
@@ -79,7 +79,7 @@ namespace EvoPdf
                 int methodId = 7;
 
                 if (value == null)
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("ȶȵȣȃȴȕș", methodId));
+                    throw new PdfDocumentException("Could not set the destination of the GoTo action. The destination must not be null.");
                 if (this.NativeAction != null)
                 {
                     try
@@ -88,7 +88,7 @@ namespace EvoPdf
                     }
                     catch
                     {
-                        throw new PdfDocumentException(ViewerPreferences.DecryptString("ɅɐɉɊɗɐ¿ɠɗɒɑɗɖ", methodId));
+                        throw new PdfDocumentException("Could not set the destination of the GoTo action.");
                     }
                 }
                 else
@@ -100,7 +100,7 @@ namespace EvoPdf
                     }
                     catch
                     {
-                        throw new PdfDocumentException(ViewerPreferences.DecryptString("ȭȸȶȁɠȭȶȤȷȲɀ¿țȬưƢƥŰƠƩƯưŤ", methodId));
+                        throw new PdfDocumentException("Could not create the GoTo action.");
                     }
                     this.document = value.DestPage.ParentDocument;
                     try
@@ -109,7 +109,7 @@ namespace EvoPdf
                     }
                     catch
                     {
-                        throw new PdfDocumentException(ViewerPreferences.DecryptString("ɅɐɉɊɗɐ¿ɠɗɒɑɗɖ", methodId));
+                        throw new PdfDocumentException("Could not set the destination of the GoTo action.");
                     }
                 }
             }
@@ -156,7 +156,7 @@ namespace EvoPdf
             int methodId = 10;
 
             if (javaScript == null)
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("'99", methodId));
+                throw new PdfDocumentException("Could not create the JavaScript action. The JavaScript code must not be null.");
             try
             {
                 this.NativeScript = Document2.lm(javaScript);
@@ -164,7 +164,7 @@ namespace EvoPdf
             }
             catch
             {
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("'99", methodId));
+                throw new PdfDocumentException("Could not create the JavaScript action.");
             }
         }
         #endregion
@@ -184,7 +184,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("SHH", methodId));
+                    throw new PdfDocumentException("Could not get the JavaScript code of the JavaScript action.");
                 }
             }
             set
@@ -197,7 +197,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("ŻaaȳȨȳȘȻ[[\u009EŸ\u009C", methodId));
+                    throw new PdfDocumentException("Could not set the JavaScript code of the JavaScript action.");
                 }
             }
         }

@@ -22,7 +22,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(ViewerPreferences.DecryptString("", 0));
+				throw new PdfDocumentException("Could not create the reset form action.");
 			}
 		}
 
@@ -36,7 +36,7 @@ namespace EvoPdf
 			{
                	return new PdfResetFormAction(){nativeForm = A_0, nativeAction = A_0};
 			}
-            throw new PdfDocumentException(ViewerPreferences.DecryptString("", 11));			
+            throw new PdfDocumentException("Could not get the reset form action. The action is null.");			
 		}
 
 		/// <summary>
@@ -56,7 +56,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 9));
+					throw new PdfDocumentException("Could not set the IncludeFields property of the reset form action.");
 				}
 			}
 		}
@@ -82,7 +82,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 6));
+					throw new PdfDocumentException("Could not get the fields of the reset form action.");
 				} 
 				return fields;
 			}
@@ -107,7 +107,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 18));
+					throw new PdfDocumentException("Could not set the fields of the reset form action. The fields must not be null.");
 				}
 			}
 		}
