@@ -20,7 +20,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 16));
+					throw new PdfDocumentException("Could not create the enumerator over the document fonts.");
 				}
 			}
 			public bool MoveNext()
@@ -31,7 +31,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 4));
+					throw new PdfDocumentException("Could not move to the next font of the document fonts.");
 				}
 			}
 			public void Reset()
@@ -42,7 +42,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", 10));
+					throw new PdfDocumentException("Could not reset the enumerator over the document fonts.");
 				}
 			}
 
@@ -57,7 +57,7 @@ namespace EvoPdf
 					}
 					catch
 					{
-						throw new PdfDocumentException(ViewerPreferences.DecryptString("", 14));
+						throw new PdfDocumentException("Could not get the current font of the document fonts.");
 					}
 				}
 			}
@@ -99,7 +99,7 @@ namespace EvoPdf
 				}
 				catch (System.Exception exception)
 				{
-					throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 16), exception.Message));
+					throw new PdfDocumentException(string.Format("Could not get the document font at the given index. {0}", exception.Message));
 				}
 				if (dwVar == null)
 				{
@@ -138,7 +138,7 @@ namespace EvoPdf
 			}
 			catch (System.Exception exception)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 14), exception.Message));
+				throw new PdfDocumentException(string.Format("Could not add the system font to the document. {0}", exception.Message));
 			}
 			return PdfFont.FromNative(dwVar);
 		}
@@ -157,7 +157,7 @@ namespace EvoPdf
 			}
 			catch (System.Exception exception)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 1), exception.Message));
+				throw new PdfDocumentException(string.Format("Could not add the font from the file. {0}", exception.Message));
 			}
 			return PdfFont.FromNative(dwVar);
 		}
@@ -178,7 +178,7 @@ namespace EvoPdf
 			}
 			catch (System.Exception exception)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 5), exception.Message));
+				throw new PdfDocumentException(string.Format("Could not add the font from the file with the given size and style. {0}", exception.Message));
 			}
 			return PdfFont.FromNative(dwVar);
 		}
@@ -197,7 +197,7 @@ namespace EvoPdf
 			}
 			catch (System.Exception exception)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 19), exception.Message));
+				throw new PdfDocumentException(string.Format("Could not add the font from the byte array. {0}", exception.Message));
 			}
 			return PdfFont.FromNative(dwVar);
 		}
@@ -219,7 +219,7 @@ namespace EvoPdf
 			}
 			catch (System.Exception exception)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 10), exception.Message));
+				throw new PdfDocumentException(string.Format("Could not add the font from the byte array with the given size and style. {0}", exception.Message));
 			}
 			return PdfFont.FromNative(dwVar);
 		}
@@ -238,7 +238,7 @@ namespace EvoPdf
 			}
 			catch (System.Exception exception)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 2), exception.Message));
+				throw new PdfDocumentException(string.Format("Could not add the standard font to the document. {0}", exception.Message));
 			}
 			return PdfFont.FromNative(dwVar);
 		}
@@ -257,7 +257,7 @@ namespace EvoPdf
 			}
 			catch (System.Exception exception)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 6), exception.Message));
+				throw new PdfDocumentException(string.Format("Could not add the standard CJK font to the document. {0}", exception.Message));
 			}
 			return PdfFont.FromNative(dwVar);
 		}
@@ -271,7 +271,7 @@ namespace EvoPdf
 			}
 			catch (System.Exception exception)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 15), exception.Message));
+				throw new PdfDocumentException(string.Format("Could not add the PDF font to the document. {0}", exception.Message));
 			}
 			return PdfFont.FromNative(dwVar);
 		}
@@ -292,7 +292,7 @@ namespace EvoPdf
 			}
 			catch (System.Exception exception)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 0), exception.Message));
+				throw new PdfDocumentException(string.Format("Could not check whether the document fonts contain the font. {0}", exception.Message));
 			}
 		}
 
@@ -304,7 +304,7 @@ namespace EvoPdf
 			}
 			catch (System.Exception exception)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 5), exception.Message));
+				throw new PdfDocumentException(string.Format("Could not get the index of the font in the document fonts. {0}", exception.Message));
 			}
 		}
 
@@ -316,7 +316,7 @@ namespace EvoPdf
 			}
 			catch (System.Exception exception)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 5), exception.Message));
+				throw new PdfDocumentException(string.Format("Could not remove the font from the document fonts. {0}", exception.Message));
 			}
 		}
 
@@ -328,7 +328,7 @@ namespace EvoPdf
 			}
 			catch (System.Exception exception)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 14), exception.Message));
+				throw new PdfDocumentException(string.Format("Could not insert the font in the document fonts. {0}", exception.Message));
 			}
 		}
 

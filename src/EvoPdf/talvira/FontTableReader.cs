@@ -216,7 +216,7 @@ namespace talvira
             }
             if (!this.ReadHasValidTag(reader))
             {
-                throw new Exception(ViewerPreferences.DecryptString("10387E4B77465F4E643363355C3979472A626652", key) + this.CurrentName());
+                throw new Exception("The font data is not a valid TrueType or OpenType font. " + this.CurrentName());
             }
             glyphMap = null;
             int tableCount = this.BytesToInt32(reader.ReadBytes(2));
