@@ -155,7 +155,7 @@ namespace EvoPdf
 
 			if (m_imageObj == null)
 			{
-				throw new HtmlConvertException(ViewerPreferences.DecryptString("", i));
+				throw new HtmlConvertException("The image element has no image to render.");
 			}
 
 			IPdfGraphics graphics = renderer.surface;
@@ -286,7 +286,7 @@ namespace EvoPdf
 					}
 					catch (Exception exc)
 					{
-						throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i), exc.Message));
+						throw new PdfDocumentException(String.Format("Could not render a frame of the image on the page. {0}", exc.Message));
 					}
 					finally
 					{
@@ -431,7 +431,7 @@ namespace EvoPdf
 				}
 				catch (Exception exc)
 				{
-					throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i), exc.Message));
+					throw new PdfDocumentException(String.Format("Could not render the image on the page. {0}", exc.Message));
 				}
 				finally
 				{
@@ -662,7 +662,7 @@ namespace EvoPdf
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i), e.Message));
+				throw new PdfDocumentException(String.Format("Could not load the image from the file (missing or not a valid image). {0}", e.Message));
 			}
 
 			try
@@ -671,7 +671,7 @@ namespace EvoPdf
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i), e.Message));
+				throw new PdfDocumentException(String.Format("Could not copy the image loaded from the file. {0}", e.Message));
 			}
 			finally
 			{
@@ -684,7 +684,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i)));
+				throw new PdfDocumentException(String.Format("Could not create the PDF image from the image file."));
 			}
 		}
 
@@ -732,7 +732,7 @@ namespace EvoPdf
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i), e.Message));
+				throw new PdfDocumentException(String.Format("Could not load the image from the file (missing or not a valid image). {0}", e.Message));
 			}
 
 			try
@@ -741,7 +741,7 @@ namespace EvoPdf
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i), e.Message));
+				throw new PdfDocumentException(String.Format("Could not copy the image loaded from the file. {0}", e.Message));
 			}
 			finally
 			{
@@ -754,7 +754,7 @@ namespace EvoPdf
 			}
 			catch
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i)));
+				throw new PdfDocumentException(String.Format("Could not create the PDF image from the image file."));
 			}
 		}
 
@@ -840,7 +840,7 @@ namespace EvoPdf
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i), e.Message));
+				throw new PdfDocumentException(String.Format("Could not load the image from the file (missing or not a valid image). {0}", e.Message));
 			}
 
 			try
@@ -849,7 +849,7 @@ namespace EvoPdf
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i), e.Message));
+				throw new PdfDocumentException(String.Format("Could not copy the image loaded from the file. {0}", e.Message));
 			}
 			finally
 			{
@@ -862,7 +862,7 @@ namespace EvoPdf
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i), e.Message));
+				throw new PdfDocumentException(String.Format("Could not create the PDF image from the image file. {0}", e.Message));
 			}
 		}
 
@@ -906,7 +906,7 @@ namespace EvoPdf
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i), e.Message));
+				throw new PdfDocumentException(String.Format("Could not copy the image object. {0}", e.Message));
 			}
 
 			try
@@ -915,7 +915,7 @@ namespace EvoPdf
 			}
 			catch (Exception e)
 			{
-				throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", i), e.Message));
+				throw new PdfDocumentException(String.Format("Could not create the PDF image from the image object. {0}", e.Message));
 			}
 		}
 
