@@ -31,7 +31,7 @@ namespace EvoPdf
             int key = 0;
             if (bookmark == null)
             {
-                throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", key), new object[0]));
+                throw new PdfDocumentException(string.Format("The inner bookmark cannot be null.", new object[0]));
             }
 
             Bookmark retBookmark = new Bookmark();
@@ -55,7 +55,7 @@ namespace EvoPdf
 				}
 				catch(Exception ex)
 				{
-					throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", key), ex.Message));
+					throw new PdfDocumentException(string.Format("Could not get the bookmark text. {0}", ex.Message));
 				}
             }
             set
@@ -67,7 +67,7 @@ namespace EvoPdf
                 }
                 catch (Exception ex)
                 {
-                    throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", key), ex.Message));
+                    throw new PdfDocumentException(string.Format("Could not set the bookmark text. {0}", ex.Message));
                 }
             }
         }
@@ -95,7 +95,7 @@ namespace EvoPdf
 				}
 				catch(Exception ex)
 				{
-					throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", key), ex.Message));
+					throw new PdfDocumentException(string.Format("Could not get the bookmark color. {0}", ex.Message));
 				}
             }
             set
@@ -107,7 +107,7 @@ namespace EvoPdf
                 }
                 catch (Exception ex)
                 {
-                    throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", key), ex.Message));
+                    throw new PdfDocumentException(string.Format("Could not set the bookmark color. {0}", ex.Message));
                 }
             }
         }
@@ -126,7 +126,7 @@ namespace EvoPdf
                 }
                 catch (Exception ex)
                 {
-                    throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", key), ex.Message));
+                    throw new PdfDocumentException(string.Format("Could not get the bookmark style. {0}", ex.Message));
                 }
             }
             set
@@ -138,7 +138,7 @@ namespace EvoPdf
 				}
 				catch(Exception ex)
 				{
-					throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", key), ex.Message));
+					throw new PdfDocumentException(string.Format("Could not set the bookmark style. {0}", ex.Message));
 				}
 
             }
@@ -161,7 +161,7 @@ namespace EvoPdf
 				}
 				catch(Exception ex)
 				{
-					throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", key), ex.Message));
+					throw new PdfDocumentException(string.Format("Could not get the bookmark destination. {0}", ex.Message));
 				}
             }
             set
@@ -178,7 +178,7 @@ namespace EvoPdf
                 }
                 catch (Exception ex)
                 {
-                    throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", key), ex.Message));
+                    throw new PdfDocumentException(string.Format("Could not set the bookmark destination. {0}", ex.Message));
                 }
             }
         }
@@ -202,7 +202,7 @@ namespace EvoPdf
                 }
                 catch (Exception ex)
                 {
-                    throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", key), ex.Message));
+                    throw new PdfDocumentException(string.Format("Could not get the parent bookmark. {0}", ex.Message));
                 }
             }
         }
@@ -227,7 +227,7 @@ namespace EvoPdf
                 }
                 catch (Exception ex)
                 {
-                    throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", key), ex.Message));
+                    throw new PdfDocumentException(string.Format("Could not get the descendant bookmarks. {0}", ex.Message));
                 }
             }
         }

@@ -19,7 +19,7 @@ namespace talvira
 		{
 			if (index < 0 || index >= this.Count)
 			{
-				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 2));
+				throw new Exception("The bookmark index is out of range.");
 			}
 			return (IAnnotationInfo)base.GetItem(index);
 		}

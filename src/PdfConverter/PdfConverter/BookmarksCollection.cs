@@ -28,7 +28,7 @@ namespace EvoPdf
         internal static BookmarksCollection FromNative(Document parentDocument, talvira.IDocumentCollection nativeCollection)
         {
             if(nativeCollection == null)
-                throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("InnerBookmarkCollectionCannotBeNull", 0)));
+                throw new PdfDocumentException(string.Format("The inner bookmarks collection cannot be null."));
             
             BookmarksCollection bookmarksCollection = new BookmarksCollection();
             bookmarksCollection.nativeCollection = nativeCollection;
@@ -78,7 +78,7 @@ namespace EvoPdf
                 }
                 catch (Exception exception)
                 {
-                    throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("BookmarksCollectionCount", ResourceNumber), exception.Message));
+                    throw new PdfDocumentException(String.Format("Could not get the number of bookmarks. {0}", exception.Message));
                 }
                 
             }
@@ -99,7 +99,7 @@ namespace EvoPdf
                 }
                 catch (Exception exception)
                 {
-                    throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("BookmarksCollectionIndexer", ResourceNumber), exception.Message));
+                    throw new PdfDocumentException(String.Format("Could not get the bookmark at the given index. {0}", exception.Message));
                 }
                 if(innerBookmark == null)
                     return null;
@@ -127,7 +127,7 @@ namespace EvoPdf
             }
             catch (Exception exception)
             {
-                throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("BookmarksCollectionAddNewBookmark", ResourceNumber), exception.Message));
+                throw new PdfDocumentException(String.Format("Could not add the bookmark. {0}", exception.Message));
             }
             return Bookmark.Wrap(parentDocument, innerBookmark);
         }
@@ -150,7 +150,7 @@ namespace EvoPdf
             }
             catch (Exception exception)
             {
-                throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("BookmarksCollectionAddNewBookmark", ResourceNumber), exception.Message));
+                throw new PdfDocumentException(String.Format("Could not insert the bookmark. {0}", exception.Message));
             }
             return Bookmark.Wrap(parentDocument, innerBookmark);
         }
@@ -168,7 +168,7 @@ namespace EvoPdf
             }
             catch (Exception exception)
             {
-                throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("BookmarksCollectionRemove", ResourceNumber), exception.Message));
+                throw new PdfDocumentException(String.Format("Could not remove the bookmark. {0}", exception.Message));
             }
 
         }
@@ -186,7 +186,7 @@ namespace EvoPdf
             }
             catch (Exception exception)
             {
-                throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("BookmarksCollectionRemove", ResourceNumber), exception.Message));
+                throw new PdfDocumentException(String.Format("Could not remove the bookmark at the given index. {0}", exception.Message));
             }
             
         }
@@ -206,7 +206,7 @@ namespace EvoPdf
             }
             catch
             {
-                throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("BookmarksCollectionRemoveAll", ResourceNumber)));
+                throw new PdfDocumentException(String.Format("Could not remove all the bookmarks."));
             }
         }
         #endregion
@@ -229,7 +229,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("BookmarkEnumeratorCreate", ResourceNumber));
+                    throw new PdfDocumentException("Could not create the enumerator over the bookmarks.");
                 }
             }
 
@@ -242,7 +242,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("BookmarkEnumeratorMoveNext", ResourceNumber));
+                    throw new PdfDocumentException("Could not move to the next bookmark.");
                 }
             }
 
@@ -255,7 +255,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(ViewerPreferences.DecryptString("BookmarkEnumeratorReset", ResourceNumber));
+                    throw new PdfDocumentException("Could not reset the enumerator over the bookmarks.");
                 }
             }
 
@@ -270,7 +270,7 @@ namespace EvoPdf
                     }
                     catch
                     {
-                        throw new PdfDocumentException(ViewerPreferences.DecryptString("BookmarkEnumeratorCurrent", ResourceNumber));
+                        throw new PdfDocumentException("Could not get the current bookmark.");
                     }
                 }
             }
