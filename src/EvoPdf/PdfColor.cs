@@ -27,7 +27,7 @@ namespace EvoPdf
 			}
 			catch (Exception o2)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString(", 副䨮킰镲鮴躶킸ᇺ짼毾넴䩶靸鶺핼芾坰蒲탴᷶᫸䧺留Ἶ뀲胴Ḷꤸ틺肼唾군䑲齴鶶감", 14), o2.Message));
+				throw new PdfDocumentException(string.Format("Could not create the PDF color from the system color. {0}", o2.Message));
 			}
 		}
 
@@ -44,7 +44,7 @@ namespace EvoPdf
 			}
 			catch (Exception o2)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString(", 副䨮킰镲鮴躶킸ᇺ짼毾넴䩶靸鶺핼芾坰蒲탴᷶᫸䧺留Ἶ뀲胴Ḷꤸ틺肼唾군䑲齴鶶감", 4), o2.Message));
+				throw new PdfDocumentException(string.Format("Could not create the PDF color from the gray level. {0}", o2.Message));
 			}
 		}
 
@@ -63,7 +63,7 @@ namespace EvoPdf
 			}
 			catch (Exception o2)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString(", 副䨮킰镲鮴躶킸ᇺ짼毾넴䩶靸鶺핼芾坰蒲탴᷶᫸䧺留Ἶ뀲胴Ḷꤸ틺肼唾군䑲齴鶶감", 6), o2.Message));
+				throw new PdfDocumentException(string.Format("Could not create the PDF color from the RGB levels. {0}", o2.Message));
 			}
 		}
 
@@ -83,7 +83,7 @@ namespace EvoPdf
 			}
 			catch (Exception o2)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString(", 副䨮킰镲鮴躶킸ᇺ짼毾넴䩶靸鶺핼芾坰蒲탴᷶᫸䧺留Ἶ뀲胴Ḷꤸ틺肼唾군䑲齴鶶감", 10), o2.Message));
+				throw new PdfDocumentException(string.Format("Could not create the PDF color from the CMYK levels. {0}", o2.Message));
 			}
 		}
 
@@ -243,7 +243,7 @@ namespace EvoPdf
 			}
 			catch (Exception o2)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString(", 副䨮킰镲鮴躶킸ᇺ짼毾넴䩶靸鶺핼芾坰蒲탴᷶᫸䧺留Ἶ뀲胴Ḷꤸ틺肼唾군䑲齴鶶감", 8), o2.Message));
+				throw new PdfDocumentException(string.Format("Could not convert the PDF color to a system color. {0}", o2.Message));
 			}
 
 			return toReturn;

@@ -656,7 +656,7 @@ namespace EvoPdf
 				&& !m_isStandard && !m_isStandardCJK)
 			{
 				throw new PdfDocumentException(
-						String.Format(ViewerPreferences.DecryptString("", errorKey)));
+						String.Format("The text element has no font."));
 			}
 
 			// get the text renderer
@@ -674,7 +674,7 @@ namespace EvoPdf
 				catch
 				{
 					throw new PdfDocumentException(
-							String.Format(ViewerPreferences.DecryptString("", errorKey)));
+							String.Format("Could not add the system font of the text element to the document."));
 				}
 			}
 			else if (m_pdfFont != null)
@@ -693,7 +693,7 @@ namespace EvoPdf
 				catch
 				{
 					throw new PdfDocumentException(
-							String.Format(ViewerPreferences.DecryptString("", errorKey), m_fontFamily));
+							String.Format("Could not add the font family {0} of the text element to the document.", m_fontFamily));
 				}
 			}
 			else if (m_fontData != null)
@@ -705,7 +705,7 @@ namespace EvoPdf
 				catch
 				{
 					throw new PdfDocumentException(
-							String.Format(ViewerPreferences.DecryptString("", errorKey)));
+							String.Format("Could not add the font data of the text element to the document."));
 				}
 			}
 			else if (m_isStandard)
@@ -718,7 +718,7 @@ namespace EvoPdf
 				catch
 				{
 					throw new PdfDocumentException(
-							String.Format(ViewerPreferences.DecryptString("", errorKey)));
+							String.Format("Could not add the standard font of the text element to the document."));
 				}
 			}
 			else if (m_isStandardCJK)
@@ -731,7 +731,7 @@ namespace EvoPdf
 				catch
 				{
 					throw new PdfDocumentException(
-							String.Format(ViewerPreferences.DecryptString("", errorKey)));
+							String.Format("Could not add the standard CJK font of the text element to the document."));
 				}
 			}
 
@@ -792,7 +792,7 @@ namespace EvoPdf
 			catch (System.Exception exc)
 			{
 				throw new PdfDocumentException(
-						String.Format(ViewerPreferences.DecryptString("", errorKey), exc.Message));
+						String.Format("Could not render the text element on the page. {0}", exc.Message));
 			}
 
 			// get the pdf page on which the text was added
