@@ -89,12 +89,12 @@ namespace EvoPdf
 			int messageKey = 19;
 			if (renderer == null)
 			{
-				throw new PdfDocumentException(ViewerPreferences.DecryptString("", messageKey));
+				throw new PdfDocumentException("The PDF page to add the file attachment to is null.");
 			}
 			PdfPage page = renderer as PdfPage;
 			if (page == null)
 			{
-				throw new PdfDocumentException(ViewerPreferences.DecryptString("", messageKey));
+				throw new PdfDocumentException("A file attachment element can only be added to a PDF page.");
 			}
 			Document document = page.Document;
 			IAttachable attachment = null;
@@ -110,7 +110,7 @@ namespace EvoPdf
 				}
 				else
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("", messageKey));
+					throw new PdfDocumentException("The file attachment element has neither a file path nor a stream.");
 				}
 				int attachmentIcon;
 				if (this.iconType == FileAttachmentIcon.Paperclip)
@@ -127,7 +127,7 @@ namespace EvoPdf
 			}
 			catch (Exception innerException)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", messageKey), new object[1]
+				throw new PdfDocumentException(string.Format("Could not add the file attachment to the page. {0}", new object[1]
 				{
 					innerException.Message
 				}));

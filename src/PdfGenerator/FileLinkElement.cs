@@ -47,12 +47,12 @@ namespace EvoPdf
 			int messageKey = 12;
 			if (renderer == null)
 			{
-				throw new PdfDocumentException(ViewerPreferences.DecryptString("", messageKey));
+				throw new PdfDocumentException("The PDF page to add the file link to is null.");
 			}
 			PdfPage page = renderer as PdfPage;
 			if (page == null)
 			{
-				throw new PdfDocumentException(ViewerPreferences.DecryptString("", messageKey));
+				throw new PdfDocumentException("A file link element can only be added to a PDF page.");
 			}
 			Document document = page.Document;
 			try
@@ -61,7 +61,7 @@ namespace EvoPdf
 			}
 			catch (Exception innerException)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", messageKey), new object[1]
+				throw new PdfDocumentException(string.Format("Could not add the file link to the page. {0}", new object[1]
 				{
 					innerException.Message
 				}));

@@ -50,9 +50,9 @@ namespace EvoPdf {
             int currentLangId = 12;
 
             if (renderer == null)
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", currentLangId));
+                throw new PdfDocumentException("The PDF page to add the sound link to is null.");
             if (!(renderer is PdfPage))
-                throw new PdfDocumentException(ViewerPreferences.DecryptString("", currentLangId));
+                throw new PdfDocumentException("A sound link element can only be added to a PDF page.");
 
             PdfPage page = renderer as PdfPage;
             Document document = page.Document;
@@ -67,7 +67,7 @@ namespace EvoPdf {
             }
             catch (Exception ex)
             {
-                throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", currentLangId),
+                throw new PdfDocumentException(string.Format("Could not add the sound link to the page. {0}",
                     ex.Message));
             }
 

@@ -45,10 +45,10 @@ namespace EvoPdf
         internal override AddElementResult Render(ElementsRenderer renderer)
         {
             if (renderer == null)
-                throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("", 5)); 
+                throw new PdfDocumentException("The PDF page to add the internal link to is null."); 
             
             if (!(renderer is PdfPage))
-                throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("", 5));
+                throw new PdfDocumentException("An internal link element can only be added to a PDF page.");
             
             PdfPage page = renderer as PdfPage;
             Document pdfDocument = page.Document;
@@ -60,7 +60,7 @@ namespace EvoPdf
             }
             catch (Exception ex)
             {
-                throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", 5),
+                throw new PdfDocumentException(string.Format("Could not add the internal link to its destination. {0}",
                     ex.Message));
             }
             return new AddElementResult(page.Index, page, linkRectangle);
