@@ -109,7 +109,7 @@ namespace EvoPdf
             }
             catch (Exception ex)
             {
-                throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 9), ex.Message));
+                throw new PdfDocumentException(string.Format("Could not render the ellipse arc on the page. {0}", ex.Message));
             }
 
             int pageIndex = options.MaxWidth();

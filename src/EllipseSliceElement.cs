@@ -110,7 +110,7 @@ namespace EvoPdf
             }
             catch (Exception ex)
             {
-                throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 17), ex.Message));
+                throw new PdfDocumentException(string.Format("Could not render the ellipse slice on the page. {0}", ex.Message));
             }
 
 

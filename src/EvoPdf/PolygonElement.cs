@@ -53,7 +53,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 4), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not render the polygon on the page. {0}", ex.Message));
 			}
 
 			//

@@ -99,7 +99,7 @@ namespace EvoPdf
 			}
 			catch( Exception ex )
 			{
-				throw new PdfDocumentException( String.Format( ViewerPreferences.DecryptString( "AB229E4BC33E5B51A12304", 0 ), ex.Message ) );
+				throw new PdfDocumentException( String.Format( "Could not render the rectangle on the page. {0}", ex.Message ) );
 			}
 
 			// Get the page index

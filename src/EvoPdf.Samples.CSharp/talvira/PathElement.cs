@@ -193,7 +193,7 @@ namespace EvoPdf
 			}
 			catch(Exception ex)
 			{
-                throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("", ERR_WRITING_PATHELEMENT), ex.Message));
+                throw new PdfDocumentException(String.Format("Could not render the path on the page. {0}", ex.Message));
 			}
 			nextPageIndex = p.MaxWidth();
 			outputRectangle = p.Bounds();

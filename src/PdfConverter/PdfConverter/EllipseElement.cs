@@ -135,7 +135,7 @@ namespace EvoPdf
             }
             catch(Exception ex)
             {
-                throw new PdfDocumentException(String.Format(ViewerPreferences.DecryptString("EllipseElementRender", ResourceNumber), ex.Message));
+                throw new PdfDocumentException(String.Format("Could not render the ellipse on the page. {0}", ex.Message));
             }            
 
             page = path.MaxWidth();

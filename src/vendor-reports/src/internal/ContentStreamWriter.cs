@@ -140,7 +140,7 @@ namespace talvira
 		{
 			if (points == null)
 			{
-				throw new Exception(ViewerPreferences.DecryptString("ⴈ媊昌䉎峐漒愔甖㙘缚検", 9));
+				throw new Exception("The polygon has no points.");
 			}
 			if (this.RenderPolygon(points, options, bounds))
 			{

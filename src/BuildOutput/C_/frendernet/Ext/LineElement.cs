@@ -86,7 +86,7 @@ namespace EvoPdf
             catch (Exception ex)
             {
                 throw new PdfDocumentException(string.Format(
-                    EvoPdf.ViewerPreferences.DecryptString("", 10),
+                    "Could not render the line on the page. {0}",
                     ex.Message));
             }
 
