@@ -44,7 +44,7 @@ namespace EvoPdf {
 				document.Initialize(false);
 				return document;
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("큉퀟켤쀵꽴崷痹搻䰽", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not create the PDF document. {0}", ex.Message));
 			}
 		}
 
@@ -54,7 +54,7 @@ namespace EvoPdf {
 				NativeDocument = new Document2();
 				Initialize(true);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("틵퀌턍퀛芇驉甋䴍吏", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not create the PDF document. {0}", ex.Message));
 			}
 		}
 
@@ -64,7 +64,7 @@ namespace EvoPdf {
 				NativeDocument = new Document2(EnumMapper.ConvertStandardSubset(pdfSubset), EnumMapper.ConvertColorSpace(ColorSpace.RGB), LineJoinStyle2.ᜁ);
 				Initialize(true);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("틵퀌턍퀛芇驉甋䴍吏", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not create the PDF document. {0}", ex.Message));
 			}
 		}
 
@@ -74,7 +74,7 @@ namespace EvoPdf {
 				NativeDocument = new Document2(EnumMapper.ConvertStandardSubset(PdfStandardSubset.Full), EnumMapper.ConvertColorSpace(colorSpace), LineJoinStyle2.ᜁ);
 				Initialize(true);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("틵퀌턍퀛芇驉甋䴍吏", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not create the PDF document. {0}", ex.Message));
 			}
 		}
 
@@ -84,7 +84,7 @@ namespace EvoPdf {
 				NativeDocument = new Document2(EnumMapper.ConvertStandardSubset(PdfStandardSubset.Full), EnumMapper.ConvertColorSpace(ColorSpace.RGB), colorProfile == ColorProfile.DevicePDF ? default(LineJoinStyle2) : LineJoinStyle2.ᜁ);
 				Initialize(true);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("틵퀌턍퀛芇驉甋䴍吏", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not create the PDF document. {0}", ex.Message));
 			}
 		}
 
@@ -94,7 +94,7 @@ namespace EvoPdf {
 				NativeDocument = new Document2(EnumMapper.ConvertStandardSubset(pdfSubset), EnumMapper.ConvertColorSpace(colorSpace), LineJoinStyle2.ᜁ);
 				Initialize(true);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("틵퀌턍퀛芇驉甋䴍吏", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not create the PDF document. {0}", ex.Message));
 			}
 		}
 
@@ -104,7 +104,7 @@ namespace EvoPdf {
 				NativeDocument = new Document2(EnumMapper.ConvertStandardSubset(pdfSubset), EnumMapper.ConvertColorSpace(colorSpace), colorProfile == ColorProfile.DevicePDF ? default(LineJoinStyle2) : LineJoinStyle2.ᜁ);
 				Initialize(true);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("틵퀌턍퀛芇驉甋䴍吏", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not create the PDF document. {0}", ex.Message));
 			}
 		}
 
@@ -114,7 +114,7 @@ namespace EvoPdf {
 		public Document(Stream pdfStream) {
 			const int key = 4;
 			if (pdfStream == null) {
-				throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("팱", key));
+				throw new PdfDocumentException("The PDF stream cannot be null.");
 			}
 			try {
 				if (pdfStream.CanSeek) {
@@ -123,30 +123,30 @@ namespace EvoPdf {
 				NativeDocument = new Document2(pdfStream);
 				Initialize(false);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("틵퀌턍퀛芇驉甋䴍吏", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not load the PDF document from the stream. {0}", ex.Message));
 			}
 		}
 
 		public Document(string pdfFilePath) {
 			const int key = 17;
 			if (pdfFilePath == null) {
-				throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("팱", key));
+				throw new PdfDocumentException("The PDF file path cannot be null.");
 			}
 			try {
 				NativeDocument = new Document2(pdfFilePath);
 				Initialize(false);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("틵퀌턍퀛芇驉甋䴍吏", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not load the PDF document from the file. {0}", ex.Message));
 			}
 		}
 
 		public Document(Stream pdfStream, string password) {
 			const int key = 12;
 			if (pdfStream == null) {
-				throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("팱", key));
+				throw new PdfDocumentException("The PDF stream cannot be null.");
 			}
 			if (password == null) {
-				throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("팱", key));
+				throw new PdfDocumentException("The password cannot be null.");
 			}
 			try {
 				if (pdfStream.CanSeek) {
@@ -155,23 +155,23 @@ namespace EvoPdf {
 				NativeDocument = new Document2(pdfStream, password);
 				Initialize(false);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("틵퀌턍퀛芇驉甋䴍吏", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not load the PDF document from the stream. {0}", ex.Message));
 			}
 		}
 
 		public Document(string pdfFilePath, string password) {
 			const int key = 5;
 			if (pdfFilePath == null) {
-				throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("팱", key));
+				throw new PdfDocumentException("The PDF file path cannot be null.");
 			}
 			if (password == null) {
-				throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("팱", key));
+				throw new PdfDocumentException("The password cannot be null.");
 			}
 			try {
 				NativeDocument = new Document2(pdfFilePath, password);
 				Initialize(false);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("틵퀌턍퀛芇驉甋䴍吏", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not load the PDF document from the file. {0}", ex.Message));
 			}
 		}
 
@@ -226,7 +226,7 @@ namespace EvoPdf {
 			try {
 				NativeDocument.ᜥ();
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("둤뱺둸믾", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not close the document. {0}", ex.Message));
 			}
 		}
 
@@ -238,7 +238,7 @@ namespace EvoPdf {
 			try {
 				NativeDocument.ᜤ();
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("둤뱺둸믾", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not detach the document from its stream. {0}", ex.Message));
 			}
 		}
 
@@ -253,7 +253,7 @@ namespace EvoPdf {
 				NativeDocument.lp(pdfFilePath);
 			} catch (ThreadAbortException) {
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("둤뱺둸믾", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not save the document. {0}", ex.Message));
 			} finally {
 				CloseAppendedDocuments();
 			}
@@ -270,7 +270,7 @@ namespace EvoPdf {
 				NativeDocument.lp(outStream);
 			} catch (ThreadAbortException) {
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("둤뱺둸믾", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not save the document. {0}", ex.Message));
 			} finally {
 				CloseAppendedDocuments();
 			}
@@ -291,7 +291,7 @@ namespace EvoPdf {
 				Array.Copy(memoryStream.GetBuffer(), pdfBytes, pdfBytes.Length);
 			} catch (ThreadAbortException) {
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("둤뱺둸믾", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not save the document. {0}", ex.Message));
 			} finally {
 				memoryStream.Close();
 				memoryStream = null;
@@ -305,7 +305,7 @@ namespace EvoPdf {
 			try {
 				BuildTableOfContents();
 			} catch {
-				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("돲뱨됲넶ᆂጎ↴ᬪ㘀ݲḆ↮Ԭ㴺̢℘㨢", key));
+				throw new Exception("Could not prepare the document for saving. The document has no pages, or a start document or the table of contents could not be added.");
 			}
 		}
 
@@ -604,7 +604,7 @@ namespace EvoPdf {
 				const int key = 13;
 				if (IsReadOnly)
 				{
-					throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("", key));
+					throw new PdfDocumentException("The margins of a read-only document cannot be changed.");
 				}
 				margins = value;
 				NativeDocument.ln(margins.nativeMargins);
@@ -668,7 +668,7 @@ namespace EvoPdf {
 		public Template AddHeaderTemplate(float height) {
 			const int key = 19;
 			if (Pages.Count == 0) {
-				throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("팱", key));
+				throw new PdfDocumentException("The document has no pages. Add a page before adding a header template.");
 			}
 
 			Header = templates.AddNewTemplate(Pages[0].ClientRectangle.Width, height);
@@ -681,7 +681,7 @@ namespace EvoPdf {
 		public Template AddFooterTemplate(float height) {
 			const int key = 19;
 			if (Pages.Count == 0) {
-				throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("팱", key));
+				throw new PdfDocumentException("The document has no pages. Add a page before adding a footer template.");
 			}
 
 			Footer = templates.AddNewTemplate(Pages[0].ClientRectangle.Width, height);
@@ -794,7 +794,7 @@ namespace EvoPdf {
 		public void AppendDocument(Document doc) {
 			const int key = 13;
 			if (doc == null) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("팱", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The document to append cannot be null.", new object[0]));
 			}
 
 			AppendDocument(doc, 0, doc.Pages.Count);
@@ -809,13 +809,13 @@ namespace EvoPdf {
 		public void AppendDocument(Document doc, int fromPageIndex, int pageCount) {
 			const int key = 11;
 			if (doc == null) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("팱", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The document to append cannot be null.", new object[0]));
 			}
 			if (fromPageIndex < 0 || fromPageIndex >= doc.Pages.Count) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("팱", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The index of the first page to append is out of range.", new object[0]));
 			}
 			if (pageCount < 0 || fromPageIndex + pageCount > doc.Pages.Count) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("팱", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The number of pages to append is negative or goes past the last page of the document.", new object[0]));
 			}
 
 			try {
@@ -827,7 +827,7 @@ namespace EvoPdf {
 					}
 				}
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("틵퀌턍퀛芇驉甋䴍吏", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not append the document pages. {0}", ex.Message));
 			}
 
 			if (fromPageIndex == 0 && pageCount == doc.Pages.Count) {
@@ -856,7 +856,7 @@ namespace EvoPdf {
 		public void AppendDocument(Document doc, bool enableHeaderAndFooter, bool drawHeaderOnFirstPage, bool drawFooterOnFirstPage) {
 			const int key = 11;
 			if (doc == null) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("팱", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The document to append cannot be null.", new object[0]));
 			}
 
 			AppendDocument(doc, 0, doc.Pages.Count, enableHeaderAndFooter, drawHeaderOnFirstPage, drawFooterOnFirstPage);
@@ -874,13 +874,13 @@ namespace EvoPdf {
 		public void AppendDocument(Document doc, int fromPageIndex, int pageCount, bool enableHeaderAndFooter, bool drawHeaderOnFirstPage, bool drawFooterOnFirstPage) {
 			const int key = 1;
 			if (doc == null) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("팱", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The document to append cannot be null.", new object[0]));
 			}
 			if (fromPageIndex < 0 || fromPageIndex >= doc.Pages.Count) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("팱", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The index of the first page to append is out of range.", new object[0]));
 			}
 			if (pageCount < 0 || fromPageIndex + pageCount > doc.Pages.Count) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("팱", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The number of pages to append is negative or goes past the last page of the document.", new object[0]));
 			}
 
 			if (!enableHeaderAndFooter || !doc.NativeDocument.ln()) {
@@ -892,7 +892,7 @@ namespace EvoPdf {
 				NativeDocument.lm(new talvira.ᣪ(OnExternalPageAdded));
 				NativeDocument.ln(Pages.Count, doc.NativeDocument, fromPageIndex, fromPageIndex + pageCount - 1, drawHeaderOnFirstPage, drawFooterOnFirstPage);
 			} catch {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("틵퀌턍퀛芇驉甋䴍吏", key), new object[0]));
+				throw new PdfDocumentException(string.Format("Could not append the document pages with the header and footer.", new object[0]));
 			} finally {
 				NativeDocument.ln(new talvira.ᣪ(OnExternalPageAdded));
 			}
@@ -909,7 +909,7 @@ namespace EvoPdf {
 		public void InsertDocument(int insertIndex, Document doc) {
 			const int key = 12;
 			if (doc == null) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The document to insert cannot be null.", new object[0]));
 			}
 
 			InsertDocument(insertIndex, doc, 0, doc.Pages.Count);
@@ -921,16 +921,16 @@ namespace EvoPdf {
 		public void InsertDocument(int insertIndex, Document doc, int fromPageIndex, int pageCount) {
 			const int key = 8;
 			if (doc == null) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The document to insert cannot be null.", new object[0]));
 			}
 			if (insertIndex < 0) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The index at which to insert the document cannot be negative.", new object[0]));
 			}
 			if (fromPageIndex < 0 || fromPageIndex >= doc.Pages.Count) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The index of the first page to insert is out of range.", new object[0]));
 			}
 			if (pageCount < 0 || fromPageIndex + pageCount > doc.Pages.Count) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The number of pages to insert is negative or goes past the last page of the document.", new object[0]));
 			}
 
 			int targetIndex = insertIndex > Pages.Count ? Pages.Count : insertIndex;
@@ -944,7 +944,7 @@ namespace EvoPdf {
 					}
 				}
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not insert the document pages. {0}", ex.Message));
 			}
 
 			if (fromPageIndex == 0 && pageCount == doc.Pages.Count) {
@@ -969,7 +969,7 @@ namespace EvoPdf {
 		public void InsertDocument(int insertIndex, Document doc, bool enableHeaderAndFooter, bool drawHeaderOnFirstPage, bool drawFooterOnFirstPage) {
 			const int key = 13;
 			if (doc == null) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The document to insert cannot be null.", new object[0]));
 			}
 
 			InsertDocument(insertIndex, doc, 0, doc.Pages.Count, enableHeaderAndFooter, drawHeaderOnFirstPage, drawFooterOnFirstPage);
@@ -981,16 +981,16 @@ namespace EvoPdf {
 		public void InsertDocument(int insertIndex, Document doc, int fromPageIndex, int pageCount, bool enableHeaderAndFooter, bool drawHeaderOnFirstPage, bool drawFooterOnFirstPage) {
 			const int key = 1;
 			if (doc == null) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The document to insert cannot be null.", new object[0]));
 			}
 			if (insertIndex < 0) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The index at which to insert the document cannot be negative.", new object[0]));
 			}
 			if (fromPageIndex < 0 || fromPageIndex >= doc.Pages.Count) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The index of the first page to insert is out of range.", new object[0]));
 			}
 			if (pageCount < 0 || fromPageIndex + pageCount > doc.Pages.Count) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]));
+				throw new PdfDocumentException(string.Format("The number of pages to insert is negative or goes past the last page of the document.", new object[0]));
 			}
 
 			if (!enableHeaderAndFooter || !doc.NativeDocument.ln()) {
@@ -1002,7 +1002,7 @@ namespace EvoPdf {
 				NativeDocument.lm(new talvira.ᣪ(OnExternalPageAdded));
 				NativeDocument.ln(insertIndex, doc.NativeDocument, fromPageIndex, fromPageIndex + pageCount - 1, drawHeaderOnFirstPage, drawFooterOnFirstPage);
 			} catch {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), new object[0]));
+				throw new PdfDocumentException(string.Format("Could not insert the document pages with the header and footer.", new object[0]));
 			} finally {
 				NativeDocument.ln(new talvira.ᣪ(OnExternalPageAdded));
 			}
@@ -1148,7 +1148,7 @@ namespace EvoPdf {
 				}
 				return Document2.lm(pdfStream);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("둤뱺둸믾", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not get the page count of the PDF document. {0}", ex.Message));
 			}
 		}
 		#endregion
@@ -1266,7 +1266,7 @@ namespace EvoPdf {
 				IAnnotationInfo node = outlines.AddChild(text, destination != null ? destination.destinationHandle : null);
 				return Bookmark.Wrap(this, node);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not add the bookmark. {0}", ex.Message));
 			}
 		}
 
@@ -1276,13 +1276,13 @@ namespace EvoPdf {
 		public Bookmark AddBookmark(string text, ExplicitDestination destination, Bookmark parentBookmark) {
 			const int key = 1;
 			if (parentBookmark == null) {
-				throw new PdfDocumentException(EvoPdf.ViewerPreferences.DecryptString("", key));
+				throw new PdfDocumentException("The parent bookmark cannot be null.");
 			}
 			try {
 				IAnnotationInfo node = parentBookmark.Handle.Children.AddChild(text, destination != null ? destination.destinationHandle : null);
 				return Bookmark.Wrap(this, node);
 			} catch (Exception ex) {
-				throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not add the child bookmark. {0}", ex.Message));
 			}
 		}
 
@@ -1300,7 +1300,7 @@ namespace EvoPdf {
 				}
 				catch (Exception ex)
 				{
-					throw new PdfDocumentException(string.Format(EvoPdf.ViewerPreferences.DecryptString("", key), ex.Message));
+					throw new PdfDocumentException(string.Format("Could not get the document bookmarks. {0}", ex.Message));
 				}
 			}
 		}
