@@ -58,7 +58,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("@cqmdu{*", 11), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not create the margins. {0}", ex.Message));
 			}
 		}
 
@@ -133,7 +133,7 @@ namespace EvoPdf
 					}
 					catch (Exception ex)
 					{
-						throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("@cqmdu{*", 7), ex.Message));
+						throw new PdfDocumentException(string.Format("Could not create the empty margins. {0}", ex.Message));
 					}
 				}
 				return m_emptyMargins;
@@ -185,7 +185,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 14), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not insert the page. {0}", ex.Message));
 			}
 		}
 		//
@@ -206,7 +206,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 1), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not check if the page is in the document. {0}", ex.Message));
 			}
 		}
 		//
@@ -227,7 +227,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 4), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not get the index of the page. {0}", ex.Message));
 			}
 		}
 		//
@@ -245,7 +245,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 9), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not remove the page. {0}", ex.Message));
 			}
 		}
 		//
@@ -263,7 +263,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 16), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not remove the page at the given index. {0}", ex.Message));
 			}
 		}
 
@@ -286,7 +286,7 @@ namespace EvoPdf
 				}
 				catch (Exception ex)
 				{
-					throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 7), ex.Message));
+					throw new PdfDocumentException(string.Format("Could not get the number of pages. {0}", ex.Message));
 				}
 			}
 		}
@@ -314,7 +314,7 @@ namespace EvoPdf
 				}
 				catch (Exception ex)
 				{
-					throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("@iv}dIu", 3), ex.Message));
+					throw new PdfDocumentException(string.Format("Could not get the page at the given index. {0}", ex.Message));
 				}
 				if (iNPage == null)
 				{
@@ -330,7 +330,7 @@ namespace EvoPdf
 				}
 				catch (Exception ex)
 				{
-					throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("Kosqb{u", 6), ex.Message));
+					throw new PdfDocumentException(string.Format("Could not set the page at the given index. {0}", ex.Message));
 				}
 			}
 		}
@@ -358,7 +358,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("hmz\u007fn{\u0001tos\u007fha", 10), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not add the pages. {0}", ex.Message));
 			}
 		}
 		//
@@ -379,7 +379,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("\x111\x112\x110usD}}sHhn~", 13), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not add the page. {0}", ex.Message));
 			}
 		}
 		//
@@ -397,7 +397,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("Kosqb{u", 3), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not add a new page. {0}", ex.Message));
 			}
 			return PdfPage.Create(m_document, nativePage);
 		}
@@ -420,7 +420,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("Kosqb{u", 17), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not add a new page. {0}", ex.Message));
 			}
 			return PdfPage.Create(m_document, nativePage);
 		}
@@ -446,7 +446,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("Kosqb{u", 7), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not add a new page. {0}", ex.Message));
 			}
 			return PdfPage.Create(m_document, nativePage);
 		}
@@ -475,7 +475,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("Kosqb{u", 3), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not add a new page. {0}", ex.Message));
 			}
 			return PdfPage.Create(m_document, nativePage);
 		}
@@ -507,7 +507,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("Lhmruo.usqby", 13), ex.Message));
+				throw new PdfDocumentException(string.Format("Could not insert a new page. {0}", ex.Message));
 			}
 			return PdfPage.Create(m_document, nativePage);
 		}
@@ -541,7 +541,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("Β̀Ώ΍͈̀͊Ϋ̀ͼͱ͐͂͋͌ΆΔΑ͊͊ͧʹͺ̀Σ́̌ͦͺΏ͚͖͟ΣΞͽ̀͆̀", 6));
+					throw new PdfDocumentException("Could not enumerate the document pages.");
 				}
 			}
 			#endregion
@@ -555,7 +555,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("ͻα͵;ͺΠ;ΎϬʹ͏̈́ϟ̒̒ͥͺ̀Σ́̌ͦͺ̉̌΅ʹ", 0));
+					throw new PdfDocumentException("Could not move to the next page of the document.");
 				}
 			}
 			public void Reset()
@@ -566,7 +566,7 @@ namespace EvoPdf
 				}
 				catch
 				{
-					throw new PdfDocumentException(ViewerPreferences.DecryptString("Κ˄͈ͯ̌;̐͒ϡΣΔ̈ͩΑἙ͂ͧͺ̀Σ́̌ͦͺ̉̌΅ʹ", 14));
+					throw new PdfDocumentException("Could not reset the enumeration of the document pages.");
 				}
 			}
 			public Object Current
@@ -579,7 +579,7 @@ namespace EvoPdf
 					}
 					catch
 					{
-						throw new PdfDocumentException(ViewerPreferences.DecryptString("Ο͊͌͢Ͷͺ͈̀ͯ;ͺΠ̀Αͺ̈́ͳ͐Τέͺ̀Σ́̌ͦͺ̉̌΅ʹ", 7));
+						throw new PdfDocumentException("Could not get the current page of the enumeration.");
 					}
 				}
 			}

@@ -41,7 +41,7 @@ namespace EvoPdf
             }
             catch (Exception ex)
             {
-                throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 0), ex.Message));
+                throw new PdfDocumentException(string.Format("Could not create the destination. {0}", ex.Message));
             }
         }
 
@@ -60,7 +60,7 @@ namespace EvoPdf
             }
             catch (Exception ex)
             {
-                throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 8), ex.Message));
+                throw new PdfDocumentException(string.Format("Could not create the destination. {0}", ex.Message));
             }
         }
 
@@ -81,7 +81,7 @@ namespace EvoPdf
             }
             catch (Exception ex)
             {
-                throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 1), ex.Message));
+                throw new PdfDocumentException(string.Format("Could not create the destination. {0}", ex.Message));
             }
         }
 
@@ -129,7 +129,7 @@ namespace EvoPdf
                 }
                 catch
                 {
-                    throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 19), new object[0]));
+                    throw new PdfDocumentException(string.Format("Could not create the destination to the page.", new object[0]));
                 }
             }
         }

@@ -146,7 +146,7 @@ namespace EvoPdf
                 }
                 catch (Exception generatedExceptionName)
                 {
-                    throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 7), generatedExceptionName.Message));
+                    throw new PdfDocumentException(string.Format("Could not set the page header. {0}", generatedExceptionName.Message));
                 }
             }
         }
@@ -171,7 +171,7 @@ namespace EvoPdf
                 }
                 catch (Exception generatedExceptionName)
                 {
-                    throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("", 3), generatedExceptionName.Message));
+                    throw new PdfDocumentException(string.Format("Could not set the page footer. {0}", generatedExceptionName.Message));
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace EvoPdf
 		{
 			if (nativeCertificate == null)
 			{
-				throw new PdfDocumentException(ViewerPreferences.DecryptString("\u279c\u2668нтн\u279c┌┴─▿", 19));
+				throw new PdfDocumentException("The certificate cannot be null.");
 			}
 			return new DigitalCertificate
 			{

@@ -85,7 +85,7 @@ namespace EvoPdf
 		{
 			if (renderer == null)
 			{
-				throw new PdfDocumentException (ViewerPreferences.DecryptString ("ẛႢ⋞Ⲡ┴㚎䂐䂒㲔㺖帘䚚蒜디㡞ꑠꙢᱤ币槦蝨ꕪ欬᭮つ勲쵴蹶", 3));
+				throw new PdfDocumentException ("The renderer cannot be null.");
 			}
 
 		    PdfPage pdfPage = null;
@@ -95,14 +95,14 @@ namespace EvoPdf
 		    }
 		    else 
 		    {
-		        throw new PdfDocumentException(ViewerPreferences.DecryptString("懰㕲ɴ弶ಸ⑺似⭾", 3));
+		        throw new PdfDocumentException("A digital signature can only be added to a PDF page.");
 		    }
 
 		    Document document = pdfPage.Document;
 
 			if (document.NativeDocument.ᜱ() == talvira.ZoomMode2.ᜂ)
 			{
-				throw new PdfDocumentException (ViewerPreferences.DecryptString ("ẛႢ잞⮠▢㮤䲦愨㺪嚬알즮풰", 3));
+				throw new PdfDocumentException ("A digital signature cannot be added to a PDF/X document.");
 			}
 
 			talvira.IFieldInfo newAcroField = null;
@@ -121,7 +121,7 @@ namespace EvoPdf
 			catch (System.Exception ex)
 			{
 				throw new PdfDocumentException (
-						string.Format (ViewerPreferences.DecryptString ("ẛႢ鷞絠頢䞤䶦䂨遪ᆬᖮ옰抲퍴껶譸鏺似논䧾韀܂", 3), ex.Message));
+						string.Format ("Could not add the digital signature. {0}", ex.Message));
 			}
 
 		    return new AddElementResult (pdfPage.Index, pdfPage,

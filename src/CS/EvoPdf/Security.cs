@@ -39,7 +39,7 @@ namespace EvoPdf
 			}
 			catch( Exception ex )
 			{
-				throw new PdfDocumentException( String.Format( ViewerPreferences.DecryptString( "57ADE0DA238F887288693A", 5 ), ex.Message ) );
+				throw new PdfDocumentException( String.Format( "Could not get the document security settings. {0}", ex.Message ) );
 			}
 		}
 

@@ -46,7 +46,7 @@ public abstract class ElementsRenderer
             }
             catch (System.Exception ex)
             {
-                throw new PdfDocumentException(string.Format(ViewerPreferences.DecryptString("乥椩散敲⁩晩⁴瑨⁥潤畣敭⁴畤敲摯慬敩㩹", 18), ex.Message));
+                throw new PdfDocumentException(string.Format("Could not get the client rectangle of the rendering surface. {0}", ex.Message));
             }
         }
     }

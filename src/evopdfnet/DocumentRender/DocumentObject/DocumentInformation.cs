@@ -20,7 +20,7 @@ public class DocumentInformation
     {
       if (document == null)
       {
-        throw new PdfDocumentException(ViewerPreferences.DecryptString("\x1CE6\x4ADA\xE446\x37FD\xFE1E", 9));
+        throw new PdfDocumentException("The document cannot be null.");
       }
       this.document = document;
     }

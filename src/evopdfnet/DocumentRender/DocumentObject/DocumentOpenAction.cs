@@ -18,7 +18,7 @@ public class DocumentOpenAction
     internal DocumentOpenAction(Document document)
     {
         if (document == null)
-            throw new PdfDocumentException(ViewerPreferences.DecryptString("ఄ\u0b5fಗⵛᝩຢᝄᩤᱝ＄\uefd4", 1));
+            throw new PdfDocumentException("The document cannot be null.");
 
         this.document = document;
     }
@@ -42,7 +42,7 @@ public class DocumentOpenAction
         }
         catch
         {
-          throw new PdfDocumentException(ViewerPreferences.DecryptString("Ȩ\u0b63࿈⵱ᝯຼᝄᩪᱽ＄\uefda乽楚椡敡獳⁴灁ⅰㅰ", 3));
+          throw new PdfDocumentException("Could not get the document open action.");
         }
         return (PdfAction) null;
       }
@@ -50,7 +50,7 @@ public class DocumentOpenAction
       {
           if (value == null)
           {
-              throw new PdfDocumentException(ViewerPreferences.DecryptString("\u0a4eȨ౯࿈⵱ᝩຢᝂᩃᱟＸ\uefd8楧椳敯⁴敯⁭渠扯≥", 3));
+              throw new PdfDocumentException("The document open action cannot be null.");
           }
           document.NativeDocument.ᝊ().ᜁ(value.nativeAction);
       }

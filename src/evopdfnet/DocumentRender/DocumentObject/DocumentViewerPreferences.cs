@@ -14,7 +14,7 @@ public class DocumentViewerPreferences
     internal DocumentViewerPreferences(Document document)
     {
         if (document == null)
-            throw new PdfDocumentException(ViewerPreferences.DecryptString("ᾢᾣỻᅿđàⶩᄦḛ꯺퇶", 12));
+            throw new PdfDocumentException("The document cannot be null.");
 
         this.document = document;
     }
