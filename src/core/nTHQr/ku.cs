@@ -172,7 +172,7 @@ namespace talvira
             byte[] array = new byte[length];
             if (this.GetPosition() < (long)length)
             {
-                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("Stream Too SHort", 5));
+                throw new Exception("The %%EOF and startxref markers that end a PDF file were not found. The data is not a PDF document or is incomplete.");
             }
             this.SetPosition(this.GetPosition() - (long)length);
             if (this.stream.Read(array, 0, length) < length)
@@ -186,7 +186,7 @@ namespace talvira
         {
             if (this.GetPosition() == 0L)
             {
-                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("No Eol", 4));
+                throw new Exception("There is no data before the end of the file. The data is empty or is not a PDF document.");
             }
             this.SetPosition(this.GetPosition() - 1L);
             while (char.IsWhiteSpace((Char)Read()))
