@@ -235,7 +235,7 @@ public class LoadMergeTests : IDisposable
         string saved = Path.Combine(this.directory, "decrypted.pdf");
         document.Save(saved);
         Assert.Contains("Foxtrot page 1", PageText(saved, 1));
-        Assert.Throws<PdfDocumentException>(() => new Document(path, "wrong"));
+        Assert.Contains("The password is not valid", Assert.Throws<PdfDocumentException>(() => new Document(path, "wrong")).Message);
     }
 
     // an xref stream whose rows use each PNG predictor (None, Sub, Up, Average, Paeth)
