@@ -39,19 +39,19 @@ namespace talvira
             syncRoot = new object();
             errorMessages = new Hashtable();
             errorMessages[0] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            errorMessages[1] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            errorMessages[2] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            errorMessages[3] = EvoPdf.ViewerPreferences.DecryptString("", 4);
+            errorMessages[1] = "the HTML rendering engine could not read the conversion settings";
+            errorMessages[2] = "the HTML rendering engine could not start the browser";
+            errorMessages[3] = "the HTML rendering engine lost the connection to the browser";
             errorMessages[4] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             errorMessages[5] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             errorMessages[14] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             errorMessages[6] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             errorMessages[7] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            errorMessages[8] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            errorMessages[9] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            errorMessages[10] = EvoPdf.ViewerPreferences.DecryptString("", 4);
+            errorMessages[8] = "the web page could not be loaded";
+            errorMessages[9] = "the web page did not load within the navigation timeout";
+            errorMessages[10] = "the web page could not be rendered";
             errorMessages[11] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            errorMessages[12] = EvoPdf.ViewerPreferences.DecryptString("", 4);
+            errorMessages[12] = "no HTML element matches the RenderedHtmlElementSelector";
             errorMessages[13] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             errorMessages[15] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             stateMessages = new Hashtable();
@@ -63,11 +63,11 @@ namespace talvira
             stateMessages[5] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             stateMessages[6] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             stateMessages[7] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            stateMessages[101] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            stateMessages[102] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            stateMessages[103] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            stateMessages[104] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            stateMessages[105] = EvoPdf.ViewerPreferences.DecryptString("", 4);
+            stateMessages[101] = "the host name could not be resolved";
+            stateMessages[102] = "the server could not be reached";
+            stateMessages[103] = "the connection to the server timed out";
+            stateMessages[104] = "the server certificate is not valid";
+            stateMessages[105] = "the file was not found";
             stateMessages[201] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             stateMessages[202] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             stateMessages[203] = EvoPdf.ViewerPreferences.DecryptString("", 4);
@@ -76,7 +76,7 @@ namespace talvira
             stateMessages[301] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             stateMessages[302] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             stateMessages[99] = EvoPdf.ViewerPreferences.DecryptString("", 4);
-            stateMessages[199] = EvoPdf.ViewerPreferences.DecryptString("", 4);
+            stateMessages[199] = "a network error occurred";
             stateMessages[299] = EvoPdf.ViewerPreferences.DecryptString("", 4);
             stateMessages[399] = EvoPdf.ViewerPreferences.DecryptString("", 4);
         }
@@ -341,11 +341,11 @@ namespace talvira
                         {
                             state = stateMessages[header.ᜂ] as string;
                         }
-                        failureMessage = string.Format(string.Format(EvoPdf.ViewerPreferences.DecryptString("", 10), message, state != null ? state : EvoPdf.ViewerPreferences.DecryptString("", 10)));
+                        failureMessage = string.Format(string.Format("The HTML conversion failed: {0} because {1}.", message, state != null ? state : "of an unknown error"));
                     }
                     else
                     {
-                        failureMessage = string.Format(string.Format(EvoPdf.ViewerPreferences.DecryptString("", 10), message != null ? message : EvoPdf.ViewerPreferences.DecryptString("", 10)));
+                        failureMessage = string.Format(string.Format("The HTML conversion failed: {0}.", message != null ? message : "the HTML rendering engine reported an unknown error"));
                     }
                     errorCode = header.ᜁ;
                     failed = true;
@@ -398,7 +398,7 @@ namespace talvira
             }
             catch (Exception e)
             {
-                failureMessage = string.Format(EvoPdf.ViewerPreferences.DecryptString("", 10), e.Message);
+                failureMessage = string.Format("The HTML conversion failed: {0}", e.Message);
                 failed = true;
 
                 System.Collections.IEnumerator enumerator = entries.Keys.GetEnumerator();
@@ -518,7 +518,7 @@ namespace talvira
                         if (NativeMethods.LogonUser(username, domain, password, 2u, 0u, out userToken) == 0)
                         {
                             uint dword = NativeMethods.GetLastError();
-                            failureMessage = string.Format(EvoPdf.ViewerPreferences.DecryptString("", 17), dword);
+                            failureMessage = string.Format("Could not log on the user to impersonate (error code {0}).", dword);
                             failed = true;
                             NativeMethods.CloseHandle(inputReadHandle);
                             inputReadHandle = System.IntPtr.Zero;
@@ -550,7 +550,7 @@ namespace talvira
                     if (NativeMethods.DuplicateTokenEx(currentToken, 268435456u, ref tokenAttributes, 2, 1, ref duplicatedToken) == 0)
                     {
                         uint dword = NativeMethods.GetLastError();
-                        failureMessage = string.Format(EvoPdf.ViewerPreferences.DecryptString("", 17), dword);
+                        failureMessage = string.Format("Could not duplicate the current user token for impersonation (error code {0}).", dword);
                         failed = true;
                         NativeMethods.CloseHandle(inputReadHandle);
                         inputReadHandle = System.IntPtr.Zero;
@@ -580,7 +580,7 @@ namespace talvira
 
                 if (!created)
                 {
-                    failureMessage = string.Format(EvoPdf.ViewerPreferences.DecryptString("", 17), lastError, executablePath);
+                    failureMessage = string.Format("Could not start the HTML rendering engine {1} (error code {0}).", lastError, executablePath);
                     failed = true;
                     NativeMethods.CloseHandle(inputReadHandle);
                     inputReadHandle = System.IntPtr.Zero;
