@@ -82,7 +82,7 @@ namespace talvira
             bool extraFlag4)			
 		{
 			if (enableHtmlConversion && (url == null || url.Trim().Length == 0))
-				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", MainPageContents));
+				throw new Exception("The URL to convert cannot be null or empty.");
 
 			m_enableHtmlConversion = enableHtmlConversion;
 			m_url                  = url == null ? string.Empty : url;
