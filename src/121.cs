@@ -23,7 +23,7 @@ namespace EvoPdf
         {
             if (pdfDocument == null)
             {
-                throw new ArgumentNullException(ViewerPreferences.DecryptString("", 4));
+                throw new ArgumentNullException("pdfDocument");
             }
 
             Document2 nativeDocument = pdfDocument.NativeDocument;

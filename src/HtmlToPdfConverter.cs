@@ -110,7 +110,7 @@ namespace EvoPdf {
 			}
 			catch (Exception ex)
 			{
-				throw new HtmlConvertException(string.Format(ViewerPreferences.DecryptString("\f\n\0brú宏G䚍ʈ軐兒弔婖搘斚塜{櫠欢馤稦殨䳪听椮瑰坲${枸䰺氼", count), ex.Message));
+				throw new HtmlConvertException(string.Format("Could not get the page count of the PDF document. {0}", ex.Message));
 			}
 		}
 

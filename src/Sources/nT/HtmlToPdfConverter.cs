@@ -114,7 +114,7 @@ namespace EvoPdf
             }
             catch (Exception ex)
             {
-                throw new HtmlConvertException(string.Format(ViewerPreferences.DecryptString("", 2), ex.Message));
+                throw new HtmlConvertException(string.Format("Could not write the PDF document to the stream. {0}", ex.Message));
             }
             finally
             {
@@ -154,7 +154,7 @@ namespace EvoPdf
             }
             catch (Exception ex)
             {
-                throw new HtmlConvertException(string.Format(ViewerPreferences.DecryptString("", 4), ex.Message));
+                throw new HtmlConvertException(string.Format("Could not read the HTML stream. {0}", ex.Message));
             }
 
             return ConvertHtmlToPdfDocumentObject(htmlString, baseUrl);
@@ -172,7 +172,7 @@ namespace EvoPdf
             }
             catch (Exception ex)
             {
-                throw new HtmlConvertException(string.Format(ViewerPreferences.DecryptString("", 2), ex.Message));
+                throw new HtmlConvertException(string.Format("Could not read the HTML stream. {0}", ex.Message));
             }
 
             return ConvertHtmlToPdfDocumentObject(htmlString, baseUrl, internalLinksBaseUrl);
@@ -210,7 +210,7 @@ namespace EvoPdf
             }
             catch (Exception ex)
             {
-                throw new HtmlConvertException(string.Format(ViewerPreferences.DecryptString("", 3), ex.Message));
+                throw new HtmlConvertException(string.Format("Could not read the HTML stream. {0}", ex.Message));
             }
 
             return ConvertHtml(htmlString, baseUrl);

@@ -307,11 +307,11 @@ namespace EvoPdf
 				{
 					if (convertUrl)
 					{
-						throw new HtmlConvertException(ViewerPreferences.DecryptString("", messageKey));
+						throw new HtmlConvertException("Could not convert the URL to PDF: the HTML rendering engine returned no page.");
 					}
 					else
 					{
-						throw new HtmlConvertException(ViewerPreferences.DecryptString("", messageKey));
+						throw new HtmlConvertException("Could not convert the HTML string to PDF: the HTML rendering engine returned no page.");
 					}
 				}
 
@@ -529,7 +529,7 @@ namespace EvoPdf
 				SizeF pdfPageSize = nativeDocument.RenderOptions().Size();
 				if (pdfPageSize.Width > 14400f || pdfPageSize.Height > 14400f)
 				{
-					throw new HtmlConvertException(ViewerPreferences.DecryptString("", messageKey));
+					throw new HtmlConvertException("The PDF page size cannot be larger than 14400 points.");
 				}
 
 				HtmlToPdfConverter.ConversionHandler handler = new HtmlToPdfConverter.ConversionHandler(this, document, renderedPages);
@@ -544,7 +544,7 @@ namespace EvoPdf
 				}
 				catch (Exception ex)
 				{
-					throw new HtmlConvertException(string.Format(ViewerPreferences.DecryptString("", messageKey), ex.Message));
+					throw new HtmlConvertException(string.Format("Could not place the rendered HTML in the PDF document. {0}", ex.Message));
 				}
 				finally
 				{

@@ -647,7 +647,7 @@ namespace EvoPdf
             byte[] content = launcher.OutputBytes();
             if (content == null)
             {
-                throw new System.Exception(ViewerPreferences.DecryptString("ᶯᵆ᷷靫嗘眜䱞傠᳢⪤敦攨Ḫぬˮ⨰歲ċᢴ", 0));
+                throw new System.Exception("Could not convert the URL to SVG: the HTML rendering engine returned no SVG document.");
             }
             return content;
         }
@@ -672,7 +672,7 @@ namespace EvoPdf
             byte[] content = launcher.OutputBytes();
             if (content == null)
             {
-                throw new System.Exception(ViewerPreferences.DecryptString("", 5));
+                throw new System.Exception("Could not convert the HTML string to SVG: the HTML rendering engine returned no SVG document.");
             }
             return content;
         }

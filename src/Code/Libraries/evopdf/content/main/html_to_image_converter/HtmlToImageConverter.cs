@@ -752,7 +752,7 @@ namespace EvoPdf
 			}
 			if (processLauncher.Resources().Count == 0)
 			{
-				throw new Exception(ViewerPreferences.DecryptString("Internal: image list is empty", 1));
+				throw new Exception("The HTML rendering engine returned no image.");
 			}
 			PageImage[] result = new PageImage[processLauncher.Resources().Count];
 			processLauncher.Resources().CopyTo(result);
@@ -799,7 +799,7 @@ namespace EvoPdf
 			}
 			if (processLauncher.Resources().Count == 0)
 			{
-				throw new Exception(ViewerPreferences.DecryptString("Internal: image list is empty", 18));
+				throw new Exception("The HTML rendering engine returned no image.");
 			}
 			PageImage[] result = new PageImage[processLauncher.Resources().Count];
 			processLauncher.Resources().CopyTo(result);
@@ -827,7 +827,7 @@ namespace EvoPdf
 			}
 			if (processLauncher.Resources().Count == 0)
 			{
-				throw new Exception(ViewerPreferences.DecryptString("Internal: image list is empty", 5));
+				throw new Exception("The HTML rendering engine returned no image.");
 			}
 			PageImage[] result = new PageImage[processLauncher.Resources().Count];
 			processLauncher.Resources().CopyTo(result);
@@ -848,7 +848,7 @@ namespace EvoPdf
 			}
 			if (processLauncher.Resources().Count == 0)
 			{
-				throw new Exception(ViewerPreferences.DecryptString("Internal: image list is empty", 9));
+				throw new Exception("The HTML rendering engine returned no image.");
 			}
 			PageImage[] result = new PageImage[processLauncher.Resources().Count];
 			processLauncher.Resources().CopyTo(result);
@@ -897,7 +897,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new HtmlConvertException(string.Format(ViewerPreferences.DecryptString("", 11), ex.Message));
+				throw new HtmlConvertException(string.Format("Could not read the HTML stream. {0}", ex.Message));
 			}
 			return this.ConvertHtml(text, baseUrl, format);
 		}
@@ -930,7 +930,7 @@ namespace EvoPdf
 			}
 			catch (Exception ex)
 			{
-				throw new HtmlConvertException(string.Format(ViewerPreferences.DecryptString("", 1), ex.Message));
+				throw new HtmlConvertException(string.Format("Could not read the HTML stream. {0}", ex.Message));
 			}
 			this.ConvertHtmlToFile(text, baseUrl, format, outFile);
 		}
