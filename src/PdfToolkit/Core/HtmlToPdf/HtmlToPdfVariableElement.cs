@@ -220,10 +220,10 @@ namespace EvoPdf
         internal override AddElementResult Render(ElementsRenderer renderer)
         {
             if (this.Html == null)
-                throw new HtmlConvertException(ViewerPreferences.DecryptString("dumpe._g", 16));
+                throw new HtmlConvertException("HtmlToPdfVariableElement.Html property is not set.");
             Template template = renderer as Template;
             if (template == null)
-                throw new HtmlConvertException(ViewerPreferences.DecryptString("dumpe._g", 16));
+                throw new HtmlConvertException("HtmlToPdfVariableElement can only be added to a template, such as a header or a footer.");
             this.parent = template.ParentDocument;
             template.Core.wf.Add(this);
             return new AddElementResult(-1, null, RectangleF.Empty); 

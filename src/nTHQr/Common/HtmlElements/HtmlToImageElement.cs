@@ -1328,7 +1328,7 @@ namespace EvoPdf
 
             if (urlOrHtmlToConvert == null)
             {
-                throw new HtmlConvertException((string)null);
+                throw new HtmlConvertException(this.urlToConvert ? "HtmlToImageElement.Url property is not set." : "HtmlToImageElement.Html property is not set.");
             }
 
             if (this.urlToConvert)
@@ -1349,7 +1349,7 @@ namespace EvoPdf
 		{		
             if (urlOrHtmlToConvert == null)
             {
-                throw new HtmlConvertException((string)null);
+                throw new HtmlConvertException(this.urlToConvert ? "HtmlToImageElement.Url property is not set." : "HtmlToImageElement.Html property is not set.");
             }
 
 			// will hold the index of the last page where this element was rendered
@@ -1444,7 +1444,7 @@ namespace EvoPdf
 
                 if (pageImages.Length == 0)
                 {
-                    throw new HtmlConvertException((string)null);
+                    throw new HtmlConvertException("Failed to get image from URL");
                 }
 
                 Size firstImageSize = pageImagesDimensions[0];
