@@ -207,6 +207,13 @@ public class HtmlConversionTests
     }
 
     [Fact]
+    public void RendererFailureMessageNamesTheCause()
+    {
+        Exception error = Assert.Throws<Exception>(() => new HtmlToPdfConverter().ConvertUrl("file:///no/such.html"));
+        Assert.Contains("the web page could not be loaded because the file was not found", error.Message);
+    }
+
+    [Fact]
     public void WithoutAValidLicenceKeyTheOutputCarriesTheEvaluationWatermark()
     {
         HtmlToPdfConverter converter = new HtmlToPdfConverter();
