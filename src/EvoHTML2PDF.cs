@@ -318,6 +318,7 @@ namespace talvira
                                 (float)clonedContainerArrayItem.Step(),
                                 (float)clonedContainerArrayItem.Span()));
                             clonedContainerArrayItem.SetCanvas(canvas);
+                            if (!A_1[row].IsValid()) clonedContainerArrayItem.Shape().RenderElement(PointF.Empty, A_1[row], new SizeF(A_2[row].Width, A_2[row].Height), null, RectangleF.Empty);
 
                             if (!currCell.Dirty())
                             {
@@ -368,6 +369,7 @@ namespace talvira
                                 (float)clonedContainerArrayItem.Step(),
                                 (float)clonedContainerArrayItem.Span()));
                             clonedContainerArrayItem.SetCanvas(canvas);
+                            if (!A_1[row].IsValid()) clonedContainerArrayItem.Shape().RenderElement(PointF.Empty, A_1[row], new SizeF(A_2[row].Width, A_2[row].Height), null, RectangleF.Empty);
 
                             if (!currTile.Dirty())
                             {

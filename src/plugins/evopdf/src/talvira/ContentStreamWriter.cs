@@ -24,8 +24,8 @@ namespace talvira
 			IPlaceableElement element = this.context;
 			double[] breaks = new double[0];
 			ArrayList breakIndices = new ArrayList();
-			bool isValid = items[0].IsValid();
-			bool isFlow = isValid ? options.Actions().ᜂ : false;
+			bool isValid = true; //repeated table headers and footers on metafile and raster (PNG) pages alike
+			bool isFlow = items[0].IsValid() ? options.Actions().ᜂ : false;
 			bool isDeep = options.Actions().ᜊ;
 			float headerSpace = options.Opacity();
 			float footerSpace = options.Contrast();
