@@ -65,7 +65,7 @@ namespace nHtmlToPdf
 			if (request.Kind == 0)
 				WriteInt(output, 0);
 			if (request.EnableLinks)
-				WriteLayout(output, rendering.Layout);
+				WriteLayout(output, rendering.Layout, request);
 			output.Flush();
 			return 0;
 		}
@@ -146,7 +146,7 @@ namespace nHtmlToPdf
 		}
 
 		//the layout records: BorderInfoStruct, then its data
-		private static void WriteLayout(Stream output, Dictionary<string, object> layout)
+		private static void WriteLayout(Stream output, Dictionary<string, object> layout, Request request)
 		{
 			MemoryStream data = new MemoryStream();
 			BorderInfoStruct info = new BorderInfoStruct();
@@ -178,7 +178,12 @@ namespace nHtmlToPdf
 			info.ᜊ = WriteLeveled(data, (object[])layout["bookmarks"]);
 			info.ᜋ = (int)data.Length;
 			info.ᜌ = WriteLeveled(data, (object[])layout["toc"]);
-			info.bfq = info.bfs = (int)data.Length;
+			//repeated table headers: TextMetrics {thead x, y, w, h; table x, y, w, h; tfoot x, y, w, h; byte has a tfoot} (52 bytes)
+			info.bfq = (int)data.Length;
+			info.bfr = WriteInts(data, (object[])layout["heads"], request.RepeatTableHeaders);
+			//repeated table footers: ShapeHeader {tfoot x, y, w, h; table x, y, w, h}
+			info.bfs = (int)data.Length;
+			info.bft = WriteInts(data, (object[])layout["feet"], request.RepeatTableFooters);
 
 			info.ᜍ = (int)data.Length;
 			info.ᜎ = WriteElements(data, (object[])layout["mapped"]);
@@ -250,6 +255,17 @@ namespace nHtmlToPdf
 				writer.Write(text);
 				writer.Flush();
 			}
+			return items.Length;
+		}
+
+		//records of ints only (a last byte field with its padding is written as an int too)
+		private static int WriteInts(MemoryStream data, object[] items, bool enabled)
+		{
+			if (!enabled)
+				return 0;
+			foreach (object[] item in items)
+				foreach (object value in item)
+					Append(data, BitConverter.GetBytes(Convert.ToInt32(value)));
 			return items.Length;
 		}
 

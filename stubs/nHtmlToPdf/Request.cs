@@ -115,6 +115,8 @@ namespace nHtmlToPdf
 		public bool CoordinateLists { get { return this.Settings.TrimWhitespace != 0; } }
 		public bool TransparentBackground { get { return this.Settings.ButtonPdf != 0; } }
 		public bool LocalFilesAccess { get { return this.Settings.ExtraFlag3 != 0; } }
+		public bool RepeatTableHeaders { get { return this.Settings.ButtonPageSetup != 0; } }
+		public bool RepeatTableFooters { get { return this.Settings.ButtonJpeg != 0; } }
 
 		public string Url { get { return this.Text(this.Settings.UrlOffset, this.Settings.UrlLength); } }
 		public string Html { get { return this.Text(this.Settings.HtmlOffset, this.Settings.HtmlLength); } }

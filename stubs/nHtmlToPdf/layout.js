@@ -8,7 +8,7 @@
 // A control that becomes a PDF form field is not painted, so that the field takes its place.
 (function (p) {
 	var zoom = p.zoom, sx = window.scrollX, sy = window.scrollY, ox = 0, oy = 0;
-	var out = { links: [], anchors: [], internal: [], breaks: [], bookmarks: [], toc: [], mapped: [], fields: [], hidden: [] };
+	var out = { links: [], anchors: [], internal: [], breaks: [], bookmarks: [], toc: [], mapped: [], fields: [], hidden: [], heads: [], feet: [] };
 
 	function all(selector) {
 		try { return Array.prototype.slice.call(document.querySelectorAll(selector)); } catch (e) { return []; }
@@ -124,6 +124,18 @@
 		});
 	}
 
+	//repeated table rows: [thead box, table box, tfoot box or zeros, 1 if a tfoot] and [tfoot box, table box]; the
+	//table box leaves out the caption, which is not repeated
+	all('table').forEach(function (t) {
+		if (!shown(t)) return;
+		var r = t.getBoundingClientRect(), c = t.caption && shown(t.caption) ? t.caption.getBoundingClientRect() : null;
+		if (c) r = c.top <= r.top + 1 ? { left: r.left, right: r.right, top: c.bottom, bottom: r.bottom } : { left: r.left, right: r.right, top: r.top, bottom: c.top };
+		r = box(r);
+		var foot = t.tFoot && shown(t.tFoot) ? box(t.tFoot.getBoundingClientRect()) : null;
+		if (t.tHead && shown(t.tHead)) out.heads.push(box(t.tHead.getBoundingClientRect()).concat(r, foot || [0, 0, 0, 0], [foot ? 1 : 0]));
+		if (foot) out.feet.push(foot.concat(r));
+	});
+
 	function record(e, attributes) {
 		var names = Object.keys(attributes);
 		return box(e.getBoundingClientRect()).concat([[e.id || '', e.getAttribute('data-mapping-id') || '', e.tagName, text(e),
@@ -180,6 +192,7 @@
 		function inside(r, i) { return r[i] < w && r[i + 1] < h && r[i] + r[i + 2] > 0 && r[i + 1] + r[i + 3] > 0; }
 		['links', 'anchors', 'internal', 'breaks', 'mapped', 'fields', 'hidden'].forEach(function (n) { out[n] = out[n].filter(function (r) { return inside(r, 0); }); });
 		['bookmarks', 'toc'].forEach(function (n) { out[n] = out[n].filter(function (r) { return inside(r, 1); }); });
+		['heads', 'feet'].forEach(function (n) { out[n] = out[n].filter(function (r) { return inside(r, 4); }); });
 	}
 	return out;
 })

@@ -305,6 +305,32 @@ public class HtmlConversionTests
     }
 
     [Fact]
+    public void TableHeaderRowBeginsEveryPageUnlessItsRepeatIsTurnedOff()
+    {
+        string rows = string.Concat(Enumerable.Range(1, 120).Select(i => "<tr><td>row " + i + "</td></tr>"));
+        string html = Page("<table style='width:100%'><thead><tr><th style='background:#f00'>Head</th></tr></thead><tbody>" + rows + "</tbody></table>");
+        foreach (bool repeat in new[] { true, false })
+        {
+            HtmlToPdfConverter converter = new HtmlToPdfConverter();
+            converter.PdfDocumentOptions.TableHeaderRepeatEnabled = repeat;
+            string prefix = Path.Combine(Path.GetTempPath(), "evopdf-html-" + Guid.NewGuid().ToString("N"));
+            Tool(converter.ConvertHtml(html, null), "pdftoppm", "-png -r 36 {0} \"" + prefix + "\"");
+            string[] pages = Directory.GetFiles(Path.GetTempPath(), Path.GetFileName(prefix) + "-*.png").OrderBy(f => f).ToArray();
+            Assert.True(pages.Length > 1);
+            for (int i = 0; i < pages.Length; i++)
+            {
+                using (Bitmap image = new Bitmap(pages[i]))
+                {
+                    // the red header row, three quarters across the top of the page
+                    bool red = Enumerable.Range(0, image.Height / 12).Select(y => image.GetPixel(image.Width * 3 / 4, y)).Any(p => p.R > 200 && p.G < 80 && p.B < 80);
+                    Assert.True(red == (repeat || i == 0), "page " + (i + 1) + ", repeat " + repeat);
+                }
+                File.Delete(pages[i]);
+            }
+        }
+    }
+
+    [Fact]
     public void HiddenElementsAreNotShownAndTheirLinksAreNotLive()
     {
         HtmlToPdfConverter converter = new HtmlToPdfConverter();
