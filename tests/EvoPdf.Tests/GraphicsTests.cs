@@ -113,6 +113,22 @@ public class GraphicsTests
     }
 
     [Fact]
+    public void GradientOfACircleStaysInsideItsGraphicsState()
+    {
+        Document document = new Document();
+        PdfPage page = document.AddPage();
+        CircleElement circle = new CircleElement(100, 100, 50);
+        circle.Gradient = new GradientColor(GradientDirection.Horizontal, Color.Red, Color.Blue);
+        page.AddElement(circle);
+        page.AddElement(new TextElement(50, 200, "black", document.AddFont(StdFontBaseFamily.Helvetica)));
+
+        string pdf = SaveUncompressed(document);
+
+        // the pattern is set after the circle's q and given up at its Q, before the text
+        Assert.Matches(@"\nq\n/\w+ gs\n1 w\n/Pattern cs\n/\w+ scn\n[^Q]+\nf\n+Q\nq\n[^Q]*\nBT\n", pdf);
+    }
+
+    [Fact]
     public void TransformsAreWrittenAsTheElementMatrix()
     {
         Document document = new Document();

@@ -36,6 +36,11 @@ pageInfo=this.GetPageInfo() as IRenderOptions;
 if(pageInfo!=null)
    options.MaxWidth(document.lu().te(pageInfo));
 }
+if(this.IsVisibleIn(clip,options))
+{
+this.WriteRectangle(options,clip);
+this.WriteLayout(options,clip);
+}
 this.PaintElement(options,bounds); 
 bounds=this.RoundRectangle(bounds);
 bounds=this.TransformRectangle(bounds);
@@ -44,11 +49,6 @@ arcPoints=this.CalculateArcPoints(bounds.X,bounds.Y+bounds.Height,
 if(arcPoints.Count==0)
 return;
 point=(float[])arcPoints[0];
-if(this.IsVisibleIn(clip,options))
-{
-this.WriteRectangle(options,clip);
-this.WriteLayout(options,clip);
-}
 if(options!=null)
 this.WriteIntValue(options.Count());
 this.DrawContent(options);
@@ -107,6 +107,11 @@ pageInfo=this.GetPageInfo() as IRenderOptions;
 if(pageInfo!=null)
    options.MaxWidth(document.lu().te(pageInfo));
 }
+if(this.IsVisibleIn(clip,options))
+{
+this.WriteRectangle(options,clip);
+this.WriteLayout(options,clip);
+}
 this.PaintElement(options,bounds); 
 bounds=this.RoundRectangle(bounds);
 bounds=this.TransformRectangle(bounds);
@@ -115,11 +120,6 @@ arcPoints=this.CalculateArcPoints(bounds.X,bounds.Y+bounds.Height,
 if(arcPoints.Count==0)
 return;
 point=(float[])arcPoints[0];
-if(this.IsVisibleIn(clip,options))
-{
-this.WriteRectangle(options,clip);
-this.WriteLayout(options,clip);
-}
 if(options!=null)
 this.WriteIntValue(options.Count());
 this.DrawContent(options);
