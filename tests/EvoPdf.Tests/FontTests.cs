@@ -53,9 +53,13 @@ public class FontTests
 		PdfPage page = document.AddPage();
 		PdfFont font = document.AddFont(StdFontBaseFamily.TimesBold);
 		page.AddElement(new TextElement(50, 50, "Caf\u00e9 \u20ac 10 \u2013 done", font));
+		page.AddElement(new TextElement(50, 80, "Serif", document.AddFont(new Font("Liberation Serif", 12f), false)));
 		string file = Save(document);
 
-		Assert.Contains("Times-Bold", Run("pdffonts", "\"" + file + "\""));
+		string fonts = Run("pdffonts", "\"" + file + "\"");
+		Assert.Contains("Times-Bold", fonts);
+		// a TrueType font that is not embedded is named by its PostScript name, without spaces
+		Assert.Matches(@"\nLiberationSerif +TrueType +WinAnsi +no", fonts);
 		Assert.Contains("Caf\u00e9 \u20ac 10 \u2013 done", Text(file, 1));
 	}
 

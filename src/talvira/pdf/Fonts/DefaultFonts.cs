@@ -498,7 +498,7 @@ namespace talvira
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 16));
 
 			StringBuilder builder = new StringBuilder();
-			builder.Append(EncodeName(font.Name));
+			builder.Append(EncodeName(font.Name.Replace(" ", string.Empty)));
 			if (font.Bold && font.Italic)
 				builder.Append(",BoldItalic");
 			else if (font.Bold)
