@@ -208,13 +208,16 @@ namespace talvira
 			return true;
 		}
 
-		// a font made from the LOGFONT; its ToHfont handle is the key of the GDI object
+		// a font made from the LOGFONT's face name, height (pixels), weight, italic, underline, strike-out and charset
+		// (Mono's Font.FromLogFont takes only its own LOGFONT type); its ToHfont handle is the key of the GDI object
 		internal static IntPtr CreateFontIndirect(ViewerSettings logFont)
 		{
 			Font font;
 			try
 			{
-				font = Font.FromLogFont(logFont);
+				FontStyle style = (logFont.ᜄ > 400 ? FontStyle.Bold : 0) | (logFont.ᜅ ? FontStyle.Italic : 0)
+					| (logFont.ᜆ ? FontStyle.Underline : 0) | (logFont.ᜇ ? FontStyle.Strikeout : 0);
+				font = new Font(logFont.ᜍ, Math.Abs(logFont.ᜀ), style, GraphicsUnit.Pixel, logFont.ᜈ);
 			}
 			catch (Exception)
 			{
