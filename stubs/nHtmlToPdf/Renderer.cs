@@ -29,6 +29,7 @@ namespace nHtmlToPdf
 		private Browser browser;
 		private readonly ManualResetEvent loaded = new ManualResetEvent(false);
 		private bool documentRequestSeen;
+		private readonly HashSet<string> challengesAnswered = new HashSet<string>();
 
 		public Renderer(Request request)
 		{
@@ -160,8 +161,10 @@ namespace nHtmlToPdf
 					bool fromProxy = (string)((Dictionary<string, object>)e["authChallenge"])["source"] == "Proxy";
 					string user = fromProxy ? this.request.ProxyUser : this.request.UserName;
 					string password = fromProxy ? this.request.ProxyPassword : this.request.Password;
+					//answered once; a second challenge means the credentials were refused: cancel, as a browser does, and the 401 page loads
+					bool first = this.challengesAnswered.Add(fromProxy + " " + e["requestId"]);
 					b.Call("Fetch.continueWithAuth", Args("requestId", e["requestId"], "authChallengeResponse",
-						user.Length > 0 ? Args("response", "ProvideCredentials", "username", user, "password", password) : Args("response", "CancelAuth")));
+						user.Length > 0 && first ? Args("response", "ProvideCredentials", "username", user, "password", password) : Args("response", "CancelAuth")));
 				});
 				b.Call("Fetch.enable", Args("handleAuthRequests", credentials, "patterns", new object[] { Args("urlPattern", "*") }));
 			}
