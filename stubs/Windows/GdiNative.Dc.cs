@@ -246,54 +246,26 @@ namespace talvira
 			return true;
 		}
 
+		// the extents scaled by the two ratios, set as SetWindowExtEx sets them (a zero denominator gives a zero extent, refused)
 		internal static bool ScaleWindowExtEx(IntPtr hdc, int xNum, int xDenom, int yNum, int yDenom, ref PointData previous)
 		{
 			GdiDeviceState state = GdiDeviceState.Of(hdc);
-			previous.X = state.WindowExtX;
-			previous.Y = state.WindowExtY;
-			if (!state.HasExtents())
-			{
-				return true;
-			}
 			if (xDenom == 0 || yDenom == 0)
 			{
-				return false;
+				return SetWindowExtEx(hdc, 0, 0, ref previous);
 			}
-			int x = (int)((long)state.WindowExtX * xNum / xDenom);
-			int y = (int)((long)state.WindowExtY * yNum / yDenom);
-			if (x == 0 || y == 0)
-			{
-				return false;
-			}
-			state.WindowExtX = x;
-			state.WindowExtY = y;
-			state.FixIsotropic();
-			return true;
+			return SetWindowExtEx(hdc, (int)((long)state.WindowExtX * xNum / xDenom), (int)((long)state.WindowExtY * yNum / yDenom), ref previous);
 		}
 
+		// the extents scaled by the two ratios, set as SetViewportExtEx sets them (a zero denominator gives a zero extent, refused)
 		internal static bool ScaleViewportExtEx(IntPtr hdc, int xNum, int xDenom, int yNum, int yDenom, ref PointData previous)
 		{
 			GdiDeviceState state = GdiDeviceState.Of(hdc);
-			previous.X = state.ViewportExtX;
-			previous.Y = state.ViewportExtY;
-			if (!state.HasExtents())
-			{
-				return true;
-			}
 			if (xDenom == 0 || yDenom == 0)
 			{
-				return false;
+				return SetViewportExtEx(hdc, 0, 0, ref previous);
 			}
-			int x = (int)((long)state.ViewportExtX * xNum / xDenom);
-			int y = (int)((long)state.ViewportExtY * yNum / yDenom);
-			if (x == 0 || y == 0)
-			{
-				return false;
-			}
-			state.ViewportExtX = x;
-			state.ViewportExtY = y;
-			state.FixIsotropic();
-			return true;
+			return SetViewportExtEx(hdc, (int)((long)state.ViewportExtX * xNum / xDenom), (int)((long)state.ViewportExtY * yNum / yDenom), ref previous);
 		}
 
 		internal static bool LineTo(IntPtr hdc, int x, int y)
