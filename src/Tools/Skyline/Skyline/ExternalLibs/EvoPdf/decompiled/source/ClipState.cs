@@ -27,40 +27,33 @@ namespace talvira
 			IPdfWriterOptions options = PdfGraphicsConverter.CreateTextGraphics(this, brush, format);
 			ColorValue background = options.Background();
 			ActionSet outline;
-			if (asOutline)
+			if (fontSpec != null)
 			{
-				if (fontSpec != null)
-				{
-					outline = this.GetObjectOutline(fontSpec);
-				}
-				else
-				{
-					if (font == null)
-					{
-						throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 5));
-					}
-					outline = useGlyphs ? this.GetGlyphOutline(glyphs, font) : this.GetTextOutline(text, font);
-				}
-				if (!this.centerWindow)
-				{
-					outline.Size = this.Renderer().ᢌ(outline.Size, this.Renderer().ny(), BlendMode.ᜅ);
-				}
-				else if (this.glyphRuns != null && this.glyphRuns.Length != 0)
-				{
-					Slot[] slots = this.glyphRuns;
-					outline.Size = slots[0].Shape().ᢌ(outline.Size, slots[0].Shape().ny(), BlendMode.ᜅ);
-				}
+				outline = this.GetObjectOutline(fontSpec);
 			}
 			else
 			{
-				if (!background.IsUnset)
+				if (font == null)
 				{
-					options.Foreground(background);
-					options.Background(ColorValue.DefaultValue);
+					throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 5));
 				}
-				options.Depth(options.Depth() + spacing);
-				outline = null;
+				outline = useGlyphs ? this.GetGlyphOutline(glyphs, font) : this.GetTextOutline(text, font);
 			}
+			if (!this.centerWindow)
+			{
+				outline.Size = this.Renderer().ᢌ(outline.Size, this.Renderer().ny(), BlendMode.ᜅ);
+			}
+			else if (this.glyphRuns != null && this.glyphRuns.Length != 0)
+			{
+				Slot[] slots = this.glyphRuns;
+				outline.Size = slots[0].Shape().ᢌ(outline.Size, slots[0].Shape().ny(), BlendMode.ᜅ);
+			}
+			if (!background.IsUnset)
+			{
+				options.Foreground(background);
+				options.Background(ColorValue.DefaultValue);
+			}
+			options.Depth(options.Depth() + spacing);
 			this.Render();
 			layout.Width = 2147483647f;
 			if (!this.centerWindow)
