@@ -228,7 +228,7 @@ namespace talvira
                 {
                     float left = (!transformApplied && (glyphMode || bounds.Width > 0f))
                         ? bounds.X
-                        : layout.X - (totalAdvance - Math.Abs(widths[widths.Length - 1]));
+                        : (widths == null ? layout.X : layout.X - (totalAdvance - Math.Abs(widths[widths.Length - 1])));
                     layout = new RectangleF(new PointF(left, layout.Y), new SizeF(2.1474836E+09f, 2.1474836E+09f));
 
                     if (glyphMode)
@@ -400,14 +400,15 @@ namespace talvira
                 if (((int)this.GetCanvas().afg() & 1) > 0)
                 {
                     offset = info.ᜄ.ᜅ - 2 * GraphicsHandleBase.IntSize;
-                    IntPtr advancePointer = new IntPtr(record.ToInt64() + offset);
+                    IntPtr advancePointer = info.ᜄ.ᜅ > 0 ? new IntPtr(record.ToInt64() + offset) : IntPtr.Zero;
+                    string recordText = unicode ? Encoding.Unicode.GetString(data) : Encoding.ASCII.GetString(data);
                     BezierPoints start = info.ᜄ.ᜀ;
-                    GraphicsHandleBase.ᜃ(PathNative.ExtTextOut(this.GetCanvas().ᜦ(), start.ᜀ, start.ᜁ, info.ᜄ.ᜃ, ref info.ᜄ.ᜄ, text, charCount, advancePointer));
+                    GraphicsHandleBase.ᜃ(PathNative.ExtTextOut(this.GetCanvas().ᜦ(), start.ᜀ, start.ᜁ, info.ᜄ.ᜃ, ref info.ᜄ.ᜄ, recordText, charCount, advancePointer));
                 }
             }
             finally
             {
-                if (transformApplied && savedState != null)
+                if (savedState != null)
                 {
                     base.GetGraphics().Restore2(savedState);
                 }
