@@ -106,17 +106,17 @@ namespace talvira
 		{
 			get
 			{
-				if (this.X == 0f)
+				if (this.X != 0f)
 				{
-					return true;
+					return false;
 				}
-				if (this.W == 0f)
+				if (this.W != 0f)
 				{
-					return true;
+					return false;
 				}
-				if (this.Y == 0f)
+				if (this.Y != 0f)
 				{
-					return true;
+					return false;
 				}
 				return this.Z == 0f;
 			}
