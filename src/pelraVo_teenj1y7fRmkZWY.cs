@@ -165,7 +165,7 @@ namespace talvira
         {
             if (((FontCollection2)document.GetFonts()).FontByKey(FontKey.ZapfDingbats) == null)
             {
-                ActionSet font = document.GetFonts().Remove(FontKey.ZapfDingbats);
+                ActionSet font = document.GetFonts().AddStandardFont(FontKey.ZapfDingbats);
                 ((ElementFactory)document.GetFactory()).ApplyFont(font);
             }
         }

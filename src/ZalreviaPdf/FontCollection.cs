@@ -234,7 +234,7 @@ namespace EvoPdf
 			talvira.ActionSet dwVar;
 			try
 			{
-				dwVar = parentDocument.NativeDocument.lv().Remove(talvira.EnumMapper.ConvertStdFontFamily(stdFont));
+				dwVar = parentDocument.NativeDocument.lv().AddStandardFont(talvira.EnumMapper.ConvertStdFontFamily(stdFont));
 			}
 			catch (System.Exception exception)
 			{
@@ -253,7 +253,7 @@ namespace EvoPdf
 			talvira.ActionSet dwVar;
 			try
 			{
-				dwVar = parentDocument.NativeDocument.lv().Find(talvira.EnumMapper.ConvertCjkFont(stdCJKFont));
+				dwVar = parentDocument.NativeDocument.lv().AddCjkFont(talvira.EnumMapper.ConvertCjkFont(stdCJKFont));
 			}
 			catch (System.Exception exception)
 			{

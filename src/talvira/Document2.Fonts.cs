@@ -10,7 +10,7 @@ namespace talvira
 			SynchronizedFont font = this.fonts.FontByKey(FontKey.Helvetica) as SynchronizedFont;
 			if (font == null)
 			{
-				return this.fonts.Remove(FontKey.Helvetica);
+				return this.fonts.AddStandardFont(FontKey.Helvetica);
 			}
 			return new SynchronizedFont(font.GetGlyphFont());
 		}

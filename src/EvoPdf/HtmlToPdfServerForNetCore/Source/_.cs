@@ -78,12 +78,12 @@ namespace talvira
 			return this.Attach(FontFactory.CreateFontFromObject(font, null, false, embed));
 		}
 
-		public FontInfo Remove(StandardFont key)
+		public FontInfo AddStandardFont(StandardFont key)
 		{
 			return this.Attach(FontFactory.GetStandardFont(key));
 		}
 
-		public FontInfo Find(StandardCJKFontName name)
+		public FontInfo AddCjkFont(StandardCJKFontName name)
 		{
 			return this.Attach(FontFactory.CreateCjkFont(name));
 		}

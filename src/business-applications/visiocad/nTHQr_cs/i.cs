@@ -644,8 +644,8 @@ namespace talvira
 
 		ActionSet AddFromBytesStyled(byte[] data, float size, global::System.Drawing.FontStyle style);
 
-		ActionSet Remove(FontKey key);
-		ActionSet Find(StandardCJKFontName name);
+		ActionSet AddStandardFont(FontKey key);
+		ActionSet AddCjkFont(StandardCJKFontName name);
 
 		ActionSet Attach(ActionSet item);
 

@@ -311,7 +311,7 @@ namespace talvira
             ActionSet font = (this.GetDocument().lv() as FontCollection2).FontByKey(FontKey.ZapfDingbats);
             if (font == null)
             {
-                font = this.GetDocument().lv().Remove(FontKey.ZapfDingbats);
+                font = this.GetDocument().lv().AddStandardFont(FontKey.ZapfDingbats);
             }
             this.ApplyFont(font);
             if (!GetRoot().Keys().ContainsName("ZaDb"))
@@ -325,7 +325,7 @@ namespace talvira
 
             ActionSet font = (this.GetDocument().lv() as FontCollection2).FontByKey(FontKey.Helvetica);
             if (font == null)
-                font = this.GetDocument().lv().Remove(FontKey.Helvetica);
+                font = this.GetDocument().lv().AddStandardFont(FontKey.Helvetica);
 
             SynchronizedFont parCharField = font as SynchronizedFont;
             if (parCharField == null)
