@@ -37,13 +37,13 @@ public class PdfFormField
     {
         get
         {
-            return this.nativeField.th();
+            return this.nativeField.FieldName();
         }
         set
         {
             try
             {
-                this.nativeField.atr(value);
+                this.nativeField.SetFieldName(value);
             }
             catch
             {
@@ -81,13 +81,13 @@ public class PdfFormField
     {
         get
         {
-            return this.nativeField.tl();
+            return this.nativeField.DefaultValue();
         }
         set
         {
             try
             {
-                this.nativeField.tm(value);
+                this.nativeField.SetDefaultValue(value);
             }
             catch
             {

@@ -6,17 +6,17 @@ namespace talvira
 	{
 		ValueCell ᜟ();
 
-		string th();
+		string FieldName();
 
-		void atr(string name);
+		void SetFieldName(string name);
 
 		object tj();
 
 		void tk(object value);
 
-		object tl();
+		object DefaultValue();
 
-		void tm(object value);
+		void SetDefaultValue(object value);
 
 		bool ᜎ();
 
@@ -47,8 +47,6 @@ namespace talvira
 		bool tn();
 
 		void to(bool value);
-
-		string DefaultValue();
 
 		void Value(object value);
 

@@ -232,17 +232,17 @@ namespace talvira
 			return this.action;
 		}
 
-		string IFormControl.th() { return this.ReadText("T"); }
+		string IFormControl.FieldName() { return this.ReadText("T"); }
 
-		void IFormControl.atr(string value) { this.Put("T", new TextString(value)); this.initialized = false; }
+		void IFormControl.SetFieldName(string value) { this.Put("T", new TextString(value)); this.initialized = false; }
 
 		object IFormControl.tj() { return this.ReadText("V"); }
 
 		void IFormControl.tk(object value) { this.SetValue("V", value); }
 
-		object IFormControl.tl() { return this.ReadText("DV"); }
+		object IFormControl.DefaultValue() { return this.ReadText("DV"); }
 
-		void IFormControl.tm(object value) { this.SetValue("DV", value); }
+		void IFormControl.SetDefaultValue(object value) { this.SetValue("DV", value); }
 
 		bool IFormControl.ᜎ() { return (this.GetFlags() & FieldFlags.ReadOnly) != 0; }
 
@@ -306,8 +306,6 @@ namespace talvira
 		bool IFormControl.tn() { return this.flatten; }
 
 		void IFormControl.to(bool value) { this.flatten = value; this.SetFlag(FieldFlags.ReadOnly, value); }
-
-		string IFormControl.DefaultValue() { return this.ReadText("T"); }
 
 		void IFormControl.Value(object value) { this.SetValue("V", value); }
 

@@ -135,14 +135,14 @@ namespace talvira
 				index = (int) cachedIndex;
 				if (index < Count) {
 					control = GetAt(index);
-					if (control != null && control.DefaultValue() == name) {
+					if (control != null && control.FieldName() == name) {
 						return control;
 					}
 				}
 			}
 			for (index = 0; index < Count; index += 1) {
 				control = GetAt(index);
-				if (control.DefaultValue() == name) {
+				if (control.FieldName() == name) {
 					nameIndexCache[name] = index;
 					return control;
 				}
@@ -186,7 +186,7 @@ namespace talvira
 			count = Count;
 			while (index < count) {
 				control = GetAt(index);
-				if (control.DefaultValue() == name)
+				if (control.FieldName() == name)
 				{
 					matches.Add(control);
 				}
@@ -233,7 +233,7 @@ namespace talvira
 			if (control == null) {
 				throw new System.Exception(EvoPdf.ViewerPreferences.DecryptString("", 12));
 			}
-			if (control.DefaultValue() == null || control.DefaultValue().Length == 0) {
+			if (control.FieldName() == null || control.FieldName().Length == 0) {
 				(control as PdfElement).ReadLabel(base.Source());
 			}
 			base.AddItem(control as IStreamState);

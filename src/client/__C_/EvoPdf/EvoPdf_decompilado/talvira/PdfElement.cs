@@ -177,9 +177,9 @@ namespace talvira
 
 		ValueCell IFormControl.ᜟ() { return this.GetOptions(); }
 
-		string IFormControl.th() { return this.GetLabel(); }
+		string IFormControl.FieldName() { return this.GetLabel(); }
 
-		void IFormControl.atr(string A_0) { this.SetLabel(A_0); }
+		void IFormControl.SetFieldName(string A_0) { this.SetLabel(A_0); }
 
 		bool IFormControl.ᜎ() { return this.GetHidden(); }
 
@@ -211,18 +211,16 @@ namespace talvira
 
 		void IFormControl.to(bool A_0) { this.SetDeferred(A_0); }
 
-		string IFormControl.DefaultValue() { return this.GetLabel(); }
-
 		void IFormControl.Value(object A_0) { ((IFormControl)this).tk(A_0); }
 
 		bool IFormControl.IsReadOnly { set { this.SetHidden(value); } }
 
-		object IFormControl.tl()
+		object IFormControl.DefaultValue()
 		{
 			return heading;
 		}
 
-		void IFormControl.tm(object A_0)
+		void IFormControl.SetDefaultValue(object A_0)
 		{
 			if (A_0 == null)
 			{
