@@ -6,7 +6,7 @@ namespace talvira;
 
 internal partial class PathRenderer : GraphicsHandleBase
 {
-	private void RenderSegment(nint record, bool lineTo)
+	private void RenderArc(nint record, bool lineTo)
 	{
 		PathRecord arc = (PathRecord)ReadStructure(record, typeof(PathRecord));
 		RectangleF bounds = TransformRectangle(BoundingBox.ToRectangleF(arc.Bounds));

@@ -5,7 +5,7 @@ namespace talvira
 {
 	internal partial class PathRenderer : GraphicsHandleBase
 	{
-		private void DrawRecord(IntPtr recordPointer)
+		private void PlayAlphaBlend(IntPtr recordPointer)
 		{
 			ShapeRecord record = (ShapeRecord)ReadStructure(recordPointer, typeof(ShapeRecord));
 			if (!this.context.Actions().ᜉ)
@@ -73,7 +73,7 @@ namespace talvira
 			this.DrawPaths((Tile[])null);
 		}
 
-		private void ApplyBezierPath(nint recordPointer)
+		private void PlayPolyBezier(nint recordPointer)
 		{
 			GlyphCurve record = default(GlyphCurve);
 			record = (GlyphCurve)this.WriteStructure(recordPointer, (ValueType)record);
@@ -160,7 +160,7 @@ namespace talvira
 			this.DrawPaths((Tile[])null);
 		}
 
-		private void ApplyPolyBezierPath(nint recordPointer)
+		private void PlayPolyBezier16(nint recordPointer)
 		{
 			BezierRecord record = default(BezierRecord);
 			record = (BezierRecord)this.WriteStructure(recordPointer, (ValueType)record);

@@ -36,28 +36,28 @@ namespace talvira
 				switch (recordType)
 				{
 				case EmfPlusRecordType.EmfHeader:
-					this.PlayRectangleRecord(this.ReadNativeBytes(data, dataSize));
+					this.PlayHeader(this.ReadNativeBytes(data, dataSize));
 					break;
 				case EmfPlusRecordType.EmfPolyBezier:
-					this.ApplyBezierPath(data);
+					this.PlayPolyBezier(data);
 					break;
 				case EmfPlusRecordType.EmfPolygon:
 					this.RenderPolygon(data);
 					break;
 				case EmfPlusRecordType.EmfPolyline:
-					this.RenderOutline(data);
+					this.PlayPolyline(data);
 					break;
 				case EmfPlusRecordType.EmfPolyBezierTo:
-					this.PlayPathRecords(data);
+					this.PlayPolyBezierTo(data);
 					break;
 				case EmfPlusRecordType.EmfPolyLineTo:
-					this.DrawPolylineRegion(data);
+					this.PlayPolylineTo(data);
 					break;
 				case EmfPlusRecordType.EmfPolyPolyline:
-					this.ParsePathData2(this.ReadNativeBytes(data, dataSize), true);
+					this.PlayPolyPolyline(this.ReadNativeBytes(data, dataSize), true);
 					break;
 				case EmfPlusRecordType.EmfPolyPolygon:
-					this.PlayPathRecord(this.ReadNativeBytes(data, dataSize), true);
+					this.PlayPolyPolygon(this.ReadNativeBytes(data, dataSize), true);
 					break;
 				case EmfPlusRecordType.EmfSetWindowExtEx:
 					this.SetWindowExtent(data);
@@ -75,7 +75,7 @@ namespace talvira
 					this.ResetPlayback();
 					break;
 				case EmfPlusRecordType.EmfSetPixelV:
-					this.DrawCurves(data);
+					this.PlaySetPixel(data);
 					break;
 				case EmfPlusRecordType.EmfSetMapMode:
 					this.PlayMapMode(data);
@@ -90,25 +90,25 @@ namespace talvira
 					this.SetStretchMode(data);
 					break;
 				case EmfPlusRecordType.EmfSetTextAlign:
-					this.ApplyFillSetting(data);
+					this.SetTextAlign(data);
 					break;
 				case EmfPlusRecordType.EmfSetTextColor:
 					this.ApplyTextColor(data);
 					break;
 				case EmfPlusRecordType.EmfSetBkColor:
-					this.ApplyBrushColor(data);
+					this.SetBackgroundColor(data);
 					break;
 				case EmfPlusRecordType.EmfOffsetClipRgn:
-					this.MoveToPoint(data);
+					this.OffsetClip(data);
 					break;
 				case EmfPlusRecordType.EmfMoveToEx:
-					this.RecordFigure(data);
+					this.PlayMoveTo(data);
 					break;
 				case EmfPlusRecordType.EmfExcludeClipRect:
-					this.ApplyClipPath(data);
+					this.ExcludeClipRect(data);
 					break;
 				case EmfPlusRecordType.EmfIntersectClipRect:
-					this.ApplyBounds(data);
+					this.IntersectClipRect(data);
 					break;
 				case EmfPlusRecordType.EmfScaleViewportExtEx:
 					this.ScaleViewportExtent(data);
@@ -135,43 +135,43 @@ namespace talvira
 					this.ApplyPen(data);
 					break;
 				case EmfPlusRecordType.EmfCreateBrushIndirect:
-					this.PlayBrushRecord(data);
+					this.PlayCreateBrush(data);
 					break;
 				case EmfPlusRecordType.EmfDeleteObject:
-					this.PlayStoreObject(this.ReadNativeBytes(data, dataSize));
+					this.PlayDeleteObject(this.ReadNativeBytes(data, dataSize));
 					break;
 				case EmfPlusRecordType.EmfAngleArc:
-					this.PlayPathRecord(data);
+					this.PlayAngleArc(data);
 					break;
 				case EmfPlusRecordType.EmfEllipse:
-					this.PlayFillRecord(data);
+					this.RenderEllipse(data);
 					break;
 				case EmfPlusRecordType.EmfRectangle:
-					this.RenderItem(data);
+					this.RenderRectangle(data);
 					break;
 				case EmfPlusRecordType.EmfRoundRect:
 					this.RenderRoundedRectangle(data);
 					break;
 				case EmfPlusRecordType.EmfRoundArc:
-					this.RenderSegment(data, false);
+					this.RenderArc(data, false);
 					break;
 				case EmfPlusRecordType.EmfChord:
-					this.RenderArc(data);
+					this.RenderChord(data);
 					break;
 				case EmfPlusRecordType.EmfPie:
 					this.RenderPie(data);
 					break;
 				case EmfPlusRecordType.EmfLineTo:
-					this.PlayDrawRecord(data);
+					this.PlayLineTo(data);
 					break;
 				case EmfPlusRecordType.EmfArcTo:
-					this.RenderSegment(data, true);
+					this.RenderArc(data, true);
 					break;
 				case EmfPlusRecordType.EmfPolyDraw:
-					this.ParsePathData(this.ReadNativeBytes(data, dataSize), true);
+					this.PlayPolyDraw(this.ReadNativeBytes(data, dataSize), true);
 					break;
 				case EmfPlusRecordType.EmfSetArcDirection:
-					this.ApplyGraphicsState(data);
+					this.SetArcDirection(data);
 					break;
 				case EmfPlusRecordType.EmfSetMiterLimit:
 					this.PlayMiterLimit(data);
@@ -189,10 +189,10 @@ namespace talvira
 					this.RenderFillPath(data);
 					break;
 				case EmfPlusRecordType.EmfStrokeAndFillPath:
-					this.RenderPath(data);
+					this.StrokeAndFillPath(data);
 					break;
 				case EmfPlusRecordType.EmfStrokePath:
-					this.RenderClipPath(data);
+					this.StrokePath(data);
 					break;
 				case EmfPlusRecordType.EmfFlattenPath:
 					this.FlattenPath(data);
@@ -201,31 +201,31 @@ namespace talvira
 					this.WidenPath(data);
 					break;
 				case EmfPlusRecordType.EmfSelectClipPath:
-					this.ApplyClipPath2(data);
+					this.SelectClipPath(data);
 					break;
 				case EmfPlusRecordType.EmfAbortPath:
 					this.AbortPathRecord(data);
 					break;
 				case EmfPlusRecordType.EmfFillRgn:
-					this.ReadBrushRegion(this.ReadNativeBytes(data, dataSize), data);
+					this.FillRegion(this.ReadNativeBytes(data, dataSize), data);
 					break;
 				case EmfPlusRecordType.EmfPaintRgn:
-					this.ReadClipRegion(this.ReadNativeBytes(data, dataSize), data);
+					this.PaintRegion(this.ReadNativeBytes(data, dataSize), data);
 					break;
 				case EmfPlusRecordType.EmfExtSelectClipRgn:
-					this.PlayRecord(this.ReadNativeBytes(data, dataSize), data);
+					this.SelectClipRegion(this.ReadNativeBytes(data, dataSize), data);
 					break;
 				case EmfPlusRecordType.EmfBitBlt:
-					this.PlayBitmapRecord(data);
+					this.PlayBitBlt(data);
 					break;
 				case EmfPlusRecordType.EmfStretchBlt:
-					this.PlayTextRecord(data);
+					this.PlayStretchBlt(data);
 					break;
 				case EmfPlusRecordType.EmfMaskBlt:
-					this.DrawPageRegion(data);
+					this.PlayMaskBlt(data);
 					break;
 				case EmfPlusRecordType.EmfStretchDIBits:
-					this.PlayDrawRectRecord(data);
+					this.PlayStretchDIBits(data);
 					break;
 				case EmfPlusRecordType.EmfExtCreateFontIndirect:
 					this.ResolveFontFromHandle(data);
@@ -237,37 +237,37 @@ namespace talvira
 					this.PaintText(data, true);
 					break;
 				case EmfPlusRecordType.EmfPolyBezier16:
-					this.ApplyPolyBezierPath(data);
+					this.PlayPolyBezier16(data);
 					break;
 				case EmfPlusRecordType.EmfPolygon16:
-					this.RecordPolygon(data);
+					this.RenderPolygon16(data);
 					break;
 				case EmfPlusRecordType.EmfPolyline16:
-					this.RenderEdges(data);
+					this.PlayPolyline16(data);
 					break;
 				case EmfPlusRecordType.EmfPolyBezierTo16:
-					this.PlayGlyphPathRecords(data);
+					this.PlayPolyBezierTo16(data);
 					break;
 				case EmfPlusRecordType.EmfPolylineTo16:
-					this.DrawPolylineSegments(data);
+					this.PlayPolylineTo16(data);
 					break;
 				case EmfPlusRecordType.EmfPolyPolygon16:
-					this.PlayPathRecord(this.ReadNativeBytes(data, dataSize), false);
+					this.PlayPolyPolygon(this.ReadNativeBytes(data, dataSize), false);
 					break;
 				case EmfPlusRecordType.EmfPolyDraw16:
-					this.ParsePathData(this.ReadNativeBytes(data, dataSize), false);
+					this.PlayPolyDraw(this.ReadNativeBytes(data, dataSize), false);
 					break;
 				case EmfPlusRecordType.EmfCreateDibPatternBrushPt:
-					this.DrawTiledImage(data);
+					this.CreateDibPatternBrush(data);
 					break;
 				case EmfPlusRecordType.EmfExtCreatePen:
-					this.PlayPenRecord(data);
+					this.PlayExtCreatePen(data);
 					break;
 				case EmfPlusRecordType.EmfSetIcmMode:
 					this.SetIcmMode(data);
 					break;
 				case EmfPlusRecordType.EmfAlphaBlend:
-					this.DrawRecord(data);
+					this.PlayAlphaBlend(data);
 					break;
 				case EmfPlusRecordType.EmfSetLayout:
 					this.SetLayoutMode(data);

@@ -9,7 +9,7 @@ namespace talvira
         /// process stroke and fill path record
         /// </summary>
         /// <param name="recordPointer">pointer to the structure</param>
-        private void RenderPath(nint recordPointer)
+        private void StrokeAndFillPath(nint recordPointer)
         {
             ReadStructure(recordPointer, typeof(FigureRecord));
             if (this.GetCanvas().CurrentPath() != null && !this.GetCanvas().HasPath())
@@ -66,7 +66,7 @@ namespace talvira
         /// Implementation for stroke path
         /// </summary>
         /// <param name="recordPointer">pointer to the structure</param>
-        private void RenderClipPath(nint recordPointer)
+        private void StrokePath(nint recordPointer)
         {
             ReadStructure(recordPointer, typeof(FigureRecord));
             if (this.GetCanvas().CurrentPath() != null && !this.GetCanvas().HasPath() && this.GetCanvas().OutlinePen() != null)
@@ -113,7 +113,7 @@ namespace talvira
         /// Implementation for a stretched bitmap transfer
         /// </summary>
         /// <param name="recordPointer">pointer to the structure</param>
-        private void PlayDrawRectRecord(System.IntPtr recordPointer)
+        private void PlayStretchDIBits(System.IntPtr recordPointer)
         {
             DrawRectRecord record = (DrawRectRecord)this.ReadStructure(recordPointer, typeof(DrawRectRecord));
             int offset = record.ᜇ;
@@ -133,7 +133,7 @@ namespace talvira
         /// Implementation for a bitmap transfer
         /// </summary>
         /// <param name="recordPointer">pointer to the structure</param>
-        private void PlayBitmapRecord(System.IntPtr recordPointer)
+        private void PlayBitBlt(System.IntPtr recordPointer)
         {
             BitmapRecord record = (BitmapRecord)this.ReadStructure(recordPointer, typeof(BitmapRecord));
             if (!this.context.Actions().ᜉ && (record.ᜀ.ᜋ() < 0 || record.ᜀ.ᜊ() < 0))
@@ -157,7 +157,7 @@ namespace talvira
         /// Implementation for a bitmap transfer with its own source size
         /// </summary>
         /// <param name="recordPointer">pointer to the structure</param>
-        private void PlayTextRecord(System.IntPtr recordPointer)
+        private void PlayStretchBlt(System.IntPtr recordPointer)
         {
             TextRecord record = (TextRecord)this.ReadStructure(recordPointer, typeof(TextRecord));
             if (!this.context.Actions().ᜉ && (record.ᜀ.ᜋ() < 0 || record.ᜀ.ᜊ() < 0))

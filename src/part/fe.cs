@@ -89,7 +89,7 @@ namespace talvira
 			path.Dispose();
 		}
 		
-		private void RenderArc(IntPtr recordPtr)
+		private void RenderChord(IntPtr recordPtr)
 		{
 			ArcShape shape = (ArcShape)ReadStructure(recordPtr, typeof(ArcShape));
 			RectangleF rect = TransformRectangle(RectangleConverter.ᜉ(shape.ᜀ));

@@ -49,7 +49,7 @@ namespace talvira
 			}
 		}
 
-		private void RecordFigure(nint record)
+		private void PlayMoveTo(nint record)
 		{
 			NativePoint point = ((PointHolder)ReadStructure(record, typeof(PointHolder))).Point;
 			GetCanvas().SetCurrentPosition(NativePoint.ToPointF(point));
@@ -64,7 +64,7 @@ namespace talvira
 			GetCanvas().CurrentPath().StartFigure();
 		}
 
-		private void PlayDrawRecord(nint record)
+		private void PlayLineTo(nint record)
 		{
 			NativePoint target = ((PointHolder)ReadStructure(record, typeof(PointHolder))).Point;
 			System.Drawing.PointF start = GetCanvas().CurrentPosition();
@@ -148,7 +148,7 @@ namespace talvira
 			GetCanvas().SetHasPath(false);
 		}
 
-		private void ApplyClipPath2(nint record)
+		private void SelectClipPath(nint record)
 		{
 			ClipRecord clipRecord = (ClipRecord)ReadStructure(record, typeof(ClipRecord));
 			System.Drawing.Drawing2D.GraphicsPath path = GetCanvas().CurrentPath();
@@ -161,7 +161,7 @@ namespace talvira
 			base.GetGraphics().SetClipPath(path, combineMode);
 		}
 
-		private void RecordPolygon(nint record)
+		private void RenderPolygon16(nint record)
 		{
 			PolygonRecord polygon = (PolygonRecord)WriteStructure(record, default(PolygonRecord));
 			System.Drawing.PointF[] points = ToPointFArray(polygon.Points);

@@ -67,7 +67,7 @@ namespace talvira
             }
         }
 
-        private void RenderOutline(IntPtr A_0)
+        private void PlayPolyline(IntPtr A_0)
         {
             GlyphCurve record = default(GlyphCurve);
             record = (GlyphCurve)this.WriteStructure(A_0, record);
@@ -154,7 +154,7 @@ namespace talvira
             this.DrawPaths(null);
         }
 
-        private void RenderEdges(IntPtr A_0)
+        private void PlayPolyline16(IntPtr A_0)
         {
             BezierRecord record = default(BezierRecord);
             record = (BezierRecord)this.WriteStructure(A_0, record);

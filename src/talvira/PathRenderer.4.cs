@@ -8,7 +8,7 @@ namespace talvira
 {
 	internal partial class PathRenderer : GraphicsHandleBase
 	{
-		private void DrawPageRegion(IntPtr record)
+		private void PlayMaskBlt(IntPtr record)
 		{
 			PageInfo info = (PageInfo)ReadStructure(record, typeof(PageInfo));
 			int offset = info.ᜋ - 2 * GraphicsHandleBase.IntSize;

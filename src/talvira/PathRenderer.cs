@@ -6,7 +6,7 @@ namespace talvira
 {
 	internal partial class PathRenderer : GraphicsHandleBase
 	{
-		private void PlayRectangleRecord(byte[] record)
+		private void PlayHeader(byte[] record)
 		{
 			if (record == null)
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("╟щлштыфЬЭДpдДОДДМаДТДТДD]ДXДJ", 10));
@@ -24,7 +24,7 @@ namespace talvira
 
 			try
 			{
-				this.RenderSeries();
+				this.FillPageBackground();
 			}
 			catch
 			{
@@ -76,7 +76,7 @@ namespace talvira
 			GraphicsHandleBase.EnsureSuccess(GdiNative.ModifyWorldTransform(this.GetCanvas().DeviceHandle(), ref data.Transform, (int)data.Mode));
 		}
 
-		private void PlayPenRecord(nint record)
+		private void PlayExtCreatePen(nint record)
 		{
 			PenData data = (PenData)this.WriteStructure(record, default(PenData));
 
@@ -134,7 +134,7 @@ namespace talvira
 			this.GetCanvas().SelectObject(selected);
 		}
 
-		private void PlayStoreObject(byte[] record)
+		private void PlayDeleteObject(byte[] record)
 		{
 			if (record == null)
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("╟щлштыфЬ□oЙ,;tЙ,;tЙ,;q/", 0));
@@ -144,7 +144,7 @@ namespace talvira
 			this.GetCanvas().ReleaseObject(removed);
 		}
 
-		private void PlayBrushRecord(nint record)
+		private void PlayCreateBrush(nint record)
 		{
 			BrushData data = (BrushData)this.ReadStructure(record, typeof(BrushData));
 			Brush brush = null;
@@ -177,7 +177,7 @@ namespace talvira
 			this.GetCanvas().SetPolygonFillMode(fillMode);
 		}
 
-		private void PlayPathRecord(byte[] record, bool compactPoints)
+		private void PlayPolyPolygon(byte[] record, bool compactPoints)
 		{
 			if (record == null)
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("╟щлштыфЬYДРДНДЮДЭДРДe`Д6SД0BДDД8МДOДKДHДIДJqД/System.Drawing.Pen", 17));

@@ -8,7 +8,7 @@ namespace talvira
 {
     internal partial class PathRenderer: GraphicsHandleBase
     {
-        private void PlayRecord(byte[] A_0, nint A_1)
+        private void SelectClipRegion(byte[] A_0, nint A_1)
         {
             if (A_0 == null)
             {
@@ -57,7 +57,7 @@ namespace talvira
             ClipRecord record = (ClipRecord)this.ReadStructure(A_0, typeof(ClipRecord));
             PathNative.SetBkMode(this.GetCanvas().DeviceHandle(), record.ᜀ);
         }
-        private void ApplyFillSetting(nint A_0)
+        private void SetTextAlign(nint A_0)
         {
             BrushRecord alignment = (BrushRecord)((ClipRecord)this.ReadStructure(A_0, typeof(ClipRecord))).ᜀ;
             this.GetCanvas().SetTextAlignment(alignment);
@@ -68,7 +68,7 @@ namespace talvira
                 ((ColorRecord)this.ReadStructure(A_0, typeof(ColorRecord))).ᜀ);
             this.GetCanvas().SetTextColor(color);
         }
-        private void ApplyBrushColor(nint A_0)
+        private void SetBackgroundColor(nint A_0)
         {
             Color color = ColorHelper.ColorFromBgr(
                 ((ColorRecord)this.ReadStructure(A_0, typeof(ColorRecord))).ᜀ);
@@ -104,7 +104,7 @@ namespace talvira
             int id = record.Id;
             this.GetCanvas().Resources().ᜀ((object)pen, id);
         }
-        private void PlayPathRecord(nint A_0)
+        private void PlayAngleArc(nint A_0)
         {
             ArcRecord record =
                 (ArcRecord)this.ReadStructure(A_0, typeof(ArcRecord));
@@ -224,7 +224,7 @@ namespace talvira
             }
             PathNative.AngleArc(this.GetCanvas().DeviceHandle(), record.ᜀ.ᜀ, record.ᜀ.ᜁ, radius, record.ᜂ, record.ᜃ);
         }
-        private void PlayFillRecord(nint A_0)
+        private void RenderEllipse(nint A_0)
         {
             EllipseRecord record =
                 (EllipseRecord)this.ReadStructure(A_0, typeof(EllipseRecord));

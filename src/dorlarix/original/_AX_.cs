@@ -5,7 +5,7 @@ namespace talvira
 {
  internal partial class PathRenderer : GraphicsHandleBase
  {
-  private void PlayPathRecords(IntPtr recordPtr)
+  private void PlayPolyBezierTo(IntPtr recordPtr)
   {
    GlyphCurve record = default(GlyphCurve);
    record = (GlyphCurve)WriteStructure(recordPtr, record);
@@ -94,7 +94,7 @@ namespace talvira
    this.DrawPaths((Tile[])null);
   }
 
-  private void PlayGlyphPathRecords(IntPtr recordPtr)
+  private void PlayPolyBezierTo16(IntPtr recordPtr)
   {
    BezierRecord record = default(BezierRecord);
    record = (BezierRecord)WriteStructure(recordPtr, record);

@@ -5,7 +5,7 @@ namespace talvira
 {
 	internal partial class PathRenderer : GraphicsHandleBase
 	{
-		private void RenderSeries()
+		private void FillPageBackground()
 		{
 			bool selectable = this.context == null || this.context.Selectable();
 			if (!selectable)
@@ -72,7 +72,7 @@ namespace talvira
 			this.DrawPaths((Tile[])null);
 		}
 
-		private void RenderItem(IntPtr handle)
+		private void RenderRectangle(IntPtr handle)
 		{
 			EllipseRecord record = (EllipseRecord)this.ReadStructure(handle, typeof(EllipseRecord));
 			RectangleF bounds = this.TransformRectangle(BoundingBox.ToRectangleF(record.Bounds));

@@ -12,7 +12,7 @@ namespace talvira
 {
 	internal partial class PathRenderer : GraphicsHandleBase
 	{
-		private void ParsePathData(byte[] data, bool compressed)
+		private void PlayPolyDraw(byte[] data, bool compressed)
 		{
 			if (data == null)
 			{
@@ -91,7 +91,7 @@ namespace talvira
 			path.Dispose();
 		}
 
-		private void ApplyGraphicsState(IntPtr record)
+		private void SetArcDirection(IntPtr record)
 		{
 			Type headerType = typeof(ClipHeader);
 			ArcDirection direction = (ArcDirection)((ClipHeader)this.ReadStructure(record, headerType)).Direction;
@@ -119,7 +119,7 @@ namespace talvira
 			this.GetCanvas().CurrentPath().Widen(this.GetCanvas().OutlinePen());
 		}
 
-		private void ReadBrushRegion(byte[] data, IntPtr record)
+		private void FillRegion(byte[] data, IntPtr record)
 		{
 			if (data == null)
 			{
@@ -179,7 +179,7 @@ namespace talvira
 			region.Dispose();
 		}
 
-		private void ReadClipRegion(byte[] data, IntPtr record)
+		private void PaintRegion(byte[] data, IntPtr record)
 		{
 			if (data == null)
 			{

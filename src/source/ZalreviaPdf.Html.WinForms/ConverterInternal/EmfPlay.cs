@@ -101,7 +101,7 @@ namespace talvira
 		return result;
 	}
 
-	private void DrawTiledImage(IntPtr A_0)
+	private void CreateDibPatternBrush(IntPtr A_0)
 	{
 		BitmapHeader2 data = (BitmapHeader2) this.ReadStructure(A_0, typeof (BitmapHeader2));
 		int num2 = data.InfoOffset;
@@ -130,7 +130,7 @@ namespace talvira
 		GdiNative.SetLayout(this.GetCanvas().DeviceHandle(), data.Mode);
 	}
 
-	private void DrawCurves(IntPtr A_0)
+	private void PlaySetPixel(IntPtr A_0)
 	{
 		CurveData record = (CurveData) this.ReadStructure(A_0, typeof (CurveData));
 		Color color = ColorHelper.ColorFromBgr(record.ColorRef);

@@ -7,7 +7,7 @@ namespace talvira
 {
 	internal partial class PathRenderer : GraphicsHandleBase
 	{
-		private void DrawPolylineRegion(IntPtr recordPtr)
+		private void PlayPolylineTo(IntPtr recordPtr)
 		{
 			ShapeData shapeData = default(ShapeData);
 			shapeData = (ShapeData)this.WriteStructure(recordPtr, shapeData);
@@ -96,7 +96,7 @@ namespace talvira
 			this.DrawPaths(null);
 		}
 
-		private void DrawPolylineSegments(IntPtr recordPtr)
+		private void PlayPolylineTo16(IntPtr recordPtr)
 		{
 			PolygonRecord polygonRecord = default(PolygonRecord);
 			polygonRecord = (PolygonRecord)this.WriteStructure(recordPtr, polygonRecord);
@@ -186,7 +186,7 @@ namespace talvira
 			this.DrawPaths(null);
 		}
 
-		private void ParsePathData2(byte[] data, bool compact)
+		private void PlayPolyPolyline(byte[] data, bool compact)
 		{
 			if (data == null)
 			{
@@ -264,21 +264,21 @@ namespace talvira
 			this.DrawPaths(null);
 		}
 
-		private void ApplyClipPath(IntPtr recordPtr)
+		private void ExcludeClipRect(IntPtr recordPtr)
 		{
 			ClipData clipData = (ClipData)this.ReadStructure(recordPtr, typeof(ClipData));
 			RectangleF rectangleF = this.TransformRectangle(RectangleConverter.ToRectangle(clipData.Bounds));
 			base.GetGraphics().SetClip(Rectangle.Truncate(rectangleF));
 		}
 
-		private void ApplyBounds(IntPtr recordPtr)
+		private void IntersectClipRect(IntPtr recordPtr)
 		{
 			ClipData clipData = (ClipData)this.ReadStructure(recordPtr, typeof(ClipData));
 			RectangleF rect = this.TransformRectangle(RectangleConverter.ToRectangle(clipData.Bounds));
 			base.GetGraphics().IntersectClip(rect);
 		}
 
-		private void MoveToPoint(IntPtr recordPtr)
+		private void OffsetClip(IntPtr recordPtr)
 		{
 			ViewportData viewportData = (ViewportData)this.ReadStructure(recordPtr, typeof(ViewportData));
 			float x = this.ConvertX((float)viewportData.Point.X);
