@@ -10,13 +10,13 @@ namespace talvira
 		public static GraphicsContainer ade(this IGraphicsContext g, RectangleF destination, RectangleF source, GraphicsUnit unit) => g.BeginContainerRect(destination, source, unit);
 		public static void adf(this IGraphicsContext g, Color color) => g.Clear2(color);
 		public static void adg(this IGraphicsContext g, Pen pen, RectangleF rect, float startAngle, float sweepAngle) => g.DrawArc(pen, rect, startAngle, sweepAngle);
-		public static void adh(this IGraphicsContext g, Pen pen, PointF[] points) => g.DrawCurve(pen, points);
+		public static void adh(this IGraphicsContext g, Pen pen, PointF[] points) => g.DrawBeziers(pen, points);
 		public static void adi(this IGraphicsContext g, Pen pen, PointF[] points, float tension, FillMode fillMode) => g.DrawClosedCurve(pen, points, tension, fillMode);
 		public static void adk(this IGraphicsContext g, Pen pen, RectangleF rect) => g.DrawRectangle(pen, rect);
 		public static void adl(this IGraphicsContext g, Image image, RectangleF destination, RectangleF source, GraphicsUnit unit) => g.DrawImageRegion(image, destination, source, unit);
 		public static void ក(this IGraphicsContext g, Image image, PointF[] destination, RectangleF source, GraphicsUnit unit) => g.DrawImageParallelogram(image, destination, source, unit);
 		public static void គ(this IGraphicsContext g, Image image, Brush brush, RectangleF destination, RectangleF source, uint rasterOperation, bool option, Bitmap mask, bool invert) => g.DrawImageAttributes(image, brush, destination, source, rasterOperation, option, mask, invert);
-		public static void ឃ(this IGraphicsContext g, Pen pen, PointF[] points) => g.DrawPolygon(pen, points);
+		public static void ឃ(this IGraphicsContext g, Pen pen, PointF[] points) => g.DrawPolyline(pen, points);
 		public static void ង(this IGraphicsContext g, Pen pen, GraphicsPath path) => g.DrawPath(pen, path);
 		public static void ឆ(this IGraphicsContext g, Pen pen, RectangleF rect, float startAngle, float sweepAngle) => g.DrawEllipse(pen, rect, startAngle, sweepAngle);
 		public static void ជ(this IGraphicsContext g, Pen pen, RectangleF[] rects) => g.DrawRectangles(pen, rects);
@@ -52,8 +52,6 @@ namespace talvira
 		public static void RenderPath(this IGraphicsContext g, Pen pen, GraphicsPath path) => g.DrawPath(pen, path);
 		public static void FillGraphicsPath(this IGraphicsContext g, Brush brush, GraphicsPath path) => g.FillPath(brush, path);
 		public static void RenderRegion(this IGraphicsContext g, Brush brush, Region region) => g.FillRegion(brush, region);
-		public static void DrawBeziers(this IGraphicsContext g, Pen pen, PointF[] points) => g.DrawCurve(pen, points);
-		public static void DrawPolyline(this IGraphicsContext g, Pen pen, PointF[] points) => g.DrawPolygon(pen, points);
 		public static void DrawArcOutline(this IGraphicsContext g, Pen pen, RectangleF rect, float startAngle, float sweepAngle) => g.DrawArc(pen, rect, startAngle, sweepAngle);
 		public static void SetClip(this IGraphicsContext g, Rectangle rect) => g.IntersectClipRect(rect);
 		public static void IntersectClip(this IGraphicsContext g, RectangleF rect) => g.IntersectClipRectF(rect);

@@ -6,7 +6,7 @@ namespace talvira
 {
 	internal partial class ClipState : IGraphicsContext
 	{
-		public void DrawPolygon(Pen pen, PointF[] points)
+		public void DrawPolyline(Pen pen, PointF[] points)
 		{
 			this.DrawSegments(pen, points, false);
 		}

@@ -191,7 +191,7 @@ namespace talvira
 			}
 		}
 
-		public void DrawCurve(Pen Pen, PointF[] Points)
+		public void DrawBeziers(Pen Pen, PointF[] Points)
 		{
 			if (Pen == null)
 				throw new Exception(ViewerPreferences.DecryptString("", 17));

@@ -175,7 +175,7 @@ namespace talvira
 		global::System.Drawing.Drawing2D.GraphicsContainer BeginContainerRect(global::System.Drawing.RectangleF destination, global::System.Drawing.RectangleF source, global::System.Drawing.GraphicsUnit unit);
 		void Clear2(global::System.Drawing.Color color);
 		void DrawArc(global::System.Drawing.Pen pen, global::System.Drawing.RectangleF rect, float startAngle, float sweepAngle);
-		void DrawCurve(global::System.Drawing.Pen pen, global::System.Drawing.PointF[] points);
+		void DrawBeziers(global::System.Drawing.Pen pen, global::System.Drawing.PointF[] points);
 		void DrawClosedCurve(global::System.Drawing.Pen pen, global::System.Drawing.PointF[] points, float tension, global::System.Drawing.Drawing2D.FillMode fillMode);
 		void DrawCurveSegment(global::System.Drawing.Pen pen, global::System.Drawing.PointF[] points, int offset, int segments, float tension);
 		void DrawRectangle(global::System.Drawing.Pen pen, global::System.Drawing.RectangleF rect);
@@ -183,7 +183,7 @@ namespace talvira
 		void DrawImageParallelogram(global::System.Drawing.Image image, global::System.Drawing.PointF[] destination, global::System.Drawing.RectangleF source, global::System.Drawing.GraphicsUnit unit);
 		void DrawImageTinted(global::System.Drawing.Image image, global::System.Drawing.Brush brush, global::System.Drawing.RectangleF destination, global::System.Drawing.RectangleF source, uint color);
 		void DrawImageAttributes(global::System.Drawing.Image image, global::System.Drawing.Brush brush, global::System.Drawing.RectangleF destination, global::System.Drawing.RectangleF source, uint color, bool option, global::System.Drawing.Bitmap mask, bool invert);
-		void DrawPolygon(global::System.Drawing.Pen pen, global::System.Drawing.PointF[] points);
+		void DrawPolyline(global::System.Drawing.Pen pen, global::System.Drawing.PointF[] points);
 		void DrawPath(global::System.Drawing.Pen pen, global::System.Drawing.Drawing2D.GraphicsPath path);
 		void DrawEllipse(global::System.Drawing.Pen pen, global::System.Drawing.RectangleF rect, float startAngle, float sweepAngle);
 		void DrawLines(global::System.Drawing.Pen pen, global::System.Drawing.PointF[] points);

@@ -190,7 +190,7 @@ namespace talvira
 				Tile[] tiles = this.context.Info().Find(this.context.Actions().CurrentPage, (double) rectangleF.X, (double) (this.context.Rotation() + rectangleF.Y), (double) rectangleF.Width, (double) rectangleF.Height);
 				this.DrawPaths(tiles);
 			}
-			base.GetContext().DrawPolygon(pen, array);
+			base.GetContext().DrawPolyline(pen, array);
 			if (this.isAdvanced)
 			{
 				this.DrawShapes((Slot[]) null);
