@@ -24,8 +24,8 @@ namespace talvira
 		private static object staticKeyLock = new object();
 		private bool initialized;
 		private int permissionValue;
-		private string userPassword = string.Empty;
 		private string ownerPassword = string.Empty;
+		private string userPassword = string.Empty;
 		private ScaleMode mode = ScaleMode.Stretch;
 		private RenderMode filterKind = RenderMode.Normal;
 		private static readonly byte[] objectKeySalt = new byte[] { 0x73, 0x41, 0x6C, 0x54 };
@@ -116,29 +116,6 @@ namespace talvira
 			return 3;
 		}
 
-		internal string UserPassword()
-		{
-			return this.userPassword;
-		}
-
-		internal void SetUserPassword(string value)
-		{
-			if (value == null)
-			{
-				throw new Exception("ERRMSG_NULL_PASSWORD_NOT_ALLOWED");
-			}
-			if (this.Md5Hasher() == null)
-			{
-				throw new Exception("ERRMSG_MD5_NOT_AVAILABLE");
-			}
-			if (this.userPassword != value)
-			{
-				this.changed = true;
-				this.userPassword = value;
-				this.keysComputed = false;
-			}
-		}
-
 		internal string OwnerPassword()
 		{
 			return this.ownerPassword;
@@ -158,6 +135,29 @@ namespace talvira
 			{
 				this.changed = true;
 				this.ownerPassword = value;
+				this.keysComputed = false;
+			}
+		}
+
+		internal string UserPassword()
+		{
+			return this.userPassword;
+		}
+
+		internal void SetUserPassword(string value)
+		{
+			if (value == null)
+			{
+				throw new Exception("ERRMSG_NULL_PASSWORD_NOT_ALLOWED");
+			}
+			if (this.Md5Hasher() == null)
+			{
+				throw new Exception("ERRMSG_MD5_NOT_AVAILABLE");
+			}
+			if (this.userPassword != value)
+			{
+				this.changed = true;
+				this.userPassword = value;
 				this.keysComputed = false;
 			}
 		}
@@ -219,7 +219,7 @@ namespace talvira
 			}
 			else
 			{
-				result = this.ownerPassword.Length > 0 || this.userPassword.Length > 0;
+				result = this.userPassword.Length > 0 || this.ownerPassword.Length > 0;
 			}
 			if (!this.initialized)
 			{
@@ -393,12 +393,12 @@ namespace talvira
 			this.documentId = documentIdText.Bytes.Clone() as byte[];
 			if (this.CheckUserPassword(password))
 			{
-				this.ownerPassword = password;
+				this.userPassword = password;
 				result = true;
 			}
 			else if (this.CheckOwnerPassword(password))
 			{
-				this.userPassword = password;
+				this.ownerPassword = password;
 				result = true;
 			}
 			else
@@ -722,16 +722,16 @@ namespace talvira
 		private byte[] ComputeOwnerKey()
 		{
 			string password;
-			if (this.UserPassword() == null || this.UserPassword().Length == 0)
-			{
-				password = this.OwnerPassword();
-			}
-			else
+			if (this.OwnerPassword() == null || this.OwnerPassword().Length == 0)
 			{
 				password = this.UserPassword();
 			}
+			else
+			{
+				password = this.OwnerPassword();
+			}
 			byte[] key = this.ComputeOwnerHash(password);
-			byte[] padded = this.PadPassword(this.OwnerPassword());
+			byte[] padded = this.PadPassword(this.UserPassword());
 			byte[] result = this.Rc4(padded, key, key.Length);
 			if (this.Version() > 2)
 			{
@@ -750,7 +750,7 @@ namespace talvira
 			byte[] keySalt = new byte[8];
 			this.ownerSalt = new byte[16];
 			this.random.GetBytes(this.ownerSalt);
-			byte[] passwordBytes = Encoding.UTF8.GetBytes(this.userPassword);
+			byte[] passwordBytes = Encoding.UTF8.GetBytes(this.ownerPassword);
 			Array.Copy(this.ownerSalt, 0, validationSalt, 0, 8);
 			Array.Copy(this.ownerSalt, 8, keySalt, 0, 8);
 			byte[] input = new byte[passwordBytes.Length + validationSalt.Length + this.userKey.Length];
@@ -769,7 +769,7 @@ namespace talvira
 		{
 			byte[] validationSalt = new byte[8];
 			byte[] keySalt = new byte[8];
-			byte[] passwordBytes = Encoding.UTF8.GetBytes(this.userPassword);
+			byte[] passwordBytes = Encoding.UTF8.GetBytes(this.ownerPassword);
 			Array.Copy(this.ownerSalt, 0, validationSalt, 0, 8);
 			Array.Copy(this.ownerSalt, 8, keySalt, 0, 8);
 			byte[] input = new byte[passwordBytes.Length + validationSalt.Length + this.userKey.Length];
@@ -948,7 +948,7 @@ namespace talvira
 			byte[] keySalt = new byte[8];
 			this.userSalt = new byte[16];
 			this.random.GetBytes(this.userSalt);
-			byte[] passwordBytes = Encoding.UTF8.GetBytes(this.ownerPassword);
+			byte[] passwordBytes = Encoding.UTF8.GetBytes(this.userPassword);
 			Array.Copy(this.userSalt, 0, validationSalt, 0, 8);
 			Array.Copy(this.userSalt, 8, keySalt, 0, 8);
 			byte[] input = new byte[passwordBytes.Length + validationSalt.Length];
@@ -966,7 +966,7 @@ namespace talvira
 		{
 			byte[] validationSalt = new byte[8];
 			byte[] keySalt = new byte[8];
-			byte[] passwordBytes = Encoding.UTF8.GetBytes(this.ownerPassword);
+			byte[] passwordBytes = Encoding.UTF8.GetBytes(this.userPassword);
 			Array.Copy(this.userSalt, 0, validationSalt, 0, 8);
 			Array.Copy(this.userSalt, 8, keySalt, 0, 8);
 			byte[] input = new byte[passwordBytes.Length + keySalt.Length];
@@ -1080,7 +1080,7 @@ namespace talvira
 					throw new Exception("ERRMSG_NOT_ENOUGH_INFO_FOR_ENCRYPTION");
 				}
 				this.ownerKey = this.ComputeOwnerKey();
-				this.encryptionKey = this.ComputeEncryptionKey(this.OwnerPassword(), this.ownerKey);
+				this.encryptionKey = this.ComputeEncryptionKey(this.UserPassword(), this.ownerKey);
 				this.userKey = this.ComputeUserKey();
 			}
 			this.keysComputed = true;
@@ -1179,8 +1179,8 @@ namespace talvira
 			{
 				return false;
 			}
-			this.ownerPassword = recoveredPassword;
-			this.userPassword = password;
+			this.userPassword = recoveredPassword;
+			this.ownerPassword = password;
 			return true;
 		}
 

@@ -117,9 +117,9 @@ namespace talvira
 			{
 				version = 5;
 			}
-			if (this.security.HasNode() && this.security.Content() == RenderMode.Aes)
+			if (this.security.HasNode() && this.security.EncryptionAlgorithm() == RenderMode.Aes)
 			{
-				version = this.security.OwnerNode() == ScaleMode.Center ? 7 : Math.Max(version, 6);
+				version = this.security.KeySize() == ScaleMode.Center ? 7 : Math.Max(version, 6);
 			}
 			return version;
 		}

@@ -4,9 +4,9 @@ namespace talvira
 {
 	internal class ViewState
 	{
-		private string titleText;
+		private string ownerPassword;
 
-		private string subtitleText;
+		private string userPassword;
 
 		private PdfEncryptor encryptor;
 
@@ -42,32 +42,32 @@ namespace talvira
 			return this.encryptor != null && this.encryptor.IsPasswordValid();
 		}
 
-		public string Title()
+		public string OwnerPassword()
 		{
-			return this.TitleValue();
+			return this.StoredOwnerPassword();
 		}
 
-		public void SetTitle(string value)
+		public void SetOwnerPassword(string value)
 		{
-			this.SetTitleValue(value);
+			this.StoreOwnerPassword(value);
 		}
 
-		public string Subtitle()
+		public string UserPassword()
 		{
-			return this.SubtitleValue();
+			return this.StoredUserPassword();
 		}
 
-		public void SetSubtitle(string value)
+		public void SetUserPassword(string value)
 		{
-			this.SetSubtitleValue(value);
+			this.StoreUserPassword(value);
 		}
 
-		public bool IsHidden()
+		public bool CanEditAnnotations()
 		{
 			return (this.Flags() & ObjectFlags.Hidden) > ObjectFlags.None;
 		}
 
-		public void SetHidden(bool value)
+		public void SetCanEditAnnotations(bool value)
 		{
 			if (!value)
 			{
@@ -77,12 +77,12 @@ namespace talvira
 			this.SetFlags(this.Flags() | ObjectFlags.Hidden);
 		}
 
-		public bool IsLocked()
+		public bool CanEditContent()
 		{
 			return (this.Flags() & ObjectFlags.Locked) > ObjectFlags.None;
 		}
 
-		public void SetLocked(bool value)
+		public void SetCanEditContent(bool value)
 		{
 			if (!value)
 			{
@@ -92,12 +92,12 @@ namespace talvira
 			this.SetFlags(this.Flags() | ObjectFlags.Locked);
 		}
 
-		public bool IsReadOnly()
+		public bool CanPrint()
 		{
 			return (this.Flags() & ObjectFlags.ReadOnly) > ObjectFlags.None;
 		}
 
-		public void SetReadOnly(bool value)
+		public void SetCanPrint(bool value)
 		{
 			if (!value)
 			{
@@ -107,12 +107,12 @@ namespace talvira
 			this.SetFlags(this.Flags() | ObjectFlags.ReadOnly);
 		}
 
-		public bool IsExpanded()
+		public bool CanPrintHighResolution()
 		{
 			return (this.Flags() & ObjectFlags.Expanded) > ObjectFlags.None;
 		}
 
-		public void SetExpanded(bool value)
+		public void SetCanPrintHighResolution(bool value)
 		{
 			if (!value)
 			{
@@ -122,12 +122,12 @@ namespace talvira
 			this.SetFlags(this.Flags() | ObjectFlags.Expanded);
 		}
 
-		public bool IsCollapsed()
+		public bool CanCopyContent()
 		{
 			return (this.Flags() & ObjectFlags.Collapsed) > ObjectFlags.None;
 		}
 
-		public void SetCollapsed(bool value)
+		public void SetCanCopyContent(bool value)
 		{
 			if (!value)
 			{
@@ -137,12 +137,12 @@ namespace talvira
 			this.SetFlags(this.Flags() | ObjectFlags.Collapsed);
 		}
 
-		public bool IsPinned()
+		public bool CanCopyAccessibilityContent()
 		{
 			return (this.Flags() & ObjectFlags.Pinned) > ObjectFlags.None;
 		}
 
-		public void SetPinned(bool value)
+		public void SetCanCopyAccessibilityContent(bool value)
 		{
 			if (!value)
 			{
@@ -152,12 +152,12 @@ namespace talvira
 			this.SetFlags(this.Flags() | ObjectFlags.Pinned);
 		}
 
-		public bool IsDisabled()
+		public bool CanFillFormFields()
 		{
 			return (this.Flags() & ObjectFlags.Disabled) > ObjectFlags.None;
 		}
 
-		public void SetDisabled(bool value)
+		public void SetCanFillFormFields(bool value)
 		{
 			if (!value)
 			{
@@ -167,12 +167,12 @@ namespace talvira
 			this.SetFlags(this.Flags() | ObjectFlags.Disabled);
 		}
 
-		public bool IsSelected()
+		public bool CanAssembleDocument()
 		{
 			return (this.Flags() & ObjectFlags.Selected) > ObjectFlags.None;
 		}
 
-		public void SetSelected(bool value)
+		public void SetCanAssembleDocument(bool value)
 		{
 			if (!value)
 			{
@@ -182,34 +182,34 @@ namespace talvira
 			this.SetFlags(this.Flags() | ObjectFlags.Selected);
 		}
 
-		public ScaleMode Owner()
+		public ScaleMode KeySize()
 		{
-			return this.OwnerNode();
+			return this.StoredKeySize();
 		}
 
-		public void SetOwnerNode(ScaleMode value)
+		public void SetKeySize(ScaleMode value)
 		{
-			this.SetOwner(value);
+			this.StoreKeySize(value);
 		}
 
-		public string TitleValue()
-		{
-			return this.encryptor.UserPassword();
-		}
-
-		public void SetTitleValue(string value)
-		{
-			this.encryptor.SetUserPassword(value);
-		}
-
-		public string SubtitleValue()
+		public string StoredOwnerPassword()
 		{
 			return this.encryptor.OwnerPassword();
 		}
 
-		public void SetSubtitleValue(string value)
+		public void StoreOwnerPassword(string value)
 		{
 			this.encryptor.SetOwnerPassword(value);
+		}
+
+		public string StoredUserPassword()
+		{
+			return this.encryptor.UserPassword();
+		}
+
+		public void StoreUserPassword(string value)
+		{
+			this.encryptor.SetUserPassword(value);
 		}
 
 		public ObjectFlags Flags()
@@ -235,43 +235,31 @@ namespace talvira
 			this.encryptor = value;
 		}
 
-		public ScaleMode OwnerNode()
+		public ScaleMode StoredKeySize()
 		{
 			return this.encryptor.Mode();
 		}
 
-		public void SetOwner(ScaleMode value)
+		public void StoreKeySize(ScaleMode value)
 		{
 			this.encryptor.SetMode(value);
 		}
 
-		public RenderMode Content()
+		public RenderMode EncryptionAlgorithm()
 		{
 			return this.encryptor.FilterKind();
 		}
 
-		public void SetContent(RenderMode value)
+		public void SetEncryptionAlgorithm(RenderMode value)
 		{
 			this.encryptor.SetFilterKind(value);
 		}
 
-		public void SetCanAssembleDocument(bool value) => this.SetSelected(value);
-		public void SetCanCopyContent(bool value) => this.SetCollapsed(value);
-		public void SetCanCopyAccessibilityContent(bool value) => this.SetPinned(value);
-		public void SetCanEditAnnotations(bool value) => this.SetHidden(value);
-		public void SetCanEditContent(bool value) => this.SetLocked(value);
-		public void SetCanFillFormFields(bool value) => this.SetDisabled(value);
-		public void SetCanPrint(bool value) => this.SetReadOnly(value);
-		public void SetCanPrintHighResolution(bool value) => this.SetExpanded(value);
-		public void SetEncryptionAlgorithm(RenderMode value) => this.SetContent(value);
-		public void SetKeySize(ScaleMode value) => this.SetOwnerNode(value);
-		public void SetOwnerPassword(string value) => this.SetTitle(value);
-		public void SetUserPassword(string value) => this.SetSubtitle(value);
 
 		public ViewState(Document2 document)
 		{
-			this.titleText = string.Empty;
-			this.subtitleText = string.Empty;
+			this.ownerPassword = string.Empty;
+			this.userPassword = string.Empty;
 			this.encryptor = new PdfEncryptor();
 			this.document = document;
 		}

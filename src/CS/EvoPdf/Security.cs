@@ -17,14 +17,14 @@ namespace EvoPdf
 			{
 				_canAccessDocument = true;
 
-				_pdfStandardSecurity.SetSelected( true );
-				_pdfStandardSecurity.SetPinned( true );
-				_pdfStandardSecurity.SetCollapsed( true );
-				_pdfStandardSecurity.SetHidden( true );
-				_pdfStandardSecurity.SetLocked( true );
-				_pdfStandardSecurity.SetDisabled( true );
-				_pdfStandardSecurity.SetReadOnly( true );
-				_pdfStandardSecurity.SetExpanded( true );
+				_pdfStandardSecurity.SetCanAssembleDocument( true );
+				_pdfStandardSecurity.SetCanCopyAccessibilityContent( true );
+				_pdfStandardSecurity.SetCanCopyContent( true );
+				_pdfStandardSecurity.SetCanEditAnnotations( true );
+				_pdfStandardSecurity.SetCanEditContent( true );
+				_pdfStandardSecurity.SetCanFillFormFields( true );
+				_pdfStandardSecurity.SetCanPrint( true );
+				_pdfStandardSecurity.SetCanPrintHighResolution( true );
 
 			}
 
@@ -49,13 +49,13 @@ namespace EvoPdf
 		{
 			get
 			{
-				return _pdfStandardSecurity.IsSelected();
+				return _pdfStandardSecurity.CanAssembleDocument();
 			}
 			set
 			{
 				this.CheckSecurity();
 
-				_pdfStandardSecurity.SetSelected( value );
+				_pdfStandardSecurity.SetCanAssembleDocument( value );
 			}
 		}
 
@@ -63,13 +63,13 @@ namespace EvoPdf
 		{
 			get
 			{
-				return _pdfStandardSecurity.IsCollapsed();
+				return _pdfStandardSecurity.CanCopyContent();
 			}
 			set
 			{
 				this.CheckSecurity();
 
-				_pdfStandardSecurity.SetCollapsed( value );
+				_pdfStandardSecurity.SetCanCopyContent( value );
 			}
 		}
 
@@ -77,13 +77,13 @@ namespace EvoPdf
 		{
 			get
 			{
-				return _pdfStandardSecurity.IsPinned();
+				return _pdfStandardSecurity.CanCopyAccessibilityContent();
 			}
 			set
 			{
 				this.CheckSecurity();
 
-				_pdfStandardSecurity.SetPinned( value );
+				_pdfStandardSecurity.SetCanCopyAccessibilityContent( value );
 			}
 		}
 
@@ -91,13 +91,13 @@ namespace EvoPdf
 		{
 			get
 			{
-				return _pdfStandardSecurity.IsHidden();
+				return _pdfStandardSecurity.CanEditAnnotations();
 			}
 			set
 			{
 				this.CheckSecurity();
 
-				_pdfStandardSecurity.SetHidden( value );
+				_pdfStandardSecurity.SetCanEditAnnotations( value );
 			}
 		}
 
@@ -105,13 +105,13 @@ namespace EvoPdf
 		{
 			get
 			{
-				return _pdfStandardSecurity.IsLocked();
+				return _pdfStandardSecurity.CanEditContent();
 			}
 			set
 			{
 				this.CheckSecurity();
 
-				_pdfStandardSecurity.SetLocked( value );
+				_pdfStandardSecurity.SetCanEditContent( value );
 			}
 		}
 
@@ -119,13 +119,13 @@ namespace EvoPdf
 		{
 			get
 			{
-				return _pdfStandardSecurity.IsDisabled();
+				return _pdfStandardSecurity.CanFillFormFields();
 			}
 			set
 			{
 				this.CheckSecurity();
 
-				_pdfStandardSecurity.SetDisabled( value );
+				_pdfStandardSecurity.SetCanFillFormFields( value );
 			}
 		}
 
@@ -133,13 +133,13 @@ namespace EvoPdf
 		{
 			get
 			{
-				return _pdfStandardSecurity.IsExpanded();
+				return _pdfStandardSecurity.CanPrintHighResolution();
 			}
 			set
 			{
 				this.CheckSecurity();
 
-				_pdfStandardSecurity.SetExpanded( value );
+				_pdfStandardSecurity.SetCanPrintHighResolution( value );
 			}
 		}
 
@@ -147,13 +147,13 @@ namespace EvoPdf
 		{
 			get
 			{
-				return _pdfStandardSecurity.IsReadOnly();
+				return _pdfStandardSecurity.CanPrint();
 			}
 			set
 			{
 				this.CheckSecurity();
 
-				_pdfStandardSecurity.SetReadOnly( value );
+				_pdfStandardSecurity.SetCanPrint( value );
 			}
 		}
 
@@ -161,11 +161,11 @@ namespace EvoPdf
 		{
 			get
 			{
-				return talvira.EnumMapper.ToKeySize( _pdfStandardSecurity.Owner() );
+				return talvira.EnumMapper.ToKeySize( _pdfStandardSecurity.KeySize() );
 			}
 			set
 			{
-				_pdfStandardSecurity.SetOwnerNode( talvira.EnumMapper.ConvertKeySize( value ) );
+				_pdfStandardSecurity.SetKeySize( talvira.EnumMapper.ConvertKeySize( value ) );
 			}
 		}
 
@@ -173,11 +173,11 @@ namespace EvoPdf
 		{
 			get
 			{
-				return talvira.EnumMapper.ToEncryptionAlgorithm( _pdfStandardSecurity.Content() );
+				return talvira.EnumMapper.ToEncryptionAlgorithm( _pdfStandardSecurity.EncryptionAlgorithm() );
 			}
 			set
 			{
-				_pdfStandardSecurity.SetContent( talvira.EnumMapper.ConvertEncryptionAlgorithm( value ) );
+				_pdfStandardSecurity.SetEncryptionAlgorithm( talvira.EnumMapper.ConvertEncryptionAlgorithm( value ) );
 			}
 		}
 
@@ -185,13 +185,13 @@ namespace EvoPdf
 		{
 			get
 			{
-				return _pdfStandardSecurity.Title();
+				return _pdfStandardSecurity.OwnerPassword();
 			}
 			set
 			{
 				this.CheckSecurity();
 
-				_pdfStandardSecurity.SetTitle( value );
+				_pdfStandardSecurity.SetOwnerPassword( value );
 			}
 		}
 
@@ -199,13 +199,13 @@ namespace EvoPdf
 		{
 			get
 			{
-				return _pdfStandardSecurity.Subtitle();
+				return _pdfStandardSecurity.UserPassword();
 			}
 			set
 			{
 				this.CheckSecurity();
 
-				_pdfStandardSecurity.SetSubtitle( value );
+				_pdfStandardSecurity.SetUserPassword( value );
 			}
 		}
 

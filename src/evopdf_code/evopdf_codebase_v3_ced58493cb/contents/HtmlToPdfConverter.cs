@@ -55,36 +55,36 @@ namespace EvoPdf
 
 			if (this.PdfSecurityOptions.SecurityChanged)
 			{
-				nativeDocument.SecurityOptions().SetSelected(this.PdfSecurityOptions.CanAssembleDocument);
-				nativeDocument.SecurityOptions().SetCollapsed(this.PdfSecurityOptions.CanCopyContent);
-				nativeDocument.SecurityOptions().SetHidden(this.PdfSecurityOptions.CanEditAnnotations);
-				nativeDocument.SecurityOptions().SetLocked(this.PdfSecurityOptions.CanEditContent);
-				nativeDocument.SecurityOptions().SetDisabled(this.PdfSecurityOptions.CanFillFormFields);
-				nativeDocument.SecurityOptions().SetReadOnly(this.PdfSecurityOptions.CanPrint);
+				nativeDocument.SecurityOptions().SetCanAssembleDocument(this.PdfSecurityOptions.CanAssembleDocument);
+				nativeDocument.SecurityOptions().SetCanCopyContent(this.PdfSecurityOptions.CanCopyContent);
+				nativeDocument.SecurityOptions().SetCanEditAnnotations(this.PdfSecurityOptions.CanEditAnnotations);
+				nativeDocument.SecurityOptions().SetCanEditContent(this.PdfSecurityOptions.CanEditContent);
+				nativeDocument.SecurityOptions().SetCanFillFormFields(this.PdfSecurityOptions.CanFillFormFields);
+				nativeDocument.SecurityOptions().SetCanPrint(this.PdfSecurityOptions.CanPrint);
 
-				nativeDocument.SecurityOptions().SetContent(this.PdfSecurityOptions.EncryptionAlgorithm == EncryptionAlgorithm.RC4 ?
+				nativeDocument.SecurityOptions().SetEncryptionAlgorithm(this.PdfSecurityOptions.EncryptionAlgorithm == EncryptionAlgorithm.RC4 ?
 					talvira.RenderMode.RC4 : talvira.RenderMode.AES);
 				switch (this.PdfSecurityOptions.KeySize)
 				{
 					case EncryptionKeySize.EncryptKey40Bit:
-						nativeDocument.SecurityOptions().SetOwnerNode(talvira.ScaleMode.Fit);
+						nativeDocument.SecurityOptions().SetKeySize(talvira.ScaleMode.Fit);
 						break;
 					case EncryptionKeySize.EncryptKey128Bit:
-						nativeDocument.SecurityOptions().SetOwnerNode(talvira.ScaleMode.Stretch);
+						nativeDocument.SecurityOptions().SetKeySize(talvira.ScaleMode.Stretch);
 						break;
 					case EncryptionKeySize.EncryptKey256Bit:
-						nativeDocument.SecurityOptions().SetOwnerNode(talvira.ScaleMode.Center);
+						nativeDocument.SecurityOptions().SetKeySize(talvira.ScaleMode.Center);
 						break;
 					default:
-						nativeDocument.SecurityOptions().SetOwnerNode(talvira.ScaleMode.Stretch);
+						nativeDocument.SecurityOptions().SetKeySize(talvira.ScaleMode.Stretch);
 						break;
 				}
 
-				nativeDocument.SecurityOptions().SetExpanded(this.PdfSecurityOptions.CanPrintHighResolution);
-				nativeDocument.SecurityOptions().SetPinned(this.PdfSecurityOptions.CanCopyAccessibilityContent);
+				nativeDocument.SecurityOptions().SetCanPrintHighResolution(this.PdfSecurityOptions.CanPrintHighResolution);
+				nativeDocument.SecurityOptions().SetCanCopyAccessibilityContent(this.PdfSecurityOptions.CanCopyAccessibilityContent);
 
-				nativeDocument.SecurityOptions().SetTitle(this.PdfSecurityOptions.OwnerPassword);
-				nativeDocument.SecurityOptions().SetSubtitle(this.PdfSecurityOptions.UserPassword);
+				nativeDocument.SecurityOptions().SetOwnerPassword(this.PdfSecurityOptions.OwnerPassword);
+				nativeDocument.SecurityOptions().SetUserPassword(this.PdfSecurityOptions.UserPassword);
 			}
 
 			talvira.IPdfWriterOptions writerOptions = nativeDocument.WriterOptions();
