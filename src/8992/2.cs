@@ -31,7 +31,7 @@ namespace talvira
         [SpecialName]
         public virtual void SetPageAt(int index, IRenderOptions page)
         {
-            base.ᜎ(index, (object)page as IStreamState);
+            base.ᜎ(index, page as IStreamState);
         }
 
         [SpecialName]
@@ -52,14 +52,14 @@ namespace talvira
             }
             CommitPendingChanges();
             GetOwnerLayer();
-            LayoutContainer container = (object)page as LayoutContainer;
+            LayoutContainer container = page as LayoutContainer;
             if ((object)this.Source() != (object)page.Document())
             {
-                container = ((object)page as LayoutContainer).CreateCopy(this.Source(), GetOwnerLayer());
+                container = (page as LayoutContainer).CreateCopy(this.Source(), GetOwnerLayer());
                 container.IsFrozen(true);
                 container.ComputeContentSize();
-                container.ParentContainer((object)page as LayoutContainer);
-                this.Source().mb().ᜎ((object)page as IStreamState, (IStreamState)container);
+                container.ParentContainer(page as LayoutContainer);
+                this.Source().mb().ᜎ(page as IStreamState, (IStreamState)container);
             }
             base.AddItem((IStreamState)container);
             return AppendPage(container);
@@ -73,14 +73,14 @@ namespace talvira
             }
             CommitPendingChanges();
             GetOwnerLayer();
-            LayoutContainer container = (object)page as LayoutContainer;
+            LayoutContainer container = page as LayoutContainer;
             if ((object)this.Source() != (object)page.Document())
             {
-                container = ((object)page as LayoutContainer).CreateCopy(this.Source(), GetOwnerLayer());
+                container = (page as LayoutContainer).CreateCopy(this.Source(), GetOwnerLayer());
                 container.IsFrozen(true);
                 container.ComputeContentSize();
-                container.ParentContainer((object)page as LayoutContainer);
-                this.Source().mb().ᜎ((object)page as IStreamState, (IStreamState)container);
+                container.ParentContainer(page as LayoutContainer);
+                this.Source().mb().ᜎ(page as IStreamState, (IStreamState)container);
             }
             base.InsertItem(index, (IStreamState)container);
         }
@@ -95,12 +95,12 @@ namespace talvira
             GetOwnerLayer();
             try
             {
-                RemoveOutlineEntries((object)page as LayoutContainer);
+                RemoveOutlineEntries(page as LayoutContainer);
             }
             catch
             {
             }
-            base.RemoveItem((object)page as IStreamState);
+            base.RemoveItem(page as IStreamState);
         }
 
         private void RemoveOutlineEntries(LayoutContainer page)
@@ -117,7 +117,7 @@ namespace talvira
                 current = current.ParentContainer();
                 removed[(object)current] = (object)current;
             }
-            NodeList outlines = (object)this.Source().lr() as NodeList;
+            NodeList outlines = this.Source().lr() as NodeList;
             RemoveOutlineEntries(outlines, removed);
         }
 
@@ -134,7 +134,7 @@ namespace talvira
             int index = 0;
             while (index < items.Count)
             {
-                PreferenceEntry2 entry = (object)items.GetNode(index) as PreferenceEntry2;
+                PreferenceEntry2 entry = items.GetNode(index) as PreferenceEntry2;
                 if (entry == null || entry.Value == null || entry.Value.Anchor() == null)
                 {
                     index++;
@@ -143,10 +143,10 @@ namespace talvira
                 if (!removed.Contains((object)entry.Value.Anchor()))
                 {
                     index++;
-                    RemoveOutlineEntries((object)entry.Children as NodeList, removed);
+                    RemoveOutlineEntries(entry.Children as NodeList, removed);
                     continue;
                 }
-                NodeList children = (object)entry.Children as NodeList;
+                NodeList children = entry.Children as NodeList;
                 items.RemoveItemAt(index);
                 if (children == null || children.Count <= 0)
                 {
@@ -165,7 +165,7 @@ namespace talvira
                 }
                 finally
                 {
-                    IDisposable disposable = (object)cursor as IDisposable;
+                    IDisposable disposable = cursor as IDisposable;
                     if (disposable != null)
                     {
                         disposable.Dispose();
@@ -193,7 +193,7 @@ namespace talvira
             {
                 throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 2));
             }
-            return this.ᜏ((object)page as IStreamState);
+            return this.ᜏ(page as IStreamState);
         }
 
         public int AppendPage(IRenderOptions page)
@@ -202,7 +202,7 @@ namespace talvira
             {
                 throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 10));
             }
-            return base.ᜎ((object)page as IStreamState);
+            return base.ᜎ(page as IStreamState);
         }
 
         public virtual void RemoveItem(IRenderOptions page)
@@ -211,12 +211,12 @@ namespace talvira
             {
                 throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 8));
             }
-            base.RemoveItem((object)page as IStreamState);
+            base.RemoveItem(page as IStreamState);
         }
 
         public virtual void ReplacePage(int index, IRenderOptions page)
         {
-            base.InsertItem(index, (IStreamState)((object)page as LayoutContainer));
+            base.InsertItem(index, (IStreamState)(page as LayoutContainer));
         }
 
         public IRenderOptions AppendNewPage(Vector4 options)
@@ -255,7 +255,7 @@ namespace talvira
 
         private void CommitPendingChanges()
         {
-            PageCollection2 collection = (object)this as PageCollection2;
+            PageCollection2 collection = this as PageCollection2;
             if (collection == null)
             {
                 return;
@@ -309,7 +309,7 @@ namespace talvira
             int count = Count;
             for (int i = 0; i < count; i++)
             {
-                ((object)GetPageAt(i) as LayoutContainer).Arrange(true);
+                (GetPageAt(i) as LayoutContainer).Arrange(true);
             }
         }
     }

@@ -141,7 +141,7 @@ namespace talvira
             if (options != null)
                 options.Bounds(new RectangleF(bounds.X, bounds.Y, bounds.Width, Math.Min(bounds.Height, ComputeAvailableWidth(bounds.Y))));
 
-            IRenderOptions pageInfo = (object)GetPageInfo() as IRenderOptions;
+            IRenderOptions pageInfo = GetPageInfo() as IRenderOptions;
             if (pageInfo != null && options != null)
                 options.MaxWidth(document.GetPages().IndexOf(pageInfo));
 
@@ -194,7 +194,7 @@ namespace talvira
                 if (options != null)
                     options.Bounds(new RectangleF(bounds.X, bounds.Y, bounds.Width, Math.Min(bounds.Height, ComputeAvailableWidth(bounds.Y))));
 
-                IRenderOptions pageInfo = (object)GetPageInfo() as IRenderOptions;
+                IRenderOptions pageInfo = GetPageInfo() as IRenderOptions;
                 if (pageInfo != null && options != null)
                     options.MaxWidth(document.GetPages().IndexOf(pageInfo));
             }

@@ -71,7 +71,7 @@ namespace talvira
 		{
 			int key = 1;
 			WriteKeys();
-			Add("P", new Wrapper((object)Host as IStreamState));
+			Add("P", new Wrapper(Host as IStreamState));
 			base.Prepare();
 		}
 

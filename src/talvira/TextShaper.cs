@@ -31,7 +31,7 @@ namespace talvira
 			{
 				throw new Exception(ViewerPreferences.DecryptString("", 17));
 			}
-			EmbeddedFont embeddedFont = (object)((object)font as SynchronizedFont).GetGlyphFont() as EmbeddedFont;
+			EmbeddedFont embeddedFont = (font as SynchronizedFont).GetGlyphFont() as EmbeddedFont;
 			bool hasSourceFont = embeddedFont != null && embeddedFont.SourceFont() != null;
 			bool rightToLeft = options != null && options.Ready();
 			string formatted;

@@ -46,7 +46,7 @@ namespace talvira
 			{
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 9));
 			}
-			FontBase innerFont = (object)((object)font as SynchronizedFont).GetInnerFontLocked() as FontBase;
+			FontBase innerFont = (font as SynchronizedFont).GetInnerFontLocked() as FontBase;
 			if (!innerFont.IsOutlined())
 			{
 				innerFont.SetOutlined(outlined);

@@ -25,7 +25,7 @@ namespace talvira
 			}
 			else
 			{
-				ClipState clip = (object)base.GetGraphics() as ClipState;
+				ClipState clip = base.GetGraphics() as ClipState;
 				IPlaceableElement element = null;
 				if (clip != null)
 				{
@@ -110,7 +110,7 @@ namespace talvira
 				}
 				else
 				{
-					ClipState clip = (object)base.GetGraphics() as ClipState;
+					ClipState clip = base.GetGraphics() as ClipState;
 					IPlaceableElement element = null;
 					if (clip != null)
 					{

@@ -76,7 +76,7 @@ internal class ImageCollection : SourceCollection, IImageItemCollection, ICollec
 		}
 		else
 		{
-			ImageProxy existing = (object)GetItem(index) as ImageProxy;
+			ImageProxy existing = GetItem(index) as ImageProxy;
 			val.SetSource(existing.GetSource());
 			InnerList.Add(val);
 		}
@@ -106,7 +106,7 @@ internal class ImageCollection : SourceCollection, IImageItemCollection, ICollec
 		{
 			throw new Exception(ViewerPreferences.DecryptString("ᗱᙀᙏᙁᙌᙀᙎᙋᙁᙌᙋᙎᙔᘙᚁᚖᚏᚎ", 10));
 		}
-		return base.ContainsItem((object)A_0 as IStreamState);
+		return base.ContainsItem(A_0 as IStreamState);
 	}
 
 	public int IndexOfItem(IImageItem A_0)
@@ -115,7 +115,7 @@ internal class ImageCollection : SourceCollection, IImageItemCollection, ICollec
 		{
 			throw new Exception(ViewerPreferences.DecryptString("廲庁廀庆庉庁庍庄庉庄廹廿徂廉弞彬彄征廡廵庲廉廉廐庻廵徂", 4));
 		}
-		return base.IndexOfItem((object)A_0 as IStreamState);
+		return base.IndexOfItem(A_0 as IStreamState);
 	}
 
 	public void RemoveItem(IImageItem A_0)
@@ -124,12 +124,12 @@ internal class ImageCollection : SourceCollection, IImageItemCollection, ICollec
 		{
 			throw new Exception(ViewerPreferences.DecryptString("\u07a2\u07a3\u0798\u079f\u0794\u0796\u07a3\u0794\u0793\u0797\u0796\u0784\u079a\u078d\u078f", 11));
 		}
-		base.RemoveItem((object)A_0 as IStreamState);
+		base.RemoveItem(A_0 as IStreamState);
 	}
 
 	public void InsertItem(int A_0, IImageItem A_1)
 	{
-		base.InsertItem(A_0, (IStreamState)((object)A_1 as ImageProxy));
+		base.InsertItem(A_0, (IStreamState)(A_1 as ImageProxy));
 	}
 
 	private ImageProxy CreateProxy(Image A_0)
@@ -138,7 +138,7 @@ internal class ImageCollection : SourceCollection, IImageItemCollection, ICollec
 		{
 			throw new Exception(ViewerPreferences.DecryptString("ﹹﶰﶯﴯ﵀ﵓ﷦﹐﹌﹜﹂﹋﹘﹕﹀︚﹈ﴤ︵﹁︷︓ﹺ", 15));
 		}
-		return (object)ViewerFactory.Wrap(A_0) as ImageProxy;
+		return ViewerFactory.Wrap(A_0) as ImageProxy;
 	}
 
 	IEnumerator IImageItemCollection.GetEnumerator()

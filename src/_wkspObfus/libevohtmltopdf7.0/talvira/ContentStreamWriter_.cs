@@ -17,7 +17,7 @@ namespace talvira
 			{
 				throw new Exception(ViewerPreferences.DecryptString("", 3));
 			}
-			SynchronizedFont font = (object)A_3 as SynchronizedFont;
+			SynchronizedFont font = A_3 as SynchronizedFont;
 			if (font.GetInnerFontLocked() is CjkFont && A_2.Length > 0 && A_4 != null && A_4.Ready())
 			{
 				A_0 -= font.GetCharWidth(A_2[0]);
@@ -88,7 +88,7 @@ namespace talvira
 				throw new Exception(ViewerPreferences.DecryptString("", 12));
 			}
 			A_1 += this.MeasureTextHeight(A_2, A_3, A_4, A_5, A_6);
-			SynchronizedFont font = (object)A_5 as SynchronizedFont;
+			SynchronizedFont font = A_5 as SynchronizedFont;
 			float lineGap = font.GetLineGap();
 			A_2 -= 2f * lineGap;
 			A_2 = ConversionHelper.RoundCoordinate(A_2);
@@ -208,7 +208,7 @@ namespace talvira
 			{
 				throw new Exception(ViewerPreferences.DecryptString("", 16));
 			}
-			SynchronizedFont font = (object)A_7 as SynchronizedFont;
+			SynchronizedFont font = A_7 as SynchronizedFont;
 			float ascent = A_9 ? 0f : font.GetAscent();
 			PointF pointF = this.TransformPoint(A_0, A_1 + ascent);
 			this.LayoutText(pointF.X, pointF.Y, A_4, A_5, A_6, A_7, A_8, false);

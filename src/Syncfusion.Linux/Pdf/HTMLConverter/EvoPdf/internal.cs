@@ -17,7 +17,7 @@ namespace talvira
             {
                 throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 8));
             }
-            EncodedImage image = ((object)item as ImageProxy).GetSource();
+            EncodedImage image = (item as ImageProxy).GetSource();
             SizeF pageSize = new SizeF((float)size.Width, (float)size.Height);
             if (image.MarkModified())
             {
@@ -72,7 +72,7 @@ namespace talvira
             {
                 return null;
             }
-            EncodedImage image = ((object)item as ImageProxy).GetSource();
+            EncodedImage image = (item as ImageProxy).GetSource();
             SizeF imageSize = new SizeF((float)pixelSize.Width, (float)pixelSize.Height);
             float width = size.Width;
             float height = size.Height;

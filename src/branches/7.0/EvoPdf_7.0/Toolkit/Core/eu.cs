@@ -107,7 +107,7 @@ namespace talvira
 			}
 			finally
 			{
-				IDisposable disposable = (object)enumerator as IDisposable;
+				IDisposable disposable = enumerator as IDisposable;
 				if (disposable != null)
 				{
 					disposable.Dispose();
