@@ -1,129 +1,343 @@
 using System;
 using System.Collections.Specialized;
-using System.Drawing.Imaging;
-using System.Drawing.Printing;
-using System.IO;
+using System.Runtime.InteropServices;
+using System.Threading;
 
-namespace EvoPdf {
-	public partial class HtmlToPdfConverter {
+namespace EvoPdf
+{
+    [ClassInterface(ClassInterfaceType.AutoDual)]
+    public partial class HtmlToPdfConverter
+    {
 
-		/// <summary>
-		/// Additional delay in seconds before the HTML content is captured and converted to pdf. This property is used only when the TriggeringMode is Predefined. Default value is <b>0</b>.
-		/// </summary>
-		public int ConversionDelay {
-			get { return conversionDelay2; }
-			set {
-				conversionDelay2 = value;
+        static object syncRoot;
+        static Semaphore conversionSemaphore;
+        static int concurrencyLevel;
+        string baseUrl;
+        string licenseKey;
+        PdfDocumentOptions documentOptions;
+        int htmlViewerHeight;
+        int maxHtmlViewerHeight;
+        int minHtmlViewerHeight;
+        int initialHtmlViewerHeight;
+        bool clipHtmlView;
+        PdfHeaderOptions headerOptions;
+        PdfFooterOptions footerOptions;
+        PdfDocumentInfo documentInfo;
+        ViewerPreferences viewerPreferences;
+        PdfBookmarkOptions bookmarkOptions;
+        TableOfContentsOptions tableOfContentsOptions;
+        PdfSecurityOptions securityOptions;
+        PdfFormOptions formOptions;
+        ConversionSummary conversionSummary;
+        HtmlDocumentInfo htmlDocumentInfo;
+        bool allowFileAccess;
+        bool interruptSlowJavaScript;
+        bool downloadAllResources;
+        bool compressOutput;
+        bool embedFonts;
+        bool autoScroll;
+        bool enableAccelerated2DCanvas;
+        bool enablePersistentStorage;
+        bool logRequests;
+        float contentWidth;
+        float contentHeight;
+        ProxyOptions proxyOptions;
+        AuthenticationOptions authenticationOptions;
+        ImpersonationOptions impersonationOptions;
+        string pdfFileName;
+        HtmlElementsMappingOptions htmlElementsMappingOptions;
+        string[] excludedUrls;
+        string mediaType;
+        bool ignoreSslErrors;
+        bool enableHttp2;
+        bool isLicensed;
+        string userAgent;
+        PrepareRenderPdfPageDelegate prepareRenderPdfPageHandler;
+        BeforeRenderPdfPageDelegate beforeRenderPdfPageHandler;
+        AfterRenderPdfPageDelegate afterRenderPdfPageHandler;
+        NavigationCompletedDelegate navigationCompletedHandler;
 
-				if (conversionDelay2 <= 0)
-					this.TriggeringMode = TriggeringMode.Auto;
-				else
-					this.TriggeringMode = TriggeringMode.ConversionDelay;
-			}
-		}
-
-		/// <summary>
-		/// This property is used in the Manual triggering mode, to specify an upper delay in seconds when the conversion to pdf is triggered. Value <b>-1</b> can be used to specify that the converter should wait until a triggering event occurs ignoring the elapsed time since conversion started. Default value is <b>0</b>.
-		/// </summary>
-		public int ManualTriggeringConversionDelay {
-			get { return manualTriggeringConversionDelay; }
-			set { manualTriggeringConversionDelay = value; }
-		}
-
-		/// <summary>
-		/// The navigation timeout for the Html document to render. The value is specified in seconds.
-		/// </summary>
-		public int NavigationTimeout {
-			get { return conversionDelay; }
-			set { conversionDelay = value; }
-		}
-
-		/// <summary>
-		/// Gets the http request headers sent to web server that serves the Html document
-		/// </summary>
-		public NameValueCollection HttpRequestHeaders { get { return httpRequestHeaders; } }
-
-
-		/// <summary>
-		/// Indicates if the http request headers collection is not cleared by the converter after the conversion to pdf is finished. This option is useful when you need to change the request headers once and then make several conversions
-		/// </summary>
-		public bool PersistentHttpRequestHeaders { get { return enableCookies; } set { enableCookies = value; } }
-
-		/// <summary>
-		/// Gets the http request cookies sent to web server that serves the Html document
-		/// </summary>
-		public NameValueCollection HttpRequestCookies { get { return cookies; } }
-
-
-
-		/// <summary>
-		/// Gets or sets if the support for CJK (Chinese, Japanese and Korean) languages is activated. The default value is <b>false</b>.
-		/// </summary>
-		public bool XPSupplementalLanguages { get { return isLicensed; } set { isLicensed = value; } }
-
-		public string TalviRaFileName { set { baseUrl = value; } }
-
-		/// <summary>
-		/// Gets or sets the number of HTML to PDF converter object instances that can execute in parallel in the current process. This should be the first property to set before using the converter class. If this value is not set, then the default value is set automatically depending on the number of cores in the machine. Value 0 means that there is no limit set.
-		/// </summary>
-		public static int PdfConverterConcurrencyLevel
-		{
-			get { return concurrencyLevel; }
-			set {
-				if (value > 0)
-					concurrencyLevel = value;
-				else
-					concurrencyLevel = int.MaxValue;
-			} 
-		}
-
-		/// <summary>
-		/// Gets the pages number of the pdf document given as an input file path
-		/// </summary>
-		/// <param name="pdfFilePath">the input file path</param>
-		/// <returns>the pdf document pages number</returns>
-		public static int GetPageCount(string pdfFilePath)
-		{
-			int pageCount = 0;
-
-			using (Stream inputStream = new FileStream(pdfFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
-			{
-				pageCount = GetPageCount(inputStream);
-
-			}
-
-			return pageCount;
-		}
+        int defaultPageCount = 1024;
+        int htmlViewerZoom = 100;
+        string defaultBaseUrl = string.Empty;
+        int footerIndex = 32000;
+        bool javaScriptEnabled = true;
+        bool enableImages = true;
+        TriggeringMode triggeringMode = TriggeringMode.ConversionDelay;
+        int conversionDelay = 60;
+        int conversionDelay2 = 2;
+        int manualTriggeringConversionDelay = 2;
+        NameValueCollection httpRequestHeaders = new NameValueCollection();
+        bool enableCookies = true;
+        NameValueCollection cookies = new NameValueCollection();
+        NameValueCollection customHeaders = new NameValueCollection();
+        bool enableFrames = true;
+        bool enableForms = true;
+        bool enableLinks = true;
+        bool enableStyles = true;
 
 
-		/// <summary>
-		/// Gets the pages number of the pdf document given as an input stream
-		/// </summary>
-		/// <param name="pdfStream">the input stream</param>
-		/// <returns>the pdf document pages number</returns>
-		public static int GetPageCount(Stream pdfStream)
-		{
-			int count = 10;
-			try
-			{
-				return talvira.Document2.lm(pdfStream);
-			}
-			catch (Exception ex)
-			{
-				throw new HtmlConvertException(string.Format("Could not get the page count of the PDF document. {0}", ex.Message));
-			}
-		}
+        public event PrepareRenderPdfPageDelegate PrepareRenderPdfPageEvent
+        {
+            add
+            {
+                PrepareRenderPdfPageDelegate current = prepareRenderPdfPageHandler;
+                PrepareRenderPdfPageDelegate previous;
+                do
+                {
+                    previous = current;
+                    PrepareRenderPdfPageDelegate combined = (PrepareRenderPdfPageDelegate)Delegate.Combine(previous, value);
+                    current = Interlocked.CompareExchange(ref prepareRenderPdfPageHandler, combined, previous);
+                }
+                while (!ReferenceEquals(current, previous));
+            }
+            remove
+            {
+                PrepareRenderPdfPageDelegate current = prepareRenderPdfPageHandler;
+                PrepareRenderPdfPageDelegate previous;
+                do
+                {
+                    previous = current;
+                    PrepareRenderPdfPageDelegate remaining = (PrepareRenderPdfPageDelegate)Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange(ref prepareRenderPdfPageHandler, remaining, previous);
+                }
+                while (!ReferenceEquals(current, previous));
+            }
+        }
 
-		private byte[] ConvertToBytes(string A_0, string A_1, string A_2, string A_3, bool A_4)
-		{
-			byte[] bytes = null;
-			using (MemoryStream memStream = new MemoryStream())
-			{
-				RenderToStream(memStream, A_0, A_1, A_2, A_3, A_4);
-				bytes = new byte[memStream.Length];
-				Array.Copy(memStream.GetBuffer(), bytes, bytes.Length);
-			}
-			return bytes;
-		}
-	}
+        public event BeforeRenderPdfPageDelegate BeforeRenderPdfPageEvent
+        {
+            add
+            {
+                BeforeRenderPdfPageDelegate current = beforeRenderPdfPageHandler;
+                BeforeRenderPdfPageDelegate previous;
+                do
+                {
+                    previous = current;
+                    BeforeRenderPdfPageDelegate combined = (BeforeRenderPdfPageDelegate)Delegate.Combine(previous, value);
+                    current = Interlocked.CompareExchange(ref beforeRenderPdfPageHandler, combined, previous);
+                }
+                while (!ReferenceEquals(current, previous));
+            }
+            remove
+            {
+                BeforeRenderPdfPageDelegate current = beforeRenderPdfPageHandler;
+                BeforeRenderPdfPageDelegate previous;
+                do
+                {
+                    previous = current;
+                    BeforeRenderPdfPageDelegate remaining = (BeforeRenderPdfPageDelegate)Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange(ref beforeRenderPdfPageHandler, remaining, previous);
+                }
+                while (!ReferenceEquals(current, previous));
+            }
+        }
+
+        public event AfterRenderPdfPageDelegate AfterRenderPdfPageEvent
+        {
+            add
+            {
+                AfterRenderPdfPageDelegate current = afterRenderPdfPageHandler;
+                AfterRenderPdfPageDelegate previous;
+                do
+                {
+                    previous = current;
+                    AfterRenderPdfPageDelegate combined = (AfterRenderPdfPageDelegate)Delegate.Combine(previous, value);
+                    current = Interlocked.CompareExchange(ref afterRenderPdfPageHandler, combined, previous);
+                }
+                while (!ReferenceEquals(current, previous));
+            }
+            remove
+            {
+                AfterRenderPdfPageDelegate current = afterRenderPdfPageHandler;
+                AfterRenderPdfPageDelegate previous;
+                do
+                {
+                    previous = current;
+                    AfterRenderPdfPageDelegate remaining = (AfterRenderPdfPageDelegate)Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange(ref afterRenderPdfPageHandler, remaining, previous);
+                }
+                while (!ReferenceEquals(current, previous));
+            }
+        }
+
+
+        public event NavigationCompletedDelegate NavigationCompletedEvent
+        {
+            add
+            {
+                NavigationCompletedDelegate current = navigationCompletedHandler;
+                NavigationCompletedDelegate previous;
+                do
+                {
+                    previous = current;
+                    NavigationCompletedDelegate combined = (NavigationCompletedDelegate)Delegate.Combine(previous, value);
+                    current = Interlocked.CompareExchange(ref navigationCompletedHandler, combined, previous);
+                }
+                while (!ReferenceEquals(current, previous));
+            }
+            remove
+            {
+                NavigationCompletedDelegate current = navigationCompletedHandler;
+                NavigationCompletedDelegate previous;
+                do
+                {
+                    previous = current;
+                    NavigationCompletedDelegate remaining = (NavigationCompletedDelegate)Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange(ref navigationCompletedHandler, remaining, previous);
+                }
+                while (!ReferenceEquals(current, previous));
+            }
+        }
+
+        internal static Semaphore PdfConverterSemaphore
+        {
+            get
+            {
+                lock (syncRoot)
+                {
+                    if (conversionSemaphore == null)
+                    {
+                        conversionSemaphore = new Semaphore(PdfConverterConcurrencyLevel, PdfConverterConcurrencyLevel);
+                    }
+                }
+
+                return conversionSemaphore;
+            }
+        }
+
+        
+        public HtmlToPdfConverter()
+        {
+            documentOptions = new PdfDocumentOptions();
+            documentInfo = new PdfDocumentInfo();
+            securityOptions = new PdfSecurityOptions();
+            headerOptions = new PdfHeaderOptions();
+            footerOptions = new PdfFooterOptions();
+            authenticationOptions = new AuthenticationOptions();
+            impersonationOptions = new ImpersonationOptions();
+            bookmarkOptions = new PdfBookmarkOptions();
+            htmlElementsMappingOptions = new HtmlElementsMappingOptions();
+            viewerPreferences = new ViewerPreferences();
+            proxyOptions = new ProxyOptions();
+            tableOfContentsOptions = new TableOfContentsOptions();
+            formOptions = new PdfFormOptions();
+        }
+
+        
+        public HtmlToPdfConverter(int htmlViewerWidth)
+            : this(htmlViewerWidth, 0)
+        {
+        }
+
+        
+        public HtmlToPdfConverter(int htmlViewerWidth, int htmlViewerHeight)
+            : this()
+        {
+            defaultPageCount = htmlViewerWidth;
+            this.htmlViewerHeight = htmlViewerHeight;
+        }
+
+        
+        public int HtmlViewerWidth
+        {
+            get { return defaultPageCount; }
+            set { defaultPageCount = value; }
+        }
+
+        
+        public int HtmlViewerHeight
+        {
+            get { return htmlViewerHeight; }
+            set { htmlViewerHeight = value; }
+        }
+
+        
+        public string NavigatorUserAgent
+        {
+            get { return userAgent; }
+            set { userAgent = value; }
+        }
+
+        
+        public int HtmlViewerZoom
+        {
+            get { return htmlViewerZoom; }
+            set { htmlViewerZoom = value; }
+        }
+
+        
+        public bool ClipHtmlView
+        {
+            get { return clipHtmlView; }
+            set { clipHtmlView = value; }
+        }
+
+        
+        public string LicenseKey
+        {
+            get { return licenseKey; }
+            set { licenseKey = value; }
+        }
+
+        
+        public PdfDocumentOptions PdfDocumentOptions
+        {
+            get { return documentOptions; }
+        }
+
+        
+        public AuthenticationOptions AuthenticationOptions
+        {
+            get { return authenticationOptions; }
+        }
+
+        
+        public ImpersonationOptions ImpersonationOptions
+        {
+            get { return impersonationOptions; }
+        }
+
+        
+        public PdfDocumentInfo PdfDocumentInfo
+        {
+            get { return documentInfo; }
+        }
+
+        
+        public PdfSecurityOptions PdfSecurityOptions
+        {
+            get { return securityOptions; }
+        }
+
+        
+        public PdfHeaderOptions PdfHeaderOptions
+        {
+            get { return headerOptions; }
+        }
+
+        
+        public PdfFooterOptions PdfFooterOptions
+        {
+            get { return footerOptions; }
+        }
+
+        
+        public PdfBookmarkOptions PdfBookmarkOptions
+        {
+            get { return bookmarkOptions; }
+        }
+
+        
+        public HtmlElementsMappingOptions HtmlElementsMappingOptions
+        {
+            get { return htmlElementsMappingOptions; }
+        }
+
+        
+        public TableOfContentsOptions TableOfContentsOptions
+        {
+            get { return tableOfContentsOptions; }
+        }
+    }
 }

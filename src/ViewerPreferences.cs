@@ -1,251 +1,136 @@
-namespace talvira
+using System.Runtime.InteropServices;
+
+namespace EvoPdf
 {
-	using System;
-	using System.Xml;
-
 	/// <summary>
-	/// This class is wrapper arround .Net XmlDocument class and provides some usefull
-	/// methods for creating xml documents for viewer preferences
+	/// This property is taken into account only if the PDF is added on the whole page. 
+	/// It is useful to establish a specific behavior how the PDF document is displayed 
+	/// when it is open in Adobe Acrobat.
 	/// </summary>
-	internal class PreferencesXmlWriter
+	[ClassInterface(ClassInterfaceType.AutoDual)]
+	public class ViewerPreferences
 	{
-		private Document2 root;
-		private XmlDocument document;
-		private XmlNamespaceManager namespaceManager;
-		private object viewerOptions;
+		bool hideToolbar = false;
+		bool hideMenuBar = false;
+		bool hideWindowUI = false;
+		bool fitWindow = false;
+		bool centerWindow = false;
+		bool displayDocTitle = false;
+		ViewerFullScreenExitMode nonFullScreenPageMode;
+		ViewerTextOrder direction;
+		ViewerPageMode pageMode;
+		ViewerPageLayout pageLayout = ViewerPageLayout.OneColumn;
 
-
-		public Document2 GetRoot()
+		/// <summary>
+		/// Specifies whether to hide the PDF document toolbar when the PDF document is open in Acrobat Viewer
+		/// </summary>
+		public bool HideToolbar
 		{
-			return root;
+			get { return hideToolbar; }
+			set { hideToolbar = value; }
 		}
 
-		public XmlDocument GetDocument()
+		/// <summary>
+		/// Specifies whether to hide the PDF document menubar when the PDF document is open in Acrobat Viewer
+		/// </summary>
+		public bool HideMenuBar
 		{
-			return document;
+			get { return hideMenuBar; }
+			set { hideMenuBar = value; }
 		}
 
-		public XmlNamespaceManager GetNamespaceManager()
+		/// <summary>
+		/// Specifies whether to hide the PDF document UI elements when the PDF document is open in Acrobat Viewer
+		/// </summary>
+		public bool HideWindowUI
 		{
-			return namespaceManager;
+			get { return hideWindowUI; }
+			set { hideWindowUI = value; }
 		}
 
-		internal XmlElement SelectElement()
+		/// <summary>
+		/// Specifies whether to resize the PDF document to fit the Acrobat Viewer when the PDF document is open in Acrobat Viewer
+		/// </summary>
+		public bool FitWindow
 		{
-			XmlNode node = GetDocument().SelectSingleNode("/*", GetNamespaceManager());
-			// Sanity check for debugging 
-			if(node == null)
-				throw new Exception("No Document element");
-			return node as XmlElement;
-		}
-		
-		public PreferencesXmlWriter()
-		{
-			Init();
+			get { return fitWindow; }
+			set { fitWindow = value; }
 		}
 
-		public PreferencesXmlWriter(Document2 root)
+		/// <summary>
+		/// Specifies whether to position the PDF document in the center of the Acrobat Viewer when the PDF document is open in Acrobat Viewer
+		/// </summary>
+		public bool CenterWindow
 		{
-			this.root = root;
-			Init();
+			get { return centerWindow; }
+			set { centerWindow = value; }
 		}
 
-		public PreferencesXmlWriter(XmlDocument document)
+		/// <summary>
+		/// Specifies whether to display the PDF document title in the Acrobat Viewer
+		/// </summary>
+		public bool DisplayDocTitle
 		{
-			if(document == null)
-				throw new Exception("document cannot be null");
-
-			SetDocument(document);
+			get { return displayDocTitle; }
+			set { displayDocTitle = value; }
 		}
 
-		public void SetDocument(XmlDocument document)
+		/// <summary>
+		/// Specifies the behavior of the Acrobat Viewer when exiting full screen mode
+		/// </summary>
+		public ViewerFullScreenExitMode NonFullScreenPageMode
 		{
-			if(document == null)
-				throw new Exception("document cannot be null");
-
-			FreeResources();
-
-			this.document = document;
-
-			namespaceManager = new XmlNamespaceManager(this.document.NameTable);
-
-			CheckNamespaces(this.document.DocumentElement, namespaceManager);
+			get { return nonFullScreenPageMode; }
+			set { nonFullScreenPageMode = value; }
 		}
 
-		private void Init()
+		/// <summary>
+		/// Specifies the predominant reading order for text
+		/// </summary>
+		public ViewerTextOrder Direction
 		{
-			// create document
-			document = new XmlDocument();
-
-			// create namespaceManager for using in SelectSingleNode(query, namespaceManager)
-			namespaceManager = new XmlNamespaceManager(GetDocument().NameTable);
-
-			// initialize document
-			CreateProcessingInstruction();
-			CreateRootElement();
-			CreateTreeElements();
-			CreateEndProcessingInstruction();
+			get { return direction; }
+			set { direction = value; }
 		}
 
-		private void CreateProcessingInstruction()
+		/// <summary>
+		/// Specifies how to display the document when it is opened
+		/// </summary>
+		public ViewerPageMode PageMode
 		{
-			string xmlProcessingInstructionData = "version=\"1.0\"";
-
-			XmlProcessingInstruction xmlProcessingInstruction = 
-				GetDocument().CreateProcessingInstruction("xml", xmlProcessingInstructionData);
-
-			GetDocument().AppendChild(xmlProcessingInstruction);
+			get { return pageMode; }
+			set { pageMode = value; }
 		}
 
-		private void CreateRootElement()
+		/// <summary>
+		/// Specifies the page layout to be used when the document is opened
+		/// </summary>
+		public ViewerPageLayout PageLayout
 		{
-			XmlElement rootElement = CreateElement2("evodoc", "SYSTEM", "ev_doc.dtd");
-
-			GetDocument().AppendChild(rootElement);
+			get { return pageLayout; }
+			set { pageLayout = value; }
 		}
-		
-		private void CreateTreeElements()
-		{
-			// create fileType node
-			XmlElement fileTypeElement = CreateElement2("evodoc", "fileType", "evodoc");
 
-			if(GetRoot() != null && GetRoot().GetZoomMode() == ZoomMode2.FitWidth)
+		/// <summary>
+		/// Decodes an encoded string using the given seed
+		/// </summary>
+		/// <param name="encoded">The encoded string</param>
+		/// <param name="seed">The seed of the key</param>
+		/// <returns>The decoded string</returns>
+		internal static string DecryptString(string encoded, int seed)
+		{
+			char[] chars = encoded.ToCharArray();
+			int key = 1506550753 + seed + 44 + 50;
+
+			for (int i = 0; i < chars.Length; i++)
 			{
-				GetNamespaceManager().AddNamespace("xsl", "http://www.w3.org/1999/XSL/TransformAlias");
-
-				// create subType node
-				XmlElement subTypeElement = CreateElement2("evodoc", "subType", "evodoc");
-				// create param for subType
-				XmlAttribute typeParamAttr = CreateAttribute2("evodoc", "", "evodoc", "");
-				// create subtype value node
-				XmlAttribute subTypeValueAttr = CreateAttribute2("evodoc", "subType", "evodoc", "wkhtmltopdf");
-				// create stylesheet node
-				XmlAttribute stylesheetAttr = CreateAttribute2("evodoc", "stylesheet", "evodoc", "wkhtmltopdf.xsl");
-
-				// appand attributes to subType
-				subTypeElement.Attributes.Append(typeParamAttr);
-				subTypeElement.Attributes.Append(stylesheetAttr);
-				subTypeElement.Attributes.Append(subTypeValueAttr);
-
-				// append subTypeNode to document
-				SelectElement().AppendChild(subTypeElement);
-
-				// append subTypeNode to fileType
-				fileTypeElement.AppendChild(subTypeElement);
+				int value = chars[i];
+				byte low = (byte)((value & 255) ^ key++);
+				byte high = (byte)((value >> 8) ^ key++);
+				chars[i] = (char)(low << 8 | high);
 			}
 
-			// append fileType to document
-			SelectElement().AppendChild(fileTypeElement);
+			return string.Intern(new string(chars));
 		}
-
-		private void CreateEndProcessingInstruction()
-		{
-			string xmlProcessingInstructionData = "processing-instruction()";
-
-			XmlProcessingInstruction xmlProcessingInstruction = 
-				GetDocument().CreateProcessingInstruction("xml", xmlProcessingInstructionData);
-
-			GetDocument().AppendChild(xmlProcessingInstruction);
-		}
-
-		private void FreeResources()
-		{
-            document = null;
-            namespaceManager = null;
-            viewerOptions = null;
-		}
-
-        private void CheckNamespaces(XmlElement element, XmlNamespaceManager namespaceManager)
-        {
-            if (element == null)
-                throw new Exception("element cannot be null");
-
-            if (namespaceManager == null)
-                throw new Exception("namespaceManager cannot be null");
-
-            string prefix = element.Prefix;
-            string nspaceURI = element.NamespaceURI;
-
-            // do I have this element's namespace prefix in current namespace manager
-            if (prefix != null && prefix.Length > 0 && nspaceURI != null && !namespaceManager.HasNamespace(prefix)) {
-                // if not attach (save) this namespace to namespaceManager
-                // for subsequent use in this scope and below
-                // and also for use in 'add' methods (for elements and attributes)
-                // which create new child elements and attributes
-                namespaceManager.AddNamespace(prefix, nspaceURI);
-            }
-
-            if (!element.HasChildNodes)
-                return;
-
-            XmlNode node = element.FirstChild;
-
-            while (node != null) {
-                if (node.NodeType == XmlNodeType.Element) {
-                    // parse children of this element
-                    CheckNamespaces(node as XmlElement, namespaceManager);
-                }
-
-                // parse sibling element of this element
-                node = node.NextSibling;
-            }
-        }
-			
-		internal XmlElement CreateElement2(string prefix, string localName, string namespaceUri)
-		{
-            if (prefix == null)
-            {
-                throw new Exception("prefix cannot be null");
-            }
-
-            if (localName == null)
-            {
-                throw new Exception("localName cannot be null");
-            }
-
-            namespaceUri = ResolveNamespace(prefix, namespaceUri);
-            return GetDocument().CreateElement(prefix, localName, namespaceUri);
-        }
-
-        internal XmlAttribute CreateAttribute2(string prefix, string localName, string namespaceUri, string value) 
-		{
-			if(prefix == null)
-				throw new Exception("prefix cannot be null");
-
-			if(localName == null)
-				throw new Exception("localName cannot be null");
-
-			if(value == null)
-				throw new Exception("value cannot be null");
-
-			namespaceUri = ResolveNamespace(prefix, namespaceUri);
-			XmlAttribute attrTmp = GetDocument().CreateAttribute(prefix, localName, namespaceUri);
-			attrTmp.Value = value;
-			return attrTmp;
-		}
-
-        internal string ResolveNamespace(string prefix, string namespaceUri)
-        {
-            if (prefix == null)
-            {
-                throw new Exception("prefix cannot be null");
-            }
-
-            string result = namespaceUri;
-            if (GetNamespaceManager().HasNamespace(prefix))
-            {
-                result = GetNamespaceManager().LookupNamespace(prefix);
-            }
-            else
-            {
-                if (namespaceUri == null)
-                {
-                    throw new Exception("namespaceUri cannot be null");
-                }
-
-                GetNamespaceManager().AddNamespace(prefix, namespaceUri);
-            }
-            return result;
-        }
-    }
+	}
 }

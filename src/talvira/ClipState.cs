@@ -1,372 +1,264 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using System.Drawing.Text;
+using EvoPdf;
 
 namespace talvira
 {
-    internal partial class ClipState : IGraphicsContext
-    {
-        public void FillPolygon(Brush A_0, PointF[] A_1)
-        {
-            if (A_0 == null)
-                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("͈讓嵙䥫䍭﷯ꁱ牳戵摷潹纻攽鵿", 2));
-            if (A_1 == null)
-                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 2));
-            if (PdfGraphicsConverter.IsBrushTransparent(this, A_0))
-                return;
+	internal partial class ClipState : IGraphicsContext
+	{
+		private bool isDirty;
+		private bool fitWindow;
+		private bool centerWindow;
+		private bool isClipped;
+		private System.Drawing.Drawing2D.GraphicsPath clipPath;
+		private System.Drawing.Region boundsRegion;
+		private Slot[] glyphRuns;
+		private Cell[] fillParts;
+		private Tile[] capSegments;
+		private System.Drawing.Image backImage;
+		private Document2 document;
+		private IPdfGraphics renderSource;
+		private IPdfWriterOptions geometry;
+		private System.Drawing.Graphics canvas;
+		private System.Drawing.Region clipRegion;
+		private Vector4 savedState;
 
-            IPdfWriterOptions options = PdfGraphicsConverter.ConvertBrush(this, A_0);
-            if (options != null && options.Container() != null && options.Container().Count() == 0)
-                return;
+		public Document2 Document()
+		{
+			return this.document;
+		}
 
-            this.Render();
+		public ContentStreamWriter Renderer()
+		{
+			return this.renderSource as ContentStreamWriter;
+		}
 
-            if (this.centerWindow)
-            {
-                if (this.glyphRuns != null && this.glyphRuns.Length != 0)
-                {
-                    Slot[] slots = this.glyphRuns;
-                    for (int i = 0; i < slots.Length; i++)
-                        slots[i].Shape().FillPolygon(A_1, options, this.GetClipBounds());
-                }
-            }
-            else
-            {
-                this.Renderer().FillPolygon(A_1, options, this.GetClipBounds());
-            }
+		public System.Drawing.Graphics Canvas()
+		{
+			return this.canvas;
+		}
 
-            if (this.fillParts != null)
-            {
-                Cell[] cells = this.fillParts;
-                for (int i = 0; i < cells.Length; i++)
-                    cells[i].Shape().FillPolygon(A_1, options, this.GetClipBounds());
-            }
+		public void SetBorders(Slot[] value)
+		{
+			this.glyphRuns = value;
+		}
 
-            if (this.capSegments != null)
-            {
-                Tile[] tiles = this.capSegments;
-                for (int i = 0; i < tiles.Length; i++)
-                    tiles[i].Shape().FillPolygon(A_1, options, this.GetClipBounds());
-            }
-        }
+		public void SetFills(Cell[] value)
+		{
+			this.fillParts = value;
+		}
 
-        #region ClipState Members
+		public void SetPaths(Tile[] value)
+		{
+			this.capSegments = value;
+		}
 
-        public void FillRectangles(Brush A_0, RectangleF[] A_1)
-        {
-            if (A_0 == null)
-                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
-            if (A_1 == null)
-                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 0));
-            if (PdfGraphicsConverter.IsBrushTransparent(this, A_0))
-                return;
+		private System.Drawing.RectangleF GetClipBounds()
+		{
+			return RectangleF.Empty;
+		}
 
-            IPdfWriterOptions options = PdfGraphicsConverter.ConvertBrush(this, A_0);
-            if (options != null && options.Container() != null && options.Container().Count() == 0)
-                return;
+		public System.Drawing.Drawing2D.Matrix Transform()
+		{
+			return this.Canvas().Transform;
+		}
 
-            this.Render();
+		public void Transform(System.Drawing.Drawing2D.Matrix value)
+		{
+			this.Canvas().Transform = value;
+			this.ResetFlags();
+		}
 
-            for (int num = 0; num < A_1.Length; num++)
-            {
-                RectangleF rectangleF = A_1[num];
+		public float PageScale()
+		{
+			return this.Canvas().PageScale;
+		}
 
-                if (this.centerWindow)
-                {
-                    if (this.glyphRuns != null && this.glyphRuns.Length != 0)
-                    {
-                        Slot[] slots = this.glyphRuns;
-                        for (int i = 0; i < slots.Length; i++)
-                            slots[i].Shape().FillRectangle(rectangleF, options, this.GetClipBounds());
-                    }
-                }
-                else
-                {
-                    this.Renderer().FillRectangle(rectangleF, options, this.GetClipBounds());
-                }
+		public void PageScale(float value)
+		{
+			this.Canvas().PageScale = value;
+			if (this.Canvas().PageScale != 1f)
+			{
+				Matrix matrix = this.Transform();
+				try
+				{
+					Matrix matrix1 = new Matrix();
+					matrix1.Scale(this.Canvas().PageScale, this.Canvas().PageScale);
+					this.Canvas().Transform = matrix1;
+					this.ResetFlags();
+				}
+				finally
+				{
+					this.Canvas().Transform = matrix;
+				}
+			}
+		}
 
-                if (this.fillParts != null)
-                {
-                    Cell[] cells = this.fillParts;
-                    for (int i = 0; i < cells.Length; i++)
-                        cells[i].Shape().FillRectangle(rectangleF, options, this.GetClipBounds());
-                }
+		public System.Drawing.GraphicsUnit PageUnit()
+		{
+			return this.Canvas().PageUnit;
+		}
 
-                if (this.capSegments != null)
-                {
-                    Tile[] tiles = this.capSegments;
-                    for (int i = 0; i < tiles.Length; i++)
-                        tiles[i].Shape().FillRectangle(rectangleF, options, this.GetClipBounds());
-                }
-            }
-        }
-        #endregion
+		public void PageUnit(System.Drawing.GraphicsUnit value)
+		{
+			this.Canvas().PageUnit = value;
+		}
 
-        #region ClipState Members
+		public ClipState(Document2 GraphicsInfo, IPdfGraphics Font)
+		  : this(GraphicsInfo, Font, (IPdfWriterOptions) null)
+		{
+		}
 
-        public void FillRegion(Brush A_0, Region A_1)
-        {
-            //
-            if (A_0 == null)
-                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("ȮΰҲִض۸ߺ屮慨帠값謔ﰖﰘﰚﰜﰞﰠ間鐦鐨鐪鐬鐮鐰鐲鐴鐶鐸鐺鐼시", 5));
+		private bool isDirty2 = true;
 
-            if (A_1 == null)
-                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("ȮΰҲִض۸ߺ屮慨帠값譴蔶ﰘﰚﰜﰞﰠ蘢苤藦藨藪藬藮藰蘲地虦詨螪輬迮覰該迴轶钸鈺閼开", 5));
+		public ClipState(Document2 GraphicsInfo, IPdfGraphics Font, IPdfWriterOptions GraphicsSettings)
+		{
+			if (GraphicsSettings != null && GraphicsSettings.Actions() != null)
+			{
+				this.fitWindow = GraphicsSettings.Actions().FitWindow;
+				this.centerWindow = GraphicsSettings.Actions().CenterWindow;
+			}
+			if (GraphicsInfo == null)
+				throw new Exception(ViewerPreferences.DecryptString("\xE338\xE328\xE318\xE324\xE336\xE32B\xE324\xE32B\xE37A\xE33A\xE328\xE33C\xE324\xE32F\xE33E\xE335\xE335\xE378\xE326\xE358\xE335\xE32A", 6));
+			if (!this.fitWindow && !this.centerWindow && Font == null)
+				throw new Exception(ViewerPreferences.DecryptString("\xE32E\xE359\xE333\xE32E\xE37A\xE330\xE358\xE321\xE32F\xE324\xE330\xE321\xE332\xE322\xE32E\xE378\xE326\xE358\xE335\xE32A", 6));
+			this.document = GraphicsInfo;
+			this.renderSource = Font;
+			this.geometry = GraphicsSettings;
+		}
 
+		public System.Drawing.Drawing2D.GraphicsContainer BeginContainer2()
+		{
+			this.ResetItems();
+			this.isDirty = true;
+			return this.Canvas().BeginContainer();
+		}
 
-            //
-            Matrix aux = this.Canvas().Transform;
-            RectangleF[] scans = A_1.GetRegionScans(aux);
-            this.Render();
-            this.FillRectangles(A_0, scans);
-            //
-            return;
-        }
+		public System.Drawing.Drawing2D.GraphicsContainer BeginContainerRect(RectangleF dstrect, RectangleF srcrect, GraphicsUnit unit)
+		{
+			this.ResetItems();
+			return this.Canvas().BeginContainer(dstrect, srcrect, unit);
+		}
 
-        public void MultiplyTransform2(Matrix A_0, MatrixOrder A_1)
-        {
-            if (A_0 == null)
-                throw new Exception(EvoPdf.ViewerPreferences.DecryptString("馒朜疞眠箢翤蹦苨藪螬詮蠰藲蚴趶虸蛺蜼蛾蜀", 9));
-            this.Canvas().MultiplyTransform(A_0, A_1);
-            this.ResetFlags();
-        }
+		public void Clear2(Color Color)
+		{
+			this.Canvas().Clip = this.clipRegion;
+			this.Canvas().Clear(Color);
+			using (Brush brush = new SolidBrush(Color))
+			{
+				RectangleF[] dstrects = new RectangleF[1]
+				{
+					this.Canvas().ClipBounds
+				};
+				this.FillRectangles(brush, dstrects);
+			}
+		}
 
-        public void TranslateTransform2(float A_0, float A_1)
-        {
-            clipRegion.Translate(A_0, A_1);
-            this.isDirty = true;
-            this.isClipped = false;
-        }
+		public void DrawArc(Pen Pen, RectangleF R, float OffsetX, float OffsetY)
+		{
+			if (Pen == null)
+				throw new Exception(ViewerPreferences.DecryptString("", 13));
+			OffsetX *= -1f;
+			OffsetY *= -1f;
+			if (PdfGraphicsConverter.IsPenTransparent(this, Pen))
+				return;
+			IPdfWriterOptions options = PdfGraphicsConverter.ConvertPen(this, Pen);
+			if (options != null && options.Container() != null && options.Container().Count() == 0)
+				return;
+			this.Render();
+			if (!this.centerWindow)
+			{
+				this.Renderer().LayoutLines(R, OffsetX, OffsetY, options, this.GetClipBounds());
+			}
+			else if (this.glyphRuns != null && this.glyphRuns.Length != 0)
+			{
+				Slot[] slotArray = this.glyphRuns;
+				for (int index = 0; index < slotArray.Length; ++index)
+					slotArray[index].Shape().LayoutLines(R, OffsetX, OffsetY, options, this.GetClipBounds());
+			}
+			if (this.fillParts != null)
+			{
+				Cell[] cellArray = this.fillParts;
+				for (int index = 0; index < cellArray.Length; ++index)
+					cellArray[index].Shape().LayoutLines(R, OffsetX, OffsetY, options, this.GetClipBounds());
+			}
+			if (this.capSegments != null)
+			{
+				Tile[] tileArray = this.capSegments;
+				for (int index = 0; index < tileArray.Length; ++index)
+					tileArray[index].Shape().LayoutLines(R, OffsetX, OffsetY, options, this.GetClipBounds());
+			}
+		}
 
-        public void Flush()
-        {
-            clipRegion.MakeInfinite();
-            this.isDirty = true;
-            this.isClipped = false;
-        }
+		public void DrawBeziers(Pen Pen, PointF[] Points)
+		{
+			if (Pen == null)
+				throw new Exception(ViewerPreferences.DecryptString("", 17));
+			if (Points == null)
+				throw new Exception(ViewerPreferences.DecryptString("", 17));
+			if (Points.Length < 4)
+				throw new Exception(ViewerPreferences.DecryptString("", 17));
+			if (PdfGraphicsConverter.IsPenTransparent(this, Pen))
+				return;
+			IPdfWriterOptions options = PdfGraphicsConverter.ConvertPen(this, Pen);
+			if (options != null && options.Container() != null && options.Container().Count() == 0)
+				return;
+			int segmentLength = 3;
+			int pointIndex = 0;
+			PointF start = Points[pointIndex];
+			++pointIndex;
+			this.Render();
+			while (pointIndex + segmentLength <= Points.Length)
+			{
+				PointF control1 = Points[pointIndex];
+				++pointIndex;
+				PointF control2 = Points[pointIndex];
+				++pointIndex;
+				PointF end = Points[pointIndex];
+				++pointIndex;
+				if (!this.centerWindow)
+				{
+					this.Renderer().DrawPathCore(start, control1, control2, end, options, this.GetClipBounds());
+				}
+				else if (this.glyphRuns != null && this.glyphRuns.Length != 0)
+				{
+					Slot[] slotArray = this.glyphRuns;
+					for (int index = 0; index < slotArray.Length; ++index)
+						slotArray[index].Shape().DrawPathCore(start, control1, control2, end, options, this.GetClipBounds());
+				}
+				if (this.fillParts != null)
+				{
+					Cell[] cellArray = this.fillParts;
+					for (int index = 0; index < cellArray.Length; ++index)
+						cellArray[index].Shape().DrawPathCore(start, control1, control2, end, options, this.GetClipBounds());
+				}
+				if (this.capSegments != null)
+				{
+					Tile[] tileArray = this.capSegments;
+					for (int index = 0; index < tileArray.Length; ++index)
+						tileArray[index].Shape().DrawPathCore(start, control1, control2, end, options, this.GetClipBounds());
+				}
+				start = end;
+			}
+		}
 
-        public void ResetClip()
-        {
-            this.Canvas().ResetTransform();
-            this.isDirty = true;
-        }
+		public void DrawClosedCurve(Pen Pen, PointF[] Points, float Tension, FillMode FillMode)
+		{
+			using (GraphicsPath path = new GraphicsPath(FillMode))
+			{
+				path.AddClosedCurve(Points, Tension);
+				this.DrawPath(Pen, path);
+			}
+		}
 
-        public void Restore2(GraphicsState A_0)
-        {
-            if (this.isDirty2 == false)
-            {
-                this.RenderSegments();
-                this.isDirty2 = true;
-            }
-
-            this.RenderSegments();
-            this.isDirty = true;
-            this.Canvas().Restore(A_0);
-            clipRegion.Dispose();
-            clipRegion = this.Canvas().Clip;
-            this.isClipped = false;
-        }
-
-        public void RotateTransform2(float A_0, MatrixOrder A_1)
-        {
-            this.Canvas().RotateTransform(A_0, A_1);
-            this.ResetFlags();
-        }
-
-        public GraphicsState Save2()
-        {
-            if (this.isDirty2 == false)
-            {
-                this.RenderSegments();
-                this.isDirty2 = true;
-            }
-
-            this.ResetItems();
-            this.isDirty = true;
-            this.Canvas().Clip = clipRegion;
-            return this.Canvas().Save();
-        }
-
-        public void ScaleTransform2(float A_0, float A_1, MatrixOrder A_2)
-        {
-            this.Canvas().ScaleTransform(A_0, A_1, A_2);
-            this.ResetFlags();
-        }
-
-        private void CombineClip(GraphicsPath A_0, CombineMode A_1)
-        {
-            this.isClipped = false;
-            switch (A_1)
-            {
-                case CombineMode.Replace:
-                    {
-                        clipRegion.Dispose();
-                        clipRegion = new Region(A_0);
-                        break;
-                    }
-                case CombineMode.Exclude:
-                    {
-                        clipRegion.Exclude(A_0);
-                        break;
-                    }
-                case CombineMode.Union:
-                    {
-                        clipRegion.Union(A_0);
-                        break;
-                    }
-                case CombineMode.Xor:
-                    {
-                        clipRegion.Xor(A_0);
-                        break;
-                    }
-                case CombineMode.Complement:
-                    {
-                        clipRegion.Complement(A_0);
-                        break;
-                    }
-                case CombineMode.Intersect:
-                    {
-                        if (A_0 != null)
-                        {
-                            bool hasCurve = false;
-                            for (int num = 0; num < A_0.PathTypes.Length; num++)
-                            {
-                                if ((A_0.PathTypes[num] & 7) == 3)
-                                {
-                                    hasCurve = true;
-                                    break;
-                                }
-                            }
-
-                            if (hasCurve)
-                            {
-                                this.isClipped = true;
-                                this.clipPath = (GraphicsPath)A_0.Clone();
-                                boundsRegion = clipRegion.Clone();
-                            }
-                        }
-
-                        clipRegion.Intersect(A_0);
-                        break;
-                    }
-                default:
-                    {
-                        break;
-                    }
-            }
-        }
-
-        private void CombineClip(System.Drawing.RectangleF A_0, System.Drawing.Drawing2D.CombineMode A_1)
-        {
-            this.isClipped = false;
-            switch (A_1)
-            {
-                case System.Drawing.Drawing2D.CombineMode.Replace:
-                    {
-                        clipRegion.Dispose();
-                        clipRegion = new Region(A_0);
-
-                        break;
-                    }
-                case System.Drawing.Drawing2D.CombineMode.Exclude:
-                    {
-                        clipRegion.Exclude(A_0);
-
-                        break;
-                    }
-                case System.Drawing.Drawing2D.CombineMode.Union:
-                    {
-                        clipRegion.Union(A_0);
-
-                        break;
-                    }
-                case System.Drawing.Drawing2D.CombineMode.Xor:
-                    {
-                        clipRegion.Xor(A_0);
-
-                        break;
-                    }
-                case System.Drawing.Drawing2D.CombineMode.Complement:
-                    {
-                        clipRegion.Complement(A_0);
-
-                        break;
-                    }
-                case System.Drawing.Drawing2D.CombineMode.Intersect:
-                    {
-                        clipRegion.Intersect(A_0);
-
-                        break;
-                    }
-                default:
-                    {
-                        break;
-                    }
-            }
-
-            return;
-        }
-
-        private void CombineClip(Region A_0, CombineMode A_1)
-        {
-            this.isClipped = false;
-            switch (A_1)
-            {
-                case CombineMode.Replace:
-                    {
-                        clipRegion.Dispose();
-                        clipRegion = A_0.Clone();
-                        break;
-                    }
-                case CombineMode.Exclude:
-                    {
-                        clipRegion.Exclude(A_0);
-
-                        break;
-                    }
-                case CombineMode.Union:
-                    {
-                        clipRegion.Union(A_0);
-
-                        break;
-                    }
-                case CombineMode.Xor:
-                    {
-                        clipRegion.Xor(A_0);
-
-                        break;
-                    }
-                case CombineMode.Complement:
-                    {
-                        clipRegion.Complement(A_0);
-
-                        break;
-                    }
-                case CombineMode.Intersect:
-                    {
-                        clipRegion.Intersect(A_0);
-
-                        break;
-                    }
-                default:
-                    {
-                        break;
-                    }
-            }
-            return;
-        }
-
-        #region ClipState Members
-
-
-        public void SetClipPath(GraphicsPath A_0, CombineMode A_1)
-        {
-            this.CombineClip(A_0, A_1);
-            this.ClearFlags();
-        }
-
-        #endregion
-        #endregion
-    }
+		public void DrawCurveSegment(Pen Pen, PointF[] Points, int Offset, int NumberOfSegments, float Tension)
+		{
+			using (GraphicsPath path = new GraphicsPath())
+			{
+				path.AddCurve(Points, Offset, NumberOfSegments, Tension);
+				this.DrawPath(Pen, path);
+			}
+		}
+	}
 }
