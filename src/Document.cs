@@ -889,12 +889,12 @@ namespace EvoPdf {
 			}
 
 			try {
-				NativeDocument.lm(new talvira.ᣪ(OnExternalPageAdded));
+				NativeDocument.lm(new talvira.ExternalPageAddedHandler(OnExternalPageAdded));
 				NativeDocument.ln(Pages.Count, doc.NativeDocument, fromPageIndex, fromPageIndex + pageCount - 1, drawHeaderOnFirstPage, drawFooterOnFirstPage);
 			} catch {
 				throw new PdfDocumentException(string.Format("Could not append the document pages with the header and footer.", new object[0]));
 			} finally {
-				NativeDocument.ln(new talvira.ᣪ(OnExternalPageAdded));
+				NativeDocument.ln(new talvira.ExternalPageAddedHandler(OnExternalPageAdded));
 			}
 
 			try {
@@ -999,12 +999,12 @@ namespace EvoPdf {
 			}
 
 			try {
-				NativeDocument.lm(new talvira.ᣪ(OnExternalPageAdded));
+				NativeDocument.lm(new talvira.ExternalPageAddedHandler(OnExternalPageAdded));
 				NativeDocument.ln(insertIndex, doc.NativeDocument, fromPageIndex, fromPageIndex + pageCount - 1, drawHeaderOnFirstPage, drawFooterOnFirstPage);
 			} catch {
 				throw new PdfDocumentException(string.Format("Could not insert the document pages with the header and footer.", new object[0]));
 			} finally {
-				NativeDocument.ln(new talvira.ᣪ(OnExternalPageAdded));
+				NativeDocument.ln(new talvira.ExternalPageAddedHandler(OnExternalPageAdded));
 			}
 
 			try {

@@ -13,7 +13,7 @@ namespace talvira
 		private bool ownsLoadedStream;
 		private bool loading;
 		private List<Document2> appendedDocuments;
-		private ᣪ pageImported;
+		private ExternalPageAddedHandler pageImported;
 
 		public Document2(Stream stream) : this(stream, string.Empty)
 		{
@@ -179,14 +179,14 @@ namespace talvira
 			}
 		}
 
-		public void lm(ᣪ handler)
+		public void lm(ExternalPageAddedHandler handler)
 		{
-			this.pageImported = (ᣪ)Delegate.Combine(this.pageImported, handler);
+			this.pageImported = (ExternalPageAddedHandler)Delegate.Combine(this.pageImported, handler);
 		}
 
-		public void ln(ᣪ handler)
+		public void ln(ExternalPageAddedHandler handler)
 		{
-			this.pageImported = (ᣪ)Delegate.Remove(this.pageImported, handler);
+			this.pageImported = (ExternalPageAddedHandler)Delegate.Remove(this.pageImported, handler);
 		}
 
 		//the pages from..to of the source become new pages of this document at index, each drawn as a form,

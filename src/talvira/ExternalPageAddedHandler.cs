@@ -1,0 +1,4 @@
+namespace talvira
+{
+	internal delegate void ExternalPageAddedHandler(Anchor anchor);
+}

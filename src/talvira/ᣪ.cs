@@ -1,4 +1,0 @@
-namespace talvira
-{
-	internal delegate void ᣪ(Anchor anchor);
-}
