@@ -79,7 +79,7 @@ namespace talvira
 			}
 		}
 
-		internal void AppendRoundedRect(RectangleF rect, IPdfWriterOptions options)
+		internal void DrawBorders(RectangleF rect, IPdfWriterOptions options)
 		{
 			Vector4 widths = options.StartPoint();
 			ColorBox colors = options.Stream();

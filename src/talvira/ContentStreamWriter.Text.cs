@@ -96,7 +96,7 @@ namespace talvira
 
             GetDefaultRun(options);
             if (!border.IsZero)
-                AppendRoundedRect(bounds, options);
+                DrawBorders(bounds, options);
 
             RectangleF outerBounds = bounds;
             if (options != null)
