@@ -6,28 +6,28 @@ namespace talvira
 internal partial class ContentStreamWriter : IPdfGraphics, IGraphicsContext2
 {
 
-public void WriteBox(float x,float y,float width,float height,float radiusX,float radiusY)
+public void WriteBox(float x,float y,float width,float height,float startAngle,float sweepAngle)
 {
-DrawBounds(x,y,width,height,radiusX,radiusY,null);
+DrawBounds(x,y,width,height,startAngle,sweepAngle,null);
 }
 
-public void WriteRect(RectangleF bounds,float radiusX,float radiusY)
+public void WriteRect(RectangleF bounds,float startAngle,float sweepAngle)
 {
-   WriteRectWithSink(bounds,radiusX,radiusY,null);
+   WriteRectWithSink(bounds,startAngle,sweepAngle,null);
 }
 
-public void WriteRectWithSink(RectangleF bounds,float radiusX,float radiusY,IPdfWriterOptions options)
+public void WriteRectWithSink(RectangleF bounds,float startAngle,float sweepAngle,IPdfWriterOptions options)
 {
-LayoutLines(bounds,radiusX,radiusY,options,RectangleF.Empty);
+LayoutLines(bounds,startAngle,sweepAngle,options,RectangleF.Empty);
 }
 
-public void LayoutLines(RectangleF bounds,float radiusX,float radiusY,IPdfWriterOptions options,RectangleF clip)
+public void LayoutLines(RectangleF bounds,float startAngle,float sweepAngle,IPdfWriterOptions options,RectangleF clip)
 {
    float[]point=default(float[]);int index=default(int);IRenderOptions pageInfo=default(IRenderOptions);
    System.Collections.ArrayList arcPoints=default(System.Collections.ArrayList);
    ColorValue background=default(ColorValue);
 
-if(this.LayoutInline(bounds,radiusX,radiusY,options,clip))return;
+if(this.LayoutInline(bounds,startAngle,sweepAngle,options,clip))return;
 if(options!=null)
 {
 options.Bounds(new RectangleF(bounds.X,bounds.Y,bounds.Width,Math.Min(
@@ -45,7 +45,7 @@ this.PaintElement(options,bounds);
 bounds=this.RoundRectangle(bounds);
 bounds=this.TransformRectangle(bounds);
 arcPoints=this.CalculateArcPoints(bounds.X,bounds.Y+bounds.Height,
-   bounds.X+bounds.Width,bounds.Y,radiusX,radiusY);
+   bounds.X+bounds.Width,bounds.Y,startAngle,sweepAngle);
 if(arcPoints.Count==0)
 return;
 point=(float[])arcPoints[0];
@@ -72,32 +72,32 @@ this.ProcessSegment(options);
 this.Flush();
 }
 
-public void WriteBoxWithSink(float x,float y,float width,float height,float radiusX,float radiusY,IPdfWriterOptions options)
+public void WriteBoxWithSink(float x,float y,float width,float height,float startAngle,float sweepAngle,IPdfWriterOptions options)
 {
-WriteRectSink(new RectangleF(x,y,width,height),radiusX,radiusY,options);
+WriteRectSink(new RectangleF(x,y,width,height),startAngle,sweepAngle,options);
 }
 
-public void WriteBoxDefault(float x,float y,float width,float height,float radiusX,float radiusY)
+public void WriteBoxDefault(float x,float y,float width,float height,float startAngle,float sweepAngle)
 {
-WriteBoxWithSink(x,y,width,height,radiusX,radiusY,null);
+WriteBoxWithSink(x,y,width,height,startAngle,sweepAngle,null);
 }
 
-public void WriteRectDefault(RectangleF bounds,float radiusX,float radiusY)
+public void WriteRectDefault(RectangleF bounds,float startAngle,float sweepAngle)
 {
-   WriteRectSink(bounds,radiusX,radiusY,null);
+   WriteRectSink(bounds,startAngle,sweepAngle,null);
 }
 
-public void WriteRectSink(RectangleF bounds,float radiusX,float radiusY,IPdfWriterOptions options)
+public void WriteRectSink(RectangleF bounds,float startAngle,float sweepAngle,IPdfWriterOptions options)
 {
-LayoutLinesCentered(bounds,radiusX,radiusY,options,RectangleF.Empty);
+LayoutLinesCentered(bounds,startAngle,sweepAngle,options,RectangleF.Empty);
 }
 
-public void LayoutLinesCentered(RectangleF bounds,float radiusX,float radiusY,IPdfWriterOptions options,RectangleF clip)
+public void LayoutLinesCentered(RectangleF bounds,float startAngle,float sweepAngle,IPdfWriterOptions options,RectangleF clip)
 {
    float[]point=default(float[]);int index=default(int);IRenderOptions pageInfo=default(IRenderOptions);
    System.Collections.ArrayList arcPoints=default(System.Collections.ArrayList);
 
-if(this.LayoutInline(bounds,radiusX,radiusY,options,clip))
+if(this.LayoutInline(bounds,startAngle,sweepAngle,options,clip))
 return;
 if(options!=null)
 {
@@ -116,7 +116,7 @@ this.PaintElement(options,bounds);
 bounds=this.RoundRectangle(bounds);
 bounds=this.TransformRectangle(bounds);
 arcPoints=this.CalculateArcPoints(bounds.X,bounds.Y+bounds.Height,
-   bounds.X+bounds.Width,bounds.Y,radiusX,radiusY);
+   bounds.X+bounds.Width,bounds.Y,startAngle,sweepAngle);
 if(arcPoints.Count==0)
 return;
 point=(float[])arcPoints[0];
