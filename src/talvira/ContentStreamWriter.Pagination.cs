@@ -352,7 +352,7 @@ namespace talvira
 					if (options.Actions() != null)
 					{
 						options.Actions().ᜄ = new Size(sizes[i].Width, sizes[i].Height);
-						options.Actions().ᜅ = slotNumber;
+						options.Actions().PageIndex = slotNumber;
 					}
 					this.RenderElementContent(current, options, bounds);
 					options.Rotation(options.Rotation() + sizes[i].Height);

@@ -389,15 +389,7 @@ namespace talvira
 
 		public bool IsEvenOdd;
 
-		public int ᜅ { get { return this.Index; } set { this.Index = value; } }
 		public int PageIndex { get { return this.Index; } set { this.Index = value; } }
-		public int Current { get { return this.Index; } }
-		public int CurrentPage { get { return this.Index; } }
-		public int Target { get { return this.Index; } }
-		public int Layout { get { return this.Index; } }
-		public int Mode { get { return this.Index; } }
-		public int Scope { get { return this.Index; } }
-		public int Page { get { return this.Index; } }
 		public Size ᜄ { get { return this.Offset; } set { this.Offset = value; } }
 		public Size PageSize { get { return this.Offset; } }
 		public Size Bounds { get { return this.Offset; } }

@@ -80,17 +80,17 @@ internal partial class PathRenderer : GraphicsHandleBase
 					{
 						float top = Math.Min(lineStart.Y, lineEnd.Y);
 						float height = Math.Abs(lineStart.Y - lineEnd.Y);
-						Slot[] slots = context.Catalog().FindSlots((double)(context.Rotation() + top), context.Actions().Scope, (double)height);
+						Slot[] slots = context.Catalog().FindSlots((double)(context.Rotation() + top), context.Actions().PageIndex, (double)height);
 						DrawShapes(slots);
 					}
 					if (context.Trailer().Count() > 0)
 					{
-						Cell[] cells = context.Trailer().Find(context.Actions().Scope, (double)area.X, (double)(context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+						Cell[] cells = context.Trailer().Find(context.Actions().PageIndex, (double)area.X, (double)(context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
 						DrawLines(cells);
 					}
 					if (context.Info().Count() > 0)
 					{
-						Tile[] tiles = context.Info().Find(context.Actions().Scope, (double)area.X, (double)(context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+						Tile[] tiles = context.Info().Find(context.Actions().PageIndex, (double)area.X, (double)(context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
 						DrawPaths(tiles);
 					}
 					base.GetGraphics().DrawPolyline(GetCanvas().OutlinePen(), linePoints);
@@ -113,17 +113,17 @@ internal partial class PathRenderer : GraphicsHandleBase
 				if (isAdvanced)
 				{
 					RectangleF arcBounds = bounds;
-					Slot[] slots = context.Catalog().FindSlots((double)(context.Rotation() + arcBounds.Y), context.Actions().Scope, (double)arcBounds.Height);
+					Slot[] slots = context.Catalog().FindSlots((double)(context.Rotation() + arcBounds.Y), context.Actions().PageIndex, (double)arcBounds.Height);
 					DrawShapes(slots);
 				}
 				if (context.Trailer().Count() > 0)
 				{
-					Cell[] cells = context.Trailer().Find(context.Actions().Scope, (double)area.X, (double)(context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+					Cell[] cells = context.Trailer().Find(context.Actions().PageIndex, (double)area.X, (double)(context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
 					DrawLines(cells);
 				}
 				if (context.Info().Count() > 0)
 				{
-					Tile[] tiles = context.Info().Find(context.Actions().Scope, (double)area.X, (double)(context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+					Tile[] tiles = context.Info().Find(context.Actions().PageIndex, (double)area.X, (double)(context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
 					DrawPaths(tiles);
 				}
 				base.GetGraphics().DrawArcOutline(GetCanvas().OutlinePen(), bounds, startAngle, sweepAngle);
@@ -183,17 +183,17 @@ internal partial class PathRenderer : GraphicsHandleBase
 					if (isAdvanced)
 					{
 						RectangleF area = GetCanvas().CurrentPath().GetBounds(GetGraphics().Transform);
-						Slot[] slots = context.Catalog().FindSlots((double)(context.Rotation() + area.Y), context.Actions().Scope, (double)area.Height);
+						Slot[] slots = context.Catalog().FindSlots((double)(context.Rotation() + area.Y), context.Actions().PageIndex, (double)area.Height);
 						DrawShapes(slots);
 					}
 					if (context.Trailer().Count() > 0)
 					{
-						Cell[] cells = context.Trailer().Find(context.Actions().Scope, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+						Cell[] cells = context.Trailer().Find(context.Actions().PageIndex, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 						DrawLines(cells);
 					}
 					if (context.Info().Count() > 0)
 					{
-						Tile[] tiles = context.Info().Find(context.Actions().Scope, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+						Tile[] tiles = context.Info().Find(context.Actions().PageIndex, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 						DrawPaths(tiles);
 					}
 					if (context.Editable())

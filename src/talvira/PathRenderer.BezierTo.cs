@@ -72,17 +72,17 @@ namespace talvira
      }
     }
     float height = bottom - top;
-    Slot[] slots = context.Catalog().FindInRange((double)(context.Rotation() + top), context.Actions().Target, (double)height);
+    Slot[] slots = context.Catalog().FindInRange((double)(context.Rotation() + top), context.Actions().PageIndex, (double)height);
     this.DrawShapes(slots);
    }
    if (context.Trailer().Count() > 0)
    {
-    Cell[] cells = context.Trailer().FindInRect(context.Actions().Target, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+    Cell[] cells = context.Trailer().FindInRect(context.Actions().PageIndex, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
     this.DrawLines(cells);
    }
    if (context.Info().Count() > 0)
    {
-    Tile[] tiles = context.Info().FindInRect(context.Actions().Target, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+    Tile[] tiles = context.Info().FindInRect(context.Actions().PageIndex, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
     this.DrawPaths(tiles);
    }
    base.GetGraphics().DrawBeziers(GetCanvas().GetPen(), path);
@@ -188,17 +188,17 @@ namespace talvira
      }
     }
     float height = bottom - top;
-    Slot[] slots = context.Catalog().FindInRange((double)(context.Rotation() + top), context.Actions().Target, (double)height);
+    Slot[] slots = context.Catalog().FindInRange((double)(context.Rotation() + top), context.Actions().PageIndex, (double)height);
     this.DrawShapes(slots);
    }
    if (context.Trailer().Count() > 0)
    {
-    Cell[] cells = context.Trailer().FindInRect(context.Actions().Target, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+    Cell[] cells = context.Trailer().FindInRect(context.Actions().PageIndex, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
     this.DrawLines(cells);
    }
    if (context.Info().Count() > 0)
    {
-    Tile[] tiles = context.Info().FindInRect(context.Actions().Target, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+    Tile[] tiles = context.Info().FindInRect(context.Actions().PageIndex, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
     this.DrawPaths(tiles);
    }
    base.GetGraphics().DrawBeziers(GetCanvas().GetPen(), path);

@@ -51,17 +51,17 @@ namespace talvira
 			}
 			if (isAdvanced)
 			{
-				Slot[] slots = this.context.Catalog().ᜁ((double)(this.context.Rotation() + destination.Y), this.context.Actions().ᜅ, (double)destination.Height);
+				Slot[] slots = this.context.Catalog().ᜁ((double)(this.context.Rotation() + destination.Y), this.context.Actions().PageIndex, (double)destination.Height);
 				this.DrawShapes(slots);
 			}
 			if (this.context.Trailer().ᜂ() > 0)
 			{
-				Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().ᜅ, (double)destination.X, (double)(this.context.Rotation() + destination.Y), (double)destination.Width, (double)destination.Height);
+				Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().PageIndex, (double)destination.X, (double)(this.context.Rotation() + destination.Y), (double)destination.Width, (double)destination.Height);
 				this.DrawLines(cells);
 			}
 			if (this.context.Info().ᜂ() > 0)
 			{
-				Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().ᜅ, (double)destination.X, (double)(this.context.Rotation() + destination.Y), (double)destination.Width, (double)destination.Height);
+				Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().PageIndex, (double)destination.X, (double)(this.context.Rotation() + destination.Y), (double)destination.Width, (double)destination.Height);
 				this.DrawPaths(tiles);
 			}
 			base.GetGraphics().adl(this.GetCanvas().Surface(), destination, source, this.GetCanvas().Canvas().PageUnit);
@@ -138,17 +138,17 @@ namespace talvira
 					}
 				}
 				float height = maxY - minY;
-				Slot[] slots = this.context.Catalog().ᜁ((double)(this.context.Rotation() + minY), this.context.Actions().ᜅ, (double)height);
+				Slot[] slots = this.context.Catalog().ᜁ((double)(this.context.Rotation() + minY), this.context.Actions().PageIndex, (double)height);
 				this.DrawShapes(slots);
 			}
 			if (this.context.Trailer().ᜂ() > 0)
 			{
-				Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().ᜅ, (double)rect.X, (double)(this.context.Rotation() + rect.Y), (double)rect.Width, (double)rect.Height);
+				Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().PageIndex, (double)rect.X, (double)(this.context.Rotation() + rect.Y), (double)rect.Width, (double)rect.Height);
 				this.DrawLines(cells);
 			}
 			if (this.context.Info().ᜂ() > 0)
 			{
-				Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().ᜅ, (double)rect.X, (double)(this.context.Rotation() + rect.Y), (double)rect.Width, (double)rect.Height);
+				Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().PageIndex, (double)rect.X, (double)(this.context.Rotation() + rect.Y), (double)rect.Width, (double)rect.Height);
 				this.DrawPaths(tiles);
 			}
 			base.GetGraphics().adh(this.GetCanvas().OutlinePen(), points);
@@ -225,17 +225,17 @@ namespace talvira
 					}
 				}
 				float height = maxY - minY;
-				Slot[] slots = this.context.Catalog().ᜁ((double)(this.context.Rotation() + minY), this.context.Actions().ᜅ, (double)height);
+				Slot[] slots = this.context.Catalog().ᜁ((double)(this.context.Rotation() + minY), this.context.Actions().PageIndex, (double)height);
 				this.DrawShapes(slots);
 			}
 			if (this.context.Trailer().ᜂ() > 0)
 			{
-				Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().ᜅ, (double)rect.X, (double)(this.context.Rotation() + rect.Y), (double)rect.Width, (double)rect.Height);
+				Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().PageIndex, (double)rect.X, (double)(this.context.Rotation() + rect.Y), (double)rect.Width, (double)rect.Height);
 				this.DrawLines(cells);
 			}
 			if (this.context.Info().ᜂ() > 0)
 			{
-				Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().ᜅ, (double)rect.X, (double)(this.context.Rotation() + rect.Y), (double)rect.Width, (double)rect.Height);
+				Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().PageIndex, (double)rect.X, (double)(this.context.Rotation() + rect.Y), (double)rect.Width, (double)rect.Height);
 				this.DrawPaths(tiles);
 			}
 			base.GetGraphics().adh(this.GetCanvas().OutlinePen(), points);

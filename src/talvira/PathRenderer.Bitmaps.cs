@@ -108,17 +108,17 @@ namespace talvira
 			{
 				if (isAdvanced)
 				{
-					Slot[] slots = context.Catalog().ᜁ((double)(context.Rotation() + destRect.Y), context.Actions().ᜅ, (double)destRect.Height);
+					Slot[] slots = context.Catalog().ᜁ((double)(context.Rotation() + destRect.Y), context.Actions().PageIndex, (double)destRect.Height);
 					DrawShapes(slots);
 				}
 				if (context.Trailer().ᜂ() > 0)
 				{
-					Cell[] cells = context.Trailer().ᜂ(context.Actions().ᜅ, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+					Cell[] cells = context.Trailer().ᜂ(context.Actions().PageIndex, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 					DrawLines(cells);
 				}
 				if (context.Info().ᜂ() > 0)
 				{
-					Tile[] tiles = context.Info().ᜂ(context.Actions().ᜅ, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+					Tile[] tiles = context.Info().ᜂ(context.Actions().PageIndex, (double)bounds.X, (double)(context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 					DrawPaths(tiles);
 				}
 				base.GetGraphics().គ(image, GetCanvas().ᜢ(), (RectangleF)destRect, (RectangleF)srcRect, (uint)info.ᜅ, false, mask, true);

@@ -169,17 +169,17 @@ namespace talvira
                     {
                         float top = Math.Min(start.Y, end.Y);
                         float height = Math.Abs(start.Y - end.Y);
-                        Slot[] slots = this.context.Catalog().ᜁ((double)(this.context.Rotation() + top), this.context.Actions().ᜅ, (double)height);
+                        Slot[] slots = this.context.Catalog().ᜁ((double)(this.context.Rotation() + top), this.context.Actions().PageIndex, (double)height);
                         this.DrawShapes(slots);
                     }
                     if (this.context.Trailer().ᜂ() > 0)
                     {
-                        Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().ᜅ, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+                        Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().PageIndex, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
                         this.DrawLines(cells);
                     }
                     if (this.context.Info().ᜂ() > 0)
                     {
-                        Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().ᜅ, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+                        Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().PageIndex, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
                         this.DrawPaths(tiles);
                     }
                     base.GetGraphics().ឃ(this.GetCanvas().OutlinePen(), points);
@@ -200,17 +200,17 @@ namespace talvira
                 {
                     if (this.isAdvanced)
                     {
-                        Slot[] slots = this.context.Catalog().ᜁ((double)(this.context.Rotation() + bounds.Y), this.context.Actions().ᜅ, (double)bounds.Height);
+                        Slot[] slots = this.context.Catalog().ᜁ((double)(this.context.Rotation() + bounds.Y), this.context.Actions().PageIndex, (double)bounds.Height);
                         this.DrawShapes(slots);
                     }
                     if (this.context.Trailer().ᜂ() > 0)
                     {
-                        Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().ᜅ, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+                        Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().PageIndex, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
                         this.DrawLines(cells);
                     }
                     if (this.context.Info().ᜂ() > 0)
                     {
-                        Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().ᜅ, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+                        Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().PageIndex, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
                         this.DrawPaths(tiles);
                     }
                     base.GetGraphics().adg(this.GetCanvas().OutlinePen(), bounds, startAngle, sweepAngle);
@@ -246,17 +246,17 @@ namespace talvira
             }
             if (this.isAdvanced)
             {
-                Slot[] slots = this.context.Catalog().ᜁ((double)(this.context.Rotation() + y.Y), this.context.Actions().ᜅ, (double)y.Height);
+                Slot[] slots = this.context.Catalog().ᜁ((double)(this.context.Rotation() + y.Y), this.context.Actions().PageIndex, (double)y.Height);
                 this.DrawShapes(slots);
             }
             if (this.context.Trailer().ᜂ() > 0)
             {
-                Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().ᜅ, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+                Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().PageIndex, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
                 this.DrawLines(cells);
             }
             if (this.context.Info().ᜂ() > 0)
             {
-                Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().ᜅ, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+                Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().PageIndex, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
                 this.DrawPaths(tiles);
             }
             if (this.GetCanvas().FillBrush() != null && this.context.Editable())

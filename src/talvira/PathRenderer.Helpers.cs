@@ -177,17 +177,17 @@ namespace talvira
 			{
 				float top = Math.Min(point.Y, point.Y);
 				float height = Math.Abs(point.Y - point.Y);
-				Slot[] slots = this.context.Catalog().Find((double) (this.context.Rotation() + top), this.context.Actions().CurrentPage, (double) height);
+				Slot[] slots = this.context.Catalog().Find((double) (this.context.Rotation() + top), this.context.Actions().PageIndex, (double) height);
 				this.DrawShapes(slots);
 			}
 			if (this.context.Trailer().Count() > 0)
 			{
-				Cell[] cells = this.context.Trailer().Find(this.context.Actions().CurrentPage, (double) rectangleF.X, (double) (this.context.Rotation() + rectangleF.Y), (double) rectangleF.Width, (double) rectangleF.Height);
+				Cell[] cells = this.context.Trailer().Find(this.context.Actions().PageIndex, (double) rectangleF.X, (double) (this.context.Rotation() + rectangleF.Y), (double) rectangleF.Width, (double) rectangleF.Height);
 				this.DrawLines(cells);
 			}
 			if (this.context.Info().Count() > 0)
 			{
-				Tile[] tiles = this.context.Info().Find(this.context.Actions().CurrentPage, (double) rectangleF.X, (double) (this.context.Rotation() + rectangleF.Y), (double) rectangleF.Width, (double) rectangleF.Height);
+				Tile[] tiles = this.context.Info().Find(this.context.Actions().PageIndex, (double) rectangleF.X, (double) (this.context.Rotation() + rectangleF.Y), (double) rectangleF.Width, (double) rectangleF.Height);
 				this.DrawPaths(tiles);
 			}
 			base.GetContext().DrawPolyline(pen, array);

@@ -40,7 +40,7 @@ namespace talvira
 					}
 				}
 				float height = bottomY - topY;
-				Slot[] slots = this.context.Catalog().GetSlots((double)(this.context.Rotation() + topY), this.context.Actions().Page, (double)height);
+				Slot[] slots = this.context.Catalog().GetSlots((double)(this.context.Rotation() + topY), this.context.Actions().PageIndex, (double)height);
 				this.DrawShapes(slots);
 				float minX = float.MaxValue;
 				float maxX = 0f;
@@ -78,12 +78,12 @@ namespace talvira
 				}
 				if (this.context.Trailer().Count() > 0)
 				{
-					Cell[] cells = this.context.Trailer().GetCells(this.context.Actions().Page, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+					Cell[] cells = this.context.Trailer().GetCells(this.context.Actions().PageIndex, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 					this.DrawLines(cells);
 				}
 				if (this.context.Info().Count() > 0)
 				{
-					Tile[] tiles = this.context.Info().GetTiles(this.context.Actions().Page, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+					Tile[] tiles = this.context.Info().GetTiles(this.context.Actions().PageIndex, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 					this.DrawPaths(tiles);
 				}
 			}
@@ -130,7 +130,7 @@ namespace talvira
 					}
 				}
 				float height = bottomY - topY;
-				Slot[] slots = this.context.Catalog().GetSlots((double)(this.context.Rotation() + topY), this.context.Actions().Page, (double)height);
+				Slot[] slots = this.context.Catalog().GetSlots((double)(this.context.Rotation() + topY), this.context.Actions().PageIndex, (double)height);
 				this.DrawShapes(slots);
 				float minX = float.MaxValue;
 				float maxX = 0f;
@@ -168,12 +168,12 @@ namespace talvira
 				}
 				if (this.context.Trailer().Count() > 0)
 				{
-					Cell[] cells = this.context.Trailer().GetCells(this.context.Actions().Page, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+					Cell[] cells = this.context.Trailer().GetCells(this.context.Actions().PageIndex, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 					this.DrawLines(cells);
 				}
 				if (this.context.Info().Count() > 0)
 				{
-					Tile[] tiles = this.context.Info().GetTiles(this.context.Actions().Page, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+					Tile[] tiles = this.context.Info().GetTiles(this.context.Actions().PageIndex, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 					this.DrawPaths(tiles);
 				}
 			}
@@ -231,7 +231,7 @@ namespace talvira
 			if (this.isAdvanced)
 			{
 				RectangleF pathBounds = graphicsPath.GetBounds(this.GetGraphics().Transform);
-				Slot[] slots = this.context.Catalog().GetSlots((double)(this.context.Rotation() + pathBounds.Y), this.context.Actions().Page, (double)pathBounds.Height);
+				Slot[] slots = this.context.Catalog().GetSlots((double)(this.context.Rotation() + pathBounds.Y), this.context.Actions().PageIndex, (double)pathBounds.Height);
 				this.DrawShapes(slots);
 				RectangleF bounds = graphicsPath.GetBounds(this.GetGraphics().Transform);
 				bool contained = false;
@@ -246,12 +246,12 @@ namespace talvira
 				}
 				if (this.context.Trailer().Count() > 0)
 				{
-					Cell[] cells = this.context.Trailer().GetCells(this.context.Actions().Page, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+					Cell[] cells = this.context.Trailer().GetCells(this.context.Actions().PageIndex, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 					this.DrawLines(cells);
 				}
 				if (this.context.Info().Count() > 0)
 				{
-					Tile[] tiles = this.context.Info().GetTiles(this.context.Actions().Page, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+					Tile[] tiles = this.context.Info().GetTiles(this.context.Actions().PageIndex, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 					this.DrawPaths(tiles);
 				}
 			}

@@ -32,17 +32,17 @@ namespace talvira
                     if (this.isAdvanced)
                     {
                         RectangleF bounds = graphicsPath.GetBounds(this.GetGraphics().Transform);
-                        Slot[] slots = this.context.Catalog().Query((double)(this.context.Rotation() + bounds.Y), this.context.Actions().Current, (double)bounds.Height);
+                        Slot[] slots = this.context.Catalog().Query((double)(this.context.Rotation() + bounds.Y), this.context.Actions().PageIndex, (double)bounds.Height);
                         this.DrawShapes(slots);
                     }
                     if (this.context.Trailer().Count() > 0)
                     {
-                        Cell[] cells = this.context.Trailer().Query(this.context.Actions().Current, (double)rectangleF.X, (double)(this.context.Rotation() + rectangleF.Y), (double)rectangleF.Width, (double)rectangleF.Height);
+                        Cell[] cells = this.context.Trailer().Query(this.context.Actions().PageIndex, (double)rectangleF.X, (double)(this.context.Rotation() + rectangleF.Y), (double)rectangleF.Width, (double)rectangleF.Height);
                         this.DrawLines(cells);
                     }
                     if (this.context.Info().Count() > 0)
                     {
-                        Tile[] tiles = this.context.Info().Query(this.context.Actions().Current, (double)rectangleF.X, (double)(this.context.Rotation() + rectangleF.Y), (double)rectangleF.Width, (double)rectangleF.Height);
+                        Tile[] tiles = this.context.Info().Query(this.context.Actions().PageIndex, (double)rectangleF.X, (double)(this.context.Rotation() + rectangleF.Y), (double)rectangleF.Width, (double)rectangleF.Height);
                         this.DrawPaths(tiles);
                     }
                     if (this.GetCanvas().Brush() != null && this.context.Editable())
@@ -132,17 +132,17 @@ namespace talvira
                     }
                 }
                 float height = maxY - minY;
-                Slot[] slots = this.context.Catalog().Query((double)(this.context.Rotation() + minY), this.context.Actions().Current, (double)height);
+                Slot[] slots = this.context.Catalog().Query((double)(this.context.Rotation() + minY), this.context.Actions().PageIndex, (double)height);
                 this.DrawShapes(slots);
             }
             if (this.context.Trailer().Count() > 0)
             {
-                Cell[] cells = this.context.Trailer().Query(this.context.Actions().Current, (double)rectangleF.X, (double)(this.context.Rotation() + rectangleF.Y), (double)rectangleF.Width, (double)rectangleF.Height);
+                Cell[] cells = this.context.Trailer().Query(this.context.Actions().PageIndex, (double)rectangleF.X, (double)(this.context.Rotation() + rectangleF.Y), (double)rectangleF.Width, (double)rectangleF.Height);
                 this.DrawLines(cells);
             }
             if (this.context.Info().Count() > 0)
             {
-                Tile[] tiles = this.context.Info().Query(this.context.Actions().Current, (double)rectangleF.X, (double)(this.context.Rotation() + rectangleF.Y), (double)rectangleF.Width, (double)rectangleF.Height);
+                Tile[] tiles = this.context.Info().Query(this.context.Actions().PageIndex, (double)rectangleF.X, (double)(this.context.Rotation() + rectangleF.Y), (double)rectangleF.Width, (double)rectangleF.Height);
                 this.DrawPaths(tiles);
             }
             base.GetGraphics().DrawLines(this.GetCanvas().Pen(), points);
@@ -219,17 +219,17 @@ namespace talvira
                     }
                 }
                 float height = maxY - minY;
-                Slot[] slots = this.context.Catalog().Query((double)(this.context.Rotation() + minY), this.context.Actions().Current, (double)height);
+                Slot[] slots = this.context.Catalog().Query((double)(this.context.Rotation() + minY), this.context.Actions().PageIndex, (double)height);
                 this.DrawShapes(slots);
             }
             if (this.context.Trailer().Count() > 0)
             {
-                Cell[] cells = this.context.Trailer().Query(this.context.Actions().Current, (double)rectangleF.X, (double)(this.context.Rotation() + rectangleF.Y), (double)rectangleF.Width, (double)rectangleF.Height);
+                Cell[] cells = this.context.Trailer().Query(this.context.Actions().PageIndex, (double)rectangleF.X, (double)(this.context.Rotation() + rectangleF.Y), (double)rectangleF.Width, (double)rectangleF.Height);
                 this.DrawLines(cells);
             }
             if (this.context.Info().Count() > 0)
             {
-                Tile[] tiles = this.context.Info().Query(this.context.Actions().Current, (double)rectangleF.X, (double)(this.context.Rotation() + rectangleF.Y), (double)rectangleF.Width, (double)rectangleF.Height);
+                Tile[] tiles = this.context.Info().Query(this.context.Actions().PageIndex, (double)rectangleF.X, (double)(this.context.Rotation() + rectangleF.Y), (double)rectangleF.Width, (double)rectangleF.Height);
                 this.DrawPaths(tiles);
             }
             base.GetGraphics().DrawLines(this.GetCanvas().Pen(), points);

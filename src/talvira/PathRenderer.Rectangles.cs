@@ -45,17 +45,17 @@ namespace talvira
 
 			if (this.isAdvanced)
 			{
-				Slot[] slots = this.context.Catalog().GetSlots((double)(this.context.Rotation() + pageBounds.Y), this.context.Actions().Layout, (double)pageBounds.Height);
+				Slot[] slots = this.context.Catalog().GetSlots((double)(this.context.Rotation() + pageBounds.Y), this.context.Actions().PageIndex, (double)pageBounds.Height);
 				this.DrawShapes(slots);
 			}
 			if (this.context.Trailer().Count() > 0)
 			{
-				Cell[] cells = this.context.Trailer().GetCells(this.context.Actions().Layout, (double)pageBounds.X, (double)(this.context.Rotation() + pageBounds.Y), (double)pageBounds.Width, (double)pageBounds.Height);
+				Cell[] cells = this.context.Trailer().GetCells(this.context.Actions().PageIndex, (double)pageBounds.X, (double)(this.context.Rotation() + pageBounds.Y), (double)pageBounds.Width, (double)pageBounds.Height);
 				this.DrawLines(cells);
 			}
 			if (this.context.Info().Count() > 0)
 			{
-				Tile[] tiles = this.context.Info().GetTiles(this.context.Actions().Layout, (double)pageBounds.X, (double)(this.context.Rotation() + pageBounds.Y), (double)pageBounds.Width, (double)pageBounds.Height);
+				Tile[] tiles = this.context.Info().GetTiles(this.context.Actions().PageIndex, (double)pageBounds.X, (double)(this.context.Rotation() + pageBounds.Y), (double)pageBounds.Width, (double)pageBounds.Height);
 				this.DrawPaths(tiles);
 			}
 
@@ -137,17 +137,17 @@ namespace talvira
 					{
 						if (this.isAdvanced)
 						{
-							Slot[] slots = this.context.Catalog().GetSlots((double)(this.context.Rotation() + bounds.Y), this.context.Actions().Layout, (double)bounds.Height);
+							Slot[] slots = this.context.Catalog().GetSlots((double)(this.context.Rotation() + bounds.Y), this.context.Actions().PageIndex, (double)bounds.Height);
 							this.DrawShapes(slots);
 						}
 						if (this.context.Trailer().Count() > 0)
 						{
-							Cell[] cells = this.context.Trailer().GetCells(this.context.Actions().Layout, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+							Cell[] cells = this.context.Trailer().GetCells(this.context.Actions().PageIndex, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 							this.DrawLines(cells);
 						}
 						if (this.context.Info().Count() > 0)
 						{
-							Tile[] tiles = this.context.Info().GetTiles(this.context.Actions().Layout, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+							Tile[] tiles = this.context.Info().GetTiles(this.context.Actions().PageIndex, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
 							this.DrawPaths(tiles);
 						}
 						if (this.context.Editable())
@@ -183,17 +183,17 @@ namespace talvira
 
 			if (this.isAdvanced)
 			{
-				Slot[] slots = this.context.Catalog().GetSlots((double)(this.context.Rotation() + bounds.Y), this.context.Actions().Layout, (double)bounds.Height);
+				Slot[] slots = this.context.Catalog().GetSlots((double)(this.context.Rotation() + bounds.Y), this.context.Actions().PageIndex, (double)bounds.Height);
 				this.DrawShapes(slots);
 			}
 			if (this.context.Trailer().Count() > 0)
 			{
-				Cell[] cells = this.context.Trailer().GetCells(this.context.Actions().Layout, (double)outlineBounds.X, (double)(this.context.Rotation() + outlineBounds.Y), (double)outlineBounds.Width, (double)outlineBounds.Height);
+				Cell[] cells = this.context.Trailer().GetCells(this.context.Actions().PageIndex, (double)outlineBounds.X, (double)(this.context.Rotation() + outlineBounds.Y), (double)outlineBounds.Width, (double)outlineBounds.Height);
 				this.DrawLines(cells);
 			}
 			if (this.context.Info().Count() > 0)
 			{
-				Tile[] tiles = this.context.Info().GetTiles(this.context.Actions().Layout, (double)outlineBounds.X, (double)(this.context.Rotation() + outlineBounds.Y), (double)outlineBounds.Width, (double)outlineBounds.Height);
+				Tile[] tiles = this.context.Info().GetTiles(this.context.Actions().PageIndex, (double)outlineBounds.X, (double)(this.context.Rotation() + outlineBounds.Y), (double)outlineBounds.Width, (double)outlineBounds.Height);
 				this.DrawPaths(tiles);
 			}
 

@@ -57,17 +57,17 @@ namespace talvira
 					if (isAdvanced)
 					{
 						RectangleF shapeBounds = path.GetBounds(GetGraphics().Transform);
-						Slot[] slots = context.Catalog().ᜁ(context.Rotation() + shapeBounds.Y, context.Actions().ᜅ, shapeBounds.Height);
+						Slot[] slots = context.Catalog().ᜁ(context.Rotation() + shapeBounds.Y, context.Actions().PageIndex, shapeBounds.Height);
 						DrawShapes(slots);
 					}
 					if (context.Trailer().ᜂ() > 0)
 					{
-						Cell[] cells = context.Trailer().ᜂ(context.Actions().ᜅ, bounds.X, context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
+						Cell[] cells = context.Trailer().ᜂ(context.Actions().PageIndex, bounds.X, context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
 						DrawLines(cells);
 					}
 					if (context.Info().ᜂ() > 0)
 					{
-						Tile[] tiles = context.Info().ᜂ(context.Actions().ᜅ, bounds.X, context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
+						Tile[] tiles = context.Info().ᜂ(context.Actions().PageIndex, bounds.X, context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
 						DrawPaths(tiles);
 					}
 					if (GetCanvas().FillBrush() != null && context.Editable())
@@ -132,17 +132,17 @@ namespace talvira
 					if (isAdvanced)
 					{
 						RectangleF shapeBounds = path.GetBounds(GetGraphics().Transform);
-						Slot[] slots = context.Catalog().ᜁ(context.Rotation() + shapeBounds.Y, context.Actions().ᜅ, shapeBounds.Height);
+						Slot[] slots = context.Catalog().ᜁ(context.Rotation() + shapeBounds.Y, context.Actions().PageIndex, shapeBounds.Height);
 						DrawShapes(slots);
 					}
 					if (context.Trailer().ᜂ() > 0)
 					{
-						Cell[] cells = context.Trailer().ᜂ(context.Actions().ᜅ, bounds.X, context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
+						Cell[] cells = context.Trailer().ᜂ(context.Actions().PageIndex, bounds.X, context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
 						DrawLines(cells);
 					}
 					if (context.Info().ᜂ() > 0)
 					{
-						Tile[] tiles = context.Info().ᜂ(context.Actions().ᜅ, bounds.X, context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
+						Tile[] tiles = context.Info().ᜂ(context.Actions().PageIndex, bounds.X, context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
 						DrawPaths(tiles);
 					}
 					if (GetCanvas().FillBrush() != null && context.Editable())
@@ -205,17 +205,17 @@ namespace talvira
 			if (isAdvanced)
 			{
 				RectangleF shapeBounds = rect;
-				Slot[] slots = context.Catalog().ᜁ(context.Rotation() + shapeBounds.Y, context.Actions().ᜅ, shapeBounds.Height);
+				Slot[] slots = context.Catalog().ᜁ(context.Rotation() + shapeBounds.Y, context.Actions().PageIndex, shapeBounds.Height);
 				DrawShapes(slots);
 			}
 			if (context.Trailer().ᜂ() > 0)
 			{
-				Cell[] cells = context.Trailer().ᜂ(context.Actions().ᜅ, bounds.X, context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
+				Cell[] cells = context.Trailer().ᜂ(context.Actions().PageIndex, bounds.X, context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
 				DrawLines(cells);
 			}
 			if (context.Info().ᜂ() > 0)
 			{
-				Tile[] tiles = context.Info().ᜂ(context.Actions().ᜅ, bounds.X, context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
+				Tile[] tiles = context.Info().ᜂ(context.Actions().PageIndex, bounds.X, context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
 				DrawPaths(tiles);
 			}
 			if (GetCanvas().FillBrush() != null && context.Editable())

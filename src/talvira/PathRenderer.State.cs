@@ -248,19 +248,19 @@ namespace talvira
 			if (this.isAdvanced)
 			{
 				RectangleF transformedBounds = path.GetBounds(this.GetGraphics().Transform);
-				Slot[] slots = this.context.Catalog().Find(this.context.Rotation() + transformedBounds.Y, this.context.Actions().Mode, transformedBounds.Height);
+				Slot[] slots = this.context.Catalog().Find(this.context.Rotation() + transformedBounds.Y, this.context.Actions().PageIndex, transformedBounds.Height);
 				this.DrawShapes(slots);
 			}
 
 			if (this.context.Trailer().Count() > 0)
 			{
-				Cell[] cells = this.context.Trailer().Find(this.context.Actions().Mode, bounds.X, this.context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
+				Cell[] cells = this.context.Trailer().Find(this.context.Actions().PageIndex, bounds.X, this.context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
 				this.DrawLines(cells);
 			}
 
 			if (this.context.Info().Count() > 0)
 			{
-				Tile[] tiles = this.context.Info().Find(this.context.Actions().Mode, bounds.X, this.context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
+				Tile[] tiles = this.context.Info().Find(this.context.Actions().PageIndex, bounds.X, this.context.Rotation() + bounds.Y, bounds.Width, bounds.Height);
 				this.DrawPaths(tiles);
 			}
 

@@ -29,17 +29,17 @@ namespace talvira
                     if (isAdvanced)
                     {
                         RectangleF pathBounds = this.GetCanvas().CurrentPath().GetBounds(this.GetGraphics().Transform);
-                        Slot[] slots = this.context.Catalog().ᜁ((this.context.Rotation() + pathBounds.Y), this.context.Actions().ᜅ, pathBounds.Height);
+                        Slot[] slots = this.context.Catalog().ᜁ((this.context.Rotation() + pathBounds.Y), this.context.Actions().PageIndex, pathBounds.Height);
                         this.DrawShapes(slots);
                     }
                     if (this.context.Trailer().ᜂ() > 0)
                     {
-                        Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().ᜅ, bounds.X, (this.context.Rotation() + bounds.Y), bounds.Width, bounds.Height);
+                        Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().PageIndex, bounds.X, (this.context.Rotation() + bounds.Y), bounds.Width, bounds.Height);
                         this.DrawLines(cells);
                     }
                     if (this.context.Info().ᜂ() > 0)
                     {
-                        Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().ᜅ, bounds.X, (this.context.Rotation() + bounds.Y), bounds.Width, bounds.Height);
+                        Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().PageIndex, bounds.X, (this.context.Rotation() + bounds.Y), bounds.Width, bounds.Height);
                         this.DrawPaths(tiles);
                     }
                     if (this.GetCanvas().FillBrush() != null && this.context.Editable())
@@ -83,17 +83,17 @@ namespace talvira
                     if (isAdvanced)
                     {
                         RectangleF pathBounds = this.GetCanvas().CurrentPath().GetBounds(this.GetGraphics().Transform);
-                        Slot[] slots = this.context.Catalog().ᜁ((this.context.Rotation() + pathBounds.Y), this.context.Actions().ᜅ, pathBounds.Height);
+                        Slot[] slots = this.context.Catalog().ᜁ((this.context.Rotation() + pathBounds.Y), this.context.Actions().PageIndex, pathBounds.Height);
                         this.DrawShapes(slots);
                     }
                     if (this.context.Trailer().ᜂ() > 0)
                     {
-                        Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().ᜅ, bounds.X, (this.context.Rotation() + bounds.Y), bounds.Width, bounds.Height);
+                        Cell[] cells = this.context.Trailer().ᜂ(this.context.Actions().PageIndex, bounds.X, (this.context.Rotation() + bounds.Y), bounds.Width, bounds.Height);
                         this.DrawLines(cells);
                     }
                     if (this.context.Info().ᜂ() > 0)
                     {
-                        Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().ᜅ, bounds.X, (this.context.Rotation() + bounds.Y), bounds.Width, bounds.Height);
+                        Tile[] tiles = this.context.Info().ᜂ(this.context.Actions().PageIndex, bounds.X, (this.context.Rotation() + bounds.Y), bounds.Width, bounds.Height);
                         this.DrawPaths(tiles);
                     }
                     base.GetGraphics().ង(this.GetCanvas().OutlinePen(), this.GetCanvas().CurrentPath());

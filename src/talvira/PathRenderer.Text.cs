@@ -29,7 +29,7 @@ namespace talvira
                         savedState = base.GetGraphics().Save2();
                         if (isAdvanced)
                         {
-                            Slot[] shapes = this.context.Catalog().ᜁ((double)(this.context.Rotation() + bounds.Y), this.context.Actions().ᜅ, (double)bounds.Height);
+                            Slot[] shapes = this.context.Catalog().ᜁ((double)(this.context.Rotation() + bounds.Y), this.context.Actions().PageIndex, (double)bounds.Height);
                             this.DrawShapes(shapes);
                         }
                         else
@@ -41,12 +41,12 @@ namespace talvira
                         {
                             if (this.context.Trailer().ᜂ() > 0)
                             {
-                                Cell[] lines = this.context.Trailer().ᜂ(this.context.Actions().ᜅ, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+                                Cell[] lines = this.context.Trailer().ᜂ(this.context.Actions().PageIndex, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
                                 this.DrawLines(lines);
                             }
                             if (this.context.Info().ᜂ() > 0)
                             {
-                                Tile[] paths = this.context.Info().ᜂ(this.context.Actions().ᜅ, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
+                                Tile[] paths = this.context.Info().ᜂ(this.context.Actions().PageIndex, (double)bounds.X, (double)(this.context.Rotation() + bounds.Y), (double)bounds.Width, (double)bounds.Height);
                                 this.DrawPaths(paths);
                             }
                             RectangleF clip = new RectangleF(bounds.X, bounds.Y, bounds.Width + 5f, bounds.Height + 5f);
@@ -185,7 +185,7 @@ namespace talvira
                         {
                             if (isAdvanced)
                             {
-                                Slot[] shapes = this.context.Catalog().ᜁ((double)(this.context.Rotation() + area.Y), this.context.Actions().ᜅ, (double)area.Height);
+                                Slot[] shapes = this.context.Catalog().ᜁ((double)(this.context.Rotation() + area.Y), this.context.Actions().PageIndex, (double)area.Height);
                                 this.DrawShapes(shapes);
                             }
                             else
@@ -197,12 +197,12 @@ namespace talvira
                             {
                                 if (this.context.Trailer().ᜂ() > 0)
                                 {
-                                    Cell[] lines = this.context.Trailer().ᜂ(this.context.Actions().ᜅ, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+                                    Cell[] lines = this.context.Trailer().ᜂ(this.context.Actions().PageIndex, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
                                     this.DrawLines(lines);
                                 }
                                 if (this.context.Info().ᜂ() > 0)
                                 {
-                                    Tile[] paths = this.context.Info().ᜂ(this.context.Actions().ᜅ, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+                                    Tile[] paths = this.context.Info().ᜂ(this.context.Actions().PageIndex, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
                                     this.DrawPaths(paths);
                                 }
                             }
@@ -359,7 +359,7 @@ namespace talvira
                     {
                         if (isAdvanced)
                         {
-                            Slot[] shapes = this.context.Catalog().ᜁ((double)(this.context.Rotation() + area.Y), this.context.Actions().ᜅ, (double)area.Height);
+                            Slot[] shapes = this.context.Catalog().ᜁ((double)(this.context.Rotation() + area.Y), this.context.Actions().PageIndex, (double)area.Height);
                             this.DrawShapes(shapes);
                         }
                         else
@@ -371,12 +371,12 @@ namespace talvira
                         {
                             if (this.context.Trailer().ᜂ() > 0)
                             {
-                                Cell[] lines = this.context.Trailer().ᜂ(this.context.Actions().ᜅ, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+                                Cell[] lines = this.context.Trailer().ᜂ(this.context.Actions().PageIndex, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
                                 this.DrawLines(lines);
                             }
                             if (this.context.Info().ᜂ() > 0)
                             {
-                                Tile[] paths = this.context.Info().ᜂ(this.context.Actions().ᜅ, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
+                                Tile[] paths = this.context.Info().ᜂ(this.context.Actions().PageIndex, (double)area.X, (double)(this.context.Rotation() + area.Y), (double)area.Width, (double)area.Height);
                                 this.DrawPaths(paths);
                             }
                         }
