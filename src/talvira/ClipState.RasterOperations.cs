@@ -217,8 +217,8 @@ namespace talvira
             else
             {
                 coversTarget = geometry.Actions() != null
-                    && (int)destination.Width == geometry.Actions().Bounds.Width
-                    && (int)destination.Height == geometry.Actions().Bounds.Height;
+                    && (int)destination.Width == geometry.Actions().PageSize.Width
+                    && (int)destination.Height == geometry.Actions().PageSize.Height;
             }
 
             if (!selectable && coversTarget)

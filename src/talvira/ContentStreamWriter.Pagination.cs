@@ -351,7 +351,7 @@ namespace talvira
 					slotNumber++;
 					if (options.Actions() != null)
 					{
-						options.Actions().ᜄ = new Size(sizes[i].Width, sizes[i].Height);
+						options.Actions().PageSize = new Size(sizes[i].Width, sizes[i].Height);
 						options.Actions().PageIndex = slotNumber;
 					}
 					this.RenderElementContent(current, options, bounds);

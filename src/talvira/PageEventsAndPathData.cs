@@ -390,9 +390,7 @@ namespace talvira
 		public bool IsEvenOdd;
 
 		public int PageIndex { get { return this.Index; } set { this.Index = value; } }
-		public Size ᜄ { get { return this.Offset; } set { this.Offset = value; } }
-		public Size PageSize { get { return this.Offset; } }
-		public Size Bounds { get { return this.Offset; } }
+		public Size PageSize { get { return this.Offset; } set { this.Offset = value; } }
 		public bool ᜋ { get { return this.IsEvenOdd; } }
 		public bool ᜊ { get { return this.IsRelative; } }
 		public bool Enabled { get { return this.IsRelative; } }
