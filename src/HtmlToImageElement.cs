@@ -1379,7 +1379,7 @@ namespace EvoPdf
             writerOptions.Contrast(this.BottomSpacing);
             writerOptions.Pages(new PageEvents());
             writerOptions.Actions(new PathData());
-            writerOptions.Actions().IsEvenOdd = this.InsertNewPagesEnabled;
+            writerOptions.Actions().InsertNewPages = this.InsertNewPagesEnabled;
 
             if (Rotated || Translated || Scaled)
             {

@@ -243,9 +243,9 @@ namespace EvoPdf
 				}
 
 				writerOptions.Actions().Segments = pageCursors;
-				writerOptions.Actions().ShowBorder = this.PdfDocumentOptions.EnhancedGraphicsQuality;
-				writerOptions.Actions().IsSmooth = this.PdfDocumentOptions.NoSizeElementsEnabled;
-				writerOptions.Actions().IsAntialiased = this.PdfBookmarkOptions.HierarchicalBookmarks;
+				writerOptions.Actions().EnhancedGraphicsQuality = this.PdfDocumentOptions.EnhancedGraphicsQuality;
+				writerOptions.Actions().NoSizeElements = this.PdfDocumentOptions.NoSizeElementsEnabled;
+				writerOptions.Actions().HierarchicalBookmarks = this.PdfBookmarkOptions.HierarchicalBookmarks;
 
 				if (outline != null)
 				{

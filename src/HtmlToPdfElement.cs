@@ -1487,8 +1487,8 @@ namespace EvoPdf
 			writerOptions.Actions().IsVisible = true;
 			writerOptions.Actions().IsFilled = true;
 			writerOptions.Actions().IsStroked = true;
-			writerOptions.Actions().IsRelative = this.skipPagination;
-			writerOptions.Actions().IsEvenOdd = this.InsertNewPagesEnabled;
+			writerOptions.Actions().SkipPagination = this.skipPagination;
+			writerOptions.Actions().InsertNewPages = this.InsertNewPagesEnabled;
 			writerOptions.Readable(this.StackRepeatedTableHeaders);
 			writerOptions.Writable(this.StackRepeatedTableFooters);
 
@@ -1647,9 +1647,9 @@ namespace EvoPdf
 				}
 
 				writerOptions.Actions().Segments = imageCursors;
-				writerOptions.Actions().ShowBorder = this.EnhancedGraphicsQuality;
-				writerOptions.Actions().IsSmooth = this.NoSizeElementsEnabled;
-				writerOptions.Actions().IsAntialiased = this.PdfBookmarkOptions.HierarchicalBookmarks;
+				writerOptions.Actions().EnhancedGraphicsQuality = this.EnhancedGraphicsQuality;
+				writerOptions.Actions().NoSizeElements = this.NoSizeElementsEnabled;
+				writerOptions.Actions().HierarchicalBookmarks = this.PdfBookmarkOptions.HierarchicalBookmarks;
 
 				if (documentAssembler != null)
 				{

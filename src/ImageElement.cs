@@ -162,7 +162,7 @@ namespace EvoPdf
 			IPdfWriterOptions options = Graphics;
 			options.Pages(new PageEvents());
 			options.Actions(new PathData());
-			options.Actions().IsEvenOdd = InsertNewPagesMode;
+			options.Actions().InsertNewPages = InsertNewPagesMode;
 			base.ApplyGraphicsState(graphics);
 			options.Secured(true);
 			options.Encrypted(true);

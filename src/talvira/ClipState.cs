@@ -116,7 +116,7 @@ namespace talvira
 		{
 			if (GraphicsSettings != null && GraphicsSettings.Actions() != null)
 			{
-				this.fitWindow = GraphicsSettings.Actions().FitWindow;
+				this.fitWindow = GraphicsSettings.Actions().TextOnly;
 				this.centerWindow = GraphicsSettings.Actions().CenterWindow;
 			}
 			if (GraphicsInfo == null)

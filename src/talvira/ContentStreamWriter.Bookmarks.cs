@@ -98,7 +98,7 @@ namespace talvira
 
         private void WalkElements(IPlaceableElement element, IPdfWriterOptions options, PointF origin, double scaleX, double scaleY, double offsetY, Stack sections, RectangleF clip)
         {
-            bool hierarchical = options.Actions().Hierarchical;
+            bool hierarchical = options.Actions().HierarchicalBookmarks;
             if (options.Outlines() == null || options.Outlines().Annotations() == null || !(element is IRenderOptions))
                 return;
 

@@ -33,7 +33,7 @@ namespace talvira
             IPlaceableElement currentElement = context;
 
             bool forceNewPage = A_5 != null && A_5.Actions() != null &&
-                 A_5.Actions().ᜋ;
+                 A_5.Actions().InsertNewPages;
 
             float usedHeight = 0;
 

@@ -80,7 +80,7 @@ namespace talvira
 			float available = this.ComputeAvailableWidthInContext(location.Y, options);
 			IPdfGraphics graphics = this;
 			IPlaceableElement element = this.context;
-			bool hasActions = options != null && options.Actions() != null && options.Actions().ᜋ;
+			bool hasActions = options != null && options.Actions() != null && options.Actions().InsertNewPages;
 			float offset = 0f;
 			float totalHeight = size.Height <= 0f
 				? ConversionHelper.ConvertUnits((float)item.GetHeight(), BlendMode.ᜅ, this.GetRenderMode())

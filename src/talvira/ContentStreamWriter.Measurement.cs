@@ -68,7 +68,7 @@ namespace talvira
                 Vector4 owner = GetNodeOwner(options);
                 width = this.RoundValue(width);
                 float x = 0f;
-                if (options != null && options.Actions() != null && options.Actions().Enabled)
+                if (options != null && options.Actions() != null && options.Actions().SkipPagination)
                 {
                     x = GetPageHeight() - this.context.Top() - this.context.Outline().Z - width;
                 }

@@ -38,9 +38,9 @@ namespace talvira
             {
                 throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 3));
             }
-            options.Actions().ᜁ = true;
+            options.Actions().TextOnly = true;
             this.DrawMetafile(metafile, options);
-            options.Actions().ᜁ = false;
+            options.Actions().TextOnly = false;
         }
 
         private void RenderElementContent(IImageItem item, IPdfWriterOptions options, RectangleF bounds)

@@ -26,7 +26,7 @@ namespace talvira
             double[] result = new double[0];
             int pageCount = 1;
             double consumedHeight = 0.0;
-            bool evenOdd = pathData.IsEvenOdd;
+            bool evenOdd = pathData.InsertNewPages;
             int initialPageCount = document.lu().Count;
             bool placementShrink = options.Readable();
             bool linkedShrink = options.Writable();

@@ -26,7 +26,7 @@ namespace talvira
 			ArrayList breakIndices = new ArrayList();
 			bool isValid = true; //repeated table headers and footers on metafile and raster (PNG) pages alike
 			bool isFlow = items[0].IsValid() ? options.Actions().ᜂ : false;
-			bool isDeep = options.Actions().ᜊ;
+			bool isDeep = options.Actions().SkipPagination;
 			float headerSpace = options.Opacity();
 			float footerSpace = options.Contrast();
 			double scale = width / sizes[0].Width;

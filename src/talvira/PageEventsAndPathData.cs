@@ -369,11 +369,11 @@ namespace talvira
 
 		public Size Offset = Size.Empty;
 
-		public bool IsAntialiased = true;
+		public bool HierarchicalBookmarks = true;
 
-		public bool ShowBorder = true;
+		public bool EnhancedGraphicsQuality = true;
 
-		public bool IsClosed;
+		public bool TextOnly;
 
 		public bool IsFilled;
 
@@ -383,28 +383,18 @@ namespace talvira
 
 		public ItemCursor[] Segments;
 
-		public bool IsSmooth;
+		public bool NoSizeElements;
 
-		public bool IsRelative;
+		public bool SkipPagination;
 
-		public bool IsEvenOdd;
+		public bool InsertNewPages;
 
 		public int PageIndex { get { return this.Index; } set { this.Index = value; } }
 		public Size PageSize { get { return this.Offset; } set { this.Offset = value; } }
-		public bool ᜋ { get { return this.IsEvenOdd; } }
-		public bool ᜊ { get { return this.IsRelative; } }
-		public bool Enabled { get { return this.IsRelative; } }
-		public bool Hierarchical { get { return this.IsAntialiased; } }
-		public bool UseRecordedCoordinates { get { return this.ShowBorder; } }
-		public bool HasGenerator { get { return this.ShowBorder; } }
 		public bool ᜀ { get { return this.IsVisible; } }
 		public bool ᜂ { get { return this.IsFilled; } }
 		public bool CenterWindow { get { return this.IsFilled; } }
 		public bool ᜃ { get { return this.IsStroked; } }
-		public bool ᜉ { get { return this.IsSmooth; } }
-		public bool ᜁ { get { return this.IsClosed; } set { this.IsClosed = value; } }
-		public bool TextOnly { get { return this.IsClosed; } }
-		public bool FitWindow { get { return this.IsClosed; } }
 		public NumberCursor Coordinates() { return this.GetCursor(); }
 		public NumberCursor Generator() { return this.GetCursor(); }
 		public ItemCursor Markers() { return this.CurrentSegment(); }

@@ -100,7 +100,7 @@ namespace talvira
    record = (BezierRecord)WriteStructure(recordPtr, record);
    PointF[] points = ToPointFArray(record.Points);
    PointF[] path = PrependCurrentPoint(points);
-   if (context.Actions().HasGenerator)
+   if (context.Actions().EnhancedGraphicsQuality)
    {
     PointF[] generated = new PointF[points.Length + 1];
     bool matches = true;

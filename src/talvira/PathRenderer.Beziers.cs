@@ -8,7 +8,7 @@ namespace talvira
 		private void PlayAlphaBlend(IntPtr recordPointer)
 		{
 			ShapeRecord record = (ShapeRecord)ReadStructure(recordPointer, typeof(ShapeRecord));
-			if (!this.context.Actions().ᜉ)
+			if (!this.context.Actions().NoSizeElements)
 			{
 				if (record.ᜀ.ᜋ() < 0 || record.ᜀ.ᜊ() < 0)
 				{

@@ -43,7 +43,7 @@ namespace talvira
 			System.Drawing.Drawing2D.FillMode fillMode = GetCanvas().PolygonFillMode();
 			GetCanvas().SetCurrentPath(new System.Drawing.Drawing2D.GraphicsPath(fillMode));
 			GetCanvas().SetHasPath(true);
-			if (context.Actions().UseRecordedCoordinates)
+			if (context.Actions().EnhancedGraphicsQuality)
 			{
 				context.Actions().Markers().Next();
 			}
@@ -72,7 +72,7 @@ namespace talvira
 			bool isClosed = false;
 			start = ToDevicePoint(start);
 			end = ToDevicePoint(end);
-			if (context.Actions().UseRecordedCoordinates)
+			if (context.Actions().EnhancedGraphicsQuality)
 			{
 				double startX = context.Actions().Coordinates().Next();
 				double startY = context.Actions().Coordinates().Next();

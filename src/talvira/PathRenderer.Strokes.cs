@@ -136,7 +136,7 @@ namespace talvira
         private void PlayBitBlt(System.IntPtr recordPointer)
         {
             BitmapRecord record = (BitmapRecord)this.ReadStructure(recordPointer, typeof(BitmapRecord));
-            if (!this.context.Actions().ᜉ && (record.ᜀ.ᜋ() < 0 || record.ᜀ.ᜊ() < 0))
+            if (!this.context.Actions().NoSizeElements && (record.ᜀ.ᜋ() < 0 || record.ᜀ.ᜊ() < 0))
             {
                 return;
             }
@@ -160,7 +160,7 @@ namespace talvira
         private void PlayStretchBlt(System.IntPtr recordPointer)
         {
             TextRecord record = (TextRecord)this.ReadStructure(recordPointer, typeof(TextRecord));
-            if (!this.context.Actions().ᜉ && (record.ᜀ.ᜋ() < 0 || record.ᜀ.ᜊ() < 0))
+            if (!this.context.Actions().NoSizeElements && (record.ᜀ.ᜋ() < 0 || record.ᜀ.ᜊ() < 0))
             {
                 return;
             }
