@@ -64,10 +64,7 @@ namespace talvira
 			}
 			else
 			{
-				if (box == null)
-				{
-					box = new ElementList();
-				}
+				box = new ElementList();
 				Put("Contents", box);
 			}
 			Frame = Size();

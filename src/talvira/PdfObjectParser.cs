@@ -332,7 +332,7 @@ namespace talvira
                 }
                 else
                 {
-                    escaped = ch == '\\';
+                    escaped = ch == '\\' && !escaped;
                 }
             }
 

@@ -290,6 +290,10 @@ namespace talvira
                         preferences = catalog;
                         writer = objectWriter;
                         ReadPreferences();
+                        if (catalog.iv("ViewerPreferences") == source)
+                        {
+                                Attach(catalog);
+                        }
                 }
 
                 public override void ApplyTo(ObjectStreamWriter output)
@@ -377,6 +381,7 @@ namespace talvira
                         int num = 18;
                         if (PageLayout == FillRule.UseNone)
                         {
+                                RemoveName("Direction");
                                 return;
                         }
                         ViewerPreference key = CreateName("Direction");

@@ -148,6 +148,60 @@ public class LoadMergeTests : IDisposable
         Assert.Contains("Delta page 2", PageText(path, 2));
     }
 
+    // a page with a media box and no Contents: the text added to it is its content
+    [Fact]
+    public void TextAddedToALoadedPageWithoutContentsIsSaved()
+    {
+        List<string> objects = Objects("Kilo", 1);
+        objects[3] = objects[3].Replace("/Contents 5 0 R", "");
+        Document document = new Document(this.WritePdf("empty.pdf", objects));
+        document.Pages[0].AddElement(new TextElement(72, 200, "Added later", document.AddFont(StdFontBaseFamily.Helvetica)));
+        Assert.Contains("Added later", PageText(this.Save(document, "filled.pdf"), 1));
+    }
+
+    // a UTF-16 note whose last byte is an escaped backslash, then an image whose one pixel is the byte ')'
+    [Fact]
+    public void UnicodeStringEndingInABackslashEndsAtItsParenthesis()
+    {
+        List<string> objects = Objects("Lima", 1);
+        objects[3] = objects[3].Replace("/Contents 5 0 R", "/Contents 5 0 R /Annots [<< /Type /Annot /Subtype /Text /Rect [0 0 20 20] /Contents (~~\\000C\\000:\\000\\\\) >>]");
+        objects.Insert(objects.Count - 1, "<< /Type /XObject /Subtype /Image /Width 1 /Height 1 /ColorSpace /DeviceGray /BitsPerComponent 8 /Length 1 >>\nstream\n)\nendstream");
+        string path = this.WritePdf("note.pdf", objects);
+        byte[] data = File.ReadAllBytes(path);
+        int bom = Encoding.ASCII.GetString(data).IndexOf("~~", StringComparison.Ordinal);
+        data[bom] = 0xFE;
+        data[bom + 1] = 0xFF;
+        File.WriteAllBytes(path, data);
+        Document document = new Document(path);
+        Assert.Contains("Lima page 1", PageText(this.Save(document, "saved.pdf"), 1));
+    }
+
+    // a right-to-left direction read from the file, in the catalog or in an object of its own, set back to left-to-right
+    [Fact]
+    public void DirectionOfALoadedDocumentCanBeSetBack()
+    {
+        foreach (string preferences in new[] { "<< /Direction /R2L >>", "6 0 R" })
+        {
+            List<string> objects = Objects("Mike", 1);
+            objects[0] = "<< /Type /Catalog /Pages 2 0 R /ViewerPreferences " + preferences + " >>";
+            objects.Insert(objects.Count - 1, "<< /Direction /R2L >>");
+            Document document = new Document(this.WritePdf("r2l" + preferences.Length + ".pdf", objects));
+            Assert.Equal(ViewerTextOrder.R2L, document.ViewerPreferences.Direction);
+            document.ViewerPreferences.Direction = ViewerTextOrder.L2R;
+            Assert.DoesNotContain("/R2L", string.Join("\n", Tools.Objects(document)));
+        }
+    }
+
+    private string Save(Document document, string name)
+    {
+        string path = Path.Combine(this.directory, name);
+        document.Save(path);
+        int exitCode;
+        string check = Run("qpdf", "--check \"" + path + "\"", out exitCode);
+        Assert.True(exitCode == 0, check);
+        return path;
+    }
+
     [Fact]
     public void AppendedAndInsertedPagesKeepTheirOrder()
     {
