@@ -1630,7 +1630,7 @@ namespace EvoPdf
 				if (this.useUrl)
 					pageImages = hti.RenderUrlPagesWithState(this._Url, out documentAssembler, out embeddedFileIdsHashtable);
 				else
-					pageImages = hti.RenderHtmlPagesWithState(this._HtmlString, this._HtmlStringBaseURL, this._HtmlStringBaseURL, out documentAssembler, out embeddedFileIdsHashtable);
+					pageImages = hti.RenderHtmlPagesWithState(this._HtmlString, this._HtmlStringBaseURL, this._InternalLinksBaseURL, out documentAssembler, out embeddedFileIdsHashtable);
 
 				writerOptions.NamedDestinations(embeddedFileIdsHashtable);
 				writerOptions.Metadata(new Hashtable());

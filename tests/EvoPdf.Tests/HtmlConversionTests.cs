@@ -247,6 +247,15 @@ public class HtmlConversionTests
         Match dest = Regex.Match(objects, @"/Dest \[\s+(\d+) 0 R\s+/XYZ");
         Assert.True(dest.Success);
         Assert.Matches(@"%% Page 2\n%% Original object ID: \d+ 0\n" + dest.Groups[1].Value + " 0 obj", objects);
+
+        // an element's links to its internal links base URL stay in the document
+        Document document = new Document();
+        document.AddPage().AddElement(new HtmlToPdfElement(Page("<a href='http://example.com/doc.html#end'>in</a><p id='end'>end</p>"), null, "http://example.com/doc.html"));
+        MemoryStream stream = new MemoryStream();
+        document.Save(stream);
+        objects = Objects(stream.ToArray());
+        Assert.DoesNotContain("/URI", objects);
+        Assert.Contains("/Dest", objects);
     }
 
     [Fact]
