@@ -85,6 +85,7 @@ namespace talvira
 			   else if (resolved is ContentBuffer)
 			   {
 				   list = new ElementList();
+				   list.AppendItem(entry);
 				   node.Put("Contents", list);
 			   }
 			   else

@@ -101,6 +101,7 @@ namespace talvira
 			entry = GetEntry("Pattern");
 			if (entry != null)
 			{
+				destinations = this.Unwrap(entry) as ElementDictionary;
 				firstChild = new EntryCollection(this.Unwrap(entry) as ElementDictionary);
 			}
 			entry = GetEntry("ExtGState");
@@ -127,6 +128,7 @@ namespace talvira
 			entry = GetEntry("Pattern");
 			if (entry != null)
 			{
+				destinations = writer.Resolve(entry) as ElementDictionary;
 				firstChild = new EntryCollection(writer.Resolve(entry) as ElementDictionary);
 			}
 			entry = GetEntry("ExtGState");
