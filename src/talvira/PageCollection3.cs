@@ -216,7 +216,7 @@ namespace talvira
 
         public virtual void ReplacePage(int index, IRenderOptions page)
         {
-            base.InsertItem(index, (IStreamState)(page as LayoutContainer));
+            base.ᜎ(index, (IStreamState)(page as LayoutContainer));
         }
 
         public IRenderOptions AppendNewPage(Vector4 options)

@@ -62,7 +62,8 @@ namespace talvira
 			}
 			else
 			{
-				this.GetCurrent().SetName(EvoPdf.ViewerPreferences.DecryptString("", 12));
+				this.current = new ViewerPreference(EvoPdf.ViewerPreferences.DecryptString("", 12));
+				this.modified = true;
 			}
 		}
 
