@@ -84,6 +84,7 @@ namespace EvoPdf
 							{
 								pdfDocument.InsertPage(tocPageIndex + tocPageCount, pageSize, margins, orientation);
 								num2++;
+								tocPageCount++;
 							}
 						}
 						if (TableOfContentsOptions.StartPageNumbersAfterTOC)

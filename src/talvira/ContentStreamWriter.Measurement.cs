@@ -109,7 +109,7 @@ namespace talvira
                         lineWidth -= 2f * syncFont.GetLineGap();
                         float num5 = this.MeasureTextWidth(line, lineWidth, font, options);
                         num = Math.Max(num, num5);
-                        num2 = Math.Max(num, lineWidth);
+                        num2 = Math.Max(num2, lineWidth);
                     }
                     num3++;
                 }

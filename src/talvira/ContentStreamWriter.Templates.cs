@@ -66,7 +66,8 @@ namespace talvira
             {
                 totalHeight = size.Height;
             }
-            pageHeight = totalHeight;
+            if (!paginate)
+                pageHeight = totalHeight;
 
             bounds.Width = bounds.IsEmpty ? contextWidth : bounds.Width;
             bounds.Height = pageHeight;
