@@ -170,6 +170,7 @@ namespace talvira
 			RenderOptions options = this.ReadMetrics(reader);
 			if (options == null)
 			{
+				options = new RenderOptions();
 				float angle = (float)(-Math.Atan2((double)descriptor.step, (double)descriptor.slot));
 				options.SetScale((float)ConversionHelper.ToDegrees(angle));
 			}

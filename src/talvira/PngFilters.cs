@@ -52,7 +52,7 @@ namespace talvira {
 			for (int i = 0; i < rowLength; i++) {
 				byte left = (i > 0) ? input[inputPosition - 1L] : (byte)0;
 				byte up = (above < 0L) ? (byte)0 : input[above];
-				byte upLeft = (above < 1L) ? (byte)0 : input[above - 1L];
+				byte upLeft = (i == 0 || above < 1L) ? (byte)0 : input[above - 1L];
 				output[outputPosition] = (byte)(input[inputPosition] - PngFilters.PaethPredictor(left, up, upLeft));
 				outputPosition++;
 				inputPosition++;
