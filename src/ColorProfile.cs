@@ -16,6 +16,6 @@ namespace EvoPdf
 		/// <summary>
 		/// No color profile, the device colors are used.
 		/// </summary>
-		DevicePDF = Default
+		DevicePDF = 2
 	}
 }

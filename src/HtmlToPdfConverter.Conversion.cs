@@ -20,7 +20,7 @@ namespace EvoPdf
 
 			talvira.Document2 nativeDocument = new talvira.Document2(talvira.EnumMapper.ConvertStandardSubset(this.PdfDocumentOptions.PdfStandardSubset),
 								talvira.EnumMapper.ConvertColorSpace(this.PdfDocumentOptions.ColorSpace),
-								this.PdfDocumentOptions.ColorProfile == ColorProfile.Default ? talvira.LineJoinStyle2.Fill :
+								this.PdfDocumentOptions.ColorProfile == ColorProfile.DevicePDF ? talvira.LineJoinStyle2.Fill :
 								talvira.LineJoinStyle2.Stroke);
 
 			Document document = Document.CreateFromNative(nativeDocument);

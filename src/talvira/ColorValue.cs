@@ -320,7 +320,7 @@ namespace talvira
 			bool _different = false;
 
 			if (IsUnset && A_0.IsUnset) {
-				_different = true;
+				_different = false;
 			}
 			else {
 				_different |= black != A_0.black;

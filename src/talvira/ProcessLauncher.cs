@@ -111,7 +111,7 @@ namespace talvira
                         else if (codeBase.StartsWith("file://"))
                         {
                             if (codeBase.Length > "file://".Length)
-                                assemblyPath = codeBase.Substring("file:/".Length).Replace('/', '\\');
+                                assemblyPath = codeBase.Substring("file:".Length).Replace('/', '\\');
                         }
                     }
 
