@@ -312,7 +312,7 @@ namespace talvira
 			}
 			if (ContainsName(name))
 			{
-				ElementDictionary existing = GetEntry(name) as ElementDictionary;
+				ElementDictionary existing = GetEntry(name) as ElementDictionary ?? destinations;
 				foreach (DictionaryEntryWrapper entry in children)
 				{
 					existing.Put(entry.GetKey(), entry.GetValue());

@@ -159,6 +159,20 @@ public class LoadMergeTests : IDisposable
         Assert.Contains("Added later", PageText(this.Save(document, "filled.pdf"), 1));
     }
 
+    // a gradient drawn on a loaded page whose patterns dictionary is an object of its own
+    [Fact]
+    public void GradientOnALoadedPageJoinsItsPatterns()
+    {
+        List<string> objects = Objects("November", 1);
+        objects[3] = objects[3].Replace("/F1 3 0 R >>", "/F1 3 0 R >> /Pattern 6 0 R");
+        objects.Insert(objects.Count - 1, "<< >>");
+        Document document = new Document(this.WritePdf("patterns.pdf", objects));
+        RectangleElement rectangle = new RectangleElement(50, 50, 200, 100);
+        rectangle.Gradient = new GradientColor(GradientDirection.Vertical, new PdfColor(Color.Red), new PdfColor(Color.Blue));
+        document.Pages[0].AddElement(rectangle);
+        Assert.Contains("/PatternType 2", string.Join("\n", Tools.Objects(document)));
+    }
+
     // a UTF-16 note whose last byte is an escaped backslash, then an image whose one pixel is the byte ')'
     [Fact]
     public void UnicodeStringEndingInABackslashEndsAtItsParenthesis()
