@@ -102,7 +102,7 @@ namespace talvira
 			if (entry != null)
 			{
 				destinations = this.Unwrap(entry) as ElementDictionary;
-				firstChild = new EntryCollection(this.Unwrap(entry) as ElementDictionary);
+				firstChild = new EntryCollection(destinations);
 			}
 			entry = GetEntry("ExtGState");
 			actions = this.Unwrap(entry) as ElementDictionary;
@@ -129,7 +129,7 @@ namespace talvira
 			if (entry != null)
 			{
 				destinations = writer.Resolve(entry) as ElementDictionary;
-				firstChild = new EntryCollection(writer.Resolve(entry) as ElementDictionary);
+				firstChild = new EntryCollection(destinations);
 			}
 			entry = GetEntry("ExtGState");
 			actions = writer.Resolve(entry) as ElementDictionary;

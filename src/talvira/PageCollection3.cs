@@ -216,7 +216,7 @@ namespace talvira
 
         public virtual void ReplacePage(int index, IRenderOptions page)
         {
-            base.ᜎ(index, (IStreamState)(page as LayoutContainer));
+            SetPageAt(index, page);
         }
 
         public IRenderOptions AppendNewPage(Vector4 options)
