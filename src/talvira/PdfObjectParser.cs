@@ -408,9 +408,13 @@ namespace talvira
                             ++index1;
                         }
                     }
-                    else if (pairedBreak)
+                    else
                     {
-                        ++index1;
+                        stringBuilder.Append('\n');
+                        if (pairedBreak)
+                        {
+                            ++index1;
+                        }
                     }
                 }
                 else

@@ -190,6 +190,16 @@ public class LoadMergeTests : IDisposable
         Assert.Contains("Lima page 1", PageText(this.Save(document, "saved.pdf"), 1));
     }
 
+    // a line break written as it is inside a literal string is read as a newline
+    [Fact]
+    public void LineBreakInsideALiteralStringIsReadAsANewline()
+    {
+        List<string> objects = Objects("November", 1);
+        objects[3] = objects[3].Replace("/Contents 5 0 R", "/Contents 5 0 R /Annots [<< /Type /Annot /Subtype /Text /Rect [0 0 20 20] /Contents (One\r\nTwo) >>]");
+        Document document = new Document(this.WritePdf("break.pdf", objects));
+        Assert.Contains("(One\\nTwo)", string.Join("\n", Tools.Objects(document)));
+    }
+
     // a right-to-left direction read from the file, in the catalog or in an object of its own, set back to left-to-right
     [Fact]
     public void DirectionOfALoadedDocumentCanBeSetBack()
