@@ -415,6 +415,7 @@ namespace EvoPdf {
 			if (TableOfContents.PageNumbersEnabled && tocPageCount < estimatedPageCount) {
 				for (int i = tocPageCount; i < estimatedPageCount; i++) {
 					InsertPage(insertIndex + tocPageCount, pageSize, pageMargins, pageOrientation);
+					tocPageCount++;
 				}
 			}
 
