@@ -232,7 +232,7 @@ namespace talvira {
 			second = (FlowItem)y;
 			if(first.ᩈ() != second.ᩈ())
 			{
-				return (int)(first.ᩈ() - second.ᩈ());
+				return Math.Sign(first.ᩈ() - second.ᩈ());
 			}
 			if(first is SizedItem && !(second is SizedItem))
 			{
@@ -250,7 +250,7 @@ namespace talvira {
 			{
 				return -1;
 			}
-			return (int)(-(first.ᩊ() - second.ᩊ()));
+			return Math.Sign(-(first.ᩊ() - second.ᩊ()));
 		}
 	}
 }

@@ -132,22 +132,22 @@ namespace talvira
                 if (bounds.Y != controlBounds.Y)
                 {
                     // sort by Y ascending
-                    return (int)(bounds.Y - controlBounds.Y);
+                    return Math.Sign(bounds.Y - controlBounds.Y);
                 }
                 else if (bounds.X != controlBounds.X)
                 {
                     // sort by X ascending
-                    return (int)(bounds.X - controlBounds.X);
+                    return Math.Sign(bounds.X - controlBounds.X);
                 }
                 else if (bounds.Height != controlBounds.Height)
                 {
                     // sort by Height ascending
-                    return (int)(bounds.Height - controlBounds.Height);
+                    return Math.Sign(bounds.Height - controlBounds.Height);
                 }
                 else if (bounds.Width != controlBounds.Width)
                 {
                     // sort by Width ascending
-                    return (int)(bounds.Width - controlBounds.Width);
+                    return Math.Sign(bounds.Width - controlBounds.Width);
                 }
                 else
                 {
@@ -173,11 +173,11 @@ namespace talvira
 
                 if (xBounds.Y != yBounds.Y)
                 {
-                    return (int)(xBounds.Y - yBounds.Y);
+                    return Math.Sign(xBounds.Y - yBounds.Y);
                 }
                 else if (xBounds.X != yBounds.X)
                 {
-                    return (int)(xBounds.X - yBounds.X);
+                    return Math.Sign(xBounds.X - yBounds.X);
                 }
                 else
                 {
@@ -236,22 +236,22 @@ namespace talvira
                 if (bounds.Y != controlBounds.Y)
                 {
                     // sort by Y ascending
-                    return (int)(bounds.Y - controlBounds.Y);
+                    return Math.Sign(bounds.Y - controlBounds.Y);
                 }
                 else if (bounds.X != controlBounds.X)
                 {
                     // sort by X ascending
-                    return (int)(bounds.X - controlBounds.X);
+                    return Math.Sign(bounds.X - controlBounds.X);
                 }
                 else if (bounds.Height != controlBounds.Height)
                 {
                     // sort by Height descending
-                    return (int)(controlBounds.Height - bounds.Height);
+                    return Math.Sign(controlBounds.Height - bounds.Height);
                 }
                 else if (bounds.Width != controlBounds.Width)
                 {
                     // sort by Width descending
-                    return (int)(controlBounds.Width - bounds.Width);
+                    return Math.Sign(controlBounds.Width - bounds.Width);
                 }
                 else
                 {
