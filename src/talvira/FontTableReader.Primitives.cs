@@ -242,7 +242,7 @@ namespace talvira
             int byte2 = 0;
             int byte1 = 0;
             int byte0 = 0;
-            int words = (data.Length + 1) / 4;
+            int words = data.Length / 4;
             for (int i = 0; i < words; i++)
             {
                 byte0 += data[position++] & 255;
