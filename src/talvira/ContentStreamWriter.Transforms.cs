@@ -48,7 +48,7 @@ namespace talvira
 				if (resultColors.Flag())
 				{
 					resultColors = transformedShading.Option();
-					WriteText("/Span <</ActualText (" + resultColors.Text() + ")>> BDC\n");
+					WriteText("/Span <</ActualText (" + resultColors.Text().Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ")>> BDC\n");
 				}
 			}
 		}
