@@ -91,6 +91,7 @@ namespace talvira
 				{
 					throw new Exception();
 				}
+				BuildSnapshot();
 				Array.Copy(values, 0, array, arrayIndex, list.Count);
 			}
 
@@ -118,6 +119,7 @@ namespace talvira
 
 			public virtual int IndexOf(object value)
 			{
+				BuildSnapshot();
 				return Array.IndexOf(values, value, 0, list.Count);
 			}
 
