@@ -94,8 +94,8 @@ namespace talvira
 		public void Scale(float sx, float sy)
 		{
 			this.matrix.Multiply(new Matrix(sx, 0f, 0f, sy, 0f, 0f));
-			this.scaleX += sx;
-			this.scaleY += sy;
+			this.scaleX *= sx;
+			this.scaleY *= sy;
 		}
 
 		public void Scale(SizeF scale)
@@ -149,9 +149,9 @@ namespace talvira
 
 		private float offsetY;
 
-		private float scaleX;
+		private float scaleX = 1f;
 
-		private float scaleY;
+		private float scaleY = 1f;
 
 		private float rotation;
 
