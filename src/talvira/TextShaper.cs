@@ -293,6 +293,7 @@ namespace talvira
 				}
 				finally
 				{
+					Uniscribe.ScriptFreeCache(ref scriptCache);
 					GdiNative.SelectObject(hdc, previousFont);
 					graphics.ReleaseHdc(hdc);
 					graphics.Dispose();

@@ -49,6 +49,9 @@ namespace talvira
 		[DllImport("usp10.dll", EntryPoint = "ScriptShape", CharSet = CharSet.None, ExactSpelling = false)]
 		internal static extern uint ScriptShape(IntPtr hdc, ref IntPtr cache, [MarshalAs(UnmanagedType.LPWStr)] string text, int length, int maxGlyphs, ref Uniscribe.ScriptAnalysis analysis, [Out][MarshalAs(UnmanagedType.LPArray)] ushort[] glyphs, [Out][MarshalAs(UnmanagedType.LPArray)] ushort[] logClusters, [Out][MarshalAs(UnmanagedType.LPArray)] Uniscribe.ScriptVisualAttribute[] visualAttributes, ref int glyphCount);
 
+		[DllImport("usp10.dll", EntryPoint = "ScriptFreeCache", CharSet = CharSet.None, ExactSpelling = false)]
+		internal static extern uint ScriptFreeCache(ref IntPtr cache);
+
 		[DllImport("usp10.dll", EntryPoint = "ScriptLayout", CharSet = CharSet.None, ExactSpelling = false)]
 		internal static extern uint ScriptLayout(int runCount, [In] byte[] levels, [Out] int[] visualToLogical, [Out] int[] logicalToVisual);
 
