@@ -183,7 +183,7 @@ namespace talvira
             int count = pages.Length;
             for (int i = 0; i < count; i++)
             {
-                AddItem((object)pages[i] as IStreamState);
+                Add(pages[i]);
             }
         }
 
