@@ -96,6 +96,15 @@ namespace talvira
 		   else
 		   {
 			   list = this.writer.Resolve(entry) as ElementList;
+			   if (list == null)
+			   {
+				   list = new ElementList();
+				   if (entry != null)
+				   {
+					   list.AppendItem(new Wrapper(entry));
+				   }
+				   node.Put("Contents", list);
+			   }
 		   }
 		   list.AppendItem(new Wrapper(buffer));
 		   return buffer;

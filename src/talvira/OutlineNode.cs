@@ -327,9 +327,9 @@ namespace talvira
 
 		private void EnsureActions()
 		{
+			actions = new ElementDictionary();
 			if (!ContainsName("ExtGState"))
 			{
-				actions = new ElementDictionary();
 				Add("ExtGState", (IStreamState)actions);
 			}
 		}
