@@ -1130,6 +1130,7 @@ namespace talvira
 			byte[] keySalt = new byte[8];
 			byte[] expected = new byte[32];
 			this.userSalt = new byte[16];
+			this.ownerSalt = null;
 			byte[] passwordBytes = Encoding.UTF8.GetBytes(password);
 			Array.Copy(this.userKey, 0, expected, 0, expected.Length);
 			Array.Copy(this.userKey, 32, this.userSalt, 0, 16);
