@@ -238,6 +238,7 @@ namespace talvira
 				throw new Exception(ViewerPreferences.DecryptString("Value cannot be null.", 7));
 
 			ElementList arr = new ElementList();
+			ElementList returnArray = null;
 			string[] words = sValue.Split(new char[]{' '});
 			for(int i = 0; i < words.Length; i++)
 			{
@@ -245,13 +246,12 @@ namespace talvira
 				if(word.IndexOf("[") != -1)
 				{
 					word = word.Replace("[", string.Empty);
-					word = word.Replace("]", string.Empty);
-					ElementList returnArray = new ElementList();
-					AddNumber(returnArray, word);
+					returnArray = new ElementList();
 					arr.AppendItem(returnArray);
 				}
-				else
-					AddNumber(arr, word);
+				AddNumber(returnArray ?? arr, word.Replace("]", string.Empty));
+				if(word.IndexOf("]") != -1)
+					returnArray = null;
 			}
 			return arr;
 		}

@@ -57,7 +57,7 @@ namespace talvira
                     num = this.stream.ReadByte();
                     continue;
                 }
-                if (num == 13 && this.stream.ReadByte() != 10)
+                if (num == 13 && (num = this.stream.ReadByte()) != 10 && num != -1)
                 {
                     this.stream.Position -= 1L;
                 }
