@@ -202,7 +202,7 @@ namespace talvira
 			blue = A_0.Blue8;
 			yellow = A_0.Yellow;
 			black = A_0.Black;
-			brightness = A_0.Brightness;
+			brightness = A_0.brightness;
 
 			alpha = A_0.alpha;
 			isSet = (alpha != 0);

@@ -1300,8 +1300,7 @@ namespace talvira
             {
                 float[] positions, factors;
                 offset = this.ReadBlend(data, offset, GraphicsHandleBase.FloatSize, out positions, out factors);
-                brush.Blend.Positions = positions;
-                brush.Blend.Factors = factors;
+                brush.Blend = new Blend { Factors = factors, Positions = positions };
             }
             if (((int)gradientFlags & 4) > 0 && offset < data.Length)
             {
@@ -1342,8 +1341,7 @@ namespace talvira
             {
                 float[] positions, factors;
                 offset = this.ReadBlend(data, offset, GraphicsHandleBase.FloatSize, out positions, out factors);
-                brush.Blend.Positions = positions;
-                brush.Blend.Factors = factors;
+                brush.Blend = new Blend { Factors = factors, Positions = positions };
             }
             if ((gradientFlags & GradientFlags.ᜂ) != 0)
             {
