@@ -150,8 +150,10 @@ namespace talvira
                 }
 
                 ptr = Marshal.AllocCoTaskMem((int)size);
-                ត.CryptSignMessage(ref signPara, true, (uint)signerCount, ppbToBeSigned, cbSize, ptr, ref size);
-                Marshal.Copy(ptr, buffer, 0, buffer.Length);
+                if (ត.CryptSignMessage(ref signPara, true, (uint)signerCount, ppbToBeSigned, cbSize, ptr, ref size))
+                    Marshal.Copy(ptr, buffer, 0, (int)size);
+                else
+                    buffer = null;
 
 
                 for (j = 0; j < signerCount; j++)

@@ -876,10 +876,10 @@ namespace talvira
 
             MemoryStream data = new MemoryStream();
 
-            if (bitmap.PixelFormat != PixelFormat.Format16bppRgb555)
-                return data;
-
             Rectangle bmpRect = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
+            if (bitmap.PixelFormat != PixelFormat.Format16bppRgb555)
+                return Read24bppPixels(bitmap.Clone(bmpRect, PixelFormat.Format24bppRgb));
+
             BitmapData bmpData = bitmap.LockBits(bmpRect, ImageLockMode.ReadWrite, bitmap.PixelFormat);
             int stride = bmpData.Stride;
             long scan0 = bmpData.Scan0.ToInt64();
