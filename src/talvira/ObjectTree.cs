@@ -95,13 +95,14 @@ namespace talvira
 		   }
 		   else
 		   {
-			   list = this.writer.Resolve(entry) as ElementList;
+			   IStreamState resolved = this.writer.Resolve(entry);
+			   list = resolved as ElementList;
 			   if (list == null)
 			   {
 				   list = new ElementList();
-				   if (entry != null)
+				   if (resolved != null)
 				   {
-					   list.AppendItem(new Wrapper(entry));
+					   list.AppendItem(new Wrapper(resolved));
 				   }
 				   node.Put("Contents", list);
 			   }
