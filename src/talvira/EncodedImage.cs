@@ -874,11 +874,12 @@ namespace talvira
             if (bitmap == null)
                 throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 7));
 
-            MemoryStream data = new MemoryStream();
-
             Rectangle bmpRect = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
             if (bitmap.PixelFormat != PixelFormat.Format16bppRgb555)
-                return Read24bppPixels(bitmap.Clone(bmpRect, PixelFormat.Format24bppRgb));
+                using (Bitmap copy = bitmap.Clone(bmpRect, PixelFormat.Format24bppRgb))
+                    return Read24bppPixels(copy);
+
+            MemoryStream data = new MemoryStream();
 
             BitmapData bmpData = bitmap.LockBits(bmpRect, ImageLockMode.ReadWrite, bitmap.PixelFormat);
             int stride = bmpData.Stride;
