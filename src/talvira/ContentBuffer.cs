@@ -203,7 +203,7 @@ namespace talvira {
 			if(parameters == null) {
 				throw new Exception(ViewerPreferences.DecryptString("",6));
 			}
-			predictor = (int)(parameters.iv("Predictor") as PdfNumber).Value();
+			predictor = (int)((parameters.iv("Predictor") as PdfNumber)?.Value() ?? 1);
 			if(predictor == 1) {
 				return A_0;
 			}

@@ -93,7 +93,7 @@ namespace talvira
 				}
 				try
 				{
-					return DateTime.ParseExact(text, "'D:'yyyyMMddHHmmss", null);
+					return DateTime.ParseExact(text.Length > 16 ? text.Substring(0, 16) : text, "'D:'yyyyMMddHHmmss", null);
 				}
 				catch
 				{

@@ -428,7 +428,7 @@ namespace talvira
 				}
 				return this.DecryptWithFileKey(data);
 			}
-			int generation = 0;
+			int generation = (int)(objectNumber >> 32);
 			int length;
 			byte[] key;
 			if (this.EncryptionKey().Length == 5)

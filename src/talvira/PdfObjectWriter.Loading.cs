@@ -34,13 +34,14 @@ namespace talvira
 			PdfReader.XRefEntry entry = this.reader.GetCachedEntry(span.Offset);
 			if (security != null && entry != null && entry.GetSource() == null && !TextSpan.EqualTo(span, this.reader.GetTrailer().iv("Encrypt") as TextSpan))
 			{
-				PdfObjectWriter.Decrypt(result, span.Offset, security);
+				PdfObjectWriter.Decrypt(result, span.Offset | (long)span.Length << 32, security);
 			}
 			this.loadedObjects[span] = result;
 			this.loadedSpans[result] = span;
 		}
 
-		//strings and streams of an object are encrypted with the number of the object that holds them
+		//strings and streams of an object are encrypted with the number of the object that holds them, and its
+		//generation in the high 32 bits of that number
 		private static void Decrypt(IStreamState item, long number, PdfEncryptor security)
 		{
 			ITimeline timeline = item as ITimeline;

@@ -98,13 +98,16 @@ public class LoadMergeTests : IDisposable
     [Fact]
     public void LoadsAFileWrittenByQpdf()
     {
-        string path = this.Qpdf(this.WritePdf("plain.pdf", "Alpha", 2), "qdf.pdf", "--qdf");
+        List<string> objects = Objects("Alpha", 2);
+        objects[objects.Count - 1] = "<< /Title (Alpha title) /CreationDate (D:20240102030405+01'00') >>";
+        string path = this.Qpdf(this.WritePdf("plain.pdf", objects), "qdf.pdf", "--qdf");
         Document document = new Document(path);
         Assert.Equal(2, document.Pages.Count);
         Assert.Equal(612, document.Pages[0].PageSize.Width);
         Assert.Equal(595, document.Pages[1].PageSize.Width);
         Assert.Equal(792, document.Pages[1].PageSize.Height);
         Assert.Equal("Alpha title", document.DocumentInformation.Title);
+        Assert.Equal(new DateTime(2024, 1, 2, 3, 4, 5), document.DocumentInformation.CreationDate);
     }
 
     [Fact]
@@ -316,9 +319,31 @@ public class LoadMergeTests : IDisposable
         Assert.Contains("The password is not valid", Assert.Throws<PdfDocumentException>(() => new Document(path, "wrong")).Message);
     }
 
-    // an xref stream whose rows use each PNG predictor (None, Sub, Up, Average, Paeth)
+    // page contents of generation 1, encrypted by mutool with the key of that generation
     [Fact]
-    public void XrefStreamPredictorsAreDecoded()
+    public void EncryptedObjectOfALaterGenerationIsDecrypted()
+    {
+        List<string> objects = Objects("Papa", 1);
+        objects[3] = objects[3].Replace("/Contents 5 0 R", "/Contents 5 1 R");
+        string path = this.WritePdf("generation.pdf", objects);
+        string text = File.ReadAllText(path, Encoding.GetEncoding(28591)).Replace("5 0 obj", "5 1 obj");
+        int entry = text.IndexOf("xref\n", StringComparison.Ordinal) + 9 + 5 * 20 + 11;
+        File.WriteAllText(path, text.Substring(0, entry) + "00001" + text.Substring(entry + 5), Encoding.GetEncoding(28591));
+        foreach (string method in new[] { "rc4-128", "aes-128" })
+        {
+            string encrypted = Path.Combine(this.directory, method + ".pdf");
+            int exitCode;
+            string output = Run("mutool", "clean -E " + method + " -U user -O owner \"" + path + "\" \"" + encrypted + "\"", out exitCode);
+            Assert.True(exitCode == 0, output);
+            Assert.Contains("Papa page 1", PageText(this.Save(new Document(encrypted, "user"), method + "-saved.pdf"), 1));
+        }
+    }
+
+    // an xref stream whose rows use each PNG predictor (None, Sub, Up, Average, Paeth), and one with no predictor
+    [Theory]
+    [InlineData("/Predictor 15 /Columns 4")]
+    [InlineData("/Columns 4")]
+    public void XrefStreamPredictorsAreDecoded(string decodeParameters)
     {
         List<string> objects = Objects("Golf", 1);
         MemoryStream pdf = new MemoryStream();
@@ -337,8 +362,11 @@ public class LoadMergeTests : IDisposable
         for (int i = 0; i < offsets.Count; i++)
         {
             byte[] row = { (byte)(i == 0 ? 0 : 1), (byte)(offsets[i] >> 8), (byte)offsets[i], (byte)(i == 0 ? 255 : 0) };
-            int filter = i % 5;
-            rows.WriteByte((byte)filter);
+            int filter = decodeParameters.Contains("Predictor") ? i % 5 : 0;
+            if (decodeParameters.Contains("Predictor"))
+            {
+                rows.WriteByte((byte)filter);
+            }
             for (int k = 0; k < 4; k++)
             {
                 int left = k > 0 ? row[k - 1] : 0;
@@ -351,7 +379,7 @@ public class LoadMergeTests : IDisposable
             previous = row;
         }
         byte[] compressed = Zlib(rows.ToArray());
-        string header = offsets.Count - 1 + " 0 obj\n<< /Type /XRef /Size " + offsets.Count + " /W [1 2 1] /Root 1 0 R /Info " + objects.Count + " 0 R /Filter /FlateDecode /DecodeParms << /Predictor 15 /Columns 4 >> /Length " + compressed.Length + " >>\nstream\n";
+        string header = offsets.Count - 1 + " 0 obj\n<< /Type /XRef /Size " + offsets.Count + " /W [1 2 1] /Root 1 0 R /Info " + objects.Count + " 0 R /Filter /FlateDecode /DecodeParms << " + decodeParameters + " >> /Length " + compressed.Length + " >>\nstream\n";
         pdf.Write(Ascii(header), 0, header.Length);
         pdf.Write(compressed, 0, compressed.Length);
         byte[] tail = Ascii("\nendstream\nendobj\nstartxref\n" + xrefOffset + "\n%%EOF\n");
