@@ -409,6 +409,7 @@ namespace talvira {
             copy.SetParent(A_1);
             copy.Style(new OutlineNode(Offset()));
             copy.section = new ContentBuffer(Section(), Section().GetData());
+            copy.Options(Options2().Clone() as Vector4);
             copy.RegisterHandlers();
             return copy;
         }

@@ -159,6 +159,18 @@ public class DocumentTests
         Assert.True(exitCode == 0, check);
     }
 
+    // a page added from another document keeps its margins: text added to it at (0, 0) starts inside them
+    [Fact]
+    public void APageAddedFromAnotherDocumentKeepsItsMargins()
+    {
+        Document source = new Document();
+        source.AddPage(PdfPageSize.A4, new Margins(50));
+        Document target = new Document();
+        target.AddPage(source.Pages[0]);
+        target.Pages[0].AddElement(new TextElement(0, 0, "Added", target.AddFont(StdFontBaseFamily.Helvetica)));
+        Assert.Matches(@"\n50 780\.828 Td\s+\(Added\)", string.Join("\n", Tools.Objects(target)));
+    }
+
     // a second save writes the objects of the first again: the image data once, the contents compressed once, one page clip
     [Fact]
     public void SavingTwiceWritesTheSameFile()
