@@ -562,7 +562,7 @@ namespace talvira
 			{
 				throw new Exception(ViewerPreferences.DecryptString("", 11));
 			}
-			if (index - 1 < 0 || index >= types.Length - 1)
+			if (index - 1 < 0 || index >= types.Length)
 			{
 				return false;
 			}

@@ -87,6 +87,17 @@ public class FontTests
 		Assert.Contains(UnicodeText, Text(file, 1));
 	}
 
+	// in right-to-left text a percent sign that ends the text stays after its number
+	[Fact]
+	public void RightToLeftTextKeepsATerminatorAfterItsNumber()
+	{
+		Document document = new Document();
+		TextElement text = new TextElement(50, 50, 300, "\u05e9\u05dc\u05d5\u05dd 50%", document.AddFont(new Font("DejaVu Sans", 12f), true));
+		text.RightToLeftLanguage = true;
+		document.AddPage().AddElement(text);
+		Assert.Contains("50% ", Run("pdftotext", "-raw \"" + Save(document) + "\" -"));
+	}
+
 	[Fact]
 	public void LongTextContinuesOnTheNextPage()
 	{
