@@ -266,7 +266,7 @@ namespace talvira
             {
                 result = ConversionHelper.BytesToString(value);
             }
-            else if (aPkt.ᜁ == 12)
+            else if (aPkt.ᜁ == 12 || aPkt.ᜁ == 13)
             {
                 result = Encoding.Unicode.GetString(value, 0, value.Length);
             }

@@ -1,7 +1,7 @@
 // Stand-in for the crypt32 functions that CertificateInfo calls under the name ត: CryptSignMessage (a detached
 // PKCS#7 signature made with SignedCms and CmsSigner, SHA-256, signing time attribute, signer certificate included),
 // CryptDecodeObject for X509_NAME (decodes the DER name into CERT_NAME_INFO in the caller's buffer; UTF8 and BMP
-// strings are given as Unicode strings, type 12), CertFreeCertificateContext and CertDuplicateCertificateContext.
+// strings are given as Unicode strings, of type 13 and 12), CertFreeCertificateContext and CertDuplicateCertificateContext.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -192,7 +192,7 @@ namespace talvira
 					switch (tag)
 					{
 					case 0x0C:
-						attribute.Type = 12;
+						attribute.Type = 13;
 						value = Encoding.Unicode.GetBytes(Encoding.UTF8.GetString(value));
 						break;
 					case 0x1E:
