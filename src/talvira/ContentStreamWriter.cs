@@ -188,7 +188,8 @@ namespace talvira
 			{
 				throw new Exception(EvoPdf.ViewerPreferences.DecryptString("", 13));
 			}
-			return this.MeasureImage(Image.FromFile(A_0), A_1);
+			using (Image image = Image.FromFile(A_0))
+				return this.MeasureImage(image, A_1);
 		}
 		public SizeF MeasureImage(Image A_0, TextAlignment A_1)
 		{

@@ -401,6 +401,8 @@ namespace talvira
 		{ 
 			DeviceContext state = new DeviceContext();
 			CopyStateTo(state);
+			if(currentPath != null)
+				state.currentPath = (GraphicsPath)currentPath.Clone();
 			StateStack().Push(state);
 		}
 
@@ -430,6 +432,7 @@ namespace talvira
 			target.resources = this.resources;
 			target.deviceHandle = this.deviceHandle;
 			target.textFont = this.textFont;
+			target.fontSource = this.fontSource;
 			target.fillBrush = this.fillBrush;
 			target.outlinePen = this.outlinePen;
 			target.currentPath = this.currentPath;

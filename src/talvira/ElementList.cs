@@ -304,7 +304,7 @@ namespace talvira
 		/// </returns>
 		public object Clone()
 		{
-			return this.MemberwiseClone();
+			return new ElementList(this) { Source = source, Options = options, IsActive = isActive };
 		}
 	}
 }

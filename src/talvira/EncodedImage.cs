@@ -980,9 +980,9 @@ namespace talvira
                     switch (GetChildren())
                     {
                         case LineCapStyle2.Solid2:
-                            data.Write(BitConverter.GetBytes(pixel.Red), 0, 2);
-                            data.Write(BitConverter.GetBytes(pixel.Green), 0, 2);
-                            data.Write(BitConverter.GetBytes(pixel.Blue), 0, 2);
+                            data.Write(BigEndian(pixel.Red), 0, 2);
+                            data.Write(BigEndian(pixel.Green), 0, 2);
+                            data.Write(BigEndian(pixel.Blue), 0, 2);
                             break;
 
                         case LineCapStyle2.Cmyk:
@@ -991,14 +991,14 @@ namespace talvira
                             short yellow = 0;
                             short black = 0;
                             SplitCmyk(pixel.Red, pixel.Green, pixel.Blue, ref cyan, ref magenta, ref yellow, ref black);
-                            data.Write(BitConverter.GetBytes(cyan), 0, 2);
-                            data.Write(BitConverter.GetBytes(magenta), 0, 2);
-                            data.Write(BitConverter.GetBytes(yellow), 0, 2);
-                            data.Write(BitConverter.GetBytes(black), 0, 2);
+                            data.Write(BigEndian(cyan), 0, 2);
+                            data.Write(BigEndian(magenta), 0, 2);
+                            data.Write(BigEndian(yellow), 0, 2);
+                            data.Write(BigEndian(black), 0, 2);
                             break;
 
                         case LineCapStyle2.Gray:
-                            byte[] gray = BitConverter.GetBytes((short)((pixel.Red + pixel.Green + pixel.Blue) / 3));
+                            byte[] gray = BigEndian((short)((pixel.Red + pixel.Green + pixel.Blue) / 3));
                             data.Write(gray, 0, 2);
                             break;
                     }
@@ -1349,16 +1349,23 @@ namespace talvira
         // convert color to CMYK
         protected void SplitCmyk(short R, short G, short B, ref short C, ref short M, ref short Y, ref short K)
         {
-            C = (short)(255 - R);
-            M = (short)(255 - G);
-            Y = (short)(255 - B);
+            int cyan = 65535 - (ushort)R;
+            int magenta = 65535 - (ushort)G;
+            int yellow = 65535 - (ushort)B;
 
-            K = Math.Min(C, M);
-            K = Math.Min(K, Y);
+            int black = Math.Min(cyan, magenta);
+            black = Math.Min(black, yellow);
 
-            C = (short)((float)(C - K) / (float)(255 - K) * 255f);
-            M = (short)((float)(M - K) / (float)(255 - K) * 255f);
-            Y = (short)((float)(Y - K) / (float)(255 - K) * 255f);
+            C = (short)(int)((float)(cyan - black) / (float)(65535 - black) * 65535f);
+            M = (short)(int)((float)(magenta - black) / (float)(65535 - black) * 65535f);
+            Y = (short)(int)((float)(yellow - black) / (float)(65535 - black) * 65535f);
+            K = (short)black;
+        }
+
+        // 16-bit image samples are written high byte first
+        private static byte[] BigEndian(short sample)
+        {
+            return new byte[] { (byte)(sample >> 8), (byte)sample };
         }
 
         internal bool EqualsImage(EncodedImage sourceImageObject)

@@ -1081,7 +1081,9 @@ namespace talvira
                     Array.Copy(data, offset, pixels, 0, length);
                     IntPtr scan0 = Marshal.AllocHGlobal(length);
                     Marshal.Copy(pixels, 0, scan0, length);
-                    image = new Bitmap(width, height, stride, format, scan0);
+                    using (Bitmap view = new Bitmap(width, height, stride, format, scan0))
+                        image = view.Clone(new Rectangle(0, 0, width, height), format);
+                    Marshal.FreeHGlobal(scan0);
                 }
                 else
                 {
