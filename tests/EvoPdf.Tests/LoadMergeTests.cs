@@ -358,12 +358,13 @@ public class LoadMergeTests : IDisposable
         int xrefOffset = (int)pdf.Position;
         offsets.Add(xrefOffset);
         byte[] previous = new byte[4];
+        bool hasPredictor = decodeParameters.Contains("Predictor");
         MemoryStream rows = new MemoryStream();
         for (int i = 0; i < offsets.Count; i++)
         {
             byte[] row = { (byte)(i == 0 ? 0 : 1), (byte)(offsets[i] >> 8), (byte)offsets[i], (byte)(i == 0 ? 255 : 0) };
-            int filter = decodeParameters.Contains("Predictor") ? i % 5 : 0;
-            if (decodeParameters.Contains("Predictor"))
+            int filter = hasPredictor ? i % 5 : 0;
+            if (hasPredictor)
             {
                 rows.WriteByte((byte)filter);
             }
